@@ -1,0 +1,25 @@
+using Xamarin.Forms;
+
+namespace JalveTo.Helper.Controls
+{
+    public class EditorControl :Editor
+    {
+
+        /// <summary>
+        /// Defaults to Color.Transparent. It is bindable, so XAML styles or bindings can set it.
+        /// </summary>
+        public static readonly BindableProperty LineColorProperty = BindableProperty.Create(nameof(LineColor), typeof(Color), typeof(EditorControl), Color.Transparent);
+
+        public EditorControl()
+        {
+        }
+
+        public Color LineColor
+        {
+            get => (Color)GetValue(LineColorProperty);
+            set => SetValue(LineColorProperty, value);
+        }
+
+
+    }
+}

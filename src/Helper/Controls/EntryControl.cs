@@ -1,0 +1,23 @@
+using Xamarin.Forms;
+
+namespace JalveTo.Helper.Controls
+{
+    public class EntryControl:Entry
+    {
+
+        /// <summary>
+        /// Defaults to Color.Transparent. It is bindable, so XAML styles or bindings can set it.
+        /// </summary>
+        public static readonly BindableProperty LineColorProperty = BindableProperty.Create(nameof(LineColor), typeof(Color), typeof(EntryControl), Color.Transparent);
+
+        public EntryControl()
+        {
+        }
+
+        public Color LineColor
+        {
+            get => (Color)GetValue(LineColorProperty);
+            set => SetValue(LineColorProperty, value);
+        }
+    }
+}

@@ -1,0 +1,59 @@
+using Newtonsoft.Json;
+
+namespace JalveTo.Models
+{
+    /// <summary>
+    /// One entry of the HR report list.
+    /// </summary>
+    public class hrReportTrans
+    {
+        public string employeeid { get; set; }
+        public string name { get; set; }
+        public string nameDescr { get; set; }
+        public string photo { get; set; }
+        public string phone { get; set; }
+        /// <summary>
+        /// Names longer than 15 characters are cut to 15 and get "..." added, so a 20-character
+        /// name shows as 18 characters. A null name throws here.
+        /// </summary>
+        [JsonIgnore]
+        public string NAME_DISPLAY_LABEL { get { if (name.Length > 15) { return name.Substring(0, 15) + "..."; } return name; } }
+        /// <summary>
+        /// Unlike EmpPhoto on purchase requests, this checks for both null and empty. In either
+        /// case it falls back to the built-in image string below, so the view always gets a
+        /// non-null value.
+        /// </summary>
+        [JsonIgnore]
+        public string Emp_photo
+        {
+            get
+            {
+                if (photo == null || photo == "")
+                {
+                    // This built-in fallback is returned as is. It must be replaced as one whole
+                    // literal, because a partial edit corrupts the whole value.
+                    return " / 9j / 4AAQSkZJRgABAQAAAQABAAD / 2wCEAAUDBAgICAgICAsICAgIBwgICAgICAgICAgHCAgIBwcICAgIChAMBwgOCQcHDBUMDhERExMTBw0XGBYSGBASExIBBQUFBwcIBwcGCB4IBwgSEh4SEhIeEhISEhISEhISEhISEh4eEhISEhISEhISEhISEhISEhISEhISEhISEhISEv / AABEIAMgAyAMBIgACEQEDEQH / xAAcAAEAAgMBAQEAAAAAAAAAAAAAAwQBAgUGBwj / xABJEAABAwIBBwcIBwUGBwAAAAACAAEDBBEFBhIhMVSU0hMWIiRBdLMHI1FhcXJzshUyNUJSgbEUdZGSoQhigsHD8DNDU4OTosL / xAAVAQEBAAAAAAAAAAAAAAAAAAAAAf / EABYRAQEBAAAAAAAAAAAAAAAAAAARAf / aAAwDAQACEQMRAD8A + TZS43WhW1gBUVQgNXUCIjUSiIiMpsIiLFZmZmZrKg2PV + 1Ve8zcSzlO3Xq3vlR4xqgwoOhzgr9qrN5m41s2PV + 1Vm8zcaoMK2YUF8cdr9qq95m4ls2PV + 1Ve8zcSoMK3YUF36dr9pq95m4llsdr9pq95m4lTYVswILf01XbTVbxNxLP03XbTV7xNxKowLOYgtfTNbtFVvEvEn0zW7RVbxLxKvmJmILP0zW7RVbxNxLH0xW7RVbxLxKDMTMQT / TNbtFVvEvEn0zW7TVbxLxKvmLDggsPjNbtNVvEvEsPjNbtFVvEvEq7gsOCCf6ardpqt4l4lh8artpqt4l4lXcFq4oLD41W7TVbxLxLV8ardpqt4m4lXcVq4oLD43XbTVbxNxLD45W7TV7xNxKq4rVxQdnJ7GawqykEqipISqoBISnlcSF5QYhJnKzs7O7WRVMmh67R98p / GBEG + Ug9drO + VHimqTCullEPXavvdR4pqmIoNGFbsK3YFIIIImBbsClEFuwIImBbMCmYFswIIWBQV1VHCN5HZr6hbSRexv8APUtccxAaYPxSFfMHs9ZF / db + v9W8XUTFITmbuRPrd / 8AehvUg69blBIV2iZgbsJ7ET / 5N7NPtXKnqpD + uRl6nJ3b8m1MokQFYp66aP6hm1uy9x / lfQq6IO9Q5QvoaYbt + MND / mL6H / K3sXfppQlHOjJiF + 1vT6Hbsf1OvBKxQVkkB54Pb0s / 1Sb0E3ag9y4LVwWcMqgqI2kDR2EPaJNrZ / Trb + KsOCCo4LVwVtwWjggqOC1cFaIFo4IKritHFWiBRuCCbJweu0ne6fxQRTZPD1yk73B4oLCCXKEOuVfe5 / FNVBBdHHx65Vv6aqfxTVUQQaCCkYFIIKQQQRCCkYFKIKQQQQiC2cWZnd7MzNd3fUzNrd1O0a5mVk3JUkr6nNmjH1572Jv5M / 8Agg8Ni1Y88xyPezvYGf7oN9VvV6fa7qqiICIiAiIgIiIOrkvXcjOLP9SV2A / Qzu / QL1Wd9fod17xwXy5fUcIm5anhk1ucYuXvs1j / APZnQauC0IFdeNaPGgpECjIFdIFGQIKZAoyBXCBRkCDbAB65S96g8UEU2BD1ul7zD4gogkxsetVPeZvEJVxBdDGx63U95m8QlXAEGggpRBSAClEEEEQgpRBSiClEEEAxrzHlHO0MIfilcv5Adv9Rl7EY14zypjb9k / wC//ooPEIiICIiAiIgIiIC+kZCkxUMbfgOQX9ue5/obL5uvo/kyG9HJ3o/DiQdx41GUavFGoyjQUiBRECvECjIEFEgURgrxAoSBBjBQ61Td5h8QVhWMHHrNP3iLxBRBLjIdaqe8zeIShAFdxYes1HeJfEJRgCDQAUoApABTBGgjCNSjGpQjUoxoIHZhZ3fQzM7v7Ga7r5XlhlANfyWaBRtCUtrkxZ4nyea72bol0H0adetfUMog6lV21/slRb28kepfD0BERAREQEREBERAXs/J/lBHBydGQk7z1Dvyl2sJyMEcY5v3mdxa73a2dqdeMW0OdnDmXz85s3Nu5Z1+ja3beyD7sUajKNXyjUZRoKBRqEgXQKNQmCCgYKEwXQMFAYII8KDrFP8AHi+cUU+Gh1iD48XziiCTEhvUT/Hl+cloAKzXB56b40nzugAg1AFOALcAUwAg0CNTBGpAjUwRoIDgYhcSa4kLi7djs7Wdv4Ovz/i1EdNPLAf1opCB3s7MWa9mJmfsdrO3qdfo0Y18g8sWFHDXNUWd46qMXYuxpYhGIg/lGMv8T+h0HiEREBERAREQEREBej8m+HPU4jA33YX/AGg3Z7WaKzh7fOvE35rzi+p+Q2gLMq6ghbNMooozfX0GM5mb+704fzH1IPdlGoyjXQKNRHGg5xxqE410TjUBxoOeYKAwXRMFAYIK+Hh5+H40fzsinog89F8UPmZZQbVg+dl+KfzOsxgpqkfOyfEP5nW0YIEYKcAW0YKxGCDQI1OALeMFOEaCMI1pXYbDUA8c8cc0bvfNkFiZns7MTX+qWl9LadKuhGphjQflnG6XkKmpg/6NRNF/45CD/wCVUXq/K1Q8hi9WzDmjIQTDosxcrGJSE3p87yje1nXlEBERAREQEREHoPJ1hcVZiVNTzjnwnyryDchuwQyG3SB2dukI6nX6Do6COCMIYRGOKNrAAtYWbX+bu7u7v2u7uvk39n2ic66pmszjFSZl7apJpAcLeh82GVvzX2so0HPKNQnGuiUahONBzjBQGC6JxqCQEHOkBQSAuhICryAgq0oedj+IHzMsKxTh5yP4g/MyIMzj5w/fL5nUkYKSYPOH75fM6kjBBmMFZjBIwViMECMFOALaMFYjBBoEamGNSACmCNB8g/tBZOmYQYjEOc0IvBUWu7jG5Z0B2tbMYzlZ3v8A8wfXb4wv1rlmLNhmIu+psPq3f2NTyXX5KQEREBERARFfycEHrKRpGZwergY2JmcXB5QYmJn0O1roPuXkIwAqbDiqJQcJK2RpGvdiemAc2nuL6mdymNn7Wlb1L35Rq+UajKNBzjjUJguicagMEHOMFBIC6MgKvICDnSAq0gLoyAq0oIKUQ9MPfH9WRTgPTH3m/VllBiQemXvl+rqeIVgh6Re8/wCqsRCg2iBWowWsQqzECDMYKzGCRgrMYIMACmAFysfyjoMOFirZ4oLszsBO5SkLvm5wQgzyGN+1mdfNspPLlELOGHU5SFptNVvmAzs+toYyzpBdr6yB/Ug9j5Z8UGkwWrd3FpKgGpYhe/Ted82Vmt2tDyxf4F+XF1sp8o63EpeWrJSmJrsAvYY4xe12jjFmEG0DezXfNa91yUBERAREQEF3Z2dtDs92dtbP2IiD9g5HY9BilHDVwEL54C0sYvcoJ81nlhNn0s4u/a2lnZ20OzrqHGvx7k5j9Zh03L0cpwSWsWbZwMfwyRkzjKOm9iZ7Pp1r7Rkj5cKaXNjxOJ6Y9DPUU7FJA+u7lFpkia2a3R5S9+xB9UMFBICzhGLUlaHKUk0NQDWznikE81ya7CYs94yt90rOrBgg50gKtIC6MgKtICDnSAq0oLoyAqsooKDD0m95v1WFO46W9rfqiDGb0i95/wBVZiFcPH8o6Kgu9TKIE93GIbnKTPeztGOlmdxds57N614LGvK6ekaKARa//FqXzicbPqijdmAr2e+cTaNSD7HEK5+L5U4bRXapqYIyF2Yo2LlJmd9V4Ys47euy/O2NZXYlWXaeomICbNeMC5KJx06CiisJa9bs7rhoPueM+Wmjj0UkE1QV3ZzlIaeO33SG2eRte+h2HUvB4/5U8Yq2cRlGkjdmZwpB5J9D3u0xO8ov7pM3qXiEQbTSkZOZuRkT3IidyInfW7u+l3WqIgIiICIiAiIgIiICIiCWkqZITGSIzikF7icZEBi/pEhdnZ17PAvKtjVKwi8w1QCzswVYcq+ntKUXGU39puvDog+34P5b4C0VlLLH0W6dMYys5X03jkzHjG1/vE69hhWXuD1eiOqhArNcJ3enK5amblmFpH913X5gRB+vDZna7aWdtbanbsdvSqsor8vYNjtZRuz0s80PSYnEDJoyJu0436EmptBM69xgXldrI7DWRx1Q2tnh5ia926T5rPGTWv0WEdetB9gIdLe1kXEyayvoMR0QSZsut4JWaOZtb6Bu7SNYb3Byt22RTVx8Hy0e+JYh3+qb8mnNm/ouSurll9pYh+8Kvx5FylUEREBERAREQEREBERAREQEREBERAREQEREBERB1cjvtHD+/wBL48aws5HfaOH9/pfHjWFNXGcsvtLEP3hV+PIuUutln9pYh+8Kvx5FyVUEREBERAREQEREBERAREQEREBERAREQEREBERB1cjftLD+/wBJ48aws5G/aWH9/pPHjWVNXHTysyexA8QrjClrDA66pIDGmmISApjcSEmCxC7Oz3b0rl82cS2Ou3SfgWUSoxzZxLY67dJ+BObOJbHXbpPwLKKjHNrEtjrd0n4E5tYjslbus/AsIgzzaxHZK3dZ+BObWI7JW7rPwLCIM82sR2St3WfgTm1iOyVu6T8CwiLGebWI7JW7rPwJzZxLY67dJ+BZRSkY5tYjslbuk/AnNrEdkrd1n4FhEqM82sR2St3SfgTm1iOyVu6z8Cwiqxnm1iWx1u6T8Cc2sS2Ot3SfgWUUpGObWJbHXbpPwJzaxLY63dJ+BYRKRnm1iWyVu6T8Cc2sS2St3SfgWEVRnm1iOyVu6z8Cc2sR2St3WfgWERY6eSmT9eFfRGdLWAAVtMRkVNMIiAzA5EROFhFmZ3u/oWURDH//2Q==";
+
+                }
+                // Any non-empty photo is passed through unchanged.
+                return photo;
+            }
+        }
+    }
+    /// <summary>
+    /// One manager status entry, holding a transaction date as text and a name.
+    /// </summary>
+    public class HManagerStatus
+    {
+        public string transDate { get; set; }
+        public string name2 { get; set; }
+
+        /// <summary>
+        /// The same 15-character cut as the other labels. For example, a 16-character name2 shows
+        /// as 15 characters plus "...". A null name2 throws here.
+        /// </summary>
+        [JsonIgnore]
+        public string NAME_DISPLAY_LABEL { get { if (name2.Length > 15) { return name2.Substring(0, 15) + "..."; } return name2; } }
+
+    }
+}

@@ -1,0 +1,4 @@
+namespace JalveTo.ViewModels
+{
+    public delegate void OnTestProfileUpdate();
+}

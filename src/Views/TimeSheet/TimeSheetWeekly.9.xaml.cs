@@ -1,0 +1,8 @@
+using Xamarin.Forms;
+
+namespace JalveTo.Views.TimeSheet
+{
+    public partial class TimeSheetWeekly : ContentPage
+    {
+    }
+}
