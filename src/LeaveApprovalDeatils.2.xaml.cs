@@ -4,6 +4,15 @@ namespace JalveTo
 {
     public partial class LeaveApprovalDeatils : ContentPage
     {
+        private Grid Summary_view, Leave_head, Leave_K, Leave_L, Leave_M;
+        private Image Background;
+        private Label Employee_Leave, Leave_A, Leave_B, Leave_G, Leave_H, Leave_I, Leave_Z, SendMail, CallRequestor;
+        private Button Leave_C, Leave_D, Leave_E;
+        private CurvedLayout Leave_N;
+        private PlaceholderEditor LeaveCommentBox;
+        private StackLayout LeaveAttachmentView;
+        private ActivityIndicator Spinner, ImageSpinner;
+
         /// <summary>
         /// Builds the page in code; Leave_L and Leave_M start hidden, Leave_K visible.
         /// </summary>

@@ -15,6 +15,34 @@ namespace JalveTo
     public partial class LeaveRequest : ContentPage
     {
         List<int> previousItems;
+        LeaveRequestVM ViewModel;
+        bool isEditMode;
+        Xamarin.Forms.Picker selectedItem;
+        string reason;
+
+        /// <summary>
+        /// A new request: the form is shown when the employee's country is one the absence
+        /// service supports, and the first leave type picked is applied at once (FirstView).
+        /// </summary>
+        public LeaveRequest()
+        {
+            previousItems = new List<int>();
+            InitializeComponent();
+            BindingContext = ViewModel = new LeaveRequestVM();
+            var loadCountry = Task.Run(async () => await this.ViewModel.GetAbsenceCountry());
+            loadCountry.Wait();
+            NavigationPage.SetBackButtonTitle(this, "");
+            if (ViewModel.AbsenceCountries != null && !string.IsNullOrEmpty(ViewModel.Country))
+            {
+                AbsenceView.IsVisible = ViewModel.AbsenceCountries.Contains(ViewModel.Country);
+                CountryView.IsVisible = !AbsenceView.IsVisible;
+            }
+            else
+            {
+                ServiceDownView.IsVisible = !ViewModel.NoInternet;
+            }
+        }
+
         public LeaveRequest(AbsencesApprovedStatus savedHistory)
         {
             previousItems = new List<int>();

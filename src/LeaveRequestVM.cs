@@ -1233,6 +1233,15 @@ namespace JalveTo
             }
         }
 
+        /// <summary>
+        /// Leave Without Pay of United States Non Exempt staff: the durations are loaded again
+        /// after each date change.
+        /// </summary>
+        public async Task GetLWOPWetlands()
+        {
+            await GetCountryDuration(Country);
+        }
+
         private List<string> reasonPicker = new List<string>();
         public List<string> AbsenceReason
         {
