@@ -1,5 +1,4 @@
 using System;
-using Oblelin.AMS.Services;
 using JalveTo.Models;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

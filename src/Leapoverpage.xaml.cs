@@ -1,4 +1,3 @@
-using Naxam.Controls.Forms;
 using Rg.Plugins.Popup.Extensions;
 using System;
 using System.Threading.Tasks;

@@ -19,8 +19,6 @@ using Xamarin.Auth.Presenters;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Xamarin.PowerBI.Controls;
-using Xamarin.PowerBI.Models;
 using static JalveTo.DataBase.JalveToTable;
 
 namespace JalveTo

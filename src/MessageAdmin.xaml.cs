@@ -1,6 +1,5 @@
 using FFImageLoading;
 using FFImageLoading.Forms;
-using Naxam.Controls.Forms;
 using JalveTo.Helper;
 using JalveTo.Helper.Resolver;
 using JalveTo.ViewModels;

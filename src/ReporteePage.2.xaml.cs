@@ -1,5 +1,3 @@
-using Android.Content;
-using Android.OS;
 using System.Collections.Generic;
 using System.Net.Http;
 using System.Net.Http.Headers;

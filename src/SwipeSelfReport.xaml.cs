@@ -8,11 +8,9 @@ using JalveTo.ViewModels;
 using JalveTo.Models;
 using JalveTo.Services.SimHubAPI;
 using System.Threading.Tasks;
-using SimHubService;
 using FFImageLoading.Forms;
 using System.Linq;
 using JalveTo.Helper;
-using Naxam.Controls.Forms;
 
 namespace JalveTo
 {

@@ -3,7 +3,6 @@ using Xamarin.Forms.Xaml;
 
 using JalveTo.ViewModels;
 using JalveTo.Models;
-using Android.Content;
 
 
 namespace JalveTo

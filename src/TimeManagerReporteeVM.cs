@@ -6,7 +6,6 @@ using System.Net.Http;
 using System.Text;
 using System.Threading.Tasks;
 using Microsoft.AppCenter.Crashes;
-using Microsoft.Intune.Mam.Client.App;
 using JalveTo.Models;
 using JalveTo.Models.TimeSheetModel;
 using JalveTo.Services;

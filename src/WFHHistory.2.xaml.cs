@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using Newtonsoft.Json;
-using ServiceLayerDB;
 using JalveTo.Models;
 using Xamarin.Essentials;
 using Xamarin.Forms;

@@ -1,4 +1,3 @@
-using GCM.Client;
 using System;
 using System.Linq;
 using JalveTo.Models;
