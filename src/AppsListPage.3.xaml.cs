@@ -1,4 +1,3 @@
-using Plugin.CurrentActivity;
 using System;
 using JalveTo.CieDictionary;
 using JalveTo.Commands;

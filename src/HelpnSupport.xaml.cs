@@ -1,7 +1,6 @@
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using PCLCrypto;
 using Plugin.SecureStorage;
 using JalveTo.Tasks;
 using JalveTo.Controllers.Requests;

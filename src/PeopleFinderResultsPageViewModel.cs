@@ -1,4 +1,3 @@
-using Plugin.CurrentActivity;
 using Plugin.Media;
 using Plugin.Media.Abstractions;
 using Plugin.SecureStorage;

@@ -1,4 +1,3 @@
-using PCLCrypto;
 using Newtonsoft.Json.Linq;
 using JalveTo.Resources;
 using Xamarin.Forms;

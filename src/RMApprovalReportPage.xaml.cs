@@ -3,7 +3,6 @@ using System.Net.Http;
 using Newtonsoft.Json.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using PCLCrypto;
 using JalveTo.Models;
 
 namespace JalveTo

@@ -13,8 +13,6 @@ using JalveTo.Services;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 
-using PCLCrypto;
-using static PCLCrypto.WinRTCrypto;
 
 namespace JalveTo
 {

@@ -1,4 +1,3 @@
-using Plugin.CurrentActivity;
 using Plugin.SecureStorage;
 using System;
 using System.Net.NetworkInformation;

@@ -8,7 +8,6 @@ using JalveTo.Strings.NewsAtNoon;
 using JalveTo.Viewmodels.Base;
 using Xamarin.Essentials;
 using Xamarin.Forms;
-using static Xamarin.Essentials.Permissions;
 
 namespace JalveTo.Tasks
 {

@@ -5,7 +5,6 @@ using Microsoft.AppCenter.Crashes;
 using System.Net.Http;
 using Xamarin.Auth;
 using System.Net.Http.Headers;
-using PCLCrypto;
 using System.Collections.ObjectModel;
 using JalveTo.models;
 using JalveTo.ViewModels;

@@ -6,7 +6,6 @@ using Xamarin.Forms;
 using Plugin.Permissions;
 using JalveTo.Models;
 using Plugin.Media.Abstractions;
-using PCLCrypto;
 using Plugin.Media;
 using Xamarin.Forms.Xaml;
 using Microsoft.AppCenter;

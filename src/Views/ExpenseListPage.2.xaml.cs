@@ -1,6 +1,5 @@
 using System.Linq;
 
-using Plugin.CurrentActivity;
 using Plugin.SecureStorage;
 using JalveTo;
 using JalveTo.Helper;
