@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Text.RegularExpressions;
-using JalveTo.Interfaces;
 using JalveTo.Models;
 using JalveTo.Services;
 using JalveTo.Services.DependencyServices;

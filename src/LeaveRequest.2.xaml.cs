@@ -4,7 +4,6 @@ using Xamarin.Forms.Xaml;
 using JalveTo.Models;
 using JalveTo.Helper;
 using JalveTo.Helper.Controls;
-using JalveTo.Droid;
 
 namespace JalveTo
 {

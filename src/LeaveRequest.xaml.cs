@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using JalveTo.Droid;
 using JalveTo.Models;
 using JalveTo.Services;
 using Xamarin.Essentials;

@@ -2,7 +2,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using JalveTo.ViewModels;
 using JalveTo.Resources;
-using JalveTo.Helpers;
 using Microsoft.AppCenter.Crashes;
 using Rg.Plugins.Popup.Services;
 

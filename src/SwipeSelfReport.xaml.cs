@@ -6,7 +6,6 @@ using Xamarin.Forms.Xaml;
 
 using JalveTo.ViewModels;
 using JalveTo.Models;
-using JalveTo.Services.SimHubAPI;
 using System.Threading.Tasks;
 using FFImageLoading.Forms;
 using System.Linq;

@@ -9,7 +9,6 @@ using Microsoft.AppCenter.Crashes;
 using JalveTo.Models;
 using JalveTo.Models.TimeSheetModel;
 using JalveTo.Services;
-using JalveTo.Services.DataStore;
 using JalveTo.Tasks;
 using Xamarin.Forms;
 

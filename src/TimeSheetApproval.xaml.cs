@@ -1,9 +1,7 @@
 using System;
 using System.Linq;
-using JalveTo.ModelView;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static JalveTo.Helper.DataModel;
 
 namespace JalveTo
 {

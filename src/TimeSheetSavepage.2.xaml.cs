@@ -1,16 +1,10 @@
 using Plugin.Permissions.Abstractions;
 using Rg.Plugins.Popup.Extensions;
 using System.Threading.Tasks;
-using JalveTo.CustomRender;
-using JalveTo.DI;
-using JalveTo.Enums;
 using JalveTo.Models;
 using JalveTo.Strings;
-using JalveTo.Utils;
-using JalveTo.Views.CommonView;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static JalveTo.DBModels.ProjectModel;
 using static JalveTo.Models.TimeSheetModel;
 
 namespace JalveTo

@@ -1,12 +1,7 @@
 using System;
 using System.Linq;
-using JalveTo.DataAccess;
-using JalveTo.Helpers;
-using JalveTo.Resx;
 using JalveTo.Services;
-using JalveTo.ViewModel;
 using JalveTo.Views.Controls;
-using JalveTo.Views.ProjectManager;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using JalveTo.Models;
 using JalveTo.ViewModels;
-using JalveTo.Popup;
 using JalveTo.Views;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

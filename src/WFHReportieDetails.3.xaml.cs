@@ -2,7 +2,6 @@ using System;
 using System.Threading.Tasks;
 using Plugin.SecureStorage;
 using Rg.Plugins.Popup.Services;
-using JalveTo.Classes;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

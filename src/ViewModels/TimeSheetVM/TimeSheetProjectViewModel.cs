@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using Rg.Plugins.Popup.Pages;
-using JalveTo.Interface;
 using JalveTo.Models;
-using JalveTo.View.TimeSheetsView;
 using Xamarin.Forms;
 
 namespace JalveTo.ViewModels.TimeSheetVM

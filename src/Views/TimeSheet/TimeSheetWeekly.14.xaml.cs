@@ -1,5 +1,4 @@
 using JalveTo.ViewModels;
-using JalveTo.ViewModels.TimeSheet;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -5,7 +5,6 @@ using Xamarin.Forms;
 using Device = Xamarin.Forms.Device;
 using Rg.Plugins.Popup.Services;
 using Rg.Plugins.Popup.Pages;
-using JalveTo.il8n;
 using JalveTo.Strings;
 using Application = Xamarin.Forms.Application;
 using System.Collections.ObjectModel;

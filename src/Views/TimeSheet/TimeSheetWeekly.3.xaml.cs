@@ -2,9 +2,6 @@ using System;
 using System.Linq;
 
 using JalveTo.ViewModels;
-using JalveTo.ViewModels.TimeSheet;
-using JalveTo.Models.TimeSheet;
-using JalveTo.UserControls.CustomNotification;
 using Xamarin.Forms;
 
 namespace JalveTo.Views.TimeSheet

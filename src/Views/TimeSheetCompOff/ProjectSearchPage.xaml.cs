@@ -5,8 +5,6 @@ using Xamarin.Forms.Xaml;
 using JalveTo.ViewModels.CompOffVM;
 using JalveTo.Models;
 using JalveTo.ViewModels;
-using JalveTo.Views.CommonPages;
-using JalveTo.Views.HomePages.CompanyAssistPage;
 using Xamarin.Essentials;
 using System.Collections.ObjectModel;
 using SegmentedControl.FormsPlugin.Abstractions;
