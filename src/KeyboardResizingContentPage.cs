@@ -1,4 +1,3 @@
-using Android.App;
 using Xamarin.Forms;
 
 namespace JalveTo

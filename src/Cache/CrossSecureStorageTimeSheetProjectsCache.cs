@@ -4,8 +4,6 @@ using Newtonsoft.Json;
 using Plugin.SecureStorage;
 
 using System.Threading.Tasks;
-using JalveTo.Exceptions;
-using JalveTo.Extentions;
 
 namespace JalveTo.Cache
 {

@@ -3,6 +3,8 @@ using Xamarin.Forms;
 
 namespace JalveTo.Styles.NewsAtNoon
 {
+    // JalveTo.Style (the brand colours) would otherwise hide Xamarin.Forms.Style here.
+    using Style = Xamarin.Forms.Style;
     /// <summary>
     /// Styles for FFImageLoading CachedImage. Each downsample setter makes the image decode at the
     /// given size rather than at full resolution, which saves memory.

@@ -2,6 +2,8 @@ using Xamarin.Forms;
 
 namespace JalveTo.Styles.NewsAtNoon
 {
+    // JalveTo.Style (the brand colours) would otherwise hide Xamarin.Forms.Style here.
+    using Style = Xamarin.Forms.Style;
 	/// <summary>
 	/// Style for the rounded frame around the search box.
 	/// </summary>

@@ -3,6 +3,8 @@ using Xamarin.Forms;
 
 namespace JalveTo.Styles.NewsAtNoon
 {
+    // JalveTo.Style (the brand colours) would otherwise hide Xamarin.Forms.Style here.
+    using Style = Xamarin.Forms.Style;
     /// <summary>
     /// Styles for CachedImage elements used as tappable icons. They have a transparent background,
     /// and the downsample size equals the requested size.

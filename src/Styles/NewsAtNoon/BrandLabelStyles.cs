@@ -2,6 +2,8 @@ using Xamarin.Forms;
 
 namespace JalveTo.Styles.NewsAtNoon
 {
+    // JalveTo.Style (the brand colours) would otherwise hide Xamarin.Forms.Style here.
+    using Style = Xamarin.Forms.Style;
     /// <summary>
     /// Holds the shared Label styles. Each one is built once by the static constructor and then
     /// shared by every Label that uses it, so changing a field later does not restyle Labels that

@@ -2,6 +2,8 @@ using Xamarin.Forms;
 
 namespace JalveTo.Styles.NewsAtNoon
 {
+    // JalveTo.Style (the brand colours) would otherwise hide Xamarin.Forms.Style here.
+    using Style = Xamarin.Forms.Style;
     /// <summary>
     /// Layout values shared by list views. ListViewEmptyListDefaultMargin must be assigned before
     /// BrandLabelStyles is first used, or ListViewErrorStyle will not include it.

@@ -1,0 +1,11 @@
+using Xamarin.Forms;
+
+namespace JalveTo
+{
+    /// <summary>
+    /// The borderless text field of the forms.
+    /// </summary>
+    public class CustomEntry : Entry
+    {
+    }
+}
