@@ -211,7 +211,7 @@ namespace JalveTo
             try
             {
                 ObservableCollection<TimeEntry> temp1 = new ObservableCollection<TimeEntry>();
-                temp1.Add(new Models.TimeEntry
+                temp1.Add(new TimeEntry
                 {
                     RowId = 1,
                     StartTime = new TimeSpan(9, 0, 0),

@@ -5,11 +5,10 @@ using JalveTo.Models;
 using JalveTo.Strings;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static JalveTo.Models.TimeSheetModel;
+using JalveTo.Models.TimeSheetModel;
 
 namespace JalveTo
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class TimeSheetSavepage : ContentPage
     {
         /// <summary>

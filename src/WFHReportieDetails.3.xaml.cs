@@ -8,7 +8,6 @@ using Xamarin.Forms.Xaml;
 
 namespace JalveTo
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class WFHReportieDetails : ContentPage
     {
         async Task LatestAnimation()

@@ -445,5 +445,39 @@ namespace JalveTo.Models
     {
         public Hrmsresponse hrmsresponse { get; set; }
     }
+    /// <summary>
+    /// A date on which the employee worked and may register a comp-off; checklistflag "Y" marks
+    /// one already registered.
+    /// </summary>
+    public class CompoffEligibleDate
+    {
+        public string date { get; set; }
+        public string checklistflag { get; set; }
+        public string comments { get; set; }
+
+        [JsonIgnore]
+        public string DaynDate
+        {
+            get
+            {
+                DateTime dt;
+                if (DateTime.TryParse(date, out dt))
+                {
+                    return dt.ToString("dddd, dd'/'MM'/'yyyy");
+                }
+                return date;
+            }
+        }
+    }
+    /// <summary>
+    /// A row of the comp-off registration list: the eligible date and whether it is picked.
+    /// </summary>
+    public class CustomCompoffModel
+    {
+        public bool IsChecked { get; set; }
+        public bool AllowTap { get; set; }
+        public bool CommBoxvisible { get; set; }
+        public CompoffEligibleDate Item { get; set; }
+    }
 
 }

@@ -1,3 +1,4 @@
+using System;
 using JalveTo.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -7,6 +8,13 @@ namespace JalveTo.Views.TimeSheet
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class TimeSheetWeekly : ContentPage
     {
+        TimeSheetWeeklyVM viewModel;
+        TimeSheetPageVM prvPageVM;
+        bool Tuseday, Wday, THday, Fday, isStartPicker;
+        DateTime prvWeekStartDate;
+        TimeEntry commentstimeEntry;
+        int selectedDay;
+
         /// <summary>
         /// Code-behind only builds the compiled XAML; no binding context is set here.
         /// </summary>
@@ -15,6 +23,50 @@ namespace JalveTo.Views.TimeSheet
             // Must run first so named XAML elements exist before any use.
             InitializeComponent();
 
+        }
+
+        /// <summary>
+        /// The week of the summary page, opened from it: the rows are that page's entries.
+        /// </summary>
+        public TimeSheetWeekly(TimeSheetPageVM pageVM) : this()
+        {
+            prvPageVM = pageVM;
+            prvWeekStartDate = pageVM.StartWeek;
+            BindingContext = viewModel = new TimeSheetWeeklyVM(pageVM);
+        }
+
+        /// <summary>
+        /// Opens the comment popup for the tapped row of the given day (Monday 0 to Sunday 6).
+        /// </summary>
+        void AddComments(FileImageSource source, EventArgs e, int day, TimeEntry model)
+        {
+            selectedDay = day;
+            commentstimeEntry = model;
+            ClearPopText();
+            AddPopText(model?.comments);
+            viewModel.IsEnableCommentPopup = true;
+        }
+
+        /// <summary>
+        /// While the week is saved the moving image shows in place of the static one.
+        /// </summary>
+        void ExcuteAnimation()
+        {
+            imgstatic.IsVisible = false;
+            imgmove.IsVisible = true;
+        }
+
+        void ViewModel_LoaderHidden()
+        {
+            gridLoader.IsVisible = false;
+        }
+
+        /// <summary>
+        /// The loader follows the view model's busy flag from now on.
+        /// </summary>
+        void SubscribeLoaderEvents()
+        {
+            gridLoader.SetBinding(VisualElement.IsVisibleProperty, nameof(TimeSheetWeeklyVM.OperationInProgress));
         }
     }
 }

@@ -12,7 +12,6 @@ using System.Threading.Tasks;
 using Xamarin.Forms.Internals;
 namespace JalveTo.Views.TimeSheet
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class TimeSheetWeekly : ContentPage
     {
 

@@ -11,7 +11,6 @@ using Xamarin.Forms.Xaml;
 
 namespace JalveTo.Views.TimeSheet
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class TimeSheetWeekly : ContentPage
     {
 	}

@@ -5,7 +5,6 @@ using Xamarin.Forms.Xaml;
 
 namespace JalveTo.Views.TimeSheetCompOff
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class TimeSheetCompOffHistoryPage : ContentPage
     {
         private ListView lst_History;

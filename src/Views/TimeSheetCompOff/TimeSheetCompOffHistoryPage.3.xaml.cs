@@ -6,7 +6,6 @@ using JalveTo.Models.CompOffModels;
 
 namespace JalveTo.Views.TimeSheetCompOff
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class TimeSheetCompOffHistoryPage : ContentPage
     {
        public async void Delete_Tapped(object sender, EventArgs e)
