@@ -68,7 +68,7 @@ namespace JalveTo
                     Models.User.ADUserName = result.UserInfo.GivenName + " " + result.UserInfo.FamilyName;
                     // The sign-in's token (not a Power BI one) is the bearer token HttpService sends.
                     if (graph_ResourceUri != Models.Config.PowerBiResourceURL)
-                        await Xamarin.Essentials.SecureStorage.SetAsync(Services.HttpServices.HttpService.TokenKey, token);
+                        Plugin.SecureStorage.CrossSecureStorage.Current.SetValue(Services.HttpServices.HttpService.TokenKey, token);
                 }
                 return token;
             }

@@ -4,6 +4,8 @@ using Xamarin.Forms;
 
 namespace JalveTo.Helper
 {
+    // JalveTo.File (an attachment model) would otherwise hide System.IO.File here.
+    using File = System.IO.File;
     /// <summary>
     /// All paths resolve under the app's LocalApplicationData folder.
     /// </summary>

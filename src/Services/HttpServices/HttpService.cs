@@ -8,7 +8,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using JalveTo.Models;
 using Newtonsoft.Json;
-using Xamarin.Essentials;
+using Plugin.SecureStorage;
 using Xamarin.Forms;
 
 namespace JalveTo.Services.HttpServices
@@ -79,7 +79,7 @@ namespace JalveTo.Services.HttpServices
             {
                 var request = new HttpRequestMessage(method, url) { Content = content };
                 if (shouldauth)
-                    await AddAuthorizationAsync(request);
+                    AddAuthorization(request);
                 return await Client.SendAsync(request);
             }
             catch (Exception ex)
@@ -120,7 +120,7 @@ namespace JalveTo.Services.HttpServices
                 using (var request = create())
                 {
                     timeout.CancelAfter(apiTimeOut);
-                    await AddAuthorizationAsync(request);
+                    AddAuthorization(request);
                     using (var response = await Client.SendAsync(request, timeout.Token))
                     {
                         var body = await response.Content.ReadAsStringAsync();
@@ -148,7 +148,7 @@ namespace JalveTo.Services.HttpServices
         {
             request.Headers.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
             if (shouldauth)
-                await AddAuthorizationAsync(request);
+                AddAuthorization(request);
             using (var response = await Client.SendAsync(request, cancellationToken))
             {
                 var body = await response.Content.ReadAsStringAsync();
@@ -182,9 +182,9 @@ namespace JalveTo.Services.HttpServices
             }
         }
 
-        static async Task AddAuthorizationAsync(HttpRequestMessage request)
+        static void AddAuthorization(HttpRequestMessage request)
         {
-            var token = await SecureStorage.GetAsync(TokenKey);
+            var token = CrossSecureStorage.Current.GetValue(TokenKey, null);
             if (!string.IsNullOrEmpty(token))
                 request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", token);
         }
