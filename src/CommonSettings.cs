@@ -3,7 +3,7 @@ namespace JalveTo
     /// <summary>
     /// Settings are const, so their values are compiled into every assembly that references them.
     /// </summary>
-    public class CommonSettings
+    public partial class CommonSettings
     {
         /// <summary>
         /// Listen-only access rights let the app register for notifications but never send them.

@@ -9,7 +9,6 @@ using JalveTo.Models;
 using JalveTo.Services;
 using Xamarin.Forms;
 using Plugin.SecureStorage;
-using JalveTo.Constants;
 using System.Text;
 
 namespace JalveTo.Tasks

@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using JalveTo.Models;
 using JalveTo.Models.EmpProfile;
 using JalveTo.Strings.NewsAtNoon;
-using JalveTo.Viewmodels.Base;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 
@@ -188,7 +187,7 @@ namespace JalveTo.Tasks
                         };
                         var logInfo = logInformation;
                         string reqLog = Config.LogUrl;
-                        Services.ServiceProvider.GetHttpService().PostAsync<TimeSheetModel.ResponseMessage>(System.Net.Http.HttpMethod.Post, Common.Serialise(logInfo), reqLog, message, true, true);
+                        Services.ServiceProvider.GetHttpService().PostAsync<Models.TimeSheetModel.ResponseMessage>(System.Net.Http.HttpMethod.Post, Common.Serialise(logInfo), reqLog, message, true, true);
                         DependencyService.Get<Services.IJalveToLogService>().LogWriteText("Employee basic info service is null :" + (message).ToString(), "UserTask");
                     }
                     catch (Exception ex)
