@@ -2,6 +2,7 @@ using System;
 using System.Collections.ObjectModel;
 using JalveTo.Models;
 using Newtonsoft.Json;
+using EmpProfile = JalveTo.Models.EmpProfile;
 
 namespace JalveTo
 {

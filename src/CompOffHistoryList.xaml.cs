@@ -96,7 +96,7 @@ namespace JalveTo
             if (!isConnected)
             {
                 // When IsAlertToBeShown is false, an offline tap does nothing at all.
-                if (IsAlertToBeShown)
+                if (App.IsAlertToBeShown)
                 {
                     await Application.Current.MainPage.DisplayAlert("Alert", "Please Check Your Internet Connection", "Cancel");
 

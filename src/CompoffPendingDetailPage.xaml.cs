@@ -18,7 +18,7 @@ namespace JalveTo
         {
             Title = "COMPOFF REQUEST";
             SetValue(Xamarin.Forms.PlatformConfiguration.iOSSpecific.Page.UseSafeAreaProperty, true);
-            BackgroundColor = Style.BackgroundColor_Light;
+            BackgroundColor = JalveTo.Style.BackgroundColor_Light;
 
             var rootGrid = new Grid();
             rootGrid.RowDefinitions.Add(new RowDefinition
@@ -76,7 +76,7 @@ namespace JalveTo
             {
                 HorizontalTextAlignment = TextAlignment.Center,
                 VerticalTextAlignment = TextAlignment.End,
-                Font = Style.FontSize_Details
+                Font = JalveTo.Style.FontSize_Details
             };
             LblEid = idLabel;
             idLabel.SetBinding(Label.TextProperty, "CMPREPORT.emplid");
@@ -190,7 +190,7 @@ namespace JalveTo
             Grid.SetColumn(actionStack, 0);
             Grid.SetColumnSpan(actionStack, 2);
 
-            var employeeCommentStack = new StackLayout { BackgroundColor = Style.BackgroundColor_LightGreen };
+            var employeeCommentStack = new StackLayout { BackgroundColor = JalveTo.Style.BackgroundColor_LightGreen };
             var employeeCommentCaption = new Label { Text = "Employee Comments :" };
             employeeCommentCaption.SetDynamicResource(VisualElement.StyleProperty, "FontSize_Details_black");
             employeeCommentStack.Children.Add(employeeCommentCaption);
@@ -207,7 +207,7 @@ namespace JalveTo
             };
             CommentBox = commentBox;
             commentBox.SetValue(PlaceholderEditor.PlaceholderProperty, "Your Comments");
-            commentBox.SetValue(PlaceholderEditor.PlaceholderColorProperty, Style.TextColor_Gray);
+            commentBox.SetValue(PlaceholderEditor.PlaceholderColorProperty, JalveTo.Style.TextColor_Gray);
             commentBox.SetBinding(Editor.TextProperty, new Binding("Comments", BindingMode.TwoWay));
             commentBox.Focused += Handle_Focused;
             commentBox.Completed += CommentBox_OnCompleted;
@@ -223,8 +223,8 @@ namespace JalveTo
             var rejectButton = new Button
             {
                 Text = "REJECT",
-                BackgroundColor = Style.BackgroundColor_Light,
-                TextColor = Style.TextColor_Gray
+                BackgroundColor = JalveTo.Style.BackgroundColor_Light,
+                TextColor = JalveTo.Style.TextColor_Gray
             };
             RejectClick = rejectButton;
             rejectButton.Clicked += RejectClick_Clicked;
@@ -237,7 +237,7 @@ namespace JalveTo
             {
                 Text = "PUSHBACK",
                 IsEnabled = false,
-                BackgroundColor = Style.BrandColor,
+                BackgroundColor = JalveTo.Style.BrandColor,
                 TextColor = Color.White
             };
             Action_PushBack = pushBackButton;
@@ -249,7 +249,7 @@ namespace JalveTo
             var approveButton = new Button
             {
                 Text = "APPROVE",
-                BackgroundColor = Style.BrandColor,
+                BackgroundColor = JalveTo.Style.BrandColor,
                 TextColor = Color.White
             };
             ApproveClick = approveButton;
@@ -267,7 +267,7 @@ namespace JalveTo
             Emptyview = emptyView;
             var spinner = new ActivityIndicator
             {
-                Color = Style.BrandColor,
+                Color = JalveTo.Style.BrandColor,
                 VerticalOptions = LayoutOptions.Center
             };
             Spinner = spinner;
@@ -291,7 +291,7 @@ namespace JalveTo
             {
                 Text = "Done",
                 VerticalOptions = LayoutOptions.End,
-                BackgroundColor = Style.BrandColor,
+                BackgroundColor = JalveTo.Style.BrandColor,
                 TextColor = Color.White
             };
             BtnDone = doneButton;
@@ -369,7 +369,7 @@ namespace JalveTo
 
             var imageSpinner = new ActivityIndicator
             {
-                Color = Style.BrandColor,
+                Color = JalveTo.Style.BrandColor,
                 VerticalOptions = LayoutOptions.Center
             };
             ImageSpinner = imageSpinner;

@@ -20,7 +20,7 @@ namespace JalveTo
         {
             Title = "ABSENCE REQUEST";
             SetValue(Xamarin.Forms.PlatformConfiguration.iOSSpecific.Page.UseSafeAreaProperty, true);
-            BackgroundColor = Style.BackgroundColor_Light;
+            BackgroundColor = JalveTo.Style.BackgroundColor_Light;
 
             var commentsBackground = new Color(0.7921568751335144, 0.9764705896377563, 0.7647058963775635, 1);
 
@@ -200,7 +200,7 @@ namespace JalveTo
                 HeightRequest = 70
             };
             LeaveCommentBox.SetValue(PlaceholderEditor.PlaceholderProperty, "Your Comments");
-            LeaveCommentBox.SetValue(PlaceholderEditor.PlaceholderColorProperty, Style.TextColor_Gray);
+            LeaveCommentBox.SetValue(PlaceholderEditor.PlaceholderColorProperty, JalveTo.Style.TextColor_Gray);
             LeaveCommentBox.SetBinding(Editor.TextProperty, new Binding("Comments", BindingMode.TwoWay));
             LeaveCommentBox.Focused += Handle_Focused;
             LeaveCommentBox.Unfocused += Handle_Unfocused;
@@ -220,7 +220,7 @@ namespace JalveTo
 
             Leave_C = new Button
             {
-                BackgroundColor = Style.BrandColor,
+                BackgroundColor = JalveTo.Style.BrandColor,
                 TextColor = Color.White
             };
             Leave_C.Clicked += Action_Reject_Clicked;
@@ -229,15 +229,15 @@ namespace JalveTo
 
             Leave_E = new Button
             {
-                BackgroundColor = Style.BackgroundColor_Light,
-                TextColor = Style.TextColor_Gray
+                BackgroundColor = JalveTo.Style.BackgroundColor_Light,
+                TextColor = JalveTo.Style.TextColor_Gray
             };
             Leave_E.SetDynamicResource(Button.FontFamilyProperty, "FontFamilyNameNormal");
             buttonsGrid.Children.Add(Leave_E, 1, 0);
 
             Leave_D = new Button
             {
-                BackgroundColor = Style.BrandColor,
+                BackgroundColor = JalveTo.Style.BrandColor,
                 TextColor = Color.White
             };
             Leave_D.SetDynamicResource(Button.FontFamilyProperty, "FontFamilyNameNormal");
@@ -257,7 +257,7 @@ namespace JalveTo
             };
             Spinner = new ActivityIndicator
             {
-                Color = Style.BrandColor,
+                Color = JalveTo.Style.BrandColor,
                 VerticalOptions = LayoutOptions.Center
             };
             Spinner.SetBinding(ActivityIndicator.IsRunningProperty, "OperationInProgress");
@@ -284,7 +284,7 @@ namespace JalveTo
             {
                 Text = "Done",
                 VerticalOptions = LayoutOptions.End,
-                BackgroundColor = Style.BrandColor,
+                BackgroundColor = JalveTo.Style.BrandColor,
                 TextColor = Color.White
             };
             doneButton.Clicked += Done_Button_Clicked;
@@ -381,7 +381,7 @@ namespace JalveTo
 
             ImageSpinner = new ActivityIndicator
             {
-                Color = Style.BrandColor,
+                Color = JalveTo.Style.BrandColor,
                 VerticalOptions = LayoutOptions.Center
             };
             Grid.SetRowSpan(ImageSpinner, 2);

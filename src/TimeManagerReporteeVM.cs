@@ -573,7 +573,7 @@ namespace JalveTo
             // SetMultiTimeSheetData serialises.
             int SelctedCount = ReporteeTimesList.Where(y => y.IsChecked == true).ToList().Count;
             var timesheetdetails = await ServiceProvider.GetHttpService()
-                .PostAsync<ManageTimeResponse>(HttpMethod.Post, SetMultiTimeSheetData().Serialise(), serverurl, message,true,true);
+                .PostAsync<ManageTimeResponse>(HttpMethod.Post, Common.Serialise(SetMultiTimeSheetData()), serverurl, message,true,true);
             // Success needs both a typed response and status "Success"; anything else, including a
             // null from the service, takes the failure path below.
             if (timesheetdetails != null && timesheetdetails.GetType() == typeof(ManageTimeResponse) &&
@@ -627,7 +627,7 @@ namespace JalveTo
             var message = new StringBuilder();
 
             var timesheetdetails = await ServiceProvider.GetHttpService()
-                .PostAsync<ManageTimeResponse>(HttpMethod.Post, SetTimeSheetData().Serialise(), serverurl, message,true,true);
+                .PostAsync<ManageTimeResponse>(HttpMethod.Post, Common.Serialise(SetTimeSheetData()), serverurl, message,true,true);
             if (timesheetdetails != null && timesheetdetails.GetType() == typeof(ManageTimeResponse) &&
                 timesheetdetails.manageTimeSheetResponse.status == "Success")
             {

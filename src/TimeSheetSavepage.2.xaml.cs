@@ -12,6 +12,20 @@ namespace JalveTo
     public partial class TimeSheetSavepage : ContentPage
     {
         /// <summary>
+        /// Loads the row template of the day's list (InitializeComponent) from CreateTimeEntryCell.
+        /// </summary>
+        private sealed class TimesheetTemplateLoader
+        {
+            internal object[] parentValues;
+            internal TimeSheetSavepage root;
+
+            internal object LoadDataTemplate()
+            {
+                return root.CreateTimeEntryCell();
+            }
+        }
+
+        /// <summary>
         /// Builds one list row for a time entry. Every binding path resolves against the cell's
         /// BindingContext, so the item type must expose IsEditable, IsEditablePicker, projectId,
         /// Category, SelectedCategory, TaskList, SelectedTask, TaskText, IsBillableTM,
@@ -189,7 +203,7 @@ namespace JalveTo
             // The focus handlers run alongside the two-way SelectedItem binding, so selection
             // changes reach the item both through the binding and through SelectedIndexChanged.
             categoryPicker.Focused += CategoryPicker_FocusedEvent;
-            categoryPicker.SelectedIndexChanged += Category_Selected;
+            categoryPicker.SelectedIndexChanged += OnPickerSelectedIndexChanged;
             categoryPicker.SetBinding(VisualElement.IsEnabledProperty, new Binding("IsEditablePicker"));
             entryGrid.Children.Add(categoryPicker);
 
@@ -490,7 +504,7 @@ namespace JalveTo
 
             // Each cell gets its own name scope so that every row can register the same two picker
             // names; registering those names twice in one shared scope would throw.
-            var nameScope = new Xamarin.Forms.Internals.NameScope();
+            Xamarin.Forms.Internals.INameScope nameScope = new Xamarin.Forms.Internals.NameScope();
             Xamarin.Forms.Internals.NameScope.SetNameScope(cell, nameScope);
             // These names must match the StyleId values set on the pickers above, because handlers
             // can tell the start and end pickers apart either by looking them up in this scope or

@@ -4,8 +4,11 @@ namespace JalveTo
 {
     public partial class TimeSheetSavepage : ContentPage
     {
-        private sealed partial class afo
+        private sealed partial class ApprovalTemplateLoader
         {
+            internal object[] parentValues;
+            internal TimeSheetSavepage root;
+
             internal object LoadDataTemplate()
             {
                 var cell = new ViewCell { IsEnabled = false };

@@ -477,6 +477,7 @@ namespace JalveTo.Models
         public bool IsChecked { get; set; }
         public bool AllowTap { get; set; }
         public bool CommBoxvisible { get; set; }
+        public string comments { get; set; }
         public CompoffEligibleDate Item { get; set; }
     }
 

@@ -268,11 +268,11 @@ namespace JalveTo.ViewModels
 
 
                 var message = new StringBuilder();
-                var response = await ServiceProvider.GetHttpService().GetAsync<CompoffPending>(relativeurl, baseuri, message);
+                var response = await ServiceProvider.GetHttpService().GetAsync<Models.CompoffPending>(relativeurl, baseuri, message);
 
                 // A null CompOffPRDetails counts as a failure and copies the HTTP service's
                 // message into ErrorMessage.
-                if (response != null && response.GetType() == typeof(CompoffPending) && response.CompOffPRDetails != null)
+                if (response != null && response.GetType() == typeof(Models.CompoffPending) && response.CompOffPRDetails != null)
                 {
                     // If PendingRequest itself is null, the ObservableCollection constructor
                     // throws. The catch below then returns an empty list without setting

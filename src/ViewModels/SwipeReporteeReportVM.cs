@@ -258,7 +258,7 @@ namespace JalveTo.ViewModels
             App.IsModuleServiceUp = true;
             try
             {
-                HttpService service = ServiceProvider.GetHttpService();
+                var service = ServiceProvider.GetHttpService();
                 string path = Config.getSwipeReporteeUrl;
                 string queryParameter = "?supervisorId=" + Config.UserId;
                 var message = new StringBuilder();

@@ -1,0 +1,11 @@
+using Xamarin.Forms;
+
+namespace JalveTo.Views.Controls
+{
+    /// <summary>
+    /// The grid that holds the day timesheet page; on a phone it makes room for the keyboard.
+    /// </summary>
+    public class KeyboardView : Grid
+    {
+    }
+}
