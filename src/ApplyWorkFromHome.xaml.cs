@@ -2,6 +2,7 @@ using System;
 using JalveTo.Models;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+using JalveTo.Views.ViewUtilities;
 
 namespace JalveTo
 {
@@ -141,13 +142,13 @@ namespace JalveTo
 
         async void SingleColorTapped(object sender, EventArgs e)
         {
-            await TapEffects.ShowFadeEffect(sender as View);
+            await ViewEffects.ShowTapEffect(sender as View);
             ViewModel.ColorVisible = false;
         }
 
         async void MultiColorTappedTapped(object sender, EventArgs e)
         {
-            await TapEffects.ShowFadeEffect(sender as View);
+            await ViewEffects.ShowTapEffect(sender as View);
             ViewModel.ColorVisible = true;
             // When switching to range mode, a previously chosen end date that is earlier than the
             // start date is cleared silently, with no alert.
@@ -165,7 +166,7 @@ namespace JalveTo
             // Taps are ignored while the declarations overlay is open.
             if (!ViewModel.Popenabled)
             {
-                await TapEffects.ShowFadeEffect(sender as View);
+                await ViewEffects.ShowTapEffect(sender as View);
                 // If the picker is already focused, it is unfocused first so the following Focus
                 // call opens the native dialog again.
                 if (DP_Start.IsFocused)
@@ -180,7 +181,7 @@ namespace JalveTo
         {
             if (!ViewModel.Popenabled)
             {
-                await TapEffects.ShowFadeEffect(sender as View);
+                await ViewEffects.ShowTapEffect(sender as View);
                 if (DP_End.IsFocused)
                 {
                     DP_End.Unfocus();

@@ -4,6 +4,7 @@ using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using JalveTo.Models.TimeSheetModel;
+using JalveTo.Views.ViewUtilities;
 
 namespace JalveTo
 {
@@ -111,7 +112,7 @@ namespace JalveTo
         }
         private async void SelectAllTapped(object sender, EventArgs e)
         {
-            await TapEffects.ShowFadeEffect(sender as View);
+            await ViewEffects.ShowTapEffect(sender as View);
             {
                 // Flips the stored Select All state and then pushes that one value to every row,
                 // rather than inverting each row separately.

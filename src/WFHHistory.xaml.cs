@@ -5,6 +5,7 @@ using JalveTo.ViewModels;
 using JalveTo.Views;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+using JalveTo.Views.ViewUtilities;
 
 namespace JalveTo
 {
@@ -58,12 +59,12 @@ namespace JalveTo
 
         async void OnTappedCalender(object sender, EventArgs e)
         {
-            await TapEffects.ShowFadeEffect(sender as View);
+            await ViewEffects.ShowTapEffect(sender as View);
             AlertPopupView.IsVisible = true;
         }
         async void OnTappedStartDate(object sender, EventArgs e)
         {
-            await TapEffects.ShowFadeEffect(sender as View);
+            await ViewEffects.ShowTapEffect(sender as View);
             // Focus opens the native picker dialog. It runs on the main thread after the fade
             // effect has finished.
             Device.BeginInvokeOnMainThread(() =>
@@ -99,7 +100,7 @@ namespace JalveTo
         }
         async void OnTappedEndDate(object sender, EventArgs e)
         {
-            await TapEffects.ShowFadeEffect(sender as View);
+            await ViewEffects.ShowTapEffect(sender as View);
             Device.BeginInvokeOnMainThread(() =>
             {
                 endDatePicker.Focus();
@@ -107,7 +108,7 @@ namespace JalveTo
         }
         async void btnAlertSearch_Clicked(object sender, EventArgs e)
         {
-            await TapEffects.ShowFadeEffect(sender as View);
+            await ViewEffects.ShowTapEffect(sender as View);
             DateTime StartDate = startDatePicker.Date;
             DateTime EndDate = endDatePicker.Date;
 
@@ -135,7 +136,7 @@ namespace JalveTo
         /// </summary>
         async void btnOneWeek_Clicked(object sender, EventArgs e)
         {
-            await TapEffects.ShowFadeEffect(sender as View);
+            await ViewEffects.ShowTapEffect(sender as View);
             btnOneWeek.TextColor = Color.FromHex("#636");
             btnOneMonth.TextColor = Color.Blue;
 
@@ -148,7 +149,7 @@ namespace JalveTo
         }
         async void btnOneMonth_Clicked(object sender, EventArgs e)
         {
-            await TapEffects.ShowFadeEffect(sender as View);
+            await ViewEffects.ShowTapEffect(sender as View);
             btnOneMonth.TextColor = Color.FromHex("#636");
             btnOneWeek.TextColor = Color.Blue;
 
@@ -163,12 +164,12 @@ namespace JalveTo
 
         async void btnClose_Clicked(object sender, EventArgs e)
         {
-            await TapEffects.ShowFadeEffect(sender as View);
+            await ViewEffects.ShowTapEffect(sender as View);
             AlertPopupView.IsVisible = false;
         }
         async void Cancel_Tapped(object sender, EventArgs e)
         {
-            await TapEffects.ShowFadeEffect(sender as View);
+            await ViewEffects.ShowTapEffect(sender as View);
             // The tapped image's binding context is the row's request. The request date is sent as
             // both start and end, with status "C" meaning cancel.
             var m_student = (sender as Image).BindingContext as WorkFromHomeDetail;
@@ -200,7 +201,7 @@ namespace JalveTo
         }
         async void YesLabel_Clicked(object sender, EventArgs e)
         {
-            await TapEffects.ShowFadeEffect(sender as View);
+            await ViewEffects.ShowTapEffect(sender as View);
             activityIndicator.IsVisible = true;
             activityIndicator.IsRunning = true;
             lblYes.IsVisible = false;
@@ -240,7 +241,7 @@ namespace JalveTo
         }
         async void NoLabel_Clicked(object sender, EventArgs e)
         {
-            await TapEffects.ShowFadeEffect(sender as View);
+            await ViewEffects.ShowTapEffect(sender as View);
             Resetlables();
         }
         void BtnCancelclose_Clicked(object sender, System.EventArgs e)
@@ -268,7 +269,7 @@ namespace JalveTo
             if (_isBusy)
                 return;
             _isBusy = true;
-            await TapEffects.ShowFadeEffect(sender as View);
+            await ViewEffects.ShowTapEffect(sender as View);
             await Navigation.PushAsync(new ApplyWorkFromHome());
             _isBusy = false;
         }

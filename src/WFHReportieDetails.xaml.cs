@@ -6,6 +6,7 @@ using System.Linq;
 using System.Reflection;
 using Xamarin.Essentials;
 using Xamarin.Forms.Xaml;
+using JalveTo.Views.ViewUtilities;
 
 
 namespace JalveTo
@@ -130,14 +131,14 @@ namespace JalveTo
         }
         private async void OnTappedCalender(object sender, EventArgs e)
         {
-            await TapEffects.ShowFadeEffect(sender as View);
+            await ViewEffects.ShowTapEffect(sender as View);
             AlertPopupView.IsVisible = true;
 
 
         }
         private async void OnTappedStartDate(object sender, EventArgs e)
         {
-            await TapEffects.ShowFadeEffect(sender as View);
+            await ViewEffects.ShowTapEffect(sender as View);
             Device.BeginInvokeOnMainThread(() =>
            {
                startDatePicker.Focus();
@@ -145,7 +146,7 @@ namespace JalveTo
         }
         private async void OnTappedEndDate(object sender, EventArgs e)
         {
-            await TapEffects.ShowFadeEffect(sender as View);
+            await ViewEffects.ShowTapEffect(sender as View);
             Device.BeginInvokeOnMainThread(() =>
             {
                 endDatePicker.Focus();
@@ -157,7 +158,7 @@ namespace JalveTo
         /// </summary>
         private async void btnOneWeek_Clicked(object sender, EventArgs e)
         {
-            await TapEffects.ShowFadeEffect(sender as View);
+            await ViewEffects.ShowTapEffect(sender as View);
             this.btnOneWeek.TextColor = Color.FromHex("#636");
             this.btnOneMonth.TextColor = Color.Blue;
             DateTime now = DateTime.Now;
@@ -168,7 +169,7 @@ namespace JalveTo
         }
         private async void btnOneMonth_Clicked(object sender, EventArgs e)
         {
-            await TapEffects.ShowFadeEffect(sender as View);
+            await ViewEffects.ShowTapEffect(sender as View);
             this.btnOneMonth.TextColor = Color.FromHex("#636");
             this.btnOneWeek.TextColor = Color.Blue;
             DateTime now = DateTime.Now;
@@ -178,7 +179,7 @@ namespace JalveTo
         }
         async void btnClose_Clicked(object sender, EventArgs e)
         {
-            await TapEffects.ShowFadeEffect(sender as View);
+            await ViewEffects.ShowTapEffect(sender as View);
             AlertPopupView.IsVisible = false;
         }
         /// <summary>
@@ -194,7 +195,7 @@ namespace JalveTo
         async void btnAlertSearch_Clicked(object sender, EventArgs e)
         {
 
-            await TapEffects.ShowFadeEffect(sender as View);
+            await ViewEffects.ShowTapEffect(sender as View);
             var start = startDatePicker.Date;
             var end = endDatePicker.Date;
             var totaldays = (end - start).TotalDays;

@@ -293,5 +293,45 @@ namespace JalveTo.Views.TimeSheetCompOff
 
             Content = rootGrid;
         }
+
+        /// <summary>
+        /// The row of the history list: project, dates and status of a request; a tap opens its
+        /// details, and a pending one can be swiped or tapped away (cancelled).
+        /// </summary>
+        private sealed class HistoryItemTemplate
+        {
+            internal TimeSheetCompOffHistoryPage root;
+
+            internal object LoadDataTemplate()
+            {
+                var grid = new Grid { Padding = new Thickness(10, 5) };
+                grid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
+                grid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
+                var project = new Label();
+                project.SetBinding(Label.TextProperty, "projectId");
+                var date = new Label();
+                date.SetBinding(Label.TextProperty, "compOffReqDate");
+                var status = new Label();
+                status.SetBinding(Label.TextProperty, "approvalStatus");
+                grid.Children.Add(new StackLayout { Children = { project, date, status } }, 0, 0);
+                var delete = new Image { Source = "delete.png", HeightRequest = 25, WidthRequest = 25 };
+                delete.SetBinding(VisualElement.IsVisibleProperty, "IsPending");
+                var deleteTap = new TapGestureRecognizer();
+                deleteTap.SetBinding(TapGestureRecognizer.CommandParameterProperty, ".");
+                deleteTap.Tapped += root.Delete_Tapped;
+                delete.GestureRecognizers.Add(deleteTap);
+                grid.Children.Add(delete, 1, 0);
+                var rowTap = new TapGestureRecognizer();
+                rowTap.SetBinding(TapGestureRecognizer.CommandParameterProperty, ".");
+                rowTap.Tapped += root.ListView_Tapped;
+                grid.GestureRecognizers.Add(rowTap);
+                var deleteItem = new SwipeItem { IconImageSource = "delete.png", Text = "Cancel" };
+                deleteItem.SetBinding(SwipeItem.IsVisibleProperty, "IsPending");
+                deleteItem.SetBinding(MenuItem.CommandParameterProperty, ".");
+                deleteItem.Invoked += root.Delete_Invoked;
+                var swipe = new SwipeView { Content = grid, RightItems = new SwipeItems { deleteItem } };
+                return new ViewCell { View = swipe };
+            }
+        }
     }
 }
