@@ -16,6 +16,20 @@ namespace JalveTo
         /// </summary>
         bool isopen = false;
         WFHViewModel ViewModel;
+        // The views that InitializeComponent (Feature.xaml.cs) builds.
+        Image Background;
+        StackLayout StSingleDay, StMultipleDay;
+        DatePicker DP_Start, DP_End;
+        Frame Calender_Start, StCalender_Start, st2comments, st_comments;
+        CurvedLayout Calender_End;
+        CustomEntry Et_Comments;
+        CustomFeedbackEditor Et_Comments2;
+        ScrollView MainView;
+        Button BtnDone, btnSubmit, btnCancel;
+        Grid DoneView;
+        ActivityIndicator Spinner;
+        Label lblSubmissionContent;
+        ContentView overlay;
         public ApplyWorkFromHome()
         {
             InitializeComponent();

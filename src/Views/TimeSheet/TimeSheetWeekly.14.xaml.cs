@@ -56,6 +56,21 @@ namespace JalveTo.Views.TimeSheet
             imgmove.IsVisible = true;
         }
 
+        /// <summary>
+        /// The row's remove icon: after a confirmation the row leaves the list (a last row stays).
+        /// </summary>
+        async void AddMoreF_Tapped(object sender, EventArgs e)
+        {
+            var row = (e as TappedEventArgs)?.Parameter as TimeEntry;
+            if (row == null || viewModel.TimeSheetFridaySubItems.Count <= 1)
+                return;
+            if (await DisplayAlert("Alert", "Are you sure you want to delete the project?", "Yes", "No"))
+            {
+                viewModel.TimeSheetFridaySubItems.Remove(row);
+                NestedScrollEnable();
+            }
+        }
+
         void ViewModel_LoaderHidden()
         {
             gridLoader.IsVisible = false;

@@ -327,7 +327,7 @@ namespace JalveTo.Views.TimeSheetCompOff
                 grid.GestureRecognizers.Add(rowTap);
                 var deleteItem = new SwipeItem { IconImageSource = "delete.png", Text = "Cancel" };
                 deleteItem.SetBinding(SwipeItem.IsVisibleProperty, "IsPending");
-                deleteItem.SetBinding(MenuItem.CommandParameterProperty, ".");
+                deleteItem.SetBinding(SwipeItem.CommandParameterProperty, ".");
                 deleteItem.Invoked += root.Delete_Invoked;
                 var swipe = new SwipeView { Content = grid, RightItems = new SwipeItems { deleteItem } };
                 return new ViewCell { View = swipe };

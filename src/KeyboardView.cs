@@ -1,6 +1,6 @@
 using Xamarin.Forms;
 
-namespace JalveTo.Views.Controls
+namespace JalveTo
 {
     /// <summary>
     /// The grid that holds the day timesheet page; on a phone it makes room for the keyboard.
