@@ -46,13 +46,13 @@ namespace JalveTo.Helper
 
                     case NewsNoonNotificationType:
                         {
-                            // News notifications open the new-articles page only for "New"
+                            // News notifications open the new-articles page only for "Articles"
                             // notifications that carry at least one article. Every other case
                             // opens DiscoverPage.
                             var res = NotificationData as NanNotification;
                             if (res != null)
                             {
-                                if (res.Type == NanNotificationType.New && res.FreshArticles?.Any() == true)
+                                if (res.Type == Models.NewsAtNoon.NewsNoonNotificationType.Articles && res.FreshArticles?.Any() == true)
                                 {
                                     return NewArticlesPage.CreatePage(res);
                                 }
