@@ -1,0 +1,148 @@
+// Stand-in for the phone's platform (Xamarin.Forms.Platform.Android and the head in src/Droid):
+// gives Xamarin.Forms its platform services with no renderer, so that pages, bindings, alerts,
+// navigation, timers and DependencyService work here. Used by the host's Main and by the tests.
+using System;
+using System.Collections.Concurrent;
+using System.IO;
+using System.Net.Http;
+using System.Reflection;
+using System.Security.Cryptography;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+using Xamarin.Forms;
+using Xamarin.Forms.Internals;
+
+namespace JalveTo.Host
+{
+    public static class HostPlatform
+    {
+        static bool started;
+
+        /// <summary>The phone's own storage: the LiteDB file and the documents live here.</summary>
+        public static string DataFolder { get; private set; }
+
+        /// <summary>Sets up Xamarin.Forms once; dataFolder defaults to $JALVETO_DATA or a temp folder.</summary>
+        public static void Init(string dataFolder = null)
+        {
+            if (started)
+                return;
+            started = true;
+            DataFolder = dataFolder ?? Environment.GetEnvironmentVariable("JALVETO_DATA") ?? Path.Combine(Path.GetTempPath(), "jalveto-host");
+            Directory.CreateDirectory(DataFolder);
+            Device.PlatformServices = new PlatformServices();
+            Device.Info = new HostDeviceInfo();
+            Device.SetIdiom(TargetIdiom.Phone);
+            DependencyService.Register<ISystemResourcesProvider, SystemResources>();
+            Screen.Listen();
+        }
+    }
+
+    /// <summary>The main thread of the console host. Tests have none: there an action runs at once.</summary>
+    public class MainLoop : SynchronizationContext
+    {
+        public static MainLoop Current { get; private set; }
+        readonly BlockingCollection<(SendOrPostCallback, object)> queue = new BlockingCollection<(SendOrPostCallback, object)>();
+        Thread thread;
+
+        public bool IsMainThread => Thread.CurrentThread == thread;
+
+        public override void Post(SendOrPostCallback d, object state) => queue.Add((d, state));
+
+        public Task<T> Invoke<T>(Func<T> func)
+        {
+            var result = new TaskCompletionSource<T>();
+            Post(_ =>
+            {
+                try { result.SetResult(func()); }
+                catch (Exception e) { result.SetException(e); }
+            }, null);
+            return result.Task;
+        }
+
+        public void Run()
+        {
+            thread = Thread.CurrentThread;
+            Current = this;
+            SetSynchronizationContext(this);
+            foreach (var (d, state) in queue.GetConsumingEnumerable())
+            {
+                try { d(state); }
+                catch (Exception e) { Console.WriteLine("error: " + e); }
+            }
+        }
+
+        public void Stop() => queue.CompleteAdding();
+    }
+
+    class PlatformServices : IPlatformServices
+    {
+        public bool IsInvokeRequired => MainLoop.Current != null && !MainLoop.Current.IsMainThread;
+        public OSAppTheme RequestedTheme => OSAppTheme.Light;
+        public string RuntimePlatform => Device.Android;
+
+        public void BeginInvokeOnMainThread(Action action)
+        {
+            if (MainLoop.Current != null)
+                MainLoop.Current.Post(_ => action(), null);
+            else
+                action();
+        }
+
+        public Ticker CreateTicker() => new HostTicker();
+        public Assembly[] GetAssemblies() => AppDomain.CurrentDomain.GetAssemblies();
+        public string GetHash(string input) => GetMD5Hash(input);
+        public string GetMD5Hash(string input) => Convert.ToHexString(MD5.HashData(Encoding.UTF8.GetBytes(input))).ToLowerInvariant();
+
+        public double GetNamedSize(NamedSize size, Type targetElementType, bool useOldSizes)
+        {
+            switch (size)
+            {
+                case NamedSize.Micro: return 10;
+                case NamedSize.Small: case NamedSize.Caption: return 12;
+                case NamedSize.Medium: case NamedSize.Body: return 16;
+                case NamedSize.Large: return 20;
+                case NamedSize.Title: return 22;
+                case NamedSize.Header: return 24;
+                default: return 14;
+            }
+        }
+
+        public Color GetNamedColor(string name) => Color.Default;
+        public Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken) => new HttpClient().GetStreamAsync(uri, cancellationToken);
+        // Only the image cache of a renderer asks for it, and there is no renderer here.
+        public IIsolatedStorageFile GetUserStoreForApplication() => null;
+        public void OpenUriAction(Uri uri) => Screen.Note("(opened) " + uri);
+        public void QuitApplication() => Environment.Exit(0);
+        public SizeRequest GetNativeSize(VisualElement view, double widthConstraint, double heightConstraint) => new SizeRequest(new Size(100, 40));
+
+        public void StartTimer(TimeSpan interval, Func<bool> callback)
+        {
+            Timer timer = null;
+            timer = new Timer(_ => BeginInvokeOnMainThread(() =>
+            {
+                if (!callback())
+                    timer.Dispose();
+            }), null, interval, interval);
+        }
+    }
+
+    class HostTicker : Ticker
+    {
+        Timer timer;
+        protected override void EnableTimer() => timer = new Timer(_ => Device.BeginInvokeOnMainThread(() => SendSignals()), null, 16, 16);
+        protected override void DisableTimer() => timer?.Dispose();
+    }
+
+    class HostDeviceInfo : DeviceInfo
+    {
+        public override Size PixelScreenSize => new Size(1080, 1920);
+        public override Size ScaledScreenSize => new Size(360, 640);
+        public override double ScalingFactor => 3;
+    }
+
+    class SystemResources : ISystemResourcesProvider
+    {
+        public IResourceDictionary GetSystemResources() => new ResourceDictionary();
+    }
+}

@@ -1,0 +1,68 @@
+// The host: the phone's part of the app, and its start, on this machine (stand-in for src/Droid's
+// MainActivity). It sets up the platform (HostPlatform), creates the app, runs its start, and takes
+// a person's commands on standard input (tap TEXT, type FIELD TEXT, pick FIELD ITEM, back, show,
+// quit), printing the current page as text after each.
+using System;
+using System.Threading;
+using Xamarin.Forms;
+
+namespace JalveTo.Host
+{
+    static class Program
+    {
+        static int Main()
+        {
+            HostPlatform.Init();
+            // App (src/App.xaml.cs) is looked up by name until it is in the build; then this is new App().
+            var appType = typeof(JalveTo.BaseViewModel).Assembly.GetType("JalveTo.App");
+            if (appType == null)
+            {
+                Console.WriteLine("App (src/App.xaml.cs) is not in the build yet.");
+                return 1;
+            }
+            var loop = new MainLoop();
+            loop.Post(_ =>
+            {
+                var app = (Application)Activator.CreateInstance(appType, new object[] { null });
+                Application.Current = app;
+                app.SendStart();
+            }, null);
+            new Thread(() => Commands(loop)) { IsBackground = true }.Start();
+            loop.Run();
+            return 0;
+        }
+
+        static void Commands(MainLoop loop)
+        {
+            Print(loop);
+            string line;
+            while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
+            {
+                try
+                {
+                    loop.Invoke(() => { Screen.Run(line); return true; }).Wait();
+                }
+                catch (AggregateException e)
+                {
+                    Console.WriteLine(e.InnerException.Message);
+                }
+                Print(loop);
+            }
+            loop.Stop();
+        }
+
+        // Prints the page once it has stopped changing (the app may still be loading), at most after 10 s.
+        static void Print(MainLoop loop)
+        {
+            string before = null, now = loop.Invoke(Screen.Text).Result;
+            for (int i = 0; i < 40 && now != before; i++)
+            {
+                Thread.Sleep(250);
+                before = now;
+                now = loop.Invoke(Screen.Text).Result;
+            }
+            Console.WriteLine(now);
+            Console.WriteLine();
+        }
+    }
+}

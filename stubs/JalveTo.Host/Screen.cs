@@ -1,0 +1,418 @@
+// Stand-in for the phone's screen and a person's fingers: shows the current page of the app as
+// text (title, labels, entries, buttons, list rows, alerts) and does what a person does on it:
+// tap TEXT, type FIELD TEXT, pick FIELD ITEM, back. The console host and the tests both use it.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using Xamarin.Forms;
+using Xamarin.Forms.Internals;
+
+namespace JalveTo.Host
+{
+    public static class Screen
+    {
+        class Dialog { public string Text; public string[] Buttons; public Action<string> Answer; }
+        class Target { public string Label; public Action Act; }
+        class Field { public string[] Names; public Element Element; }
+
+        class Scene
+        {
+            public List<string> Lines = new List<string>();
+            public List<Target> Targets = new List<Target>();
+            public List<Field> Fields = new List<Field>();
+            public string LastLabel;
+            public void Tappable(string label, Action act) { if (!string.IsNullOrWhiteSpace(label)) Targets.Add(new Target { Label = label.Trim(), Act = act }); }
+            public override string ToString() => string.Join(Environment.NewLine, Lines);
+        }
+
+        static readonly object gate = new object();
+        static readonly List<Dialog> dialogs = new List<Dialog>();
+        static readonly List<string> notes = new List<string>();
+        static Page shown;
+
+        internal static void Listen()
+        {
+            MessagingCenter.Subscribe<Page, AlertArguments>(gate, Page.AlertSignalName, (page, a) => Add(new Dialog
+            {
+                Text = $"ALERT {a.Title}: {a.Message}",
+                Buttons = new[] { a.Accept, a.Cancel }.Where(b => b != null).ToArray(),
+                Answer = b => a.SetResult(b == a.Accept)
+            }));
+            MessagingCenter.Subscribe<Page, ActionSheetArguments>(gate, Page.ActionSheetSignalName, (page, a) => Add(new Dialog
+            {
+                Text = $"CHOOSE {a.Title}",
+                Buttons = (a.Buttons ?? new string[0]).Concat(new[] { a.Destruction, a.Cancel }).Where(b => b != null).ToArray(),
+                Answer = a.SetResult
+            }));
+        }
+
+        static void Add(Dialog dialog) { lock (gate) dialogs.Add(dialog); }
+
+        /// <summary>A line shown under the page until the next command (a toast, an opened link).</summary>
+        public static void Note(string text) { lock (gate) notes.Add(text); }
+
+        /// <summary>For tests: shows a page as the app's main page.</summary>
+        public static string Show(Page page)
+        {
+            lock (gate) { dialogs.Clear(); notes.Clear(); }
+            Application.Current = new Application { MainPage = page };
+            return Text();
+        }
+
+        public static string Text() => Build().ToString();
+
+        /// <summary>For tests: the screen once it shows text (case ignored), or a TimeoutException with what it shows.</summary>
+        public static string WaitFor(string text, int seconds = 10)
+        {
+            var until = DateTime.Now.AddSeconds(seconds);
+            string now;
+            while (!(now = Text()).Contains(text, StringComparison.OrdinalIgnoreCase))
+            {
+                if (DateTime.Now > until)
+                    throw new TimeoutException($"\"{text}\" is not shown after {seconds} s. The screen:\n{now}");
+                Thread.Sleep(100);
+            }
+            return now;
+        }
+
+        /// <summary>Runs one command line: tap TEXT | type FIELD TEXT | pick FIELD ITEM | back | show.
+        /// A FIELD with spaces is written in double quotes.</summary>
+        public static void Run(string line)
+        {
+            var words = line.Trim().Split(' ', 2);
+            var rest = words.Length > 1 ? words[1].Trim() : "";
+            switch (words[0])
+            {
+                case "tap": Tap(rest); break;
+                case "type": { var (field, text) = Split(rest); Type(field, text); break; }
+                case "pick": { var (field, item) = Split(rest); Pick(field, item); break; }
+                case "back": Back(); break;
+                case "show": case "": break;
+                default: throw new InvalidOperationException("commands: tap TEXT, type FIELD TEXT, pick FIELD ITEM, back, show, quit");
+            }
+        }
+
+        static (string, string) Split(string rest)
+        {
+            if (rest.StartsWith("\""))
+            {
+                int end = rest.IndexOf('"', 1);
+                return (rest.Substring(1, end - 1), rest.Substring(end + 1).Trim());
+            }
+            var parts = rest.Split(' ', 2);
+            return (parts[0], parts.Length > 1 ? parts[1] : "");
+        }
+
+        public static void Tap(string text)
+        {
+            Dialog dialog;
+            lock (gate) { dialog = dialogs.FirstOrDefault(); notes.Clear(); }
+            if (dialog != null)
+            {
+                var button = Match(dialog.Buttons, b => b, text) ?? throw new InvalidOperationException($"the alert's buttons are: {string.Join(", ", dialog.Buttons)}");
+                lock (gate) dialogs.Remove(dialog);
+                dialog.Answer(button);
+                return;
+            }
+            var scene = Build();
+            var target = Match(scene.Targets, t => t.Label, text) ?? throw new InvalidOperationException($"nothing to tap named \"{text}\" on:\n{scene}");
+            target.Act();
+        }
+
+        public static void Type(string field, string text)
+        {
+            lock (gate) notes.Clear();
+            switch (Find(field))
+            {
+                case SearchBar search: search.Text = text; search.OnSearchButtonPressed(); break;
+                case InputView input: input.Text = text; break;
+                case DatePicker date: date.Date = DateTime.Parse(text); break;
+                case TimePicker time: time.Time = TimeSpan.Parse(text); break;
+                default: throw new InvalidOperationException($"\"{field}\" takes no typing");
+            }
+        }
+
+        public static void Pick(string field, string item)
+        {
+            lock (gate) notes.Clear();
+            var picker = Find(field) as Picker ?? throw new InvalidOperationException($"\"{field}\" is no list to pick from");
+            var chosen = Match(picker.Items, i => i, item) ?? throw new InvalidOperationException($"\"{field}\" offers: {string.Join(", ", picker.Items)}");
+            picker.SelectedIndex = picker.Items.IndexOf(chosen);
+        }
+
+        /// <summary>The phone's back button: the top page handles it, or its navigation goes back.</summary>
+        public static void Back()
+        {
+            lock (gate) notes.Clear();
+            var root = Application.Current.MainPage;
+            var modal = root.Navigation.ModalStack.LastOrDefault();
+            if (modal != null)
+            {
+                if (!modal.SendBackButtonPressed())
+                    root.Navigation.PopModalAsync();
+            }
+            else if (!root.SendBackButtonPressed())
+                Note("(the app would close: nothing to go back to)");
+        }
+
+        static Element Find(string name)
+        {
+            var scene = Build();
+            var field = scene.Fields.FirstOrDefault(f => f.Names.Any(n => string.Equals(n, name, StringComparison.OrdinalIgnoreCase)))
+                ?? scene.Fields.FirstOrDefault(f => f.Names.Any(n => n.Contains(name, StringComparison.OrdinalIgnoreCase)));
+            return field?.Element ?? throw new InvalidOperationException($"no field named \"{name}\" on:\n{scene}");
+        }
+
+        static T Match<T>(IEnumerable<T> items, Func<T, string> label, string text) where T : class
+            => items.FirstOrDefault(i => string.Equals(label(i)?.Trim(), text.Trim(), StringComparison.OrdinalIgnoreCase))
+            ?? items.FirstOrDefault(i => label(i)?.Contains(text.Trim(), StringComparison.OrdinalIgnoreCase) == true);
+
+        static Scene Build()
+        {
+            var scene = new Scene();
+            var root = Application.Current?.MainPage;
+            if (root == null)
+            {
+                scene.Lines.Add("(no page)");
+                return scene;
+            }
+            // The page shown: the top modal page, or the main page, each down through its containers.
+            var chain = new List<Page>();
+            for (Page page = root.Navigation.ModalStack.LastOrDefault() ?? root; page != null; page = Inner(page, scene))
+            {
+                page.IsPlatformEnabled = true;
+                chain.Add(page);
+            }
+            var top = chain.Last();
+            if (top != shown)
+            {
+                shown?.SendDisappearing();
+                shown = top;
+            }
+            foreach (var page in chain)
+                page.SendAppearing();
+
+            scene.Lines.Insert(0, $"== {top.Title} ==");
+            foreach (var item in top.ToolbarItems)
+            {
+                scene.Lines.Add($"[{item.Text}]");
+                scene.Tappable(item.Text, ((IMenuItemController)item).Activate);
+            }
+            foreach (var child in ((IElementController)top).LogicalChildren.ToList())
+                Render(child, scene);
+            lock (gate)
+            {
+                foreach (var dialog in dialogs.Take(1))
+                    scene.Lines.Add($"{dialog.Text} {string.Concat(dialog.Buttons.Select(b => $"[{b}]"))}");
+                scene.Lines.AddRange(notes);
+            }
+            return scene;
+        }
+
+        // The page inside a container (navigation, shell, tabs), with the container's own lines.
+        static Page Inner(Page page, Scene scene)
+        {
+            switch (page)
+            {
+                case NavigationPage navigation:
+                    return navigation.CurrentPage;
+                case Shell shell:
+                    var controller = (IShellController)shell;
+                    var items = controller.GenerateFlyoutGrouping().SelectMany(g => g).ToList();
+                    var titles = items.Select(e => (e as BaseShellItem)?.Title ?? (e as MenuItem)?.Text).ToList();
+                    scene.Lines.Add("menu: " + string.Join(" | ", titles));
+                    for (int i = 0; i < items.Count; i++)
+                    {
+                        var item = items[i];
+                        scene.Tappable(titles[i], () => controller.OnFlyoutItemSelected(item));
+                    }
+                    var content = shell.CurrentItem?.CurrentItem?.CurrentItem;
+                    if (content != null)
+                        ((IShellContentController)content).GetOrCreateContent();
+                    return shell.CurrentPage;
+                case MultiPage<Page> tabs:
+                    scene.Lines.Add("tabs: " + string.Join(" | ", tabs.Children.Select(c => c.Title)));
+                    foreach (var child in tabs.Children)
+                        scene.Tappable(child.Title, () => tabs.CurrentPage = child);
+                    return tabs.CurrentPage;
+                default:
+                    return null;
+            }
+        }
+
+        static void Render(Element element, Scene scene)
+        {
+            if (element is VisualElement visual && !visual.IsVisible)
+                return;
+            int start = scene.Lines.Count;
+            string line = null;
+            switch (element)
+            {
+                case Label label:
+                    line = label.FormattedText?.ToString() ?? label.Text;
+                    if (!string.IsNullOrWhiteSpace(line))
+                        scene.LastLabel = line;
+                    break;
+                case Button button:
+                    line = $"[{button.Text}]";
+                    scene.Tappable(button.Text, ((IButtonController)button).SendClicked);
+                    break;
+                case ImageButton image:
+                    var imageName = Names(image, scene).FirstOrDefault();
+                    line = $"[{imageName}]";
+                    scene.Tappable(imageName, ((IButtonController)image).SendClicked);
+                    break;
+                case InputView input:
+                    line = Input(input, scene, input.Text);
+                    break;
+                case Picker picker:
+                    line = Input(picker, scene, picker.SelectedIndex >= 0 && picker.SelectedIndex < picker.Items.Count ? picker.Items[picker.SelectedIndex] : "");
+                    break;
+                case DatePicker date:
+                    line = Input(date, scene, date.Date.ToString(string.IsNullOrEmpty(date.Format) ? "d" : date.Format));
+                    break;
+                case TimePicker time:
+                    line = Input(time, scene, DateTime.Today.Add(time.Time).ToString(string.IsNullOrEmpty(time.Format) ? "t" : time.Format));
+                    break;
+                case CheckBox check:
+                    var checkName = Names(check, scene).FirstOrDefault();
+                    line = $"[{(check.IsChecked ? "x" : " ")}] {checkName}";
+                    scene.Tappable(checkName, () => check.IsChecked = !check.IsChecked);
+                    break;
+                case Switch toggle:
+                    var toggleName = Names(toggle, scene).FirstOrDefault();
+                    line = $"[{(toggle.IsToggled ? "on" : "off")}] {toggleName}";
+                    scene.Tappable(toggleName, () => toggle.IsToggled = !toggle.IsToggled);
+                    break;
+                case ActivityIndicator busy:
+                    line = busy.IsRunning ? "(busy)" : null;
+                    break;
+                case WebView web:
+                    line = "(web) " + ((web.Source as UrlWebViewSource)?.Url ?? (web.Source as HtmlWebViewSource)?.Html);
+                    break;
+                case ListView list:
+                    Rows(list, scene);
+                    return;
+                case ItemsView items:
+                    Rows(items, scene);
+                    return;
+            }
+            if (!string.IsNullOrWhiteSpace(line))
+            {
+                scene.Lines.Add(line.Trim());
+                if (!(element is Label))
+                    scene.LastLabel = null;
+            }
+            if (element is SwipeView swipe)
+                foreach (var item in new[] { swipe.LeftItems, swipe.RightItems, swipe.TopItems, swipe.BottomItems }.SelectMany(s => s).OfType<SwipeItem>())
+                    scene.Tappable(item.Text, item.OnInvoked);
+            foreach (var child in ((IElementController)element).LogicalChildren.ToList())
+                Render(child, scene);
+            if (element is View view)
+                foreach (var tap in view.GestureRecognizers.OfType<TapGestureRecognizer>())
+                    scene.Tappable(string.Join(" | ", scene.Lines.Skip(start)), () => tap.SendTapped(view));
+        }
+
+        static string Input(View view, Scene scene, string value)
+        {
+            var names = Names(view, scene);
+            scene.Fields.Add(new Field { Names = names, Element = view });
+            return $"[{names.FirstOrDefault()}: {value}]";
+        }
+
+        // What a field is called: its placeholder or title, its x:Name, its AutomationId, the label just before it.
+        static string[] Names(Element element, Scene scene)
+        {
+            var own = (element as Entry)?.Placeholder ?? (element as Editor)?.Placeholder ?? (element as SearchBar)?.Placeholder ?? (element as Picker)?.Title;
+            return new[] { own, XName(element), element.AutomationId, scene.LastLabel }.Where(n => !string.IsNullOrWhiteSpace(n)).ToArray();
+        }
+
+        static string XName(Element element)
+        {
+            for (var owner = element.Parent; owner != null; owner = owner.Parent)
+                foreach (var field in owner.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+                    if (field.FieldType.IsInstanceOfType(element) && ReferenceEquals(field.GetValue(owner), element))
+                        return field.Name;
+            return null;
+        }
+
+        static void Rows(ListView list, Scene scene)
+        {
+            ITemplatedItemsList<Cell> cells = list.TemplatedItems;
+            if (list.IsGroupingEnabled)
+            {
+                for (int g = 0; g < cells.Count; g++)
+                {
+                    var group = cells.GetGroup(g);
+                    if (group.HeaderContent != null)
+                        Row(group.HeaderContent, scene, "");
+                    for (int i = 0; i < group.Count; i++)
+                    {
+                        int groupIndex = g, index = i;
+                        var cell = group[i];
+                        scene.Tappable(Row(cell, scene, "- "), () => list.NotifyRowTapped(groupIndex, index, cell));
+                    }
+                }
+            }
+            else
+            {
+                for (int i = 0; i < cells.Count; i++)
+                {
+                    int index = i;
+                    var cell = cells[i];
+                    scene.Tappable(Row(cell, scene, "- "), () => list.NotifyRowTapped(index, cell));
+                }
+            }
+        }
+
+        static string Row(Cell cell, Scene scene, string mark)
+        {
+            int start = scene.Lines.Count;
+            if (cell is TextCell text)
+                scene.Lines.AddRange(new[] { text.Text, text.Detail }.Where(t => !string.IsNullOrWhiteSpace(t)));
+            else if (cell is ViewCell viewCell && viewCell.View != null)
+                Render(viewCell.View, scene);
+            foreach (var action in cell.ContextActions)
+                scene.Tappable(action.Text, ((IMenuItemController)action).Activate);
+            return Collapse(scene, start, mark);
+        }
+
+        static void Rows(ItemsView items, Scene scene)
+        {
+            var groups = items is GroupableItemsView groupable && groupable.IsGrouped
+                ? (items.ItemsSource ?? new object[0]).Cast<IEnumerable>()
+                : new[] { items.ItemsSource ?? new object[0] };
+            foreach (var item in groups.SelectMany(g => g.Cast<object>()))
+            {
+                int start = scene.Lines.Count;
+                var template = items.ItemTemplate is DataTemplateSelector selector ? selector.SelectTemplate(item, items) : items.ItemTemplate;
+                var content = template?.CreateContent();
+                var view = content as View ?? (content as ViewCell)?.View;
+                if (view == null)
+                    scene.Lines.Add(item?.ToString());
+                else
+                {
+                    view.BindingContext = item;
+                    view.Parent = items;
+                    Render(view, scene);
+                }
+                var row = Collapse(scene, start, "- ");
+                if (items is SelectableItemsView selectable && selectable.SelectionMode != SelectionMode.None)
+                    scene.Tappable(row, () => selectable.SelectedItem = item);
+            }
+        }
+
+        // The lines a row rendered, made one line.
+        static string Collapse(Scene scene, int start, string mark)
+        {
+            var row = string.Join(" | ", scene.Lines.Skip(start).Where(l => !string.IsNullOrWhiteSpace(l)));
+            scene.Lines.RemoveRange(start, scene.Lines.Count - start);
+            scene.Lines.Add(mark + row);
+            scene.LastLabel = null;
+            return row;
+        }
+    }
+}
