@@ -41,7 +41,7 @@ namespace JalveTo.Host
     /// <summary>The main thread of the console host. Tests have none: there an action runs at once.</summary>
     public class MainLoop : SynchronizationContext
     {
-        public static MainLoop Current { get; private set; }
+        public static MainLoop Running { get; private set; }
         readonly BlockingCollection<(SendOrPostCallback, object)> queue = new BlockingCollection<(SendOrPostCallback, object)>();
         Thread thread;
 
@@ -63,7 +63,7 @@ namespace JalveTo.Host
         public void Run()
         {
             thread = Thread.CurrentThread;
-            Current = this;
+            Running = this;
             SetSynchronizationContext(this);
             foreach (var (d, state) in queue.GetConsumingEnumerable())
             {
@@ -77,14 +77,14 @@ namespace JalveTo.Host
 
     class PlatformServices : IPlatformServices
     {
-        public bool IsInvokeRequired => MainLoop.Current != null && !MainLoop.Current.IsMainThread;
+        public bool IsInvokeRequired => MainLoop.Running != null && !MainLoop.Running.IsMainThread;
         public OSAppTheme RequestedTheme => OSAppTheme.Light;
         public string RuntimePlatform => Device.Android;
 
         public void BeginInvokeOnMainThread(Action action)
         {
-            if (MainLoop.Current != null)
-                MainLoop.Current.Post(_ => action(), null);
+            if (MainLoop.Running != null)
+                MainLoop.Running.Post(_ => action(), null);
             else
                 action();
         }
