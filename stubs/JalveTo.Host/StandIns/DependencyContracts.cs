@@ -17,20 +17,20 @@ namespace JalveTo.Host
     /// <summary>Files live in the data folder, one subfolder per type.</summary>
     public class FileHelper : IFileHelper
     {
-        public Task<bool> ExistsAsync(string filename, string type) => Task.FromResult(File.Exists(GetFilePath(filename, type)));
-        public Task WriteTextAsync(string filename, string text, string type) => File.WriteAllTextAsync(GetFilePath(filename, type), text);
-        public Task<string> ReadTextAsync(string filename, string type) => File.ReadAllTextAsync(GetFilePath(filename, type));
+        public Task<bool> ExistsAsync(string filename, string type) => Task.FromResult(System.IO.File.Exists(GetFilePath(filename, type)));
+        public Task WriteTextAsync(string filename, string text, string type) => System.IO.File.WriteAllTextAsync(GetFilePath(filename, type), text);
+        public Task<string> ReadTextAsync(string filename, string type) => System.IO.File.ReadAllTextAsync(GetFilePath(filename, type));
         public Task<IEnumerable<string>> GetFilesAsync() => Task.FromResult(Directory.EnumerateFiles(GetDocsFolder()).Select(Path.GetFileName));
 
         public Task DeleteFileAsync(string filename, string type)
         {
-            File.Delete(GetFilePath(filename, type));
+            System.IO.File.Delete(GetFilePath(filename, type));
             return Task.CompletedTask;
         }
 
         public string GetDocsFolder() => HostPlatform.DataFolder;
         public string GetFilePath(string filename, string type) => Path.Combine(GetDocsFolder(), type, filename);
-        public Stream GetFileStream(string filename, string type) => new MemoryStream(File.ReadAllBytes(GetFilePath(filename, type)));
+        public Stream GetFileStream(string filename, string type) => new MemoryStream(System.IO.File.ReadAllBytes(GetFilePath(filename, type)));
 
         public void DeletePublicDocuments()
         {
@@ -51,11 +51,11 @@ namespace JalveTo.Host
         public Task<bool> OpenFile(string filename)
         {
             var attachment = new FileHelper().GetFilePath(filename, "Attachment");
-            if (!File.Exists(attachment))
+            if (!System.IO.File.Exists(attachment))
                 return Task.FromResult(false);
             Directory.CreateDirectory(PublicDocuments);
             var copy = Path.Combine(PublicDocuments, filename);
-            File.Copy(attachment, copy, true);
+            System.IO.File.Copy(attachment, copy, true);
             Screen.Note("(opened) " + copy);
             return Task.FromResult(true);
         }
@@ -66,7 +66,7 @@ namespace JalveTo.Host
         {
             var folder = Path.Combine(HostPlatform.DataFolder, dir);
             Directory.CreateDirectory(folder);
-            using (var file = File.Create(Path.Combine(folder, filename)))
+            using (var file = System.IO.File.Create(Path.Combine(folder, filename)))
                 await stream.CopyToAsync(file);
             return true;
         }

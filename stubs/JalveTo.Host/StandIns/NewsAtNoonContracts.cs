@@ -22,8 +22,8 @@ namespace JalveTo.Host
         public string DatabasePath(string databaseName)
         {
             var path = Path.Combine(HostPlatform.DataFolder, databaseName);
-            if (!File.Exists(path))
-                File.Create(path).Dispose();
+            if (!System.IO.File.Exists(path))
+                System.IO.File.Create(path).Dispose();
             return path;
         }
     }
