@@ -18,6 +18,7 @@ namespace JalveTo.Host
     public static class HostPlatform
     {
         static bool started;
+        static Application app;
 
         /// <summary>The phone's own storage: the LiteDB file and the documents live here.</summary>
         public static string DataFolder { get; private set; }
@@ -35,6 +36,20 @@ namespace JalveTo.Host
             Device.SetIdiom(TargetIdiom.Phone);
             DependencyService.Register<ISystemResourcesProvider, SystemResources>();
             Screen.Listen();
+        }
+
+        /// <summary>The app, created once as the phone's MainActivity creates it (new App()), and made
+        /// Application.Current. Until App (src/App.xaml.cs) is in the build it is found by name, and a
+        /// plain Application stands in for it.</summary>
+        public static Application CreateApp()
+        {
+            if (app == null)
+            {
+                var type = typeof(JalveTo.BaseViewModel).Assembly.GetType("JalveTo.App");
+                app = type == null ? new Application() : (Application)Activator.CreateInstance(type, new object[] { null });
+                Application.Current = app;
+            }
+            return app;
         }
     }
 

@@ -13,18 +13,15 @@ namespace JalveTo.Host
         static int Main()
         {
             HostPlatform.Init();
-            // App (src/App.xaml.cs) is looked up by name until it is in the build; then this is new App().
-            var appType = typeof(JalveTo.BaseViewModel).Assembly.GetType("JalveTo.App");
-            if (appType == null)
-            {
-                Console.WriteLine("App (src/App.xaml.cs) is not in the build yet.");
-                return 1;
-            }
             var loop = new MainLoop();
             loop.Post(_ =>
             {
-                var app = (Application)Activator.CreateInstance(appType, new object[] { null });
-                Application.Current = app;
+                var app = HostPlatform.CreateApp();
+                if (app.GetType() == typeof(Application))
+                {
+                    Console.WriteLine("App (src/App.xaml.cs) is not in the build yet.");
+                    Environment.Exit(1);
+                }
                 app.SendStart();
             }, null);
             new Thread(() => Commands(loop)) { IsBackground = true }.Start();

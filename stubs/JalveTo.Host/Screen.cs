@@ -54,11 +54,11 @@ namespace JalveTo.Host
         /// <summary>A line shown under the page until the next command (a toast, an opened link).</summary>
         public static void Note(string text) { lock (gate) notes.Add(text); }
 
-        /// <summary>For tests: shows a page as the app's main page.</summary>
+        /// <summary>For tests: shows a page as the main page of the app (HostPlatform.CreateApp).</summary>
         public static string Show(Page page)
         {
             lock (gate) { dialogs.Clear(); notes.Clear(); }
-            Application.Current = new Application { MainPage = page };
+            HostPlatform.CreateApp().MainPage = page;
             return Text();
         }
 

@@ -9,7 +9,7 @@
 //       {
 //           api.AnswerFrom("Time/Data");                   // tests/JalveTo.Tests/Time/Data/api/LeaveBalance.json ...
 //           api.Answer("api/LeaveBalance", new[] { new LeaveBalance { ... } });   // or one answer: JSON text or an object
-//           Screen.Show(new LeaveBalPage());               // the page as the app's main page (JalveTo.Host.Screen)
+//           Screen.Show(new LeaveBalPage());               // as the main page of the app (created once; JalveTo.Host.Screen)
 //           Screen.WaitFor("Casual Leave");                // what it shows, once loaded
 //           Screen.Type("Reason", "trip"); Screen.Pick("Leave Type", "Casual"); Screen.Tap("Submit");
 //           var body = api.Posted("api/AbsApproval");      // the last body posted there (waits for it)
