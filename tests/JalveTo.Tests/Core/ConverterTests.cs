@@ -1,12 +1,15 @@
 using System;
 using JalveTo.Models;
 using Newtonsoft.Json;
+using Xamarin.Forms;
 using Xunit;
 
 namespace JalveTo.Tests.Core
 {
     public class ConverterTests
     {
+        public ConverterTests() => JalveTo.Host.HostPlatform.Init();
+
         class Dated
         {
             [JsonConverter(typeof(DateObjConverter))]
@@ -27,6 +30,16 @@ namespace JalveTo.Tests.Core
             var read = JsonConvert.DeserializeObject<Dated>("{\"When\":" + json + "}");
 
             Assert.Equal(expected, read.When.ToString("yyyy-MM-dd HH:mm:ss"));
+        }
+
+        [Fact]
+        public void ImageConverterReadsPhotosSentAsBase64()
+        {
+            var converter = new ImageConverter();
+
+            Assert.IsType<StreamImageSource>(converter.Convert(CommonSettings.anonymousImage, typeof(ImageSource), null, null));
+            Assert.Null(converter.Convert("not base64!", typeof(ImageSource), null, null));
+            Assert.Null(converter.Convert(null, typeof(ImageSource), null, null));
         }
 
         [Fact]
