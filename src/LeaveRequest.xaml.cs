@@ -27,6 +27,7 @@ namespace JalveTo
         {
             previousItems = new List<int>();
             InitializeComponent();
+            WireDatePickers();
             BindingContext = ViewModel = new LeaveRequestVM();
             var loadCountry = Task.Run(async () => await this.ViewModel.GetAbsenceCountry());
             loadCountry.Wait();
@@ -42,10 +43,23 @@ namespace JalveTo
             }
         }
 
+        /// <summary>
+        /// Each date picker reports to the form's date handlers (StartDateSelected and
+        /// EndDateSelected of LeaveRequest.4), which keep the dates of every leave type.
+        /// </summary>
+        void WireDatePickers()
+        {
+            foreach (var picker in new DatePicker[] { startDatePicker, actualBirthDatePicker, expectedBirthDatePicker, UKPlannedDatePicker, actualPlacementDatePicker, actualStartDatePicker, MYSExpectedChildBirthDatePicker, MYSPlanStartDatePicker, MYSActuaLBirthDatepicker, MYSActualStartDatepicker })
+                picker.DateSelected += (s, e) => StartDateSelected(s, (EventArgs)e);
+            foreach (var picker in new DatePicker[] { endDatePicker, actualEndDatePicker, MYSPlanEndDatePicker, MYSActualEndDatepicker })
+                picker.DateSelected += (s, e) => EndDateSelected(s, (EventArgs)e);
+        }
+
         public LeaveRequest(AbsencesApprovedStatus savedHistory)
         {
             previousItems = new List<int>();
             InitializeComponent();
+            WireDatePickers();
             BindingContext = ViewModel = new LeaveRequestVM();
 
             // The country list and the employee's country must be loaded before any view is

@@ -7,7 +7,39 @@ namespace JalveTo.Tests.Time
     public class LeaveTests : IClassFixture<Api>
     {
         readonly Api api;
-        public LeaveTests(Api api) { this.api = api; api.Clear(); api.AnswerFrom("Time/Data"); }
+
+        public LeaveTests(Api api)
+        {
+            this.api = api;
+            api.Clear();
+            api.AnswerFrom("Time/Data");
+            Models.Config.UserId = Models.User.Id = "1001";
+            Models.EmpProfile.MyProfile.locationCountry = "India";
+            Models.EmpProfile.MyProfile.type = "Employee";
+        }
+
+        [Fact]
+        public void Apply_for_leave()
+        {
+            Screen.Show(new NavigationPage(new AbsenceModulePage()));
+            Screen.Tap("ABSENCE REQUEST");
+            Screen.WaitFor("Select absence type");
+            TimeTest.Retry(() => Screen.Pick("abstype", "Earned Leave"));
+            Screen.WaitFor("8 Hours");
+            Screen.Type("startDatePicker", "2024-03-04");
+            Screen.Type("endDatePicker", "2024-03-05");
+            Screen.Type("Your Comments", "family function");
+            Screen.Tap("SUBMIT");
+            Screen.WaitFor("Your leave request will be submitted");
+            Screen.Tap("YES");
+            Assert.Contains("Absence entry was submitted.", Screen.WaitFor("Success"));
+            var body = TimeTest.Body(api.Posted("api/AbsenceApproval"))["CreateAbsence"];
+            Assert.Equal("Earned Leave", (string)body["absenceType"]);
+            Assert.Equal("2024-03-04", (string)body["startDate"]);
+            Assert.Equal("2024-03-05", (string)body["endDate"]);
+            Assert.Equal("family function", (string)body["comments"]);
+            Assert.Equal("SUBMITTED", (string)body["absenceStatusCd"]);
+        }
 
         [Fact]
         public void Leave_balance()

@@ -1,0 +1,29 @@
+using System;
+using System.Linq;
+using System.Threading;
+using Newtonsoft.Json.Linq;
+
+namespace JalveTo.Tests.Time
+{
+    static class TimeTest
+    {
+        /// <summary>Runs act until it passes (what it needs is still loading), for up to 10 s.</summary>
+        internal static void Retry(Action act)
+        {
+            for (int i = 0; ; i++)
+            {
+                try { act(); return; }
+                catch (InvalidOperationException) when (i < 100) { Thread.Sleep(100); }
+            }
+        }
+
+        /// <summary>The request a body carries: the app posts {"Data": its JSON in base64, reversed,
+        /// then "UTEsI" and the user id} (Tasks/Common.Serialise).</summary>
+        internal static JObject Body(string posted)
+        {
+            var data = JObject.Parse(posted)["Data"].ToString();
+            data = new string(data.Substring(0, data.LastIndexOf("UTEsI")).Reverse().ToArray());
+            return JObject.Parse(System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(data)));
+        }
+    }
+}
