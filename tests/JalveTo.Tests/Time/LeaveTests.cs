@@ -13,6 +13,7 @@ namespace JalveTo.Tests.Time
             this.api = api;
             api.Clear();
             api.AnswerFrom("Time/Data");
+            HostPlatform.CreateApp();
             Models.Config.UserId = Models.User.Id = "1001";
             Models.EmpProfile.MyProfile.locationCountry = "India";
             Models.EmpProfile.MyProfile.type = "Employee";
@@ -49,6 +50,24 @@ namespace JalveTo.Tests.Time
             var screen = Screen.WaitFor("Earned Leave");
             Assert.Contains("12 Day(s)", screen);
             Assert.Contains("31/12/2024", screen);
+        }
+
+        [Fact]
+        public void Absence_history()
+        {
+            api.Answer("api/AbsenceApproval", "{\"CreateAbsenceStatus\":{\"absenceStatusCd\":\"ORA_WITHDRAWN\"}}");
+            Screen.Show(new NavigationPage(new AbsenceModulePage()));
+            Screen.Tap("ABSENCE HISTORY");
+            var screen = Screen.WaitFor("Earned Leave");
+            Assert.Contains("04/03/2024", screen);
+            Assert.Contains("AWAITING", screen);
+            Screen.Tap("CANCEL");
+            Screen.WaitFor("The selected leave will be cancelled");
+            Screen.Tap("YES");
+            Screen.WaitFor("Leave is Cancelled!");
+            var body = TimeTest.Body(api.Posted("api/AbsenceApproval"))["CreateAbsence"];
+            Assert.Equal("ORA_WITHDRAWN", (string)body["absenceStatusCd"]);
+            Assert.Equal("300100", (string)body["PAbsenceEntryId"]);
         }
     }
 }

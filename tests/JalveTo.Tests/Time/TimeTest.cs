@@ -1,7 +1,10 @@
 using System;
 using System.Linq;
 using System.Threading;
+using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
+using Xamarin.Forms;
+using Xamarin.Forms.Internals;
 
 namespace JalveTo.Tests.Time
 {
@@ -15,6 +18,24 @@ namespace JalveTo.Tests.Time
                 try { act(); return; }
                 catch (InvalidOperationException) when (i < 100) { Thread.Sleep(100); }
             }
+        }
+
+        /// <summary>Taps the first blank label that takes a tap on the page shown (a field's tap
+        /// area laid over it, such as a row's project).</summary>
+        internal static void TapBlank()
+        {
+            var page = ((NavigationPage)Application.Current.MainPage).CurrentPage;
+            var label = Views(page).OfType<Label>().First(l => string.IsNullOrEmpty(l.Text) && l.GestureRecognizers.OfType<TapGestureRecognizer>().Any());
+            label.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(label);
+        }
+
+        static IEnumerable<Element> Views(Element element)
+        {
+            yield return element;
+            var children = element is ListView list ? list.TemplatedItems.Cast<Element>() : ((IElementController)element).LogicalChildren;
+            foreach (var child in children.ToList())
+                foreach (var view in Views(child is ViewCell cell ? cell.View : child))
+                    yield return view;
         }
 
         /// <summary>The request a body carries: the app posts {"Data": its JSON in base64, reversed,

@@ -1,0 +1,46 @@
+using JalveTo.Host;
+using Xamarin.Forms;
+using Xunit;
+
+namespace JalveTo.Tests.Time
+{
+    public class TimeSheetTests : IClassFixture<Api>
+    {
+        readonly Api api;
+
+        public TimeSheetTests(Api api)
+        {
+            this.api = api;
+            api.Clear();
+            api.AnswerFrom("Time/Data");
+            HostPlatform.CreateApp();
+            Models.Config.UserId = Models.User.Id = "1001";
+        }
+
+        [Fact]
+        public void Weekly_timesheet()
+        {
+            Screen.Show(new NavigationPage(new TimeSheetPage()));
+            Screen.WaitFor("Monday");
+            Screen.Tap("Monday");
+            Screen.WaitFor("Add To Timesheet");
+            TimeTest.TapBlank();
+            Screen.Tap("PRJ-100");
+            Screen.WaitFor("Add To Timesheet");
+            TimeTest.Retry(() => Screen.Pick("Select type", "Regular"));
+            Screen.Pick("Select task", "Development");
+            Screen.Tap("Add To Timesheet");
+            Assert.Contains("9 Hrs", Screen.WaitFor("Total: 9"));
+            Screen.Tap("SUBMIT");
+            Screen.Tap("Yes");
+            Screen.WaitFor("Timesheet submitted successfully");
+            Screen.Tap("OK");
+            var entry = TimeTest.Body(api.Posted("api/TimeSheet"))["timeEntryDetails"]["timeEntry"][0];
+            Assert.Equal("PRJ-100", (string)entry["projectId"]);
+            Assert.Equal("Regular", (string)entry["timeEntryType"]);
+            Assert.Equal(9.0, (double)entry["totalHours"]);
+            Assert.Equal("11", (string)entry["task"]);
+            Assert.Equal("Submitted", (string)entry["submissionStatus"]);
+        }
+    }
+}
