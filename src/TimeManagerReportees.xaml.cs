@@ -114,6 +114,14 @@ namespace JalveTo
                 App.TimeSubmit = false;
             }
         }
+        /// <summary>
+        /// The manager's time sheet history (TimeApprovalHistory), where weeks are approved too.
+        /// </summary>
+        private async void History_Clicked(object sender, EventArgs e)
+        {
+            await Navigation.PushAsync(new TimeApprovalHistory());
+        }
+
         private void DoneClicked(object sender, EventArgs e)
         {
             ViewModel.MainDoneview = false;

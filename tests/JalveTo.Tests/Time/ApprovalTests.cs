@@ -35,5 +35,35 @@ namespace JalveTo.Tests.Time
             Assert.Equal("77", (string)body["transactionnbr"]);
             Assert.Equal("2002", (string)body["employeeid"]);
         }
+
+        [Fact]
+        public void Timesheet_approvals()
+        {
+            Screen.Show(new NavigationPage(new AbsenceModulePage()));
+            Screen.Tap("TIME SHEET APPROVAL");
+            Screen.WaitFor("Ravi Kumar");
+            Screen.Tap("Ravi Kumar");
+            Screen.WaitFor("8 Hrs");
+            Screen.Tap("APPROVE");
+            Screen.Type("Your Comments", "fine");
+            Screen.Tap("APPROVE");
+            Screen.Tap("YES");
+            Screen.WaitFor("Time Sheet Approved Successfully");
+            var entry = TimeTest.Body(api.Posted("api/TimeApproval"))["manageTimeSheetRequest"]["approvalEntries"][0];
+            Assert.Equal("APR", (string)entry["action"]);
+            Assert.Equal("2002", (string)entry["reporteeId"]);
+            Assert.Equal("2024-03-04", (string)entry["startDate"]);
+            Assert.Equal("fine", (string)entry["comments"]);
+        }
+
+        [Fact]
+        public void Timesheet_approval_history()
+        {
+            Screen.Show(new NavigationPage(new TimeManagerReportees()));
+            Screen.Tap("HISTORY");
+            Screen.WaitFor("Meena Iyer");
+            Screen.Tap("Meena Iyer");
+            Assert.Contains("7.5", Screen.WaitFor("Regular"));
+        }
     }
 }
