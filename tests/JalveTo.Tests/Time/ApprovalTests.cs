@@ -65,5 +65,36 @@ namespace JalveTo.Tests.Time
             Screen.Tap("Meena Iyer");
             Assert.Contains("7.5", Screen.WaitFor("Regular"));
         }
+
+        [Fact]
+        public void Comp_off_approvals()
+        {
+            Screen.Show(new NavigationPage(new CompoffPending()));
+            Screen.WaitFor("Ravi Kumar");
+            Screen.Tap("Ravi Kumar");
+            Screen.WaitFor("ravi@company.example");
+            Screen.Tap("APPROVE");
+            Screen.Tap("OK");
+            Screen.WaitFor("Ravi Kumar's Compoff for 2024-03-09 is approved");
+            var request = TimeTest.Body(api.Posted("api/CompOffApproval"))["compoffapprovalrequest"];
+            Assert.Equal("APR", (string)request["status"]);
+            Assert.Equal("2002", (string)request["employeeid"]);
+            Assert.Equal("2024-03-09", (string)request["activitydate"]);
+        }
+
+        [Fact]
+        public void Comp_off_approval_list()
+        {
+            Screen.Show(new NavigationPage(new Views.TimeSheetCompOff.CompOffApprovalPage()));
+            Screen.WaitFor("Neha Das");
+            Screen.Tap("Neha Das");
+            Screen.WaitFor("go-live support");
+            Screen.Tap("APPROVE");
+            Screen.Tap("YES");
+            Screen.WaitFor("Comp off approved");
+            var request = TimeTest.Body(api.Posted("api/CompOffTimeSheetApproval"))["compOffApprovalReq"];
+            Assert.Equal("CO-9", (string)request["compOffReqId"]);
+            Assert.Equal("Approved", (string)request["aprStatus"]);
+        }
     }
 }

@@ -24,7 +24,7 @@ namespace JalveTo.Tests.Time
             Screen.WaitFor("Monday");
             Screen.Tap("Monday");
             Screen.WaitFor("Add To Timesheet");
-            TimeTest.TapBlank();
+            TimeTest.TapView(TimeTest.Blank);
             Screen.Tap("PRJ-100");
             Screen.WaitFor("Add To Timesheet");
             TimeTest.Retry(() => Screen.Pick("Select type", "Regular"));

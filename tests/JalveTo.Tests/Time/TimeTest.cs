@@ -20,14 +20,16 @@ namespace JalveTo.Tests.Time
             }
         }
 
-        /// <summary>Taps the first blank label that takes a tap on the page shown (a field's tap
-        /// area laid over it, such as a row's project).</summary>
-        internal static void TapBlank()
+        /// <summary>Taps the first view of the page shown that takes a tap and that which picks: one
+        /// that shows no text, such as an icon or a field's tap area laid over it.</summary>
+        internal static void TapView(Func<View, bool> which)
         {
             var page = ((NavigationPage)Application.Current.MainPage).CurrentPage;
-            var label = Views(page).OfType<Label>().First(l => string.IsNullOrEmpty(l.Text) && l.GestureRecognizers.OfType<TapGestureRecognizer>().Any());
-            label.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(label);
+            var view = Views(page).OfType<View>().First(v => v.GestureRecognizers.OfType<TapGestureRecognizer>().Any() && which(v));
+            view.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(view);
         }
+
+        internal static bool Blank(View view) => view is Label label && string.IsNullOrEmpty(label.Text);
 
         static IEnumerable<Element> Views(Element element)
         {

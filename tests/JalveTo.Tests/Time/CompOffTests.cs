@@ -1,0 +1,62 @@
+using JalveTo.Host;
+using JalveTo.Views.TimeSheetCompOff;
+using Xamarin.Forms;
+using Xunit;
+
+namespace JalveTo.Tests.Time
+{
+    public class CompOffTests : IClassFixture<Api>
+    {
+        readonly Api api;
+
+        public CompOffTests(Api api)
+        {
+            this.api = api;
+            api.Clear();
+            api.AnswerFrom("Time/Data");
+            HostPlatform.CreateApp();
+            Models.Config.UserId = Models.User.Id = "1001";
+        }
+
+        [Fact]
+        public void Comp_off_request_and_history()
+        {
+            Screen.Show(new NavigationPage(new TimeSheetCompOffHistoryPage()));
+            Screen.WaitFor("Approved");
+            TimeTest.TapView(v => v.StyleId == "More");
+            Screen.WaitFor("Enter your comments");
+            TimeTest.TapView(TimeTest.Blank);
+            Screen.WaitFor("PRJ-100");
+            Screen.Tap("PRJ-100");
+            Screen.Type("Enter your comments", "worked on the release");
+            Screen.Tap("Submit");
+            Screen.WaitFor("Comp off request submitted");
+            var request = TimeTest.Body(api.Posted("api/CompoffTimeSheet"))["empCompOffRequest"];
+            Assert.Equal("PRJ-100", (string)request["projectId"]);
+            Assert.Equal("worked on the release", (string)request["comments"]);
+            Screen.Tap("Close");
+            Screen.Tap("PRJ-100");
+            Assert.Contains("Kiran Shah", Screen.WaitFor("weekend release"));
+        }
+
+        [Fact]
+        public void Comp_off_registration()
+        {
+            Screen.Show(new NavigationPage(new CompOffHistoryList()));
+            Screen.WaitFor("Kiran Shah");
+            TimeTest.TapView(v => v is Image image && (image.Source as FileImageSource)?.File == "more.png");
+            Screen.WaitFor("Saturday, 09/03/2024");
+            TimeTest.TapView(v => v.Parent is CheckBoxContentView);
+            Screen.Type("Requestor Comments", "weekend release");
+            Screen.Tap("SUBMIT");
+            Screen.Tap("OK");
+            Screen.WaitFor("Compoff registered for 09/03/2024");
+            var request = TimeTest.Body(api.Posted("api/CompOff"))["compoffdetails"]["request"][0];
+            Assert.Equal("2024-03-09", (string)request["date"]);
+            Assert.Equal("weekend release", (string)request["description"]);
+            Screen.Tap("Done");
+            Screen.Tap("Kiran Shah");
+            Assert.Contains("17/05/2024", Screen.WaitFor("3003"));
+        }
+    }
+}
