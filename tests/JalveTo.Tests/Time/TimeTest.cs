@@ -29,6 +29,14 @@ namespace JalveTo.Tests.Time
             view.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(view);
         }
 
+        /// <summary>Picks a date in the date dialog that the page's date opens (its first date
+        /// picker, which the page keeps hidden).</summary>
+        internal static void PickDate(DateTime date)
+        {
+            var page = ((NavigationPage)Application.Current.MainPage).CurrentPage;
+            Views(page).OfType<DatePicker>().First().Date = date;
+        }
+
         internal static bool Blank(View view) => view is Label label && string.IsNullOrEmpty(label.Text);
 
         static IEnumerable<Element> Views(Element element)

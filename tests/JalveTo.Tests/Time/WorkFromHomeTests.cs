@@ -1,0 +1,51 @@
+using JalveTo.Host;
+using Xamarin.Forms;
+using Xunit;
+
+namespace JalveTo.Tests.Time
+{
+    public class WorkFromHomeTests : IClassFixture<Api>
+    {
+        readonly Api api;
+
+        public WorkFromHomeTests(Api api)
+        {
+            this.api = api;
+            api.Clear();
+            api.AnswerFrom("Time/Data");
+            HostPlatform.CreateApp();
+            Models.Config.UserId = Models.User.Id = "1001";
+        }
+
+        [Fact]
+        public void Work_from_home()
+        {
+            Screen.Show(new NavigationPage(new AbsenceModulePage()));
+            Screen.Tap("WORK FROM HOME");
+            Screen.WaitFor("20/03/2024");
+            Screen.Tap("20/03/2024");
+            Screen.WaitFor("broadband installation");
+            Screen.Back();
+            TimeTest.TapView(v => v is Image image && (image.Source as FileImageSource)?.File == "more.png");
+            Screen.WaitFor("Enter your comments");
+            TimeTest.PickDate(new System.DateTime(2024, 3, 25));
+            Screen.Type("Enter your comments", "electrician visit");
+            Screen.Tap("Submit");
+            Screen.Tap("Accept & Submit");
+            var request = TimeTest.Body(api.Posted("api/WorkFromHome"))["empWorkFromHomeRequest"];
+            Assert.Equal("2024-03-25", (string)request["startDate"]);
+            Assert.Equal("electrician visit", (string)request["comments"]);
+            Assert.Equal("P", (string)request["requestStatus"]);
+        }
+
+        [Fact]
+        public void Work_from_home_of_reportees()
+        {
+            Screen.Show(new NavigationPage(new WFHHomePage()));
+            Screen.Tap("REPORTEE WORK FROM HOME");
+            Screen.WaitFor("Neha Das");
+            Screen.Tap("Neha Das");
+            Assert.Contains("March 2024", Screen.WaitFor("22/03/2024"));
+        }
+    }
+}
