@@ -63,8 +63,8 @@ namespace JalveTo
         }
 
         /// <summary>
-        /// Loads the time entry types once, then the week's entries, and builds a summary row for
-        /// each day from Monday to Sunday with the day's total hours.
+        /// Loads the time entry types once, then the week's project allocations and entries, and
+        /// builds a summary row for each day from Monday to Sunday with the day's total hours.
         /// </summary>
         public async Task LoadWeek(DateTime startWeek)
         {
@@ -74,6 +74,7 @@ namespace JalveTo
             OperationInProgress = true;
             try
             {
+                AllocationDetails = await GetProjectAllocation(StartWeek, false);
                 var query = "?empId=" + Config.UserId + "&timeEntryWeek=" + StartWeek.ToString("yyyy-MM-dd");
                 var result = await ServiceProvider.GetHttpService().GetAsync<TimeEntryDetailsResponse>(query, Config.GetTimeSheetHistoryUrl, new StringBuilder());
                 var entries = result?.timeEntryDetails?.timeEntry ?? new List<TimeEntry>();

@@ -42,5 +42,24 @@ namespace JalveTo.Tests.Time
             Assert.Equal("11", (string)entry["task"]);
             Assert.Equal("Submitted", (string)entry["submissionStatus"]);
         }
+
+        [Fact]
+        public void Weekly_timesheet_entry_page()
+        {
+            Screen.Show(new NavigationPage(new TimeSheetPage()));
+            Screen.WaitFor("Monday");
+            Screen.Tap("WEEKLY ENTRY");
+            Screen.WaitFor("WEEKLY TIMESHEET");
+            TimeTest.TapView(TimeTest.Blank);
+            Screen.Tap("PRJ-100");
+            TimeTest.Retry(() => Screen.Pick("Select type", "Regular"));
+            Screen.Tap("SAVE");
+            Screen.WaitFor("Timesheet saved successfully");
+            Screen.Tap("OK");
+            var entry = TimeTest.Body(api.Posted("api/TimeSheet"))["timeEntryDetails"]["timeEntry"][0];
+            Assert.Equal("PRJ-100", (string)entry["projectId"]);
+            Assert.Equal("Regular", (string)entry["timeEntryType"]);
+            Assert.Equal("Saved", (string)entry["submissionStatus"]);
+        }
     }
 }
