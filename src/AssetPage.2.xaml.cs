@@ -4,7 +4,7 @@ namespace JalveTo
 
     public partial class AssetPage : ContentPage
     {
-        private sealed partial class AssetItemTemplate
+        private sealed partial class AssetItemTemplateLoader
         {
             /// <summary>
             /// Builds one list row per asset: a Frame holding a 5-row, 2-column Grid. Every

@@ -1,8 +1,6 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using JalveTo.ViewModels;
-using JalveTo.APICall;
-using static JalveTo.APICall.AppService;
 
 namespace JalveTo
 {

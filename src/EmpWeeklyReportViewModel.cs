@@ -530,7 +530,7 @@ namespace JalveTo
                        + "&empDOJ=" + EmpProfile.MyProfile.hiredDate;
 
                     System.Text.StringBuilder message = new System.Text.StringBuilder();
-                    EmployeeWeeklyReportList l = await ServiceProvider.GetHttpService().GetAsync<EmployeeWeeklyReportList>(getrpt, path, message, bGetRequest: true, ScheduleRequest: true, showrefreshbutton: false, showalert: false);
+                    EmployeeWeeklyReportList l = await ServiceProvider.GetHttpService().GetAsync<EmployeeWeeklyReportList>(getrpt, path, message, true, true, false, false);
                     List<EmployeeWeeklyReport> currentWeeklyFeedback = new List<EmployeeWeeklyReport>();
 
                     if (l != null && l.GetType() == typeof(EmployeeWeeklyReportList))

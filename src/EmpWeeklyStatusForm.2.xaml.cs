@@ -7,6 +7,18 @@ namespace JalveTo {
     
     public partial class EmpWeeklyStatusForm : global::Xamarin.Forms.ContentPage {
         
+        private CustomNavigationBar NavBarControl;
+        private Grid FeedbackView;
+        private EntryControl Accomplishments;
+        private EntryControl Challenges;
+        private EntryControl HelpText;
+        private StackLayout StarView;
+        private EntryControl Remarks;
+        private Button Submit;
+        private Grid DoneView;
+        private Button DoneButton;
+        private ActivityIndicator Spinner;
+
         /// <summary>
         /// Builds the page in code: row 0 holds the nav bar; the form, confirmation panel,
         /// no-network notice and spinner all share row 1 and overlap, so later children draw on top
@@ -40,12 +52,15 @@ namespace JalveTo {
             StackLayout formStack = new StackLayout();
 
             this.Accomplishments = CreateCommentEntry("Accomplishments");
+            this.Accomplishments.Unfocused += OnUnfocused;
             formStack.Children.Add(CreateQuestionFrame("1.", "Accomplishments", WrapEntry(this.Accomplishments)));
 
             this.Challenges = CreateCommentEntry("Challenges");
+            this.Challenges.Unfocused += OnUnfocused;
             formStack.Children.Add(CreateQuestionFrame("2.", "Challenges", WrapEntry(this.Challenges)));
 
             this.HelpText = CreateCommentEntry("HelpText");
+            this.HelpText.Unfocused += OnUnfocused;
             formStack.Children.Add(CreateQuestionFrame("3.", "Items that requires help/support", WrapEntry(this.HelpText)));
 
             this.StarView = new StackLayout
@@ -61,6 +76,7 @@ namespace JalveTo {
             formStack.Children.Add(feelingFrame);
 
             this.Remarks = CreateCommentEntry("Remarks");
+            this.Remarks.Unfocused += OnUnfocused;
             formStack.Children.Add(CreateQuestionFrame("5.", "Remarks", WrapEntry(this.Remarks)));
 
             this.Submit = new Button

@@ -5,7 +5,6 @@ using JalveTo.Views;
 using JalveTo.Models;
 using JalveTo.ViewModels;
 using JalveTo.Models.EmpProfile;
-using JalveTo.Backup.Services;
 using JalveTo.Views.Leapover;
 
 namespace JalveTo

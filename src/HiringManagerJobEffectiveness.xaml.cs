@@ -7,10 +7,7 @@ using global::System.IO;
 using global::Xamarin.Forms;
 using global::Xamarin.Forms.Xaml;
 
-[assembly: global::Xamarin.Forms.Xaml.XamlResourceIdAttribute("JalveTo.Views.HiringManagerJobEffectiveness.xaml", "Views/HiringManagerJobEffectiveness.xaml", typeof(global::JalveTo.HiringManagerJobEffectiveness))]
-
 namespace JalveTo {
-    [global::Xamarin.Forms.Xaml.XamlFilePathAttribute("Views\\HiringManagerJobEffectiveness.xaml")]
     [global::Xamarin.Forms.Xaml.XamlCompilationAttribute(global::Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
     public partial class HiringManagerJobEffectiveness : global::Xamarin.Forms.ContentPage {
 

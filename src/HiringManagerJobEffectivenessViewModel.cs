@@ -37,6 +37,7 @@ namespace JalveTo
         #region Constants
 
         public const string ScreenID_for_bg = "9";
+        const string Folder_name = "Images";
 
         #endregion
 

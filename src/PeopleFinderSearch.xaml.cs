@@ -18,9 +18,9 @@ namespace JalveTo
         public ObservableCollection<JalveTo.Models.PF.Details> _PeopleFinderResultSetListforID;
         /// <summary>
         /// This is null if BindingContext is set to anything other than
-        /// PeopleFinderSearchViewModel, and OnAppearing and SubmitValues would then throw.
+        /// RMSearchVM, and OnAppearing and SubmitValues would then throw.
         /// </summary>
-        public JalveTo.ViewModels.PeopleFinderSearchViewModel PeopleFinderSearchViewModelObject => this.BindingContext as JalveTo.ViewModels.PeopleFinderSearchViewModel;
+        public JalveTo.ViewModels.RMSearchVM PeopleFinderSearchViewModelObject => this.BindingContext as JalveTo.ViewModels.RMSearchVM;
 
         public PeopleFinderSearch()
         {
@@ -28,7 +28,7 @@ namespace JalveTo
             NavigationPage.SetBackButtonTitle(this, "");
             // This is set after InitializeComponent. The Spinner's bindings to OperationInProgress
             // resolve against this view model.
-            this.BindingContext = new PeopleFinderSearchViewModel();
+            this.BindingContext = new RMSearchVM();
         }
 
 

@@ -4,15 +4,12 @@ using System.Diagnostics;
 using System.Linq;
 using JalveTo.Helper;
 using JalveTo.Helper.Controls;
-using JalveTo.Helper.DataBase.Connector.Bussiness;
-using JalveTo.Helper.DataBase.Connector.Data;
 using JalveTo.Views.Controls;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace JalveTo
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ProjectDetailPage : ContentPage
     {
         /// <summary>

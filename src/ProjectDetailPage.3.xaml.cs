@@ -4,8 +4,10 @@ namespace JalveTo
 {
 	public partial class ProjectDetailPage : ContentPage
 	{
-		private sealed partial class vx
+		private sealed partial class CurrentProjectTemplate
 		{
+			internal ProjectDetailPage root;
+
 			/// <summary>
 			/// Must equal the number of AddDetailRow calls; the divider line spans this many rows,
 			/// so adding a field without raising it leaves an unsized row.

@@ -4,8 +4,10 @@ namespace JalveTo
 {
     public partial class ProjectDetailPage : ContentPage
     {
-        private sealed partial class ProjectCellTemplate
+        private sealed partial class PreviousProjectTemplate
         {
+            internal ProjectDetailPage root;
+
             /// <summary>
             /// Builds a fresh cell tree on every call, so each list row gets its own views.
             /// </summary>

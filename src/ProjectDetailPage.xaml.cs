@@ -5,7 +5,6 @@ using Xamarin.Forms.Xaml;
 using Rg.Plugins.Popup.Services;
 using JalveTo.ViewModels;
 using JalveTo.Models.ITOnboarding;
-using JalveTo.Services.AppInsightEvent;
 
 namespace JalveTo
 {

@@ -687,7 +687,7 @@ namespace JalveTo.ViewModels
                 string param = "?employeeId=" + Config.UserId;
                 var response = new StringBuilder();
 
-                Profile result = await ServiceProvider.GetHttpService().GetAsync<Profile>(param, uri, response, auth_enabled: true, check_cache: true, encodeurl: false, release_cache: false);
+                Profile result = await ServiceProvider.GetHttpService().GetAsync<Profile>(param, uri, response, true, true, false, false);
 
                 // The type check requires an exact Profile instance, so a subclass returned by the
                 // service counts as a failure.
