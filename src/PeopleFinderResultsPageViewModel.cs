@@ -9,7 +9,6 @@ using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using System.Threading.Tasks;
-using JalveTo.Interfaces;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 
 namespace JalveTo

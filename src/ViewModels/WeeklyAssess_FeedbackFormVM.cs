@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using System.Threading.Tasks;
-using JalveTo.Interface;
 using JalveTo.Models;
 using JalveTo.Services;
-using JalveTo.View.Dashboard_Mobile;
 using Xamarin.Forms;
 
 namespace JalveTo.ViewModels

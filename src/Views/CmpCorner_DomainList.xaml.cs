@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using JalveTo.Interfaces;
 using JalveTo.Models;
 using JalveTo.ViewModels;
 using Xamarin.Forms;
