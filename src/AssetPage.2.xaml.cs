@@ -28,7 +28,7 @@ namespace JalveTo
                     frame.SetValue(Frame.CornerRadiusProperty, 5f);
                     // Clipping keeps the stripe's negative margins and its square corners inside
                     // the 5-unit rounded frame.
-                    frame.SetValue(Layout.IsClippedToBoundsProperty, true);
+                    frame.SetValue(Xamarin.Forms.Layout.IsClippedToBoundsProperty, true);
                     {
                         // The left padding is 0 so the stripe sits flush against the frame edge.
                         // The other 10-unit padding insets the text.

@@ -69,11 +69,11 @@ namespace JalveTo {
 
             // Each control gets its starting value and is built with isIndicator: true and
             // isAnimate: false. Its index is what submission reads back.
-            starRating1 = new StarRating(rating, isIndicator: true, isAnimate: false);
-            starRating2 = new StarRating(rating2, isIndicator: true, isAnimate: false);
-            starRating3 = new StarRating(rating3, isIndicator: true, isAnimate: false);
-            starRating4 = new StarRating(rating4, isIndicator: true, isAnimate: false);
-            starRating5 = new StarRating(rating5, isIndicator: true, isAnimate: false);
+            starRating1 = new StarRating(rating, true, false);
+            starRating2 = new StarRating(rating2, true, false);
+            starRating3 = new StarRating(rating3, true, false);
+            starRating4 = new StarRating(rating4, true, false);
+            starRating5 = new StarRating(rating5, true, false);
 
 
             stackratingbar.Children.Add(starRating1);

@@ -17,7 +17,7 @@ namespace JalveTo
         {
             InitializeComponent();
             // An empty back-button title shows only the arrow on the next page.
-            NavigationPage.SetBackButtonTitle(this, "");
+            Xamarin.Forms.NavigationPage.SetBackButtonTitle(this, "");
             BindingContext = new SalaryCertificateViewModel();
             SetLabels();
         }

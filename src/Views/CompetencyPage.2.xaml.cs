@@ -12,10 +12,8 @@ using LiteDB;
 using Naxam.Layouts;
 using Xamarin.Forms;
 using Newtonsoft.Json;
-using static JalveTo.Models.InitialScreenData;
 using System.Timers;
 using Rg.Plugins.Popup.Extensions;
-using static JalveTo.Models.MycareerPathModel;
 using Application = Xamarin.Forms.Application;
 namespace JalveTo.Views
 {
@@ -461,11 +459,11 @@ namespace JalveTo.Views
             addComments.Text = "";
 
             // While the overlay is visible, swipe gestures on the HomePage are turned off. The
-            // main page is cast to HomePage, so this assumes HomePage is the root.
+            // main page is cast to HomePage; under the shell it is not one, and nothing is turned off.
             overlay.IsVisible = true;
             if (overlay.IsVisible == true)
             {
-                (Application.Current.MainPage as HomePage).IsGestureEnabled = false;
+                (Application.Current.MainPage as HomePage)?.IsGestureEnabled = false;
             }
             // A new StarRating starting at "0" replaces any previous one, so each rating starts
             // empty.
@@ -500,7 +498,7 @@ namespace JalveTo.Views
             overlay.IsVisible = true;
             if (overlay.IsVisible == true)
             {
-                (Application.Current.MainPage as HomePage).IsGestureEnabled = false;
+                (Application.Current.MainPage as HomePage)?.IsGestureEnabled = false;
             }
             StarRating.isComptency = false;
             starRating = new StarRating("0", false, false);

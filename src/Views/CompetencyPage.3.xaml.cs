@@ -63,7 +63,7 @@ namespace JalveTo.Views
                                 return;
                             }
                         }
-                        (Application.Current.MainPage as HomePage).IsGestureEnabled = true;
+                        (Application.Current.MainPage as HomePage)?.IsGestureEnabled = true;
                         var experience = SkillExperience.Text;
                         var skill = skillname;
                         // A fresh Emp_Skill_Master replaces obj, so only the fields set here
@@ -170,7 +170,7 @@ namespace JalveTo.Views
                         DisplayAlert("Alert", "Please give relevant experience below 50 ", "OK");
                         return;
                     }
-                    (Application.Current.MainPage as HomePage).IsGestureEnabled = true;
+                    (Application.Current.MainPage as HomePage)?.IsGestureEnabled = true;
                     var experience = SkillExperience.Text;
                     var skill = skillname;
                     Trn_Emp_Skill_Mapping obj = new Trn_Emp_Skill_Mapping();
@@ -370,7 +370,7 @@ namespace JalveTo.Views
                 }
             }
             overlay.IsVisible = false;
-            (Application.Current.MainPage as HomePage).IsGestureEnabled = true;
+            (Application.Current.MainPage as HomePage)?.IsGestureEnabled = true;
             isComments = false;
             addComments.IsVisible = false;
             addComments.Text = string.Empty;

@@ -413,13 +413,13 @@ namespace JalveTo.Views
         }
         /// <summary>
         /// This hides the overlay and turns the HomePage gesture back on before normal back
-        /// navigation. It throws if MainPage is not a HomePage.
+        /// navigation; under the shell, where MainPage is not a HomePage, there is no gesture to turn on.
         /// </summary>
         protected override bool OnBackButtonPressed()
         {
             overlay.IsVisible = false;
          
-            (Xamarin.Forms.Application.Current.MainPage as HomePage).IsGestureEnabled = true;
+            (Xamarin.Forms.Application.Current.MainPage as HomePage)?.IsGestureEnabled = true;
             return base.OnBackButtonPressed();
         }
         void Handle_Focused(object sender, Xamarin.Forms.FocusEventArgs e)

@@ -10,7 +10,6 @@ using System.Net.Http.Headers;
 using JalveTo.ViewModels;
 using Xamarin.Forms.Internals;
 using Rg.Plugins.Popup.Services;
-using JalveTo.Resx;
 using Xamarin.Auth;
 
 namespace JalveTo.Views
@@ -230,7 +229,7 @@ namespace JalveTo.Views
             commentimage.IsVisible = false;
             lblAddComments.IsVisible = false;
             overlay.IsVisible = true;
-            (App.Current.MainPage as HomePage).IsGestureEnabled = false;
+            (App.Current.MainPage as HomePage)?.IsGestureEnabled = false;
             isComments = false;
             addComments.IsVisible = false;
             SkillName.Text = ViewModel.EMP_SKILL_MASTER.EMP_PRIMARY_TECH;
@@ -256,7 +255,7 @@ namespace JalveTo.Views
             commentimage.IsVisible = false;
             lblAddComments.IsVisible = false;
             overlay.IsVisible = true;
-            (App.Current.MainPage as HomePage).IsGestureEnabled = false;
+            (App.Current.MainPage as HomePage)?.IsGestureEnabled = false;
             isComments = false;
             addComments.IsVisible = false;
             SkillName.Text = ViewModel.EMP_SKILL_MASTER.EMP_PRIMARY_TECH;
@@ -277,7 +276,7 @@ namespace JalveTo.Views
             commentimage.IsVisible = false;
             lblAddComments.IsVisible = false;
             overlay.IsVisible = true;
-            (App.Current.MainPage as HomePage).IsGestureEnabled = false;
+            (App.Current.MainPage as HomePage)?.IsGestureEnabled = false;
             isComments = false;
             addComments.IsVisible = false;
             SkillName.Text = ViewModel.EMP_SKILL_MASTER.EMP_PRIMARY_TECH;
@@ -295,7 +294,7 @@ namespace JalveTo.Views
         {
             (sender as View).IsEnabled = false;
             overlay.IsVisible = true;
-            (App.Current.MainPage as HomePage).IsGestureEnabled = false;
+            (App.Current.MainPage as HomePage)?.IsGestureEnabled = false;
             isComments = false;
             addComments.IsVisible = true;
             commentimage.IsVisible = true;
@@ -333,9 +332,8 @@ namespace JalveTo.Views
         void PrimarySkillList_Tapped(object sender, EventArgs e)
         {
             (sender as View).IsEnabled = false;
-            // The Skill comes from the ListView's BindingContext, not from its selected item, so
-            // it is the skill that owns this list.
-            Skill skill = (sender as ListView).BindingContext as Skill;
+            // The Skill is the tapped row of the search results.
+            Skill skill = (e as ItemTappedEventArgs).Item as Skill;
             id = skill.id;
 
             isPrimary = true;
@@ -350,7 +348,7 @@ namespace JalveTo.Views
             overlay.IsVisible = true;
             if (overlay.IsVisible)
             {
-                (App.Current.MainPage as HomePage).IsGestureEnabled = false;
+                (App.Current.MainPage as HomePage)?.IsGestureEnabled = false;
             }
 
             StarRating.isComptency = false;
