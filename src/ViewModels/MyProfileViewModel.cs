@@ -787,7 +787,7 @@ namespace JalveTo.ViewModels
             try
             {
 
-                var bg = await GetImageTask.GetImageLocal(screenid: ScreenID_for_bg);
+                var bg = await GetImageTask.GetImageLocal(ScreenID_for_bg, "Images");
 
                 if (!string.IsNullOrEmpty(bg))
                 {
@@ -798,7 +798,7 @@ namespace JalveTo.ViewModels
                     }
                 }
 
-                await GetImageTask.CheckInconsistency(screenid: ScreenID_for_bg);
+                await GetImageTask.CheckInconsistency(ScreenID_for_bg);
 
 
                 string backImageSource = await GetBackgroundImage(screenid: ScreenID_for_bg);
@@ -840,7 +840,7 @@ namespace JalveTo.ViewModels
                     running = true;
                 }
 
-                var result = await GetImageTask.GetImage(appid: Config.Appid, version: Config.Version, screenid: screenid, oldid: storage, scale: Config.Scale);
+                var result = await GetImageTask.GetImage(Config.Appid, Config.Version, screenid, storage, Config.Scale);
 
                 if (running)
                 {

@@ -19,7 +19,7 @@ namespace JalveTo.Views
         {
             InitializeComponent();
             NavigationPage.SetBackButtonTitle(this, "");
-            LblMsg.Font = Style.FontSize_Details;
+            LblMsg.Font = JalveTo.Style.FontSize_Details;
             LblMsg.FontFamily = "RobotoSlab";
             // The hint shows only when the list is empty on entry; it is not re-evaluated after
             // adding.

@@ -110,7 +110,7 @@ namespace JalveTo.Views
                 LvOtherskills.IsEnabled = false;
                 // The row is found by SkillName taken from the swipe item's CommandParameter; with
                 // duplicate names the first match is removed.
-                var listitem = ViewModel.EmployeeSkills.Where(itm => itm.SkillName == ((MenuItem)item).CommandParameter.ToString()).FirstOrDefault();
+                var listitem = ViewModel.EmployeeSkills.Where(itm => itm.SkillName == ((Xamarin.Forms.MenuItem)item).CommandParameter.ToString()).FirstOrDefault();
                 var id = Convert.ToInt32(listitem.ID);
                 // An ID of 0 marks a skill not yet stored on the server, so it is only removed
                 // from the local list, with no server call and no minimum check.

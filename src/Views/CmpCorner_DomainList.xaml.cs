@@ -110,7 +110,7 @@ namespace JalveTo.Views
             {
                 LvDomainList.IsEnabled = false;
 
-                var listitem = ViewModel.DomainList.Where(itm => itm.Title.ToString() == ((MenuItem)item).CommandParameter.ToString()).FirstOrDefault();
+                var listitem = ViewModel.DomainList.Where(itm => itm.Title.ToString() == ((Xamarin.Forms.MenuItem)item).CommandParameter.ToString()).FirstOrDefault();
 
                 // Only the first item whose Title matches the swipe item's CommandParameter is
                 // taken, so rows with the same Title resolve to the first one. If no row matches,

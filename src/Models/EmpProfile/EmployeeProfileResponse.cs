@@ -1,3 +1,6 @@
+// Callers name the profile types as EmpProfile.MyProfile, EmpProfile.EmployeeSelfService ...
+global using EmpProfile = JalveTo.Models.EmpProfile;
+
 namespace JalveTo.Models.EmpProfile
 {
     /// <summary>
