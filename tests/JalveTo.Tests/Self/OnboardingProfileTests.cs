@@ -1,0 +1,45 @@
+using JalveTo.Host;
+using JalveTo.Models;
+using Xamarin.Forms;
+using Xunit;
+
+namespace JalveTo.Tests.Self
+{
+    /// <summary>
+    /// The profile that the flyout's MY PROFILE opens (ITOnboardingListPage) and its sections.
+    /// </summary>
+    public class OnboardingProfileTests : IClassFixture<Api>
+    {
+        public OnboardingProfileTests(Api api)
+        {
+            api.Clear();
+            api.AnswerFrom("Self/Data");
+            Config.UserId = "E100";
+            HostPlatform.CreateApp();
+        }
+
+        [Fact]
+        public void IT_onboarding_profile_opens_contact_details_with_their_report_a_change_list()
+        {
+            Screen.Show(new NavigationPage(new ITOnboardingListPage()));
+            Screen.WaitFor("Contact Details");
+            Screen.Tap("Contact Details");
+
+            Assert.Contains("asha.rao@company.example", Screen.WaitFor("Work Email"));
+            Screen.Tap("Report a Change");
+            Screen.Pick("Select an issue", "Wrong asset");
+            Screen.WaitFor("Raise a ticket with the asset desk");
+        }
+
+        [Fact]
+        public void Project_details_show_the_current_project_and_the_previous_on_the_switch()
+        {
+            Screen.Show(new NavigationPage(new ITOnboardingListPage()));
+            Screen.WaitFor("Project Details");
+            Screen.Tap("Project Details");
+
+            var screen = Screen.WaitFor("PRJ-77");
+            Assert.DoesNotContain("Hermes", screen);
+        }
+    }
+}

@@ -1,0 +1,55 @@
+using JalveTo.Host;
+using JalveTo.Models;
+using Xamarin.Forms;
+using Xunit;
+
+namespace JalveTo.Tests.Self
+{
+    /// <summary>
+    /// The profile list (MY PROFILE) and the pages it opens.
+    /// </summary>
+    public class ProfileTests : IClassFixture<Api>
+    {
+        public ProfileTests(Api api)
+        {
+            api.Clear();
+            api.AnswerFrom("Self/Data");
+            Config.UserId = "E100";
+            User.Name = "Asha Rao";
+            User.Id = "E100";
+            HostPlatform.CreateApp();
+        }
+
+        static void ShowProfileList() => Screen.Show(new NavigationPage(new MyProfileListPage()));
+
+        [Fact]
+        public void My_profile_shows_the_general_details_the_profile_service_gives()
+        {
+            ShowProfileList();
+            Screen.Tap("GENERAL");
+
+            var screen = Screen.WaitFor("12/05/1990");
+            Assert.Contains("B2-14", screen);
+        }
+
+        [Fact]
+        public void My_assets_lists_the_assets_issued_to_the_employee()
+        {
+            ShowProfileList();
+            Screen.Tap("ASSET DETAILS");
+
+            var screen = Screen.WaitFor("LAP-0042");
+            Assert.Contains("Laptop 14 inch", screen);
+        }
+
+        [Fact]
+        public void My_allocation_shows_current_allocations_and_the_history_on_the_switch()
+        {
+            ShowProfileList();
+            Screen.Tap("ALLOCATION DETAILS");
+
+            var screen = Screen.WaitFor("PRJ-77");
+            Assert.DoesNotContain("PRJ-12", screen);
+        }
+    }
+}

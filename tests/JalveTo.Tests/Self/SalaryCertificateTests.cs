@@ -1,0 +1,34 @@
+using System.Threading.Tasks;
+using JalveTo.Host;
+using JalveTo.Models;
+using JalveTo.Tasks;
+using Xamarin.Forms;
+using Xunit;
+
+namespace JalveTo.Tests.Self
+{
+    public class SalaryCertificateTests : IClassFixture<Api>
+    {
+        readonly Api api;
+
+        public SalaryCertificateTests(Api api)
+        {
+            this.api = api;
+            api.Clear();
+            Config.UserId = "E100";
+        }
+
+        [Fact]
+        public async Task Salary_certificate_is_asked_for_the_signed_in_employee_and_the_answer_shown()
+        {
+            api.Answer("api/Salary", "{\"hrmsresponse\":{\"success\":\"true\",\"message\":\"Certificate sent to your mail\"}}");
+            Screen.Show(new NavigationPage(new SalaryCertificatePage()));
+
+            Screen.Tap("GENERATE");
+
+            Screen.WaitFor("Certificate sent to your mail");
+            var expected = await Common.Serialise(new SalaryInput { salarycertificate = new salarycertificate { empid = "E100" } }).ReadAsStringAsync();
+            Assert.Equal(expected, api.Posted("api/Salary"));
+        }
+    }
+}
