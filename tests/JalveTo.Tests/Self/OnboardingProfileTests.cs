@@ -27,8 +27,8 @@ namespace JalveTo.Tests.Self
 
             Assert.Contains("asha.rao@company.example", Screen.WaitFor("Work Email"));
             Screen.Tap("Report a Change");
-            Screen.Pick("Select an issue", "Wrong asset");
-            Screen.WaitFor("Raise a ticket with the asset desk");
+            Screen.Pick("Select an issue", "Wrong phone number");
+            Screen.WaitFor("Change it in the HR portal");
         }
 
         [Fact]
