@@ -1,0 +1,34 @@
+using System.IO;
+using System.Linq;
+using JalveTo.Host;
+using JalveTo.Models;
+using JalveTo.Views;
+using Xamarin.Forms;
+using Xunit;
+
+namespace JalveTo.Tests.Self
+{
+    public class HandbookTests : IClassFixture<Api>
+    {
+        public HandbookTests(Api api)
+        {
+            api.Clear();
+            api.AnswerFrom("Self/Data");
+            Config.UserId = "E100";
+            HostPlatform.CreateApp();
+        }
+
+        [Fact]
+        public void Employee_handbook_is_downloaded_and_opened()
+        {
+            var navigation = new NavigationPage(new EmpHandbook());
+            Screen.Show(navigation);
+
+            Screen.Tap("EMPLOYEE HANDBOOK");
+
+            Eventually.Do(() => _ = navigation.Navigation.NavigationStack.Last() as PDFViewer ?? throw new System.InvalidOperationException());
+            var saved = Path.Combine(HostPlatform.DataFolder, "Attachment", "PM_Handbook.pdf");
+            Assert.Equal("%PDF-1.4\n%%EOF\n", System.IO.File.ReadAllText(saved));
+        }
+    }
+}
