@@ -1,0 +1,121 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using JalveTo.Host;
+using JalveTo.Models;
+using JalveTo.Models.EmpProfile;
+using Newtonsoft.Json.Linq;
+using Xamarin.Forms;
+using Xunit;
+
+namespace JalveTo.Tests.Self
+{
+    /// <summary>
+    /// The new joinee's weekly status and the supervisor's weekly assessment of a new joinee. Both
+    /// list the joinee's weeks, this one and last one open ("Active").
+    /// </summary>
+    public class WeeklyFormTests : IClassFixture<Api>
+    {
+        readonly Api api;
+        static readonly DateTime Monday = DateTime.Today.AddDays(1 - (int)DateTime.Today.DayOfWeek);
+        static readonly DateTime Joined = Monday.AddDays(-14);
+
+        public WeeklyFormTests(Api api)
+        {
+            this.api = api;
+            api.Clear();
+            Config.UserId = User.Id = "E300";
+            User.Name = "Kiran Das";
+            MyProfile.hiredDate = Joined.ToString("yyyy-MM-dd");
+            HostPlatform.CreateApp();
+            api.Answer("api/FeedBackForms/GetWeekData", new
+            {
+                jalveto_weekly_data = new[]
+                {
+                    Week(1, "Week 1", Joined, "Completed"),
+                    Week(2, "Week 2", Monday.AddDays(-7), "Active"),
+                    Week(3, "Week 3", Monday, "Active")
+                }
+            });
+            api.Answer("api/FdBkFormWeeklyStatus", new { successflag = true });
+            api.Answer("api/FdbkFormWeeklyFeedback", new { successflag = true });
+        }
+
+        static object Week(int id, string name, DateTime start, string status) => new
+        {
+            id, employee_id = "E300", employee_name = "Kiran Das", week_start_dt = start,
+            week_end_dt = start.AddDays(4), week_desc = name, form_status = status
+        };
+
+        [Fact]
+        public void Weekly_status_of_an_open_week_is_posted()
+        {
+            Screen.Show(new NavigationPage(new EmpWeeklyReport()));
+            Screen.WaitFor("Week 2");
+            Screen.Tap("Week 3");
+            Screen.WaitFor("WEEKLY STATUS");
+            foreach (var field in new[] { "Accomplishments", "Challenges", "HelpText", "Remarks" })
+                TypeAndLeave(field, field + " of the week");
+            Screen.Tap("\u2606");
+
+            Screen.Tap("Submit");
+            Screen.Tap("YES");
+
+            Screen.WaitFor("Your Feedback Form is submitted");
+            Assert.Equal("E300", (string)JObject.Parse(api.Posted("api/FdBkFormWeeklyStatus"))["UserId"]);
+        }
+
+        [Fact]
+        public void Weekly_status_is_not_sent_while_a_required_answer_is_missing()
+        {
+            Screen.Show(new NavigationPage(new EmpWeeklyReport()));
+            Screen.WaitFor("Week 2");
+            Screen.Tap("Week 3");
+            Screen.WaitFor("WEEKLY STATUS");
+            foreach (var field in new[] { "Accomplishments", "Challenges", "HelpText" })
+                TypeAndLeave(field, field + " of the week");
+            Screen.Tap("\u2606");
+
+            Screen.Tap("Submit");
+
+            Assert.DoesNotContain("ALERT", Screen.Text());
+            Assert.Empty(api.Received("api/FdBkFormWeeklyStatus"));
+        }
+
+        [Fact]
+        public void Weekly_assessment_of_an_open_week_is_posted()
+        {
+            var joinee = new SupervisorReportee { EMP_ID = "E300", EMP_FIRST_NAME = "Kiran", EMP_LAST_NAME = "Das", EMP_DOJ = Joined };
+            Screen.Show(new NavigationPage(new WeekFeedbackReport(joinee)));
+            Screen.WaitFor("Week 2");
+            Screen.Tap("Week 3");
+            Screen.WaitFor("Overall fitment");
+            foreach (var field in new[] { "editorRemarks1", "editorRemarks2", "editorRemarks4", "editorRemarks6" })
+                Screen.Type(field, "Doing well");
+            for (int star = 0; star < 6; star++)
+                Screen.Tap("\u2606");
+
+            Screen.Tap("Submit");
+            Screen.Tap("YES");
+
+            Screen.WaitFor("Your feedback has been submitted");
+            Assert.Equal("E300", (string)JObject.Parse(api.Posted("api/FdbkFormWeeklyFeedback"))["UserId"]);
+        }
+
+        /// <summary>
+        /// Types into a field and moves on from it, as a person does (the form reads its fields when
+        /// they lose focus).
+        /// </summary>
+        static void TypeAndLeave(string field, string text)
+        {
+            Screen.Type(field, text);
+            var entry = Descendants(Application.Current.MainPage.Navigation.NavigationStack.Last()).OfType<VisualElement>().First(e => e.StyleId == field);
+            var focused = (BindablePropertyKey)typeof(VisualElement).GetField("IsFocusedPropertyKey", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).GetValue(null);
+            ((IVisualElementController)entry).SetValueFromRenderer(focused, true);
+            ((IVisualElementController)entry).SetValueFromRenderer(focused, false);
+        }
+
+        static System.Collections.Generic.IEnumerable<Element> Descendants(Element element)
+            => new[] { element }.Concat(((IElementController)element).LogicalChildren.SelectMany(Descendants));
+    }
+}
