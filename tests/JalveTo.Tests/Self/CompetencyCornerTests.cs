@@ -36,5 +36,21 @@ namespace JalveTo.Tests.Self
             var saved = JObject.Parse(api.Posted("api/EmpTracker"));
             Assert.Equal("E100", (string)saved["UserId"]);
         }
+
+        [Fact]
+        public void Competency_corner_is_not_saved_with_fewer_than_five_skills()
+        {
+            api.Answer("api/EmpSkill", "{\"skills\":[{\"ID\":1,\"SkillName\":\"C#\",\"Proficiency\":\"Expert\",\"MonthsWorked\":\"60\"}]}");
+            Screen.Show(new NavigationPage(new CompetencyCornerPage()));
+            Screen.WaitFor("Retail banking");
+            Screen.Tap("Edit");
+            Screen.WaitFor("Preferred Locations");
+
+            Screen.Tap("Save");
+
+            Screen.WaitFor("Please add 5 or more skills");
+            Screen.Tap("OK");
+            Assert.Empty(api.Received("api/EmpTracker"));
+        }
     }
 }

@@ -36,5 +36,18 @@ namespace JalveTo.Tests.Self
             Screen.WaitFor("Saved Successfully");
             Assert.Equal("E100", (string)JObject.Parse(api.Posted("api/ComptencySkills/PutAsync"))["UserId"]);
         }
+
+        [Fact]
+        public void Competency_profile_is_not_sent_when_nothing_was_changed()
+        {
+            Screen.Show(new NavigationPage(new CompetencyPage()));
+            Screen.WaitFor("Kubernetes");
+
+            Screen.Tap("Save");
+
+            Screen.WaitFor("No modifications made to save");
+            Screen.Tap("OK");
+            Assert.Empty(api.Received("api/ComptencySkills/PutAsync"));
+        }
     }
 }

@@ -27,7 +27,7 @@ namespace JalveTo.Tests.Self
 
             Assert.Contains("asha.rao@company.example", Screen.WaitFor("Work Email"));
             Screen.Tap("Report a Change");
-            Screen.Pick("Select an issue", "Wrong phone number");
+            Eventually.Do(() => Screen.Pick("Select an issue", "Wrong phone number"));
             Screen.WaitFor("Change it in the HR portal");
         }
 

@@ -42,6 +42,26 @@ namespace JalveTo.Tests.Self
         }
 
         [Fact]
+        public void Temporary_id_history_opens_a_request_with_its_QR_code()
+        {
+            api.Answer("api/TempID", "{\"TEMP_CARD_REQUEST\":[" +
+                "{\"TEMP_CARD_ID\":\"TMP-0001\",\"REQUESTED_DATE\":\"2024-01-10T09:00:00\",\"STATUS_ID\":4,\"STATUS_DESC\":\"Returned\"}," +
+                "{\"TEMP_CARD_ID\":\"TMP-0003\",\"TEMP_PIN\":\"4711\",\"REQUESTED_DATE\":\"2024-03-05T09:00:00\",\"ISSUED_DATE\":\"2024-03-05 10:00:00\",\"STATUS_ID\":1,\"STATUS_DESC\":\"Issued\",\"ISSUED_LOCATION\":\"CO\"}]}");
+            api.Answer("api/TempID1", new { QRCodeImage = "iVBORw0KGgo=", Successflag = true });
+            Screen.Show(new NavigationPage(new ApplyTempIDInstructions()));
+            Screen.WaitFor("Return the card the same day");
+            Screen.Tap("VIEW HISTORY");
+
+            var history = Screen.WaitFor("05/03/2024");
+            Assert.True(history.IndexOf("05/03/2024") < history.IndexOf("10/01/2024"), history);
+            Screen.Tap("Issued");
+
+            var detail = Screen.WaitFor("4711");
+            Assert.Contains("TMP-0003", detail);
+            Assert.Equal("E100", (string)JObject.Parse(api.Posted("api/TempID1"))["UserId"]);
+        }
+
+        [Fact]
         public void Temporary_id_request_without_a_location_asks_for_one()
         {
             OpenRequestForm();

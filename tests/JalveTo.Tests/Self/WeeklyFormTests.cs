@@ -82,6 +82,17 @@ namespace JalveTo.Tests.Self
             Assert.Empty(api.Received("api/FdBkFormWeeklyStatus"));
         }
 
+        [Theory]
+        [InlineData(-4)]
+        [InlineData(-3)]
+        public void Weekly_status_forms_end_two_months_and_a_week_after_joining(int monthsAgo)
+        {
+            MyProfile.hiredDate = DateTime.Today.AddMonths(monthsAgo).ToString("yyyy-MM-dd");
+            Screen.Show(new NavigationPage(new EmpWeeklyReport()));
+
+            Assert.DoesNotContain("Week 2", Screen.WaitFor("You don't have any weekly forms"));
+        }
+
         [Fact]
         public void Weekly_assessment_of_an_open_week_is_posted()
         {
