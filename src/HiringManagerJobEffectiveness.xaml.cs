@@ -7,10 +7,7 @@ using global::System.IO;
 using global::Xamarin.Forms;
 using global::Xamarin.Forms.Xaml;
 
-[assembly: global::Xamarin.Forms.Xaml.XamlResourceIdAttribute("JalveTo.Views.HiringManagerJobEffectiveness.xaml", "Views/HiringManagerJobEffectiveness.xaml", typeof(global::JalveTo.HiringManagerJobEffectiveness))]
-
 namespace JalveTo {
-    [global::Xamarin.Forms.Xaml.XamlFilePathAttribute("Views\\HiringManagerJobEffectiveness.xaml")]
     [global::Xamarin.Forms.Xaml.XamlCompilationAttribute(global::Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
     public partial class HiringManagerJobEffectiveness : global::Xamarin.Forms.ContentPage {
 
@@ -72,11 +69,11 @@ namespace JalveTo {
 
             // Each control gets its starting value and is built with isIndicator: true and
             // isAnimate: false. Its index is what submission reads back.
-            starRating1 = new StarRating(rating, isIndicator: true, isAnimate: false);
-            starRating2 = new StarRating(rating2, isIndicator: true, isAnimate: false);
-            starRating3 = new StarRating(rating3, isIndicator: true, isAnimate: false);
-            starRating4 = new StarRating(rating4, isIndicator: true, isAnimate: false);
-            starRating5 = new StarRating(rating5, isIndicator: true, isAnimate: false);
+            starRating1 = new StarRating(rating, true, false);
+            starRating2 = new StarRating(rating2, true, false);
+            starRating3 = new StarRating(rating3, true, false);
+            starRating4 = new StarRating(rating4, true, false);
+            starRating5 = new StarRating(rating5, true, false);
 
 
             stackratingbar.Children.Add(starRating1);
