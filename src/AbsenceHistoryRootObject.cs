@@ -2,7 +2,6 @@ using System;
 using System.Collections.ObjectModel;
 using JalveTo.Models;
 using Newtonsoft.Json;
-using EmpProfile = JalveTo.Models.EmpProfile;
 
 namespace JalveTo
 {

@@ -5,7 +5,6 @@ using JalveTo.Services;
 using JalveTo.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using EmpProfile = JalveTo.Models.EmpProfile;
 
 namespace JalveTo
 {

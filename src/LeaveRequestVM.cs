@@ -13,7 +13,6 @@ using JalveTo.Services;
 using JalveTo.Tasks;
 using Xamarin.Forms;
 using RequestAbsence = JalveTo.Models.Leave;
-using EmpProfile = JalveTo.Models.EmpProfile;
 
 namespace JalveTo
 {

@@ -9,7 +9,6 @@ using System.Collections.ObjectModel;
 using JalveTo.Models;
 using JalveTo.Tasks;
 using Plugin.SecureStorage;
-using EmpProfile = JalveTo.Models.EmpProfile;
 
 namespace JalveTo
 {

@@ -8,7 +8,6 @@ using JalveTo.Services;
 using JalveTo.Tasks;
 using Xamarin.Forms;
 using Leave = JalveTo.Models.Leave;
-using EmpProfile = JalveTo.Models.EmpProfile;
 
 namespace JalveTo.ViewModels
 {
