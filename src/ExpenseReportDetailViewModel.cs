@@ -279,7 +279,7 @@ namespace JalveTo
               }
             };
             File result = await ServiceProvider.GetHttpService().PostAsync<File>(
-                httpMethod: HttpMethod.Post, content: Tasks.Common.Serialise(cFile), uri: uri, message: message, showAlert: true, showRefreshButton: true);
+                HttpMethod.Post, Tasks.Common.Serialise(cFile), uri, message, true, true);
 
             if (result != null && result.GetType() == typeof(File))
             {
@@ -298,7 +298,7 @@ namespace JalveTo
 
             // The approval is submitted with HTTP DELETE.
             ExpenseResult expenseResult = await ServiceProvider.GetHttpService().PostAsync<ExpenseResult>(
-                httpMethod: HttpMethod.Delete, content: Tasks.Common.Serialise(GetExpenseApproval()), uri: uri, message: message, showAlert: true, showRefreshButton: true);
+                HttpMethod.Delete, Tasks.Common.Serialise(GetExpenseApproval()), uri, message, true, true);
             // A null or differently typed result means the call failed; the service message is
             // shown instead.
             if (expenseResult != null && expenseResult.GetType() == typeof(ExpenseResult))

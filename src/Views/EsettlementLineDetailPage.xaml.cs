@@ -5,8 +5,81 @@ namespace JalveTo.Views
 
     public partial class EsettlementLineDetailPage : ContentPage
     {
-        private sealed partial class bcn
+        private EsettlementLineDetailPage root;
+        private Views.Controls.CustomNavigationBar NavbarControl;
+        private Frame ClaimView;
+        private Label LblVendorName;
+        private Label VendorName;
+        private Label LblVendorID;
+        private Label VendorID;
+        private Label LblInvoiceDate;
+        private Label InvoiceDate;
+        private Label LblVoucherID;
+        private Label VoucherID;
+        private Label LblLineNumber;
+        private Label VOUCHER_LINE_NUM;
+        private Label LblUnitPrice;
+        private Label UNIT_PRICE;
+        private Label LblQuantity;
+        private Label QTY_VCHR;
+        private Label LblMerchandiseAmount;
+        private Label MERCHANDISE_AMT;
+        private Label LblMerchandiseBSE;
+        private Label MERCH_AMT_BSE;
+        private Frame LineView;
+        private StackLayout StkDistItems;
+        private ActivityIndicator ImageSpinner;
+
+        /// <summary>
+        /// The number of distribution items of the line, shown on each item as "n/total".
+        /// </summary>
+        public int DistTotal { get; }
+
+        /// <summary>
+        /// The invoice currency, shown before each item's foreign amount.
+        /// </summary>
+        public string Currency { get; }
+
+        /// <summary>
+        /// One voucher line of an e-settlement invoice (index in the invoice's lines) and its
+        /// distribution items.
+        /// </summary>
+        public EsettlementLineDetailPage(Models.InvoiceDetail invoiceDetail, int index)
         {
+            InitializeComponent();
+            NavigationPage.SetBackButtonTitle(this, "");
+            var invoice = invoiceDetail.GetPendingInvoiceDetailsResponse;
+            var line = invoice.OBLELIN_EM_LNDET_VW[index];
+            Currency = invoice.TXN_CURRENCY_CD;
+            DistTotal = line.OBLELIN_EM_DSDET_VW?.Count ?? 0;
+            BindingContext = this;
+
+            LblVendorName.Text = "Vendor Name";
+            VendorName.Text = invoice.NAME1;
+            LblVendorID.Text = "Vendor ID";
+            VendorID.Text = invoice.VENDOR_ID;
+            LblInvoiceDate.Text = "Invoice Date";
+            InvoiceDate.Text = System.DateTime.TryParse(invoice.INVOICE_DT, out var invoiceDate) ? invoiceDate.ToString("dd'/'MM'/'yyyy") : invoice.INVOICE_DT;
+            LblVoucherID.Text = "Voucher ID";
+            VoucherID.Text = invoice.BUSINESS_UNIT + "/" + invoice.VOUCHER_ID;
+            LblLineNumber.Text = "Voucher Line No.";
+            VOUCHER_LINE_NUM.Text = line.VOUCHER_LINE_NUM.ToString();
+            LblUnitPrice.Text = "Unit Price";
+            UNIT_PRICE.Text = line.BASE_CURRENCY + " " + line.UNIT_PRICE;
+            LblQuantity.Text = "Quantity";
+            QTY_VCHR.Text = line.QTY_VCHR;
+            LblMerchandiseAmount.Text = "Merchandise Amt";
+            MERCHANDISE_AMT.Text = line.BASE_CURRENCY + " " + line.MERCHANDISE_AMT;
+            LblMerchandiseBSE.Text = "Merch. Amt BSE";
+            MERCH_AMT_BSE.Text = line.BASE_CURRENCY + " " + line.MERCH_AMT_BSE;
+            BindableLayout.SetItemsSource(StkDistItems, line.OBLELIN_EM_DSDET_VW);
+        }
+
+        private sealed partial class DistributionItemTemplateLoader
+        {
+            internal object[] parentValues;
+            internal EsettlementLineDetailPage root;
+
             /// <summary>
             /// Builds one settlement-line card. Bindings without their own context resolve against
             /// the line item set by the list; DistTotal and Currency come from the page's context

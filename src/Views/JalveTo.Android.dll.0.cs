@@ -13,6 +13,8 @@ namespace JalveTo.Views
         private void InitializeComponent()
         {
             root = this;
+            Xamarin.Forms.Internals.NameScope.SetNameScope(this, new Xamarin.Forms.Internals.NameScope());
+            Xamarin.Forms.Internals.NameScope.GetNameScope(this).RegisterName("root", this);
             Title = "eSETTLEMENT APPROVAL";
             NavigationPage.SetHasNavigationBar(this, false);
             Xamarin.Forms.PlatformConfiguration.iOSSpecific.Page.SetUseSafeArea(this, true);

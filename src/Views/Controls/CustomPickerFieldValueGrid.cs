@@ -12,7 +12,7 @@ namespace JalveTo.Views.Controls
     /// Read-only field that picks from LookupItems, through a hidden picker or, with search on, a
     /// lookup page, and raises ItemSelected with the chosen value.
     /// </summary>
-    internal class CustomPickerFieldValueGrid : FieldValueGrid
+    public class PickerFieldValueGrid : FieldValueGrid
     {
         protected RoundedPicker _picker;
         protected Image _image;
@@ -43,7 +43,7 @@ namespace JalveTo.Views.Controls
                 }
             }
         }
-        public CustomPickerFieldValueGrid() : base()
+        public PickerFieldValueGrid() : base()
         {
             Initialize();
         }
