@@ -63,7 +63,7 @@ namespace JalveTo.Services
         /// <summary>
         /// The caller picks the result type T to match the lookup kind requested.
         /// </summary>
-        Task<T> GetLookup<T>(LookupType type, Dictionary<string, string> parameters);
+        Task<T> GetLookup<T>(LookupType type, Dictionary<string, string> parameters = null);
     }
 
     public interface IMAMPolicy
