@@ -80,7 +80,7 @@ namespace JalveTo.Views.ViewUtilities
                                 // without taking a photo.
                                 if (!string.IsNullOrEmpty(mediaFile?.Path))
                                 {
-                                    var contentArray = File.ReadAllBytes(mediaFile.Path);
+                                    var contentArray = System.IO.File.ReadAllBytes(mediaFile.Path);
 
                                     result.Base64String = Convert.ToBase64String(contentArray);
                                     // Overwritten below once the local copy exists; Info ends up
