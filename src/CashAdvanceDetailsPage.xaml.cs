@@ -142,7 +142,7 @@ namespace JalveTo
                     {
                         Text = Attachment.ATTACHSYSFILENAME.Length > 20 ? Attachment.ATTACHSYSFILENAME.Substring(0, 20) + "..." : Attachment.ATTACHSYSFILENAME,
                         HorizontalTextAlignment = TextAlignment.Center,
-                        Font = Style.FontSize_Details,
+                        Font = JalveTo.Style.FontSize_Details,
                         TextColor = Lable_text_whitecolor
                     };
                     attchmentStack.Children.Add(AttachmentName);

@@ -146,7 +146,7 @@ namespace JalveTo
                     {
                         Text = Attachment.ATTACHSYSFILENAME.Length > 20 ? Attachment.ATTACHSYSFILENAME.Substring(0, 20) + "..." : Attachment.ATTACHSYSFILENAME,
                         HorizontalTextAlignment = TextAlignment.Center,
-                        Font = Style.FontSize_Details,
+                        Font = JalveTo.Style.FontSize_Details,
                         TextColor = AttTextColor
                     });
                     var stack = new Grid { HeightRequest = 35, HorizontalOptions = LayoutOptions.Center };

@@ -98,7 +98,7 @@ namespace JalveTo.Views
                         HorizontalOptions = LayoutOptions.StartAndExpand,
                         VerticalOptions = LayoutOptions.Center,
                         TextColor = BaseFontColor,
-                        Font = Style.FontSize_Medium,
+                        Font = JalveTo.Style.FontSize_Medium,
                         FontFamily = "RobotoSlab"
                     };
 
@@ -108,7 +108,7 @@ namespace JalveTo.Views
                         HorizontalOptions = LayoutOptions.StartAndExpand,
                         VerticalOptions = LayoutOptions.Center,
                         TextColor = BaseFontColor,
-                        Font = Style.FontSize_Medium,
+                        Font = JalveTo.Style.FontSize_Medium,
                         FontFamily = "RobotoSlab"
                     };
 
@@ -118,7 +118,7 @@ namespace JalveTo.Views
                         HorizontalOptions = LayoutOptions.StartAndExpand,
                         VerticalOptions = LayoutOptions.Center,
                         TextColor = BaseFontColor,
-                        Font = Style.FontSize_Medium,
+                        Font = JalveTo.Style.FontSize_Medium,
                         FontFamily = "RobotoSlab"
                     };
 
@@ -128,7 +128,7 @@ namespace JalveTo.Views
                         HorizontalOptions = LayoutOptions.StartAndExpand,
                         VerticalOptions = LayoutOptions.Center,
                         TextColor = BaseFontColor,
-                        Font = Style.FontSize_Medium,
+                        Font = JalveTo.Style.FontSize_Medium,
                         FontFamily = "RobotoSlab"
                     };
 
@@ -138,7 +138,7 @@ namespace JalveTo.Views
                         HorizontalOptions = LayoutOptions.StartAndExpand,
                         VerticalOptions = LayoutOptions.Center,
                         TextColor = BaseFontColor,
-                        Font = Style.FontSize_Medium,
+                        Font = JalveTo.Style.FontSize_Medium,
                         FontFamily = "RobotoSlab"
                     };
                     Label start = new Label();
@@ -149,7 +149,7 @@ namespace JalveTo.Views
                     start.HorizontalOptions = LayoutOptions.End;
                     start.VerticalOptions = LayoutOptions.End;
                     start.TextColor = fgreenColor;
-                    start.Font = Style.FontSize_Medium;
+                    start.Font = JalveTo.Style.FontSize_Medium;
                     start.FontFamily = "RobotoSlab";
                     Label ViewMore = new Label
                     {
@@ -158,7 +158,7 @@ namespace JalveTo.Views
                         HorizontalOptions = LayoutOptions.EndAndExpand,
                         VerticalOptions = LayoutOptions.Center,
                         TextColor = redColor,
-                        Font = Style.FontSize_Medium,
+                        Font = JalveTo.Style.FontSize_Medium,
                         FontFamily = "RobotoSlab",
                         FontAttributes = FontAttributes.Bold,
                     };
@@ -182,7 +182,7 @@ namespace JalveTo.Views
                         VerticalOptions = LayoutOptions.End,
                         HorizontalTextAlignment = TextAlignment.End,
                         TextColor = BaseFontColor,
-                        Font = Style.FontSize_Medium,
+                        Font = JalveTo.Style.FontSize_Medium,
                         FontFamily = "RobotoSlab"
                     };
 
@@ -193,7 +193,7 @@ namespace JalveTo.Views
                         VerticalOptions = LayoutOptions.Start,
                         HorizontalTextAlignment = TextAlignment.Start,
                         TextColor = BaseFontColor,
-                        Font = Style.FontSize_Medium,
+                        Font = JalveTo.Style.FontSize_Medium,
                         FontFamily = "RobotoSlab"
                     };
 
@@ -204,7 +204,7 @@ namespace JalveTo.Views
                         VerticalOptions = LayoutOptions.Center,
                         HorizontalTextAlignment = TextAlignment.End,
                         TextColor = BaseFontColor,
-                        Font = Style.FontSize_Medium,
+                        Font = JalveTo.Style.FontSize_Medium,
                         FontFamily = "RobotoSlab"
                     };
 
@@ -215,7 +215,7 @@ namespace JalveTo.Views
                         VerticalOptions = LayoutOptions.Center,
                         HorizontalTextAlignment = TextAlignment.Start,
                         TextColor = BaseFontColor,
-                        Font = Style.FontSize_Medium,
+                        Font = JalveTo.Style.FontSize_Medium,
                         FontFamily = "RobotoSlab"
                     };
 
@@ -226,7 +226,7 @@ namespace JalveTo.Views
                         VerticalOptions = LayoutOptions.Center,
                         HorizontalTextAlignment = TextAlignment.Start,
                         TextColor = BaseFontColor,
-                        Font = Style.FontSize_Medium,
+                        Font = JalveTo.Style.FontSize_Medium,
                         FontFamily = "RobotoSlab"
                     };
 

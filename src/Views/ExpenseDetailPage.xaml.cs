@@ -23,6 +23,7 @@ using System.ComponentModel;
 using Rg.Plugins.Popup.Extensions;
 using JalveTo.Views.Controls;
 using JalveTo.Views.ViewUtilities.Converter;
+using Colors = JalveTo.Resources.Colors;
 
 namespace JalveTo.Views
 {
@@ -839,7 +840,7 @@ namespace JalveTo.Views
                     {
                         Text = Attachment.AttachementName.Length > 20 ? Attachment.AttachementName.Substring(0, 20) + "..." : Attachment.AttachementName,
                         HorizontalTextAlignment = TextAlignment.Center,
-                        Font = Style.FontSize_Details,
+                        Font = JalveTo.Style.FontSize_Details,
                         TextColor = ColorTextWhiteColor
                     });
 
@@ -1238,7 +1239,7 @@ namespace JalveTo.Views
                             VerticalOptions = LayoutOptions.StartAndExpand,
                             Text = Attachment.FileName + "...",
                             HorizontalTextAlignment = TextAlignment.Center,
-                            Font = Style.FontSize_Details,
+                            Font = JalveTo.Style.FontSize_Details,
                             TextColor = TextColor
                         });
                         // The label, icon grid and remove bar are added in this order; the Grid's
@@ -1271,7 +1272,7 @@ namespace JalveTo.Views
                         {
                             Text = Attachment.FileName + "...",
                             HorizontalTextAlignment = TextAlignment.Center,
-                            Font = Style.FontSize_Details,
+                            Font = JalveTo.Style.FontSize_Details,
                             TextColor = TextColor
                         });
                         Icon.FontSize = 25;
@@ -1287,7 +1288,7 @@ namespace JalveTo.Views
                         {
                             Text = Attachment.FileName + "...",
                             HorizontalTextAlignment = TextAlignment.Center,
-                            Font = Style.FontSize_Details,
+                            Font = JalveTo.Style.FontSize_Details,
                             TextColor = TextColor
                         });
                         Icon.FontSize = 25;
@@ -1303,7 +1304,7 @@ namespace JalveTo.Views
                         {
                             Text = Attachment.FileName + "...",
                             HorizontalTextAlignment = TextAlignment.Center,
-                            Font = Style.FontSize_Details,
+                            Font = JalveTo.Style.FontSize_Details,
                             TextColor = TextColor
                         });
                         Icon.FontSize = 25;
@@ -1319,7 +1320,7 @@ namespace JalveTo.Views
                         {
                             Text = Attachment.FileName + "...",
                             HorizontalTextAlignment = TextAlignment.Center,
-                            Font = Style.FontSize_Details,
+                            Font = JalveTo.Style.FontSize_Details,
                             TextColor = TextColor
                         });
                         Icon.FontSize = 25;

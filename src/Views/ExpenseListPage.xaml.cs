@@ -21,6 +21,7 @@ using JalveTo.Views.ViewUtilities;
 using JalveTo.Views.ViewUtilities.Converter;
 using Xamarin.Forms.PlatformConfiguration;
 using Xamarin.Essentials;
+using EmpProfile = JalveTo.Models.EmpProfile;
 
 namespace JalveTo.Views
 {
@@ -636,7 +637,7 @@ namespace JalveTo.Views
         /// </summary>
         private void InitializeComponent()
         {
-            var listItemFontLabelStyle = new Style(typeof(Label));
+            var listItemFontLabelStyle = new Xamarin.Forms.Style(typeof(Label));
             listItemFontLabelStyle.Setters.Add(new Setter { Property = Label.FontSizeProperty, Value = Fonts.FontSize_Options });
             listItemFontLabelStyle.Setters.Add(new Setter { Property = Label.FontFamilyProperty, Value = Fonts.DefaultFontFamily });
             Resources = new ResourceDictionary

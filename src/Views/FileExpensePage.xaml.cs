@@ -12,6 +12,7 @@ using System;
 using JalveTo.Services;
 using System.Linq;
 using System.Diagnostics;
+using EmpProfile = JalveTo.Models.EmpProfile;
 
 namespace JalveTo.Views
 {

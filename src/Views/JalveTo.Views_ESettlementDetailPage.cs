@@ -170,7 +170,7 @@ namespace JalveTo.Views {
 					{
 						Text = attachment.ATTACHSYSFILENAME.Length > 20 ? attachment.ATTACHSYSFILENAME.Substring(0, 20) + "..." : attachment.ATTACHSYSFILENAME,
 						HorizontalTextAlignment = TextAlignment.Center,
-						Font = Style.FontSize_Details,
+						Font = JalveTo.Style.FontSize_Details,
 						TextColor = textcolor
 					});
 

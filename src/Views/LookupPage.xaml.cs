@@ -1,11 +1,8 @@
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json;
-using JalveTo.Helper.Exceptions;
-using JalveTo.Interfaces;
 using JalveTo.Models;
 using JalveTo.Resources;
-using JalveTo.Services.Interfaces;
 using JalveTo.ViewModels;
 using JalveTo.Views.Controls;
 using Xamarin.Forms;

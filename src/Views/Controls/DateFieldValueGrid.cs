@@ -64,7 +64,7 @@ namespace JalveTo.Views.Controls
             Color lineColor = (Color)GetThemeColor("EntryLineColor");
             string calendarIcon = (string)GetThemeColor("calendarIcon");
 
-            _datePicker = new Helper.CustomDatePicker();
+            _datePicker = new JalveTo.Helper.CustomDatePicker();
             _datePicker.LineColor = lineColor;
             _datePicker.DateSelected += DatePicker_DateSelected;
             // If the default text fails to parse under the current culture, the picker falls back

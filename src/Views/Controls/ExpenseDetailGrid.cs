@@ -54,7 +54,7 @@ namespace JalveTo.Views.Controls
             // always starts from the same empty state.
             ResetRowsAndColumns();
 
-            SetBinding(IDProperty, "ID");
+            this.SetBinding(IDProperty, "ID");
             // Three auto rows hold the date, the amount and the Remove action, in that order.
             RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
             RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });

@@ -24,5 +24,10 @@ namespace JalveTo.Views.Controls
             get => (ImagePosition)GetValue(ImagePositionProperty);
             set => SetValue(ImagePositionProperty, value);
         }
+
+        /// <summary>
+        /// Set on an entry that only opens a chooser, so the phone shows no keyboard for it.
+        /// </summary>
+        public bool DisableKeyboard { get; set; }
     }
 }
