@@ -17,6 +17,7 @@ using JalveTo.Helper.Controls;
 using JalveTo.Services;
 using JalveTo.Views.Controls;
 using Xamarin.Forms.Internals;
+using IFileHelper = JalveTo.Services.DependencyServices.IFileHelper;
 
 namespace JalveTo
 {

@@ -24,6 +24,7 @@ using Rg.Plugins.Popup.Extensions;
 using JalveTo.Views.Controls;
 using JalveTo.Views.ViewUtilities.Converter;
 using Colors = JalveTo.Resources.Colors;
+using IFileHelper = JalveTo.Services.DependencyServices.IFileHelper;
 
 namespace JalveTo.Views
 {
@@ -473,7 +474,7 @@ namespace JalveTo.Views
             var Delete = new TapGestureRecognizer();
             Delete.Tapped += async (s, e) =>
             {
-                await TapEffects.ShowFadeEffect(s as View);
+                await ViewEffects.ShowTapEffect(s as View);
                 // The tile leaves the screen and the attachment leaves the view model list;
                 // nothing here goes to the server, so this only drops an attachment that has not
                 // been saved yet.
@@ -962,7 +963,7 @@ namespace JalveTo.Views
 
                                     // The alert is awaited first, so the fade and the removal run
                                     // only after the user dismisses it.
-                                    await TapEffects.ShowFadeEffect(s as View);
+                                    await ViewEffects.ShowTapEffect(s as View);
                                     ViewModel.ExpenseDetails.H_Attachments.Remove(Attachment);
                                     AttachmentsView.Children.Remove(card);
                                 }
@@ -1194,7 +1195,7 @@ namespace JalveTo.Views
                 // card from the view and its entry from the view model.
                 RemoveTap.Tapped += async (s, e) =>
                 {
-                    await TapEffects.ShowFadeEffect(s as View);
+                    await ViewEffects.ShowTapEffect(s as View);
                     AttachMentsContainer.Children.Remove(card);
                     ViewModel.ExpenseDetails.Attachments.Remove(Attachment);
                 };

@@ -391,7 +391,7 @@ namespace JalveTo.Views
             }
             _isBusy = true;
 
-            await TapEffects.ShowFadeEffect(sender as View);
+            await ViewEffects.ShowTapEffect(sender as View);
 
             // When templates exist, the user chooses one first. Otherwise a blank claim opens
             // straight away.

@@ -1,5 +1,6 @@
 using System;
 using System.Windows.Input;
+using JalveTo.Views.ViewUtilities;
 using Xamarin.Forms;
 
 namespace JalveTo.Views.Controls
@@ -77,7 +78,7 @@ namespace JalveTo.Views.Controls
             // the feedback finishes.
             tapGesture.Tapped += async (s, e) =>
             {
-                await TapEffects.ShowFadeEffect(s as View);
+                await ViewEffects.ShowTapEffect(s as View);
                 ClearCommand?.Execute(BindingContext);
             };
             removeLabel.GestureRecognizers.Add(tapGesture);
