@@ -84,7 +84,7 @@ namespace JalveTo.Services
                 var col = db.GetCollection<Expenseids>();
                 Expenseids expense = new Expenseids();
                 expense.ExpenseId= expenseid;
-                col.Delete(a => a.ExpenseId == expenseid);
+                col.DeleteMany(a => a.ExpenseId == expenseid);
 
                 return true;
             }
