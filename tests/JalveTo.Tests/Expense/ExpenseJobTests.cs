@@ -59,6 +59,15 @@ namespace JalveTo.Tests.ExpenseArea
             Screen.WaitFor(Top is FileExpensePage ? "Add Expense" : "Exchange Amount");
         }
 
+        // A body as the app posts it through Tasks.Common.Serialise, the form the API reads:
+        // {"Data": the JSON in base64, reversed, followed by "UTEsI" and the user id}.
+        static JObject Sent(string body)
+        {
+            var data = (string)JObject.Parse(body)["Data"];
+            data = new string(data.Substring(0, data.LastIndexOf("UTEsI")).Reverse().ToArray());
+            return JObject.Parse(System.Text.Encoding.UTF8.GetString(System.Convert.FromBase64String(data)));
+        }
+
         static Page Top => ((NavigationPage)Application.Current.MainPage).CurrentPage;
 
         [Fact]
@@ -111,6 +120,59 @@ namespace JalveTo.Tests.ExpenseArea
             Assert.Single(sheet["ExFileNames"]);
             Assert.Equal("0000123", (string)JObject.Parse(api.Posted("api/SubmitExpense"))["SubmitReq"]["KEY1"]);
             Screen.WaitFor("Please rate your experience!");
+        }
+        [Fact]
+        public void ExpenseApprovals()
+        {
+            Screen.Show(new NavigationPage(new ExpenseReportsPage()));
+            Assert.Contains("0000555", Screen.WaitFor("Ravi Kumar"));
+            Screen.Tap("Ravi Kumar");
+            Screen.WaitFor("Hotel");
+            Screen.Tap("Taxi");        // checks the line; the hotel line stays unchecked
+            Screen.Tap("Approve");
+            Screen.Tap("OK");
+            Screen.WaitFor("Ravi Kumar's Claim for 2500 is approved");
+
+            var ea = Sent(api.Posted("api/APPROVE"))["EA"];
+            Assert.Equal(("0000555", "1001", "REV", "Review"), ((string)ea["SheetId"], (string)ea["ApprId"], (string)ea["actionname"], (string)ea["appclassmethod"]));
+            Assert.Equal(new[] { "1:APR", "2:DNY" }, ea["Lines"]["LineItem"].Select(l => $"{l["Line_NBR"]}:{l["actionnamea"]}"));
+        }
+
+        [Fact]
+        public void CashAdvanceApprovals()
+        {
+            Screen.Show(new NavigationPage(new CashAdvanceReportPage()));
+            Assert.Contains("CA0042", Screen.WaitFor("Meera Nair"));
+            Screen.Tap("Meera Nair");
+            var details = Screen.WaitFor("tickets.pdf");
+            Assert.Contains("P300", details);
+            Screen.Type("your comments", "Approved for the Pune visit");
+            Screen.Tap("Approve");
+            Screen.Tap("OK");
+            Screen.WaitFor("Meera Nair's Claim for 15000 is approved");
+
+            var ca = Sent(api.Posted("api/CashAdvance"))["CA"];
+            Assert.Equal(("CA0042", "REV", "APR", "Review", "Approved for the Pune visit"), ((string)ca["advid"], (string)ca["actionname"], (string)ca["actionnamea"], (string)ca["appclassmethod"], (string)ca["comments"]));
+        }
+
+        [Fact]
+        public void ESettlementApprovals()
+        {
+            Screen.Show(new NavigationPage(new ESettlementReportPage()));
+            Assert.Contains("V0077", Screen.WaitFor("Acme Supplies"));
+            Screen.Tap("Acme Supplies");
+            Screen.WaitFor("Printer paper");
+            Screen.Tap("Distribution Details...");
+            var line = Screen.WaitFor("Distribution Items");
+            Assert.Contains("1/2", line);
+            Assert.Contains("INR 480", line);
+            Screen.Back();
+            Screen.Tap("APPROVE");
+            Screen.Tap("OK");
+            Screen.WaitFor("Acme Supplies's Claim for 1180INR is approved");
+
+            var approval = Sent(api.Posted("api/ESettlement"))["eSIApprOrRej"];
+            Assert.Equal(("V0077", "IND01", "A", "1001"), ((string)approval["VoucherId"], (string)approval["BusinessUnit"], (string)approval["ApproveType"], (string)approval["OPREmpId"]));
         }
     }
 }
