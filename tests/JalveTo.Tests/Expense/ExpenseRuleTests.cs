@@ -1,0 +1,130 @@
+using System.Collections.Generic;
+using System.Linq;
+using JalveTo.Host;
+using JalveTo.Models;
+using JalveTo.Repository;
+using JalveTo.Views;
+using Newtonsoft.Json.Linq;
+using Xamarin.Forms;
+using Xunit;
+
+namespace JalveTo.Tests.ExpenseArea
+{
+    /// <summary>
+    /// The rules the expense jobs rest on: required fields, dates and line numbers of a report,
+    /// the lookups offered, and the action codes of the approvals.
+    /// </summary>
+    public class ExpenseRuleTests : IClassFixture<Api>
+    {
+        readonly Api api;
+
+        public ExpenseRuleTests(Api api)
+        {
+            this.api = api;
+            api.Clear();
+            api.AnswerFrom("Expense/Data");
+            HostPlatform.CreateApp();
+            Config.UserId = "1001";
+            Models.EmpProfile.MyProfile.type = "Employee";
+        }
+
+        static Page Top => ((NavigationPage)Application.Current.MainPage).CurrentPage;
+
+        [Fact]
+        public void AnExpenseLineNeedsTheReportsRequiredFields()
+        {
+            Screen.Show(new NavigationPage(new FileExpensePage(null)));
+            Screen.Tap("Add Expense");
+            Screen.WaitFor("ALERT Required Validation Failed: Please fill all required fields");
+            Screen.Tap("Ok");
+            var fields = Screen.Text();
+            Assert.Equal(5, fields.Split("[Can not be empty: ]").Length - 1);   // every required field
+            Assert.Contains("[Reference: ]", fields);
+            Assert.DoesNotContain("Scan", fields);
+        }
+
+        [Fact]
+        public void APendingReportOpensForEditingAndIsSavedUnderItsSheet()
+        {
+            Screen.Show(new NavigationPage(new ExpenseListPage()));
+            Screen.WaitFor("Team offsite");
+            while (!LookupsRepo.GetLookupRepo().IsOnceInitialized)
+                System.Threading.Thread.Sleep(100);
+            Screen.Tap("Client visit");
+            Screen.WaitFor("Total Amount : INR 1200");
+            Screen.Tap("Save");
+            Screen.WaitFor("Expense Saved Successfully");
+            Screen.Tap("OK");
+
+            var sheet = JObject.Parse(api.Posted("api/CreateExpense"));
+            var line = sheet["ExpenseLine"].Single();
+            Assert.Equal(("0000101", "CLV", "2002"), ((string)sheet["SheetId"], (string)sheet["BusPurpose"], (string)sheet["AprvrID"]));
+            Assert.Equal(("1", "TAXI", "03/01/2024", "2002"), ((string)line["lineNo"], (string)line["expType"], (string)line["TransDt"], (string)line["AprvrID"]));
+        }
+
+        [Fact]
+        public void ANewLineIsNumberedAfterTheSavedOnesAndItsDateSentMonthFirst()
+        {
+            App.Line = 8;
+            var expense = new ExpenseTicket { GeneralInfo = new GeneralExpenseInfo { ApproverID = "2002, Asha Rao" } };
+            expense.ExpenseDetails.Add(new ExpenseDetails { Date = "25/12/2023", Explinenumber = 7, ExpenseApproverID = "2002, Asha Rao" });
+            expense.ExpenseDetails.Add(new ExpenseDetails { Date = "01/02/2024", ExpenseApproverID = "2002, Asha Rao" });
+            expense.ExpenseDetails.Add(new ExpenseDetails { Date = "02/02/2024", Explinenumber = 3, ExpenseApproverID = "2002, Asha Rao" });
+
+            var lines = new CreateExpenseRequestFromExpense(expense).ExpenseLine.Select(l => l.lineNo + " " + l.TransDt);
+
+            Assert.Equal(new[] { "3 02/02/2024", "7 12/25/2023", "8 02/01/2024" }, lines);
+        }
+
+        [Fact]
+        public void TheLookupsLeaveOutUnsupportedTypesAndInactiveApprovers()
+        {
+            var lookups = LookupsRepo.GetLookupRepo();
+            while (!lookups.IsOnceInitialized)
+                System.Threading.Thread.Sleep(100);
+            lookups.GetApproverIDs("P100").Wait();
+
+            Assert.Equal(new[] { "Taxi" }, lookups.ExpenseTypes);
+            Assert.Equal(new[] { "2002, Asha Rao" }, lookups.ApproverIDs);
+            Assert.Equal(new[] { "P100, Payments, Active" }, lookups.Projects);
+        }
+
+        [Theory]
+        [InlineData("DNY", "DNY", "Deny")]
+        [InlineData("SBR", "SBR", "SendBackForRevisionAll")]
+        public void ARejectedOrPushedBackClaimActsOnEveryLineOfTheApprover(string action, string actionName, string method)
+        {
+            var claim = new ExpenseReportDetailViewModel
+            {
+                Action = action,
+                Expense = new PSExpenseSheetHdrData
+                {
+                    ExpenseLines = new ExpenseLines
+                    {
+                        PSExpenseLines = new List<PSExpenseLines>
+                        {
+                            new PSExpenseLines { LINE_NBR = 1, APPROVER_ID = "1001", IsChecked = true },
+                            new PSExpenseLines { LINE_NBR = 2, APPROVER_ID = "1001" },
+                            new PSExpenseLines { LINE_NBR = 3, APPROVER_ID = "9999" }
+                        }
+                    }
+                }
+            }.GetExpenseApproval().EA;
+
+            Assert.Equal((actionName, method), (claim.actionname, claim.appclassmethod));
+            Assert.Equal(new[] { "1 " + action, "2 " + action }, claim.Lines.LineItem.Select(l => l.Line_NBR + " " + l.actionnamea));
+        }
+
+        [Theory]
+        [InlineData("SUB", "APR", "REV", "Review")]
+        [InlineData("PAR", "APR", "APR", "Approve")]
+        [InlineData("PAR", "SBR", "SBR", "SendBackForRevisionAll")]
+        public void ACashAdvanceActionDependsOnTheAdvancesStatus(string status, string action, string actionName, string method)
+        {
+            var ca = new CashAdvanceDetailViewModel { Action = action, CashAdvance = new CashAdvance_SelectOutput { ADVANCE_STATUS = status } }
+                .GetCashAdvanceApproval().CA;
+
+            Assert.Equal((actionName, action, method), (ca.actionname, ca.actionnamea, ca.appclassmethod));
+        }
+    }
+}
