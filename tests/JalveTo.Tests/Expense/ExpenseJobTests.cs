@@ -24,6 +24,7 @@ namespace JalveTo.Tests.ExpenseArea
             Config.UserId = "1001";
             Models.EmpProfile.MyProfile.type = "Employee";
             Models.EmpProfile.MyProfile.hiredDate = null;
+            new Repository.ExpenseProfileRepo().SaveExpenseProfiles(new List<ExpenseProfile>());
         }
 
         readonly Api api;
@@ -120,6 +121,22 @@ namespace JalveTo.Tests.ExpenseArea
             Assert.Single(sheet["ExFileNames"]);
             Assert.Equal("0000123", (string)JObject.Parse(api.Posted("api/SubmitExpense"))["SubmitReq"]["KEY1"]);
             Screen.WaitFor("Please rate your experience!");
+
+            Tap(Tree(Top).OfType<Grid>().First(g => g.GestureRecognizers.Count > 0 && g.Children.OfType<Image>().Count() == 2));   // like
+            Screen.Tap("OK");
+            Screen.WaitFor("Rating submitted successfully");
+            var rating = Sent(api.Posted("api/ExpenseFeedback"));
+            Assert.Equal(("0000123", "YES"), ((string)rating["ExpenseID"], (string)rating["Liked"]));
+            Screen.Tap("OK");
+            Screen.WaitFor("Do you want to save it as a template?");
+            Screen.Tap("Yes");
+            Screen.WaitFor("Name your template");
+            Screen.Type("Name can not be empty", "Pune trips");
+            Screen.Tap("Done");
+            Tap(Tree(Top).OfType<Image>().First(i => i.GestureRecognizers.Count > 0));
+            Screen.WaitFor("Select a template");
+            Screen.Tap("Pune trips | [Pune trips]");   // the row, not its delete button
+            Screen.WaitFor("[*Business Purpose: Client Visit]");
         }
         [Fact]
         public void ExpenseApprovals()
