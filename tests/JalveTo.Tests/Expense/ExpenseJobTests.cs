@@ -13,77 +13,25 @@ namespace JalveTo.Tests.ExpenseArea
     /// The jobs of the expense area, each driven through its pages as the app joins them, with the
     /// API stand-in answering from Expense/Data.
     /// </summary>
-    public class ExpenseJobTests : IClassFixture<Api>
+    public class ExpenseJobTests : ExpenseTests
     {
-        public ExpenseJobTests(Api api)
+        public ExpenseJobTests(Api api) : base(api)
         {
-            this.api = api;
-            api.Clear();
-            api.AnswerFrom("Expense/Data");
-            HostPlatform.CreateApp();
-            Config.UserId = "1001";
-            Models.EmpProfile.MyProfile.type = "Employee";
-            Models.EmpProfile.MyProfile.hiredDate = null;
-            new Repository.ExpenseProfileRepo().SaveExpenseProfiles(new List<ExpenseProfile>());
         }
-
-        readonly Api api;
-
-        static IEnumerable<Element> Tree(Element e) => new[] { e }.Concat(((IElementController)e).LogicalChildren.SelectMany(Tree));
-
-        static void Tap(View view)
-        {
-            foreach (var tap in view.GestureRecognizers.OfType<TapGestureRecognizer>())
-                tap.SendTapped(view);
-        }
-
-
-        // A field of the expense forms, chosen as a person does: from the lookup page the field
-        // opens, or from its list.
-        static void Choose(string field, string item)
-        {
-            var grid = Tree(Top).OfType<Views.Controls.PickerFieldValueGrid>().First(g => g.Title.Contains(field));
-            if (grid.IsSearchEnabled)
-            {
-                Tap(grid.Children.OfType<Image>().First());
-                for (int i = 0; i < 50 && !(Top is LookupPage); i++)
-                    System.Threading.Thread.Sleep(100);
-                Screen.Tap(item);
-            }
-            else
-            {
-                var picker = Tree(grid).OfType<Picker>().First();
-                for (int i = 0; i < 50 && !picker.Items.Any(x => x.Contains(item)); i++)
-                    System.Threading.Thread.Sleep(100);
-                picker.SelectedItem = picker.Items.First(x => x.Contains(item));
-            }
-            Screen.WaitFor(Top is FileExpensePage ? "Add Expense" : "Exchange Amount");
-        }
-
-        // A body as the app posts it through Tasks.Common.Serialise, the form the API reads:
-        // {"Data": the JSON in base64, reversed, followed by "UTEsI" and the user id}.
-        static JObject Sent(string body)
-        {
-            var data = (string)JObject.Parse(body)["Data"];
-            data = new string(data.Substring(0, data.LastIndexOf("UTEsI")).Reverse().ToArray());
-            return JObject.Parse(System.Text.Encoding.UTF8.GetString(System.Convert.FromBase64String(data)));
-        }
-
-        static Page Top => ((NavigationPage)Application.Current.MainPage).CurrentPage;
 
         [Fact]
         public void MyExpenses()
         {
-            Screen.Show(new NavigationPage(new ExpenseListPage()));
-            Screen.WaitFor("Team offsite");
+            Show(new NavigationPage(new ExpenseListPage()));
+            WaitFor("Team offsite");
             ((IButtonController)Tree(Top).OfType<ImageButton>().ElementAt(2)).SendClicked();   // the filter icon, after back and refresh
-            Screen.WaitFor("Approvals in Process");
+            WaitFor("Approvals in Process");
             Screen.Tap("Paid");
             Screen.Tap("Done");
-            var list = Screen.WaitFor("Conference");
+            var list = WaitFor("Conference");
             Assert.DoesNotContain("Team offsite", list);
             Screen.Tap("Conference");
-            var details = Screen.WaitFor("History Details");
+            var details = WaitFor("History Details");
             Assert.Contains("0000102", details);
             Assert.Contains("Bangalore", details);
         }
@@ -91,10 +39,10 @@ namespace JalveTo.Tests.ExpenseArea
         public void FileAnExpense()
         {
             System.Environment.SetEnvironmentVariable("FILE_PICKER_FILE", System.IO.Path.Combine(System.AppContext.BaseDirectory, "Expense/Data/receipt.jpg"));
-            Screen.Show(new NavigationPage(new ExpenseListPage()));
-            Screen.WaitFor("Team offsite");
+            Show(new NavigationPage(new ExpenseListPage()));
+            WaitFor("Team offsite");
             Tap(Tree(Top).OfType<Image>().First(i => i.GestureRecognizers.Count > 0));   // the add icon
-            Screen.WaitFor("Add Expense");
+            WaitFor("Add Expense");
             Choose("Business Purpose", "Client Visit");
             Screen.Type("Description", "Pune client trip");
             Choose("Default Location", "Bangalore");
@@ -102,16 +50,16 @@ namespace JalveTo.Tests.ExpenseArea
             Choose("Approver", "Asha Rao");
             Screen.Tap("Add Expense");
             Screen.Tap("Pick From File");
-            Screen.WaitFor("City Cabs");   // read from the receipt by the scan service
+            WaitFor("City Cabs");   // read from the receipt by the scan service
             Choose("Payment", "Cash");
             Choose("Invoice To Client", "Billable");
-            Screen.WaitFor("INR 2040");   // 25.5 USD at 80
+            WaitFor("INR 2040");   // 25.5 USD at 80
             Screen.Tap("Save");
-            Screen.WaitFor("Total Amount : INR 2040");
+            WaitFor("Total Amount : INR 2040");
             Screen.Tap("Submit");
             Screen.Tap("OK");   // the notice about the receipts
             Screen.Tap("Agree");
-            Screen.WaitFor("submitted successfully");
+            WaitFor("submitted successfully");
             Screen.Tap("OK");
 
             var sheet = JObject.Parse(api.Posted("api/CreateExpense"));
@@ -120,35 +68,35 @@ namespace JalveTo.Tests.ExpenseArea
             Assert.Equal(("TAXI", "03/05/2024", "25.5", "USD", "CASH", "BIL"), ((string)line["expType"], (string)line["TransDt"], (string)line["TransAmt"], (string)line["CurCd"], (string)line["ExpMthd"], (string)line["Billability"]));
             Assert.Single(sheet["ExFileNames"]);
             Assert.Equal("0000123", (string)JObject.Parse(api.Posted("api/SubmitExpense"))["SubmitReq"]["KEY1"]);
-            Screen.WaitFor("Please rate your experience!");
+            WaitFor("Please rate your experience!");
 
             Tap(Tree(Top).OfType<Grid>().First(g => g.GestureRecognizers.Count > 0 && g.Children.OfType<Image>().Count() == 2));   // like
             Screen.Tap("OK");
-            Screen.WaitFor("Rating submitted successfully");
+            WaitFor("Rating submitted successfully");
             var rating = Sent(api.Posted("api/ExpenseFeedback"));
             Assert.Equal(("0000123", "YES"), ((string)rating["ExpenseID"], (string)rating["Liked"]));
             Screen.Tap("OK");
-            Screen.WaitFor("Do you want to save it as a template?");
+            WaitFor("Do you want to save it as a template?");
             Screen.Tap("Yes");
-            Screen.WaitFor("Name your template");
+            WaitFor("Name your template");
             Screen.Type("Name can not be empty", "Pune trips");
             Screen.Tap("Done");
             Tap(Tree(Top).OfType<Image>().First(i => i.GestureRecognizers.Count > 0));
-            Screen.WaitFor("Select a template");
+            WaitFor("Select a template");
             Screen.Tap("Pune trips | [Pune trips]");   // the row, not its delete button
-            Screen.WaitFor("[*Business Purpose: Client Visit]");
+            WaitFor("[*Business Purpose: Client Visit]");
         }
         [Fact]
         public void ExpenseApprovals()
         {
-            Screen.Show(new NavigationPage(new ExpenseReportsPage()));
-            Assert.Contains("0000555", Screen.WaitFor("Ravi Kumar"));
+            Show(new NavigationPage(new ExpenseReportsPage()));
+            Assert.Contains("0000555", WaitFor("Ravi Kumar"));
             Screen.Tap("Ravi Kumar");
-            Screen.WaitFor("Hotel");
+            WaitFor("Hotel");
             Screen.Tap("Taxi");        // checks the line; the hotel line stays unchecked
             Screen.Tap("Approve");
             Screen.Tap("OK");
-            Screen.WaitFor("Ravi Kumar's Claim for 2500 is approved");
+            WaitFor("Ravi Kumar's Claim for 2500 is approved");
 
             var ea = Sent(api.Posted("api/APPROVE"))["EA"];
             Assert.Equal(("0000555", "1001", "REV", "Review"), ((string)ea["SheetId"], (string)ea["ApprId"], (string)ea["actionname"], (string)ea["appclassmethod"]));
@@ -158,15 +106,15 @@ namespace JalveTo.Tests.ExpenseArea
         [Fact]
         public void CashAdvanceApprovals()
         {
-            Screen.Show(new NavigationPage(new CashAdvanceReportPage()));
-            Assert.Contains("CA0042", Screen.WaitFor("Meera Nair"));
+            Show(new NavigationPage(new CashAdvanceReportPage()));
+            Assert.Contains("CA0042", WaitFor("Meera Nair"));
             Screen.Tap("Meera Nair");
-            var details = Screen.WaitFor("tickets.pdf");
+            var details = WaitFor("tickets.pdf");
             Assert.Contains("P300", details);
             Screen.Type("your comments", "Approved for the Pune visit");
             Screen.Tap("Approve");
             Screen.Tap("OK");
-            Screen.WaitFor("Meera Nair's Claim for 15000 is approved");
+            WaitFor("Meera Nair's Claim for 15000 is approved");
 
             var ca = Sent(api.Posted("api/CashAdvance"))["CA"];
             Assert.Equal(("CA0042", "REV", "APR", "Review", "Approved for the Pune visit"), ((string)ca["advid"], (string)ca["actionname"], (string)ca["actionnamea"], (string)ca["appclassmethod"], (string)ca["comments"]));
@@ -175,18 +123,18 @@ namespace JalveTo.Tests.ExpenseArea
         [Fact]
         public void ESettlementApprovals()
         {
-            Screen.Show(new NavigationPage(new ESettlementReportPage()));
-            Assert.Contains("V0077", Screen.WaitFor("Acme Supplies"));
+            Show(new NavigationPage(new ESettlementReportPage()));
+            Assert.Contains("V0077", WaitFor("Acme Supplies"));
             Screen.Tap("Acme Supplies");
-            Screen.WaitFor("Printer paper");
+            WaitFor("Printer paper");
             Screen.Tap("Distribution Details...");
-            var line = Screen.WaitFor("Distribution Items");
+            var line = WaitFor("Distribution Items");
             Assert.Contains("1/2", line);
             Assert.Contains("INR 480", line);
             Screen.Back();
             Screen.Tap("APPROVE");
             Screen.Tap("OK");
-            Screen.WaitFor("Acme Supplies's Claim for 1180INR is approved");
+            WaitFor("Acme Supplies's Claim for 1180INR is approved");
 
             var approval = Sent(api.Posted("api/ESettlement"))["eSIApprOrRej"];
             Assert.Equal(("V0077", "IND01", "A", "1001"), ((string)approval["VoucherId"], (string)approval["BusinessUnit"], (string)approval["ApproveType"], (string)approval["OPREmpId"]));

@@ -14,28 +14,18 @@ namespace JalveTo.Tests.ExpenseArea
     /// The rules the expense jobs rest on: required fields, dates and line numbers of a report,
     /// the lookups offered, and the action codes of the approvals.
     /// </summary>
-    public class ExpenseRuleTests : IClassFixture<Api>
+    public class ExpenseRuleTests : ExpenseTests
     {
-        readonly Api api;
-
-        public ExpenseRuleTests(Api api)
+        public ExpenseRuleTests(Api api) : base(api)
         {
-            this.api = api;
-            api.Clear();
-            api.AnswerFrom("Expense/Data");
-            HostPlatform.CreateApp();
-            Config.UserId = "1001";
-            Models.EmpProfile.MyProfile.type = "Employee";
         }
-
-        static Page Top => ((NavigationPage)Application.Current.MainPage).CurrentPage;
 
         [Fact]
         public void AnExpenseLineNeedsTheReportsRequiredFields()
         {
-            Screen.Show(new NavigationPage(new FileExpensePage(null)));
+            Show(new NavigationPage(new FileExpensePage(null)));
             Screen.Tap("Add Expense");
-            Screen.WaitFor("ALERT Required Validation Failed: Please fill all required fields");
+            WaitFor("ALERT Required Validation Failed: Please fill all required fields");
             Screen.Tap("Ok");
             var fields = Screen.Text();
             Assert.Equal(5, fields.Split("[Can not be empty: ]").Length - 1);   // every required field
@@ -46,14 +36,14 @@ namespace JalveTo.Tests.ExpenseArea
         [Fact]
         public void APendingReportOpensForEditingAndIsSavedUnderItsSheet()
         {
-            Screen.Show(new NavigationPage(new ExpenseListPage()));
-            Screen.WaitFor("Team offsite");
+            Show(new NavigationPage(new ExpenseListPage()));
+            WaitFor("Team offsite");
             while (!LookupsRepo.GetLookupRepo().IsOnceInitialized)
                 System.Threading.Thread.Sleep(100);
             Screen.Tap("Client visit");
-            Screen.WaitFor("Total Amount : INR 1200");
+            WaitFor("Total Amount : INR 1200");
             Screen.Tap("Save");
-            Screen.WaitFor("Expense Saved Successfully");
+            WaitFor("Expense Saved Successfully");
             Screen.Tap("OK");
 
             var sheet = JObject.Parse(api.Posted("api/CreateExpense"));
