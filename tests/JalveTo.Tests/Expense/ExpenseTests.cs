@@ -82,7 +82,7 @@ namespace JalveTo.Tests.ExpenseArea
         {
             for (int i = 0; ; i++)
                 try { return Screen.WaitFor(text); }
-                catch (System.ArgumentOutOfRangeException) when (i < 20) { }
+                catch (System.ArgumentOutOfRangeException) when (i < 20) { System.Threading.Thread.Sleep(100); }
         }
     }
 }
