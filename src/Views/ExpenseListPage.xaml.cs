@@ -21,7 +21,6 @@ using JalveTo.Views.ViewUtilities;
 using JalveTo.Views.ViewUtilities.Converter;
 using Xamarin.Forms.PlatformConfiguration;
 using Xamarin.Essentials;
-using EmpProfile = JalveTo.Models.EmpProfile;
 
 namespace JalveTo.Views
 {

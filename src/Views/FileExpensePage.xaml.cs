@@ -12,7 +12,6 @@ using System;
 using JalveTo.Services;
 using System.Linq;
 using System.Diagnostics;
-using EmpProfile = JalveTo.Models.EmpProfile;
 
 namespace JalveTo.Views
 {
