@@ -10,7 +10,14 @@ using Plugin.SecureStorage;
 using Rg.Plugins.Popup.Extensions;
 using Rg.Plugins.Popup.Services;
 using JalveTo.ViewModels;
-using JalveTo.Droid;
+using JalveTo.Helper.Controls;
+using JalveTo.Views.Controls;
+using System.CodeDom.Compiler;
+using System.IO;
+using System.Text.RegularExpressions;
+using System.Diagnostics.CodeAnalysis;
+using System.Linq;
+using System.Threading.Tasks;
 
 namespace JalveTo.Views
 {
@@ -97,7 +104,7 @@ namespace JalveTo.Views
                         HorizontalOptions = LayoutOptions.StartAndExpand,
                         VerticalOptions = LayoutOptions.Center,
                         TextColor = BaseFontColor,
-                        Font = Style.FontSize_Medium,
+                        Font = JalveTo.Style.FontSize_Medium,
                         FontFamily = "RobotoSlab"
                     };
 
@@ -107,7 +114,7 @@ namespace JalveTo.Views
                         HorizontalOptions = LayoutOptions.StartAndExpand,
                         VerticalOptions = LayoutOptions.Center,
                         TextColor = BaseFontColor,
-                        Font = Style.FontSize_Medium,
+                        Font = JalveTo.Style.FontSize_Medium,
                         FontFamily = "RobotoSlab"
                     };
 
@@ -117,7 +124,7 @@ namespace JalveTo.Views
                         HorizontalOptions = LayoutOptions.StartAndExpand,
                         VerticalOptions = LayoutOptions.Center,
                         TextColor = BaseFontColor,
-                        Font = Style.FontSize_Medium,
+                        Font = JalveTo.Style.FontSize_Medium,
                         FontFamily = "RobotoSlab"
                     };
 
@@ -127,7 +134,7 @@ namespace JalveTo.Views
                         HorizontalOptions = LayoutOptions.StartAndExpand,
                         VerticalOptions = LayoutOptions.Center,
                         TextColor = BaseFontColor,
-                        Font = Style.FontSize_Medium,
+                        Font = JalveTo.Style.FontSize_Medium,
                         FontFamily = "RobotoSlab"
                     };
 
@@ -137,7 +144,7 @@ namespace JalveTo.Views
                         HorizontalOptions = LayoutOptions.StartAndExpand,
                         VerticalOptions = LayoutOptions.Center,
                         TextColor = BaseFontColor,
-                        Font = Style.FontSize_Medium,
+                        Font = JalveTo.Style.FontSize_Medium,
                         FontFamily = "RobotoSlab"
                     };
                     Label start = new Label();
@@ -148,7 +155,7 @@ namespace JalveTo.Views
                     start.HorizontalOptions = LayoutOptions.End;
                     start.VerticalOptions = LayoutOptions.End;
                     start.TextColor = fgreenColor;
-                    start.Font = Style.FontSize_Medium;
+                    start.Font = JalveTo.Style.FontSize_Medium;
                     start.FontFamily = "RobotoSlab";
                     Label ViewMore = new Label
                     {
@@ -157,7 +164,7 @@ namespace JalveTo.Views
                         HorizontalOptions = LayoutOptions.EndAndExpand,
                         VerticalOptions = LayoutOptions.Center,
                         TextColor = redColor,
-                        Font = Style.FontSize_Medium,
+                        Font = JalveTo.Style.FontSize_Medium,
                         FontFamily = "RobotoSlab",
                         FontAttributes = FontAttributes.Bold,
                     };
@@ -181,7 +188,7 @@ namespace JalveTo.Views
                         VerticalOptions = LayoutOptions.End,
                         HorizontalTextAlignment = TextAlignment.End,
                         TextColor = BaseFontColor,
-                        Font = Style.FontSize_Medium,
+                        Font = JalveTo.Style.FontSize_Medium,
                         FontFamily = "RobotoSlab"
                     };
 
@@ -192,7 +199,7 @@ namespace JalveTo.Views
                         VerticalOptions = LayoutOptions.Start,
                         HorizontalTextAlignment = TextAlignment.Start,
                         TextColor = BaseFontColor,
-                        Font = Style.FontSize_Medium,
+                        Font = JalveTo.Style.FontSize_Medium,
                         FontFamily = "RobotoSlab"
                     };
 
@@ -203,7 +210,7 @@ namespace JalveTo.Views
                         VerticalOptions = LayoutOptions.Center,
                         HorizontalTextAlignment = TextAlignment.End,
                         TextColor = BaseFontColor,
-                        Font = Style.FontSize_Medium,
+                        Font = JalveTo.Style.FontSize_Medium,
                         FontFamily = "RobotoSlab"
                     };
 
@@ -214,7 +221,7 @@ namespace JalveTo.Views
                         VerticalOptions = LayoutOptions.Center,
                         HorizontalTextAlignment = TextAlignment.Start,
                         TextColor = BaseFontColor,
-                        Font = Style.FontSize_Medium,
+                        Font = JalveTo.Style.FontSize_Medium,
                         FontFamily = "RobotoSlab"
                     };
 
@@ -225,7 +232,7 @@ namespace JalveTo.Views
                         VerticalOptions = LayoutOptions.Center,
                         HorizontalTextAlignment = TextAlignment.Start,
                         TextColor = BaseFontColor,
-                        Font = Style.FontSize_Medium,
+                        Font = JalveTo.Style.FontSize_Medium,
                         FontFamily = "RobotoSlab"
                     };
 
@@ -268,5 +275,866 @@ namespace JalveTo.Views
                 ViewModel.OperationInProgress = false;
             }
         }
+
+        private CustomNavigationBar NavbarControl;
+        private Frame ClaimView;
+        private Label VendorName;
+        private Label VendorID;
+        private Label InvoiceDate;
+        private Label InvoiceFullName;
+        private Label InvoiceId;
+        private Label GrossAmt;
+        private Label DueDate;
+        private Label Description;
+        private EntryControl CommentBox;
+        private StackLayout AttachmentView;
+        private StackLayout SkillsView;
+        private Grid Emptyview;
+        private ActivityIndicator Spinner;
+        private Grid DoneView;
+        private Grid ButtonsGrid;
+        private Button Action_Approve;
+        private Button Action_Reject;
+        private void InitializeComponent()
+        {
+            Title = "eSETTLEMENT APPROVAL";
+            NavigationPage.SetHasNavigationBar(this, false);
+            SetValue(Xamarin.Forms.PlatformConfiguration.iOSSpecific.Page.UseSafeAreaProperty, true);
+            SetDynamicResource(VisualElement.BackgroundColorProperty, "PageBackgroundColorPrimary");
+            Shell.SetNavBarIsVisible(this, false);
+
+            var rootGrid = new Grid
+            {
+                RowDefinitions =
+                {
+                    new RowDefinition { Height = GridLength.Auto },
+                    new RowDefinition { Height = GridLength.Star }
+                }
+            };
+
+            NavbarControl = new CustomNavigationBar { StyleId = "NavbarControl" };
+            Grid.SetRow(NavbarControl, 0);
+            NavbarControl.SetValue(CustomNavigationBar.TitleProperty, "eSETTLEMENT APPROVAL");
+            rootGrid.Children.Add(NavbarControl);
+
+            rootGrid.Children.Add(CreateDetailsView());
+            rootGrid.Children.Add(CreateServiceDownView());
+            rootGrid.Children.Add(CreateNoInternetView());
+
+            Content = rootGrid;
+        }
+
+        private View CreateDetailsView()
+        {
+            var detailsGrid = new Grid();
+            // This must share row 1 with the status views so that they overlay it rather than
+            // stacking below it.
+            Grid.SetRow(detailsGrid, 1);
+
+            var scrollView = new ScrollView { IsClippedToBounds = true };
+            var contentStack = new StackLayout();
+
+            ClaimView = new Frame
+            {
+                StyleId = "ClaimView",
+                Margin = new Thickness(10),
+                Padding = new Thickness(0),
+                HasShadow = false,
+                CornerRadius = 5f,
+                IsClippedToBounds = true
+            };
+            ClaimView.SetDynamicResource(VisualElement.BackgroundColorProperty, "PageSecondaryColor");
+            ClaimView.Content = CreateClaimGrid();
+            contentStack.Children.Add(ClaimView);
+
+            // The order in this stack is the on-screen order: the claim card, then the progress
+            // area, then the result area, then the action buttons.
+            contentStack.Children.Add(CreateEmptyView());
+            contentStack.Children.Add(CreateDoneView());
+            contentStack.Children.Add(CreateButtonsGrid());
+
+            scrollView.Content = contentStack;
+            detailsGrid.Children.Add(scrollView);
+            return detailsGrid;
+        }
+
+        private Grid CreateClaimGrid()
+        {
+            // Star widths split the card by proportion: 0.5 + 39.5 + 60 = 100. A thin accent line
+            // therefore takes 0.5%, captions take 39.5% and values take 60%.
+            var claimGrid = new Grid
+            {
+                RowSpacing = 5,
+                ColumnDefinitions =
+                {
+                    new ColumnDefinition { Width = new GridLength(0.5, GridUnitType.Star) },
+                    new ColumnDefinition { Width = new GridLength(39.5, GridUnitType.Star) },
+                    new ColumnDefinition { Width = new GridLength(60, GridUnitType.Star) }
+                }
+            };
+            // The row indexes used below are fixed. Rows 0–6 are detail pairs, 7 is the
+            // description caption, 8 the description text, 9 the comment box, 10 attachments and
+            // 11 line items. Adding a row means raising this count and the side line's span.
+            for (int row = 0; row < 12; row++)
+                claimGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
+
+            // The negative bottom margin lets the side line run 10 units past the last row, so it
+            // reaches the card's bottom edge.
+            var sideLine = new BoxView { Margin = new Thickness(0, 0, 0, -10) };
+            sideLine.SetDynamicResource(BoxView.ColorProperty, "ListLineColor");
+            Grid.SetRow(sideLine, 0);
+            Grid.SetColumn(sideLine, 0);
+            // This span must equal the row count above, or the accent line stops short.
+            Grid.SetRowSpan(sideLine, 12);
+            claimGrid.Children.Add(sideLine);
+
+            // This is added before the description labels so it is drawn beneath them. It spans
+            // rows 7–8, making one shaded block behind the caption and the text.
+            var descriptionHighlight = new BoxView { Margin = new Thickness(5, 0, 10, 0) };
+            descriptionHighlight.SetDynamicResource(BoxView.ColorProperty, "PageHighlited");
+            Grid.SetRow(descriptionHighlight, 7);
+            Grid.SetColumn(descriptionHighlight, 1);
+            Grid.SetColumnSpan(descriptionHighlight, 2);
+            Grid.SetRowSpan(descriptionHighlight, 2);
+            claimGrid.Children.Add(descriptionHighlight);
+
+            // Each call returns the value label, and the page keeps that label in a field for
+            // filling later. The caption text and the StyleId are passed separately because they
+            // differ for some rows, for example "Gross Amount" and "GrossAmt".
+            VendorName = AddDetailRow(claimGrid, 0, "VendorName", "VendorName", new Thickness(5, 10, 10, 0));
+            VendorID = AddDetailRow(claimGrid, 1, "VendorID", "VendorID", new Thickness(5, 10, 10, 0));
+            // The right margin here is 0 where the other captions use 10. Only the caption is
+            // affected, because AddDetailRow gives every value label the same margin.
+            InvoiceDate = AddDetailRow(claimGrid, 2, "InvoiceDate", "InvoiceDate", new Thickness(5, 10, 0, 0));
+            InvoiceFullName = AddDetailRow(claimGrid, 3, "InvoiceFullName", "InvoiceFullName", new Thickness(5, 10, 10, 0));
+            InvoiceId = AddDetailRow(claimGrid, 4, "InvoiceID", "InvoiceId", new Thickness(5, 10, 10, 0));
+            GrossAmt = AddDetailRow(claimGrid, 5, "Gross Amount", "GrossAmt", new Thickness(5, 10, 10, 0));
+            DueDate = AddDetailRow(claimGrid, 6, "Due Date", "DueDate", new Thickness(5, 10, 10, 0));
+
+            var descriptionCaption = new Label
+            {
+                Text = "Description",
+                HorizontalOptions = LayoutOptions.StartAndExpand,
+                VerticalOptions = LayoutOptions.Center,
+                Margin = new Thickness(15, 5, 10, 0)
+            };
+            descriptionCaption.SetDynamicResource(VisualElement.StyleProperty, "Label_Normal");
+            Grid.SetRow(descriptionCaption, 7);
+            Grid.SetColumn(descriptionCaption, 1);
+            Grid.SetColumnSpan(descriptionCaption, 2);
+            claimGrid.Children.Add(descriptionCaption);
+
+            Description = new Label
+            {
+                StyleId = "Description",
+                HorizontalOptions = LayoutOptions.StartAndExpand,
+                VerticalOptions = LayoutOptions.Center,
+                Margin = new Thickness(15, 0, 10, 10),
+                LineHeight = 1.5
+            };
+            Description.SetDynamicResource(VisualElement.StyleProperty, "Label_Normal");
+            Grid.SetRow(Description, 8);
+            Grid.SetColumn(Description, 1);
+            Grid.SetColumnSpan(Description, 2);
+            claimGrid.Children.Add(Description);
+
+            CommentBox = new EntryControl
+            {
+                StyleId = "CommentBox",
+                Placeholder = "Your Comments",
+                HeightRequest = 40,
+                VerticalOptions = LayoutOptions.End,
+                Margin = new Thickness(0, 10, 10, 0)
+            };
+            // Entry.Text binds two-way by default, so typed text flows back into the view model's
+            // Comments property.
+            CommentBox.SetBinding(Entry.TextProperty, "Comments");
+            CommentBox.SetDynamicResource(VisualElement.StyleProperty, "Entry_Normal");
+            CommentBox.SetDynamicResource(EntryControl.LineColorProperty, "EntryLineColor");
+            Grid.SetRow(CommentBox, 9);
+            Grid.SetColumn(CommentBox, 1);
+            Grid.SetColumnSpan(CommentBox, 2);
+            claimGrid.Children.Add(CommentBox);
+
+            var attachmentScroll = new ScrollView
+            {
+                Orientation = ScrollOrientation.Horizontal,
+                Margin = new Thickness(0, 0, 0, 10),
+                HorizontalScrollBarVisibility = ScrollBarVisibility.Never
+            };
+            attachmentScroll.SetDynamicResource(VisualElement.BackgroundColorProperty, "PageSecondaryColor");
+            Grid.SetRow(attachmentScroll, 10);
+            Grid.SetColumn(attachmentScroll, 1);
+            Grid.SetColumnSpan(attachmentScroll, 2);
+            AttachmentView = new StackLayout
+            {
+                StyleId = "AttachmentView",
+                Orientation = StackOrientation.Horizontal,
+                HorizontalOptions = LayoutOptions.StartAndExpand,
+                Spacing = 2
+            };
+            attachmentScroll.Content = AttachmentView;
+            claimGrid.Children.Add(attachmentScroll);
+
+            var lineItemsStack = new StackLayout();
+            Grid.SetRow(lineItemsStack, 11);
+            Grid.SetColumn(lineItemsStack, 1);
+            Grid.SetColumnSpan(lineItemsStack, 2);
+
+            var lineItemsCaption = new Label
+            {
+                Text = "Line Items",
+                HorizontalOptions = LayoutOptions.Start,
+                VerticalOptions = LayoutOptions.Center,
+                Margin = new Thickness(10, 10, 10, 0),
+                FontAttributes = FontAttributes.None
+            };
+            lineItemsCaption.SetDynamicResource(VisualElement.StyleProperty, "LableWhiteColor");
+            lineItemsStack.Children.Add(lineItemsCaption);
+
+            var lineItemsScroll = new ScrollView
+            {
+                Orientation = ScrollOrientation.Horizontal,
+                HorizontalScrollBarVisibility = ScrollBarVisibility.Never,
+                Margin = new Thickness(0, 10, 0, 10)
+            };
+            SkillsView = new StackLayout
+            {
+                StyleId = "SkillsView",
+                Orientation = StackOrientation.Horizontal,
+                InputTransparent = false,
+                HorizontalOptions = LayoutOptions.Center,
+                Spacing = 2
+            };
+            lineItemsScroll.Content = SkillsView;
+            lineItemsStack.Children.Add(lineItemsScroll);
+            claimGrid.Children.Add(lineItemsStack);
+
+            return claimGrid;
+        }
+
+        /// <summary>
+        /// This places a caption in column 1 and its value in column 2 of the given row. Only the
+        /// value label is returned, because the caption text never changes after creation.
+        /// </summary>
+        private static Label AddDetailRow(Grid grid, int row, string caption, string name, Thickness captionMargin)
+        {
+            var captionLabel = new Label
+            {
+                Text = caption,
+                HorizontalOptions = LayoutOptions.StartAndExpand,
+                VerticalOptions = LayoutOptions.Center,
+                Margin = captionMargin
+            };
+            captionLabel.SetDynamicResource(VisualElement.StyleProperty, "Label_Normal");
+            Grid.SetRow(captionLabel, row);
+            Grid.SetColumn(captionLabel, 1);
+            grid.Children.Add(captionLabel);
+
+            var valueLabel = new Label
+            {
+                StyleId = name,
+                HorizontalOptions = LayoutOptions.EndAndExpand,
+                HorizontalTextAlignment = TextAlignment.End,
+                VerticalOptions = LayoutOptions.Center,
+                Margin = new Thickness(0, 10, 10, 0)
+            };
+            valueLabel.SetDynamicResource(VisualElement.StyleProperty, "Label_Normal");
+            Grid.SetRow(valueLabel, row);
+            Grid.SetColumn(valueLabel, 2);
+            grid.Children.Add(valueLabel);
+
+            return valueLabel;
+        }
+
+        private View CreateEmptyView()
+        {
+            // This area starts hidden and is sized to match DoneView's height, so switching
+            // between the two does not shift the buttons below.
+            Emptyview = new Grid
+            {
+                StyleId = "Emptyview",
+                IsVisible = false,
+                HeightRequest = 150
+            };
+
+            Spinner = new ActivityIndicator
+            {
+                StyleId = "Spinner",
+                VerticalOptions = LayoutOptions.Center
+            };
+            // Running state and visibility follow the same flag. The spinner can still only be
+            // seen while Emptyview itself is visible.
+            Spinner.SetBinding(ActivityIndicator.IsRunningProperty, "OperationInProgress");
+            Spinner.SetBinding(VisualElement.IsVisibleProperty, "OperationInProgress");
+            Spinner.SetDynamicResource(ActivityIndicator.ColorProperty, "ThemeBrandColor");
+            Emptyview.Children.Add(Spinner);
+
+            return Emptyview;
+        }
+
+        private View CreateDoneView()
+        {
+            // This stays hidden until something outside this builder shows it. It then shows the
+            // view model's Result text and a Done button.
+            DoneView = new Grid
+            {
+                StyleId = "DoneView",
+                IsVisible = false,
+                HeightRequest = 150
+            };
+
+            var resultLabel = new Label
+            {
+                VerticalOptions = LayoutOptions.Center,
+                HorizontalTextAlignment = TextAlignment.Center,
+                Margin = new Thickness(0, 0, 0, 20)
+            };
+            resultLabel.SetBinding(Label.TextProperty, "Result");
+            resultLabel.SetDynamicResource(VisualElement.StyleProperty, "LableWhiteColor");
+            DoneView.Children.Add(resultLabel);
+
+            var doneButton = new Button
+            {
+                Text = "Done",
+                VerticalOptions = LayoutOptions.End,
+                Margin = new Thickness(10)
+            };
+            doneButton.Clicked += Done_Button_Clicked;
+            doneButton.SetDynamicResource(VisualElement.StyleProperty, "OKButtonStyle");
+            DoneView.Children.Add(doneButton);
+
+            return DoneView;
+        }
+
+        private View CreateButtonsGrid()
+        {
+            // Two equal star columns give Approve and Reject half the width each. The margins are
+            // asymmetric so that the outer gaps are 20 and 10 and the gap between the buttons is
+            // 10.
+            ButtonsGrid = new Grid
+            {
+                StyleId = "ButtonsGrid",
+                RowDefinitions =
+                {
+                    new RowDefinition { Height = GridLength.Auto }
+                },
+                ColumnDefinitions =
+                {
+                    new ColumnDefinition { Width = new GridLength(50, GridUnitType.Star) },
+                    new ColumnDefinition { Width = new GridLength(50, GridUnitType.Star) }
+                }
+            };
+
+            Action_Approve = new Button
+            {
+                StyleId = "Action_Approve",
+                Margin = new Thickness(20, 10, 10, 20),
+                Text = "Approve"
+            };
+            Action_Approve.SetDynamicResource(VisualElement.StyleProperty, "OKButtonStyle");
+            Action_Approve.Clicked += Action_Approve_Clicked;
+            Grid.SetRow(Action_Approve, 0);
+            Grid.SetColumn(Action_Approve, 0);
+            ButtonsGrid.Children.Add(Action_Approve);
+
+            Action_Reject = new Button
+            {
+                StyleId = "Action_Reject",
+                Margin = new Thickness(0, 10, 10, 20),
+                Text = "Reject"
+            };
+            Action_Reject.SetDynamicResource(VisualElement.StyleProperty, "RejectButtonStyle");
+            Action_Reject.Clicked += Action_Reject_Clicked;
+            Grid.SetRow(Action_Reject, 0);
+            Grid.SetColumn(Action_Reject, 1);
+            ButtonsGrid.Children.Add(Action_Reject);
+
+            return ButtonsGrid;
+        }
+
+        private View CreateServiceDownView()
+        {
+            var serviceDownGrid = new Grid();
+            Grid.SetRow(serviceDownGrid, 1);
+            // Visibility follows the view model's IsServiceDown flag. While it is true, this grid
+            // covers the details view in the same row.
+            serviceDownGrid.SetBinding(VisualElement.IsVisibleProperty, "IsServiceDown");
+
+            var messageStack = new StackLayout
+            {
+                Margin = new Thickness(10, 10, 10, 0),
+                Padding = new Thickness(5, 5, 5, 5)
+            };
+            messageStack.SetDynamicResource(VisualElement.StyleProperty, "StackPageColor");
+
+            var messageLabel = new Label
+            {
+                Text = "Service is down",
+                HorizontalOptions = LayoutOptions.CenterAndExpand,
+                HorizontalTextAlignment = TextAlignment.Center,
+                Margin = new Thickness(10)
+            };
+            messageLabel.SetDynamicResource(VisualElement.StyleProperty, "NoDataLabel");
+            messageStack.Children.Add(messageLabel);
+
+            var serviceDownImage = new Image
+            {
+                WidthRequest = 100,
+                HeightRequest = 100,
+                HorizontalOptions = LayoutOptions.Center,
+                VerticalOptions = LayoutOptions.Start,
+                Margin = new Thickness(30)
+            };
+            // The converter is looked up in the application resources while the page is being
+            // built. If the "Base64ToImage" key is missing, the dictionary lookup throws, and the
+            // constructor logs and rethrows that exception.
+            serviceDownImage.SetBinding(Image.SourceProperty, new Binding("NoPendingImage", converter: (IValueConverter)Application.Current.Resources["Base64ToImage"]));
+            messageStack.Children.Add(serviceDownImage);
+
+            serviceDownGrid.Children.Add(messageStack);
+            return serviceDownGrid;
+        }
+
+        private View CreateNoInternetView()
+        {
+            var noInternetGrid = new Grid();
+            Grid.SetRow(noInternetGrid, 1);
+            // While NoInternet is true, this grid sits above both the details view and the
+            // service-down view, because it is the last child added to row 1.
+            noInternetGrid.SetBinding(VisualElement.IsVisibleProperty, "NoInternet");
+
+            var messageStack = new StackLayout
+            {
+                Margin = new Thickness(10, 10, 10, 0),
+                Padding = new Thickness(5, 5, 5, 5)
+            };
+            messageStack.SetDynamicResource(VisualElement.StyleProperty, "StackPageColor");
+
+            var messageLabel = new Label
+            {
+                Text = "Network Unavailable. Please check your network connection.",
+                VerticalOptions = LayoutOptions.Center,
+                HorizontalTextAlignment = TextAlignment.Center,
+                Margin = new Thickness(0, 30, 0, 10)
+            };
+            messageLabel.SetBinding(VisualElement.IsVisibleProperty, "NoInternet");
+            messageLabel.SetDynamicResource(VisualElement.StyleProperty, "NoDataLabel");
+            messageStack.Children.Add(messageLabel);
+
+            noInternetGrid.Children.Add(messageStack);
+            return noInternetGrid;
+        }
+
+		/// <summary>
+		/// Guards against a second attachment tap starting another download while the first is
+		/// still running; it is cleared on every normal exit path of OpenAttachment.
+		/// </summary>
+		private bool _userTappedAttachment = false;
+		private bool _userTapped = false;
+		public JalveTo.ViewModels.ESettlementDetailViewModel ViewModel => BindingContext as JalveTo.ViewModels.ESettlementDetailViewModel;
+		/// <summary>
+		/// The view model is created before the invoice load starts, because GetInvoiceDetailsAsync
+		/// reads ViewModel on its first await.
+		/// </summary>
+		public ESettlementDetailPage(JalveTo.Models.PendingInvoices pendingInvoices)
+		{
+			InitializeComponent();
+
+			// Blank back button title
+			NavigationPage.SetBackButtonTitle(this, " ");
+
+			BindingContext = new JalveTo.ViewModels.ESettlementDetailViewModel();
+
+			// Load the invoice details
+			GetInvoiceDetailsAsync(pendingInvoices);
+		}
+
+		/// <summary>
+		/// Runs as fire-and-forget from the constructor, so the page can appear before the data
+		/// arrives; the empty view stays visible until a response is received.
+		/// </summary>
+		private async void GetInvoiceDetailsAsync(JalveTo.Models.PendingInvoices pendingInvoices)
+		{
+			HideViews();
+
+			//Get invoice details from the backend
+			var result = await ViewModel.GetInvoiceDetailsData(pendingInvoices);
+
+			// A null response means the view model recorded the failure in ErrorMessage, which
+			// decides between the service-down state and an alert.
+			if (result.GetPendingInvoiceDetailsResponse != null)
+			{
+				ViewModel.InvoiceDetail = result;
+				ViewModel.OBLELIN_EM_LNDET_VW = result.GetPendingInvoiceDetailsResponse.OBLELIN_EM_LNDET_VW;
+				// LineTotal is taken from the line list count, so an empty list gives zero lines.
+				ViewModel.LineTotal = result.GetPendingInvoiceDetailsResponse.OBLELIN_EM_LNDET_VW.Count;
+				ShowViews();
+				// The line view and attachment tiles are built from ViewModel state, so
+				// InvoiceDetail and OBLELIN_EM_LNDET_VW must be assigned before these calls.
+				DisplayLineView();
+				setAttachmentView();
+				VendorName.Text = result.GetPendingInvoiceDetailsResponse.NAME1;
+				VendorID.Text = result.GetPendingInvoiceDetailsResponse.VENDOR_ID;
+				InvoiceFullName.Text = result.GetPendingInvoiceDetailsResponse.BUSINESS_UNIT + "/" + result.GetPendingInvoiceDetailsResponse.VOUCHER_ID;
+				InvoiceId.Text = result.GetPendingInvoiceDetailsResponse.INVOICE_ID;
+				InvoiceDate.Text = DateSlashFormat(result.GetPendingInvoiceDetailsResponse.INVOICE_DT);
+				DueDate.Text = DateSlashFormat(result.GetPendingInvoiceDetailsResponse.DUE_DT);
+				GrossAmt.Text = result.GetPendingInvoiceDetailsResponse.TXN_CURRENCY_CD + " " + result.GetPendingInvoiceDetailsResponse.GROSS_AMT;
+				Description.Text = result.GetPendingInvoiceDetailsResponse.DESCR254_MIXED;
+
+				// Arrows
+				ViewModel.ArrowImageShowHide();
+
+				SetLabels();
+			}
+			else
+			{
+				// A timed-out or cancelled request surfaces with this exact message text and is
+				// shown as the service-down state instead of an alert.
+				if (ViewModel.ErrorMessage == "A task was canceled.")
+				{
+					ViewModel.IsServiceDown = true;
+				}
+				else
+				{
+					await DisplayAlert("Error", ViewModel.ErrorMessage, "Ok");
+				}
+			}
+		}
+		private void HideViews()
+		{
+			Emptyview.IsVisible = true;
+			ClaimView.IsVisible = false;
+			ButtonsGrid.IsVisible = false;
+		}
+		private void ShowViews()
+		{
+			ClaimView.IsVisible = true;
+			Emptyview.IsVisible = false;
+			ButtonsGrid.IsVisible = true;
+		}
+		private void SetLabels()
+		{
+			Action_Reject.Text = "REJECT";
+			Action_Approve.Text = "APPROVE";
+		}
+		/// <summary>
+		/// Valid dates are reformatted, for example "2021-03-05T00:00:00" becomes "05/03/2021"; an
+		/// unparseable value keeps its first 10 characters and throws if it is shorter than that;
+		/// an empty string gives "--".
+		/// </summary>
+		public string DateSlashFormat(string inputDate)
+		{
+			string outputDate = inputDate;
+			if (outputDate != "")
+			{
+				DateTime parsedDate;
+
+				if (DateTime.TryParse(outputDate, out parsedDate))
+				{
+					return parsedDate.ToString("dd'/'MM'/'yyyy");
+				}
+				else
+				{
+					return outputDate?.Substring(0, 10);
+				}
+			}
+			else
+			{
+				return "--";
+			}
+		}
+		protected override void OnAppearing()
+		{
+			base.OnAppearing();
+			ViewModel.refresh();
+		}
+		private void setAttachmentView()
+		{
+			try
+			{
+				var iconcolor = (Color)GetThemeColor("IconColor");
+				var textcolor = (Color)GetThemeColor("LableTextWhiteColor");
+				var frameclr = (Color)GetThemeColor("PageSecondaryColor");
+				var borderclr = (Color)GetThemeColor("AttachmentFrameColor");
+				// Every attachment is added to AttachmentView, so calling this twice would
+				// duplicate the tiles.
+				var stringcount = ViewModel.InvoiceDetail?.GetPendingInvoiceDetailsResponse.OBLELIN_EM_HDDET_VW.Count;
+				var listloadercolor = (Color)GetThemeColor("ListLoaderColor");
+
+				for (var i = 0; i < ViewModel.InvoiceDetail.GetPendingInvoiceDetailsResponse.OBLELIN_EM_HDDET_VW.Count; i++)
+				{
+					var attachment = ViewModel.InvoiceDetail.GetPendingInvoiceDetailsResponse.OBLELIN_EM_HDDET_VW[i];
+					// A null entry stops the loop, so no tiles are added for it or for any
+					// attachment after it.
+					if (attachment == null)
+					{ return; }
+					var frame1 = new Frame
+					{
+						BorderColor = borderclr,
+						HasShadow = false,
+						Padding = new Thickness(0, 0, 0, 0),
+						Margin = new Thickness(5, 5, 5, 5),
+						BackgroundColor = frameclr,
+						CornerRadius = 5,
+					};
+					var grid1 = new CurvedLayout() { WidthRequest = 100, Spacing = 5, BackgroundColor = frameclr,
+													Padding = new Thickness(5, 5, 5, 5), Margin = new Thickness(5, 5, 5, 5), HasStroke = false, CurvedCornerRadius = 5, StrokeColor = borderclr};
+
+					grid1.Children.Add(new Label()
+					{
+						Text = attachment.ATTACHSYSFILENAME.Length > 20 ? attachment.ATTACHSYSFILENAME.Substring(0, 20) + "..." : attachment.ATTACHSYSFILENAME,
+						HorizontalTextAlignment = TextAlignment.Center,
+						Font = JalveTo.Style.FontSize_Details,
+						TextColor = textcolor
+					});
+
+					var FileTypeStackLayout = new Grid() { HeightRequest = 35, HorizontalOptions = LayoutOptions.Center };
+
+					var FileType = new Icons() { HorizontalOptions = LayoutOptions.Center, VerticalOptions = LayoutOptions.Center };
+					FileType.HorizontalTextAlignment = TextAlignment.Center;
+
+					// The match is case-sensitive, so extensions such as ".Pdf" or ".jpeg" fall
+					// through to the default icon.
+					switch (Path.GetExtension(attachment.ATTACHSYSFILENAME))
+					{
+						case ".pdf":
+						case ".PDF":
+							FileType.Text = FontHelper.File_pdf;
+							FileType.TextColor = textcolor;
+							break;
+						case ".jpg":
+						case ".png":
+						case ".bmp":
+						case ".JPEG":
+							FileType.Text = FontHelper.File_img;
+							FileType.TextColor = textcolor;
+							break;
+						case ".txt":
+							FileType.Text = FontHelper.File_txt;
+							FileType.TextColor = textcolor;
+							break;
+						case ".docx":
+						case ".DOCX":
+							FileType.Text = FontHelper.File_word;
+							FileType.TextColor = textcolor;
+							break;
+						case ".xlsx":
+						case ".XLSX":
+							FileType.Text = FontHelper.File_excel;
+							FileType.TextColor = textcolor;
+							break;
+						default:
+							FileType.Text = FontHelper.File_default;
+							FileType.TextColor = textcolor;
+							break;
+					}
+					FileType.FontSize = 25;
+					FileTypeStackLayout.Children.Add(FileType);
+
+					var FileTypeLoader = new ActivityIndicator()
+					{
+						WidthRequest = 30,
+						HeightRequest = 30,
+						Color = listloadercolor,
+						IsVisible = false,
+						HorizontalOptions = LayoutOptions.Center,
+						VerticalOptions = LayoutOptions.Center
+					};
+					FileTypeStackLayout.Children.Add(FileTypeLoader);
+					grid1.Children.Add(FileTypeStackLayout);
+					grid1.Children.Add(new Label { Text = "view", VerticalOptions = LayoutOptions.End, HorizontalTextAlignment = TextAlignment.Center, TextColor = iconcolor });
+					var gesture = new TapGestureRecognizer();
+					// The sender is the tapped layout, and OpenAttachment locates the spinner
+					// through it by child position: child 1 is the icon grid and its child 1 is
+					// the loader.
+					gesture.Tapped += (s, e) => { OpenAttachment(s, attachment.ATTACHSYSFILENAME); };
+					grid1.GestureRecognizers.Add(gesture);
+					frame1.Content = grid1;
+					AttachmentView.Children.Add(frame1);
+				}
+			}
+			catch (Exception e)
+			{
+				JalveTo.Models.Config.WriteLogInfo(e.Message, e.StackTrace, "", "", "eSettlementDetailsPage_attachment", "");
+			}
+		}
+		private async void OpenAttachment(object sender, string filename)
+		{
+			if (_userTappedAttachment) return;
+			_userTappedAttachment = true;
+			var StackLayout = sender as StackLayout;
+			StackLayout.IsEnabled = false;
+			try
+			{
+				// Relies on the tile order built in setAttachmentView: label, icon grid, then the
+				// "view" label.
+				ActivityIndicator spinner = ((StackLayout.Children[1] as Grid).Children[1] as ActivityIndicator);
+				spinner.IsVisible = true;
+				spinner.IsRunning = true;
+				string oldfile = filename;
+				// Cached copies are stored with whitespace removed, while the original name is
+				// still used to request the file from the backend.
+				filename = Regex.Replace(filename, @"\s", "");
+				if (!await DependencyService.Get<Services.DependencyServices.IFileHelper>().ExistsAsync(filename, "Attachment"))
+				{
+					string name = Path.GetFileNameWithoutExtension(filename);
+					string extension = Path.GetExtension(filename).ToLower();
+					// Lower-casing the extension makes the switch below match on the saved name
+					// whatever case the server used.
+					filename = name + extension;
+
+					var attachment = await ViewModel.GetAttachmentStream(oldfile);
+
+					if (attachment == null)
+					{
+						spinner.IsVisible = false;
+						spinner.IsRunning = false;
+						await DisplayAlert("Error", "Unable to retrieve the file", "Ok");
+						_userTappedAttachment = false;
+						return;
+					}
+
+					var stream = Tasks.Common.ConvertBase64StringToMemoryStream(attachment.Data);
+
+					await DependencyService.Get<Services.DependencyServices.IFileViewer>().SaveFile("Attachment", filename, stream);
+				}
+				// Deletes a copy saved under the unnormalised name so that only one cached file
+				// remains.
+				if (oldfile != filename)
+				{
+					if (await DependencyService.Get<Services.DependencyServices.IFileHelper>().ExistsAsync(oldfile, "Attachment"))
+					{
+						await DependencyService.Get<Services.DependencyServices.IFileHelper>().DeleteFileAsync(oldfile, "Attachment");
+					}
+				}
+				string extension2 = Path.GetExtension(filename);
+				if (Device.RuntimePlatform == Device.iOS)
+				{
+					// On iOS, Word and Excel files open in the in-app viewer rather than through
+					// the external file opener.
+					if (extension2.ToLower() == ".xlsx" || extension2.ToLower() == ".docx")
+					{
+						spinner.IsVisible = false;
+						spinner.IsRunning = false;
+						await Navigation.PushAsync(new PDFViewer(filename, null, extension2.ToLower(), "", null));
+						_userTappedAttachment = false;
+						return;
+					}
+				}
+				switch (extension2.ToLower())
+				{
+					case ".txt":
+					case ".jpg":
+					case ".png":
+						Stream fileStream = DependencyService.Get<Services.DependencyServices.IFileHelper>().GetFileStream(filename, "Attachment");
+						spinner.IsVisible = false;
+						spinner.IsRunning = false;
+
+						await Navigation.PushAsync(new PDFViewer(filename, fileStream, extension2.ToLower(), "", null));
+						break;
+					case ".pdf":
+						spinner.IsVisible = false;
+						spinner.IsRunning = false;
+						await Navigation.PushAsync(new PDFViewer(filename, null, extension2.ToLower(), "", null));
+						break;
+					default:
+						spinner.IsVisible = false;
+						spinner.IsRunning = false;
+
+						var StorageClass = new Services.Permissions_Storage();
+						// Other file types are opened outside the app and need storage permission
+						// first.
+						if (await StorageClass.CheckPermission() == Plugin.Permissions.Abstractions.PermissionStatus.Granted)
+						{
+							await DependencyService.Get<Services.DependencyServices.IFileViewer>().OpenFile(filename);
+							break;
+						}
+						else
+						{
+							await DisplayAlert("Alert", "Please give storage access to view file", "OK");
+							break;
+						}
+				}
+			}
+			catch (Exception) { }
+			finally
+			{
+				StackLayout.IsEnabled = true;
+			}
+			_userTappedAttachment = false;
+		}
+		private async void Action_Reject_Clicked(System.Object sender, System.EventArgs e)
+		{
+			bool userRes;
+			// A rejection must carry a comment, so empty or null text stops it here.
+			if (CommentBox.Text == string.Empty || CommentBox.Text == null || CommentBox.Text == "")
+			{
+				await DisplayAlert("Error", "Please leave a comment before you reject", "OK");
+			}
+			else
+			{
+				userRes = await DisplayAlert("Alert", "Are you sure you want to reject this request?", "OK", "Cancel");
+				if (userRes)
+				{
+					// For a reject, Comments is not copied from CommentBox here.
+					ViewModel.Action = "R";
+					await SetApproval();
+				}
+			}
+		}
+		private async void Action_Approve_Clicked(System.Object sender, System.EventArgs e)
+		{
+			var userRes2 = await DisplayAlert("Alert", "Are you sure you want to approve this request?", "OK", "Cancel");
+			if (userRes2)
+			{
+				ViewModel.Comments = CommentBox.Text;
+				ViewModel.Action = "A";
+				await SetApproval();
+			}
+		}
+		private void Done_Button_Clicked(System.Object sender, System.EventArgs e)
+		{
+			Navigation.PopAsync();
+		}
+		private async Task SetApproval()
+		{
+			// The form and buttons stay hidden from the moment the request starts, so it cannot be
+			// submitted twice; once the call finishes, only the done view is shown.
+			ButtonsGrid.IsVisible = false;
+			ClaimView.IsVisible = false;
+			Emptyview.IsVisible = true;
+			await ViewModel.SetESettlementApproval();
+			Emptyview.IsVisible = false;
+			DoneView.IsVisible = true;
+		}
+		private void OnTappedLeft(System.Object sender, System.EventArgs e)
+		{
+		}
+		private void OnTappedRight(System.Object sender, System.EventArgs e)
+		{
+		}
+		private async void ClickedMore(string position)
+		{
+			if (_userTapped) return;
+			_userTapped = true;
+			// position is expected to be an integer string; anything else makes int.Parse throw.
+			int index = int.Parse(position);
+
+			await Navigation.PushAsync(new EsettlementLineDetailPage(ViewModel.InvoiceDetail, index));
+
+			// The delay keeps rapid repeated taps from pushing the line page more than once.
+			await Task.Delay(500);
+			_userTapped = false;
+		}
+
+		private object GetThemeColor(string key)
+		{
+			// A missing key returns null, and unboxing that to Color throws, which the caller's
+			// catch then logs.
+			Application.Current.Resources.TryGetValue(key, out object result);
+			return result;
+		}
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Windows.Input;
+using JalveTo.Views.ViewUtilities;
 using Xamarin.Forms;
 
 namespace JalveTo.Views.Controls
@@ -54,7 +55,7 @@ namespace JalveTo.Views.Controls
             // always starts from the same empty state.
             ResetRowsAndColumns();
 
-            SetBinding(IDProperty, "ID");
+            this.SetBinding(IDProperty, "ID");
             // Three auto rows hold the date, the amount and the Remove action, in that order.
             RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
             RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
@@ -77,7 +78,7 @@ namespace JalveTo.Views.Controls
             // the feedback finishes.
             tapGesture.Tapped += async (s, e) =>
             {
-                await TapEffects.ShowFadeEffect(s as View);
+                await ViewEffects.ShowTapEffect(s as View);
                 ClearCommand?.Execute(BindingContext);
             };
             removeLabel.GestureRecognizers.Add(tapGesture);
