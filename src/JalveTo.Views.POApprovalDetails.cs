@@ -6,6 +6,30 @@ using JalveTo.Views.Controls;
 
 namespace JalveTo {
     public partial class POApprovalDetails : ContentPage {
+        private POApprovalDetails root;
+        private CustomNavigationBar NavbarControl;
+        private Frame ClaimView;
+        private Label PO_label;
+        private Button Action_Generate;
+        private EntryControl CommentBox;
+        private StackLayout AttachmentView;
+        private StackLayout StkDistItems;
+        private Grid Emptyview;
+        private ActivityIndicator Spinner;
+        private Grid ActionView;
+        private Button Action_Approve;
+        private Button Action_Reject;
+        private Grid DoneView;
+
+        /// <summary>
+        /// The order-line template: the card that LoadDataTemplate builds.
+        /// </summary>
+        private sealed class aak {
+            internal object[] parentValues;
+            internal POApprovalDetails root;
+            internal object LoadDataTemplate() => root.LoadDataTemplate();
+        }
+
         /// <summary>
         /// Builds the page in code; overlay grids share row 1 with the content, toggled by
         /// visibility.

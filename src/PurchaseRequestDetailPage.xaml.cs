@@ -21,6 +21,11 @@ namespace JalveTo
     { 
         public PurchaseRequestDetailViewModel ViewModel => BindingContext as PurchaseRequestDetailViewModel;
 
+        private sealed partial class abe
+        {
+            internal object[] parentValues;
+        }
+
         public PurchaseRequestDetailPage(PurchaseRequestOutput purchaseRequest)
         {
             // Any failure during setup is logged and swallowed, which can leave the page partly
@@ -29,6 +34,7 @@ namespace JalveTo
             {
 
                 InitializeComponent();
+                ExpenseLineList.ItemTemplate = new DataTemplate(new abe { parentValues = new object[] { this } }.LoadDataTemplate);
                 NavigationPage.SetBackButtonTitle(this, "");
                 this.BindingContext = new PurchaseRequestDetailViewModel()
                 {

@@ -117,7 +117,7 @@ namespace JalveTo
 
 			cview = new CarouselView();
 			cview.SetBinding(ItemsView.ItemsSourceProperty, "RMDetails.hrReportTrans");
-			cview.ItemTemplate = new DataTemplate(CreateClaimTemplate);
+			cview.ItemTemplate = new DataTemplate(CreateEmployeeView);
 			carouselGrid.Children.Add(cview);
 			ClaimView.Children.Add(carouselGrid);
 

@@ -1,24 +1,21 @@
 using Newtonsoft.Json;
 using JalveTo.Helper;
 using JalveTo.Models;
-using JalveTo.Services.HTTP;
-using JalveTo.TestHelper;
 using JalveTo.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace JalveTo
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class RMApprovalDetailsPage : ContentPage
     {        
         /// <summary>
         /// Held alongside BindingContext so handlers in this partial class can reach the list view
         /// model without casting BindingContext back.
         /// </summary>
-        RMApprovalListViewModel rMApprovalListViewModel;
+        RMApprovalReportViewModel rMApprovalListViewModel;
          
-        public RMApprovalDetailsPage(RMApprovalListViewModel viewModel)
+        public RMApprovalDetailsPage(RMApprovalReportViewModel viewModel)
         {            
             InitializeComponent();
             BindingContext = rMApprovalListViewModel= viewModel;

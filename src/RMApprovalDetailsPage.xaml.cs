@@ -14,6 +14,14 @@ namespace JalveTo
         public RMApprovalDetailPageViewModel ViewModel => BindingContext as RMApprovalDetailPageViewModel;
         int count;
         int currentPosition;
+        Grid Summary_view, ClaimView, Emptyview, DoneView;
+        Image Background;
+        CarouselView cview;
+        PlaceholderEditor CommentBox;
+        Button Action_Reject, Action_PushBack, Action_Approve;
+        ActivityIndicator Spinner, ImageSpinner;
+        CurvedLayout DetailView;
+        Label Detail_label, Email, Phone, SendMail, CallRequestor;
         public RMApprovalDetailsPage(GetProcessTransactionDetails data)
         {
            

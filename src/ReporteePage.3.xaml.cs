@@ -1,6 +1,5 @@
 namespace JalveTo {
     [global::Xamarin.Forms.Xaml.XamlFilePathAttribute("Views\\ITOnboardingPages\\ReporteePage.xaml")]
-    [global::Xamarin.Forms.Xaml.XamlCompilationAttribute(global::Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
     public partial class ReporteePage : global::Xamarin.Forms.ContentPage {
         private sealed partial class wd {
             /// <summary>

@@ -10,6 +10,20 @@ namespace JalveTo
     public partial class ReporteePage : ContentPage
     {
         private NewEmployeeDetailsVM vm;
+        private ReporteePage root;
+        private Views.Controls.CustomNavigationBar NavbarControl;
+        private StackLayout ToolbarList;
+        private Grid ReporteeView, IssueDropdown;
+        private ListView ReporteeView1;
+        private ActivityIndicator Spinner;
+        private ContentView InfoPopupView;
+        private Helper.Controls.PickerControl issueitem;
+
+        private sealed partial class wd
+        {
+            internal object[] parentValues;
+            internal ReporteePage root;
+        }
         public ReporteePage(string id, string name, ImageSource photo, string page = "")
         {
             InitializeComponent();

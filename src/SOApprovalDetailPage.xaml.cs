@@ -4,11 +4,89 @@ namespace JalveTo
     using System.Collections.Generic;
     using Xamarin.Forms;
     using Xamarin.Forms.Internals;
+    using System.Threading.Tasks;
+    using JalveTo.Models;
+    using JalveTo.ViewModels;
     /// <summary>
     /// Page to show details of a SO approval
     /// </summary>
     public partial class SOApprovalDetailPage
     {
+        public SOApprovalViewModel ViewModel => BindingContext as SOApprovalViewModel;
+
+        public SOApprovalDetailPage(SO_HDR item)
+        {
+            InitializeComponent();
+            NavigationPage.SetBackButtonTitle(this, "");
+            BindingContext = new SOApprovalViewModel { SOPending = item };
+            competencyview.ItemTemplate = new DataTemplate(new ack { root = this, parentValues = new object[] { this } }.LoadDataTemplate);
+        }
+
+        /// <summary>
+        /// The arrows step the competency matrix; the counter follows the carousel.
+        /// </summary>
+        private void OnTappedLeft(object sender, EventArgs e)
+        {
+            if (competencyview.Position > 0)
+                competencyview.Position--;
+            ViewModel.ComptencyNum = (competencyview.Position + 1).ToString();
+        }
+
+        private void OnTappedRight(object sender, EventArgs e)
+        {
+            if (competencyview.Position < ViewModel.SOPending.CompetencyDetails.Count - 1)
+                competencyview.Position++;
+            ViewModel.ComptencyNum = (competencyview.Position + 1).ToString();
+        }
+
+        private async void ViewMore_Tapped(object sender, EventArgs e)
+        {
+            await Navigation.PushAsync(new SORMGJobDescPage(ViewModel.SOPending.JobDescr));
+        }
+
+        private async void Action_Approve_Clicked(object sender, EventArgs e)
+        {
+            if (await DisplayAlert("Alert", "Are you sure you want to approve this request ?", "OK", "Cancel"))
+            {
+                ViewModel.Action = "A";
+                ViewModel.Comments = CommentBox.Text;
+                await SetApproval();
+            }
+        }
+
+        /// <summary>
+        /// A rejection needs a comment.
+        /// </summary>
+        private async void Action_Reject_Clicked(object sender, EventArgs e)
+        {
+            if (string.IsNullOrWhiteSpace(CommentBox.Text))
+                await DisplayAlert("Alert", "Please enter comments", "OK");
+            else if (await DisplayAlert("Alert", "Are you sure you want to reject this request ?", "OK", "Cancel"))
+            {
+                ViewModel.Action = "R";
+                ViewModel.Comments = CommentBox.Text;
+                await SetApproval();
+            }
+        }
+
+        async Task SetApproval()
+        {
+            await ViewModel.SetSOApproval();
+            SOView.IsVisible = false;
+            DoneView.IsVisible = true;
+        }
+
+        private void DoneButton_Clicked(object sender, EventArgs e)
+        {
+            Navigation.PopAsync();
+        }
+
+         private sealed partial class ack
+         {
+             internal object[] parentValues;
+             internal SOApprovalDetailPage root;
+         }
+
          private sealed partial class ack
          {
              internal object LoadDataTemplate ()

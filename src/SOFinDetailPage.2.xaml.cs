@@ -254,7 +254,7 @@ namespace JalveTo
 
             distview = new CarouselView();
             distview.SetBinding(ItemsView.ItemsSourceProperty, "SOFinLine.SO_DISTRIB_DETAILS");
-            var distribTemplate = new DistribTemplate();
+            var distribTemplate = new DistributionItemTemplate();
             distribTemplate.root = this;
             distview.ItemTemplate = new DataTemplate(distribTemplate.LoadDataTemplate);
             distribGrid.Children.Add(distview);

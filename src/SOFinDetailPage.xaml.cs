@@ -15,6 +15,85 @@ namespace JalveTo
 	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class SOFinDetailPage : ContentPage
     {
+        private SOFinDetailPage root;
+        private Image Background;
+        private Label name_label, SubmittedDt, Claim_label, PID, Customer_Name, fullfill_status, HrngMgr, HrngReason;
+        private CurvedLayout SOFinView, SOFinView1, SOLineView2, SOFinView2, DoneHt;
+        private Grid GridClicked, DoneView;
+        private CarouselView lineview, distview;
+        private PlaceholderEditor CommentBox;
+        private Button Action_Reject, Action_Approve;
+        private ActivityIndicator Spinner;
+
+        private sealed partial class DistributionItemTemplate
+        {
+            internal SOFinDetailPage root;
+        }
+
+        /// <summary>
+        /// One order line: its number out of the count, the line arrows, job code, status and
+        /// update date; tapping the details or "ViewMore..." opens the line.
+        /// </summary>
+        private sealed class LineTemplate
+        {
+            internal SOFinDetailPage root;
+
+            internal object LoadDataTemplate()
+            {
+                var grid = new Grid { RowSpacing = 10 };
+                grid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
+                grid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
+                grid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
+                grid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
+                grid.Children.Add(Text("LineItem", "FontSize_Options_black"), 0, 3, 0, 1);
+                var count = new StackLayout { Orientation = StackOrientation.Horizontal, HorizontalOptions = LayoutOptions.EndAndExpand };
+                count.Children.Add(Text("LineNbr", "FontSize_Options_Normal_gray"));
+                count.Children.Add(new Label { Text = "/" });
+                var total = Text("BindingContext.LineNumCount", "FontSize_Options_Normal_gray");
+                total.BindingContext = root;
+                count.Children.Add(total);
+                grid.Children.Add(count, 3, 0);
+                grid.Children.Add(Arrow("BindingContext.LeftArrow", root.OnTappedLineLeft), 0, 1);
+                var captions = new StackLayout();
+                var values = new StackLayout();
+                captions.Children.Add(new Label { Text = "Job Code" });
+                captions.Children.Add(new Label { Text = "SO Status" });
+                captions.Children.Add(new Label { Text = "Updated Date" });
+                values.Children.Add(Text("JobCode", "FontSize_Options_black_Normal"));
+                values.Children.Add(Text("SO_Status", "FontSize_Options_black_Normal"));
+                values.Children.Add(Text("LastUpdatedDate", "FontSize_Options_black_Normal"));
+                grid.Children.Add(captions, 1, 1);
+                grid.Children.Add(values, 2, 1);
+                grid.Children.Add(Arrow("BindingContext.RightArrow", root.OnTappedLineRight), 3, 1);
+                var viewMore = new Label { Text = "ViewMore...", HorizontalOptions = LayoutOptions.End };
+                viewMore.SetDynamicResource(VisualElement.StyleProperty, "FontSize_Options_Highlighted");
+                var tap = new TapGestureRecognizer();
+                tap.Tapped += root.ClickedMore;
+                viewMore.GestureRecognizers.Add(tap);
+                grid.Children.Add(viewMore, 0, 4, 2, 3);
+                return grid;
+            }
+
+            Label Text(string path, string style)
+            {
+                var label = new Label();
+                label.SetBinding(Label.TextProperty, path);
+                label.SetDynamicResource(VisualElement.StyleProperty, style);
+                return label;
+            }
+
+            View Arrow(string imagePath, System.EventHandler tapped)
+            {
+                var image = new Image { HeightRequest = 20, WidthRequest = 20, VerticalOptions = LayoutOptions.Center, BindingContext = root };
+                image.SetBinding(Image.SourceProperty, new Binding(imagePath, converter: (IValueConverter)Application.Current.Resources["Base64ToImage"]));
+                image.SetBinding(VisualElement.IsVisibleProperty, "BindingContext.IsLineNum");
+                var tap = new TapGestureRecognizer();
+                tap.Tapped += tapped;
+                image.GestureRecognizers.Add(tap);
+                return image;
+            }
+        }
+
         int distcount;
         int currentPosition, distPosition;
         int linecount, linePosition;

@@ -26,6 +26,92 @@ namespace JalveTo
         private CarouselView competencyview;
         private ActivityIndicator Spinner;
 
+        public ViewModels.SOFinApprovalViewModel ViewModel => BindingContext as ViewModels.SOFinApprovalViewModel;
+
+        /// <summary>
+        /// One line of a finance service order (opened from SOFinDetailPage): its status,
+        /// qualification, job code and description, and its competency matrix.
+        /// </summary>
+        public SOFinLineDetailPage(Models.SOFin.SO_LINE_DETAILS line, int position, Models.SOFin.SO_HDR order)
+        {
+            InitializeComponent();
+            NavigationPage.SetBackButtonTitle(this, "");
+            BindingContext = new ViewModels.SOFinApprovalViewModel { SOFinPending = order, SOFinLine = line };
+            name_label.Text = order.C_FLName;
+            Submittor.Text = order.SubmittedBy;
+            SubmittorId.Text = order.SubOprid;
+            Line_labelHeading.Text = order.SOID;
+            Line_label.Text = line.LineItem;
+            var viewMoreTap = new TapGestureRecognizer();
+            viewMoreTap.Tapped += async (s, e) => await Navigation.PushAsync(new SOFinJobDescriptionPage(line.JobDescr));
+            View_More1.GestureRecognizers.Add(viewMoreTap);
+        }
+
+        /// <summary>
+        /// The arrows step the matrix one competency; the counter follows the carousel.
+        /// </summary>
+        private void OnTappedLeft(object sender, System.EventArgs e)
+        {
+            if (competencyview.Position > 0)
+                competencyview.Position--;
+            ViewModel.ComptencyNum = (competencyview.Position + 1).ToString();
+        }
+
+        private void OnTappedRight(object sender, System.EventArgs e)
+        {
+            if (competencyview.Position < ViewModel.SOFinLine.CompetencyDetails.Count - 1)
+                competencyview.Position++;
+            ViewModel.ComptencyNum = (competencyview.Position + 1).ToString();
+        }
+
+        /// <summary>
+        /// One competency of the line: its counter, the arrows and the four details.
+        /// </summary>
+        private sealed class CompetencyItemTemplate
+        {
+            internal object[] parentValues;
+            internal SOFinLineDetailPage root;
+
+            internal object LoadDataTemplate()
+            {
+                var grid = new Grid { RowSpacing = 10 };
+                grid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
+                grid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
+                grid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
+                grid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
+                grid.Children.Add(new Label { Text = "Competency Matrix" }, 0, 2, 0, 1);
+                var counter = new Label { HorizontalOptions = LayoutOptions.End, BindingContext = root };
+                counter.SetBinding(Label.TextProperty, new MultiBinding
+                {
+                    Bindings = { new Binding("BindingContext.ComptencyNum"), new Binding("BindingContext.CompetencyCount") },
+                    StringFormat = "{0}/{1}"
+                });
+                grid.Children.Add(counter, 3, 0);
+                grid.Children.Add(Arrow("BindingContext.LeftArrow", root.OnTappedLeft), 0, 2);
+                grid.Children.Add(Arrow("BindingContext.RightArrow", root.OnTappedRight), 3, 2);
+                string[,] rows = { { "Competency", "Competency" }, { "Proficiency", "Proficiency" }, { "Importance", "ImportanceValue" }, { "Experience", "ReqExperience" } };
+                for (int row = 0; row < 4; row++)
+                {
+                    grid.Children.Add(new Label { Text = rows[row, 0] }, 1, row + 1);
+                    var value = new Label { HorizontalTextAlignment = TextAlignment.End };
+                    value.SetBinding(Label.TextProperty, rows[row, 1]);
+                    grid.Children.Add(value, 2, row + 1);
+                }
+                return grid;
+            }
+
+            View Arrow(string imagePath, System.EventHandler tapped)
+            {
+                var image = new Image { HeightRequest = 20, WidthRequest = 20, VerticalOptions = LayoutOptions.Center, BindingContext = root };
+                image.SetBinding(Image.SourceProperty, imagePath);
+                image.SetBinding(VisualElement.IsVisibleProperty, "BindingContext.IsCompetencyNum");
+                var tap = new TapGestureRecognizer();
+                tap.Tapped += tapped;
+                image.GestureRecognizers.Add(tap);
+                return image;
+            }
+        }
+
         /// <summary>
         /// Builds the page in code; names registered at the end let other code find elements by
         /// name, and StyleId is only set where none was given.
