@@ -1,7 +1,6 @@
 using Rg.Plugins.Popup.Extensions;
 using System;
 using System.Threading.Tasks;
-using JalveTo.Views.TicketingService.Request_Ticket;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using JalveTo.ViewModels;
-using JalveTo.Enums;
 
 namespace JalveTo
 {

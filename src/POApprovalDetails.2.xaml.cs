@@ -41,7 +41,7 @@ namespace JalveTo
 			// carries that name, FindByName yields null and the width binding has no source.
 			frm.SetValue (BindableObject.BindingContextProperty, this.FindByName<object>("root"));
 			// Zero padding leaves all spacing to the per-label margins below.
-			frm.SetValue (Layout.PaddingProperty, new Thickness (0d));
+			frm.SetValue (Xamarin.Forms.Layout.PaddingProperty, new Thickness (0d));
 			// Six auto rows: row 0 holds the counter, rows 1 to 5 hold one title/value pair each.
 			// Adding a field means adding a row here too.
 			root.SetValue (Grid.RowDefinitionsProperty, new RowDefinitionCollectionTypeConverter ().ConvertFromInvariantString ("Auto,Auto,Auto,Auto,Auto,Auto"));

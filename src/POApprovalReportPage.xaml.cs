@@ -8,8 +8,6 @@ using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 using Xamarin.Essentials;
 
 using JalveTo.Strings;
-using JalveTo.Helpers;
-using JalveTo.APIServices;
 using JalveTo.ViewModels;
 using Models = JalveTo.Models;
 

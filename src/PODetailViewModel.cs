@@ -1,10 +1,12 @@
 using System;
 using System.Collections.ObjectModel;
+using System.Net.Http;
 using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
 using JalveTo.Models;
 using JalveTo.Services;
+using JalveTo.Tasks;
 using Xamarin.Forms;
 
 namespace JalveTo

@@ -4,7 +4,6 @@ using System.Net.Http.Headers;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using JalveTo.Helper.Controls;
-using JalveTo.Services.Model;
 using JalveTo.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

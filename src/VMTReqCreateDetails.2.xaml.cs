@@ -5,6 +5,7 @@ using JalveTo.Models;
 using JalveTo.Models.VMTRequest;
 using JalveTo.ViewModels;
 using Xamarin.Forms;
+using User = JalveTo.Models.VMTRequest.User;
 
 namespace JalveTo
 {

@@ -9,6 +9,7 @@ using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using JalveTo.Helper;
+using User = JalveTo.Models.VMTRequest.User;
 
 namespace JalveTo
 {
@@ -28,6 +29,9 @@ namespace JalveTo
         {
             InitializeComponent();
             this.BindingContext = ViewModel = new VMTCreateRequestVM();
+            HolidayListView.ItemTemplate = CreateDateDescriptionTemplate();
+            EscortListView.ItemTemplate = CreateEscortTemplate();
+            serviceResults.ItemTemplate = recordsdataTemplate;
             NavigationPage.SetBackButtonTitle(this, "");
             AssetToggle.Toggled += Switch_Toggled;
             // Not awaited, so the constructor returns before the visitor data arrives; the method

@@ -171,11 +171,11 @@ namespace JalveTo.ViewModels
             {
                 string uri = Config.GetReporteesListUrl;
                 // The effective date goes into the query through ToString() with the current
-                // culture, and no URL encoding is requested (encodeurl: false).
+                // culture.
                 string param = "?SupervisorEmpID=" + Config.UserId + "&EfftDate=" + Config.EffectiveDate.Date.ToString() + "&InputValue=" + InputValue.ToString();
 
                 var response = new StringBuilder();
-                SupervisorReporteesData result = await ServiceProvider.GetHttpService().GetAsync<SupervisorReporteesData>(param, uri, response, auth_enabled: true, check_cache: true, encodeurl: false, release_cache: false);
+                SupervisorReporteesData result = await ServiceProvider.GetHttpService().GetAsync<SupervisorReporteesData>(param, uri, response, true, true, false, false);
 
                 // Both nested levels, SupervisorReporteesList and SupervisorReportee, must be
                 // non-null. An empty but present list still counts as success.
@@ -212,7 +212,7 @@ namespace JalveTo.ViewModels
             try
             {
 
-                var bg = await GetImageTask.GetImageLocal(screenid: ScreenID_for_bg);
+                var bg = await GetImageTask.GetImageLocal(ScreenID_for_bg, "Images");
 
                 if (!string.IsNullOrEmpty(bg))
                 {
@@ -258,7 +258,7 @@ namespace JalveTo.ViewModels
                 storage = CrossSecureStorage.Current.HasKey(screenid) ? CrossSecureStorage.Current.GetValue(screenid) : "";
 
 
-                return await GetImageTask.GetImage(appid: Config.Appid, version: Config.Version, screenid: screenid, oldid: storage, scale: Config.Scale);
+                return await GetImageTask.GetImage(Config.Appid, Config.Version, screenid, storage, Config.Scale);
             }
 
             catch (Exception)
