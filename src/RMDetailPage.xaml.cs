@@ -28,6 +28,7 @@ namespace JalveTo
 
         IApiClient apiClient;
         IAzureCustomService AzureCustomService;
+        ViewModels.RMDetailPageViewModel viewModel;
 
         Grid Summary_view;
         Image Background;
@@ -371,6 +372,18 @@ namespace JalveTo
             mainGrid.Children.Add(Spinner1);
 
             Content = mainGrid;
+        }
+
+        /// <summary>
+        /// The change of reporting manager for one reportee (opened from RMReporteeList): the new
+        /// supervisor is picked on RMManagerSearch and the change is posted by the view model.
+        /// </summary>
+        public RMDetailPage(Models.reporteeList details)
+        {
+            InitializeComponent();
+            NavigationPage.SetBackButtonTitle(this, "");
+            ButtonVal = true;
+            BindingContext = viewModel = new ViewModels.RMDetailPageViewModel { RmDetailView = details };
         }
 
         public RMDetailPage(ImcCurrentPendingDataInput rmDetail, bool isFreshLaunch, string msgId)
@@ -830,6 +843,11 @@ namespace JalveTo
 
         protected override void OnAppearing()
         {
+            if (viewModel != null)
+            {
+                viewModel.refresh();
+                return;
+            }
             InitImageView();
         }
         /// <summary>
@@ -953,6 +971,13 @@ namespace JalveTo
         /// </summary>
         protected async void SubmitButton_Clicked(object sender, EventArgs e)
         {
+            if (viewModel != null)
+            {
+                await viewModel.UpdateReportingManager();
+                DetailView.IsVisible = false;
+                DoneView.IsVisible = true;
+                return;
+            }
             if (ButtonVal)
             {
                 // The spinner stays on during the confirmation dialog and is turned off on both
@@ -1082,6 +1107,11 @@ namespace JalveTo
         protected async void ChangeManagerPopup(string managID)
         {
             ViewActivityIndicatorStatus = "false";
+            if (viewModel != null)
+            {
+                await Navigation.PushAsync(new RMManagerSearch(viewModel.RmDetailView));
+                return;
+            }
           await App.PopupNavigation.PushAsync(new ManagerChangePopup(managID, this));
         }
         

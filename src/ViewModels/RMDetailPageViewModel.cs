@@ -162,6 +162,9 @@ namespace JalveTo.ViewModels
                 if (_date != value)
                 {
                     _date = value;
+                    // Kept where refresh reads it back, so the picked date outlives the manager search.
+                    RMDetailsSet.Changedate = value;
+                    ConvertedDate = value.ToString();
                     OnPropertyChanged("Date");
                 }
             }
