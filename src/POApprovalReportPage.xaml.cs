@@ -4,7 +4,6 @@ using System.Linq;
 
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 using Xamarin.Essentials;
 
 using JalveTo.Strings;

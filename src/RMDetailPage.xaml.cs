@@ -525,7 +525,7 @@ namespace JalveTo
                 // Other saved files do not stop a new download.
                 var filePath = IMCConstants.attachmentPath + messageId + ".docx";
 
-                if (File.Exists(filePath))
+                if (System.IO.File.Exists(filePath))
                 {
 
                     DependencyService.Get<IToast>().LongAlert(filePath + " is already downloaded. Please view the same in Downloads/OUTLOOK attachments folder");
@@ -567,7 +567,7 @@ namespace JalveTo
             {
                 var filePath = IMCConstants.attachmentPath + RmDetailView.messageId + ".docx";
 
-                if (File.Exists(filePath))
+                if (System.IO.File.Exists(filePath))
                 {
                     DependencyService.Get<IToast>().LongAlert(filePath + " is  already downloaded. Please view the same in Downloads/OUTLOOK attachments folder");
                 }
@@ -882,7 +882,7 @@ namespace JalveTo
 
             var filePath = IMCConstants.attachmentPath + fileName;
 
-            if (File.Exists(filePath))
+            if (System.IO.File.Exists(filePath))
             { }
             else
             {

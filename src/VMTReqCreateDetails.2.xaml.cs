@@ -267,19 +267,19 @@ namespace JalveTo
                     Label n1 = new Label() { Text = "Facility - " + (i + 1).ToString() };
                     n1.HorizontalOptions = LayoutOptions.StartAndExpand;
                     n1.VerticalOptions = LayoutOptions.CenterAndExpand;
-                    n1.Style = (Style)GetThemeStyle("LableWhiteBold");
+                    n1.Style = (Xamarin.Forms.Style)GetThemeStyle("LableWhiteBold");
 
                     Label n2 = new Label() { Text = "Facility" };
                     n2.HorizontalOptions = LayoutOptions.StartAndExpand;
-                    n2.Style = (Style)GetThemeStyle("Label_Normal");
+                    n2.Style = (Xamarin.Forms.Style)GetThemeStyle("Label_Normal");
 
                     Label l3 = new Label() { Text = "To Meet" };
                     l3.HorizontalOptions = LayoutOptions.StartAndExpand;
-                    l3.Style = (Style)GetThemeStyle("Label_Normal");
+                    l3.Style = (Xamarin.Forms.Style)GetThemeStyle("Label_Normal");
 
                     Label l4 = new Label() { Text = "Escorted By" };
                     l4.HorizontalOptions = LayoutOptions.StartAndExpand;
-                    l4.Style = (Style)GetThemeStyle("Label_Normal");
+                    l4.Style = (Xamarin.Forms.Style)GetThemeStyle("Label_Normal");
 
                     // ClassId carries the loop index i, which FacilityDeleteClicked parses back to
                     // remove the matching entry.
@@ -297,13 +297,13 @@ namespace JalveTo
                     Label v2 = new Label() { Text = VisitorFacilityList[i].FacilityObj.description };
                     v2.HorizontalOptions = LayoutOptions.StartAndExpand;
                     v2.HorizontalTextAlignment = TextAlignment.End;
-                    v2.Style = (Style)GetThemeStyle("LableWhiteBold");
+                    v2.Style = (Xamarin.Forms.Style)GetThemeStyle("LableWhiteBold");
                     v2.LineBreakMode = LineBreakMode.TailTruncation;
 
                     Label v3 = new Label() { Text = VisitorFacilityList[i].ToMeetPerson.empName };
                     v3.HorizontalOptions = LayoutOptions.StartAndExpand;
                     v3.LineBreakMode = LineBreakMode.TailTruncation;
-                    v3.Style = (Style)GetThemeStyle("LableWhiteBold");
+                    v3.Style = (Xamarin.Forms.Style)GetThemeStyle("LableWhiteBold");
 
 
                     StackLayout layout1 = new StackLayout();
@@ -316,7 +316,7 @@ namespace JalveTo
                         Label v4 = new Label() { Text = us.empName };
                         v4.HorizontalOptions = LayoutOptions.StartAndExpand;
                         v4.HorizontalTextAlignment = TextAlignment.Start;
-                        v4.Style = (Style)GetThemeStyle("LableWhiteBold");
+                        v4.Style = (Xamarin.Forms.Style)GetThemeStyle("LableWhiteBold");
                         v4.LineBreakMode = LineBreakMode.TailTruncation;
                        
                         layout1.Children.Add(v4);
