@@ -147,7 +147,7 @@ namespace JalveTo
                     curve.CurvedCornerRadius = 5;
                     // Names longer than 18 characters are cut to their first 18. The ellipsis is
                     // appended in every case, including to short names.
-                    curve.Children.Add(new Label() { Text = (Attachment.ATTACHSYSFILENAME.Length > 18 ? Attachment.ATTACHSYSFILENAME.Substring(0, 18) : Attachment.ATTACHSYSFILENAME) + "...", HorizontalTextAlignment = TextAlignment.Center, Font = Style.FontSize_Details, TextColor = LabelTextWhiteColor });
+                    curve.Children.Add(new Label() { Text = (Attachment.ATTACHSYSFILENAME.Length > 18 ? Attachment.ATTACHSYSFILENAME.Substring(0, 18) : Attachment.ATTACHSYSFILENAME) + "...", HorizontalTextAlignment = TextAlignment.Center, Font = JalveTo.Style.FontSize_Details, TextColor = LabelTextWhiteColor });
                     var iconGrid = new Grid() { HeightRequest = 35, HorizontalOptions = LayoutOptions.Center };
                     var icon = new Icons()
                     {
@@ -192,7 +192,7 @@ namespace JalveTo
                     iconGrid.Children.Add(icon);
                     // The loader shares the grid cell with the icon and starts hidden.
                     // OpenAttachment shows it while a file is being fetched.
-                    var loader = new ActivityIndicator { WidthRequest = 30, HeightRequest = 30, Color = Style.BrandColor, IsVisible = false, HorizontalOptions = LayoutOptions.Center, VerticalOptions = LayoutOptions.Center };
+                    var loader = new ActivityIndicator { WidthRequest = 30, HeightRequest = 30, Color = JalveTo.Style.BrandColor, IsVisible = false, HorizontalOptions = LayoutOptions.Center, VerticalOptions = LayoutOptions.Center };
                     iconGrid.Children.Add(loader);
                     curve.Children.Add(iconGrid);
                     curve.Children.Add(new Label() { Text = "view", HorizontalTextAlignment = TextAlignment.Center, TextColor = IconColor, VerticalOptions = LayoutOptions.End });

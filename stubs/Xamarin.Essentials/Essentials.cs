@@ -30,10 +30,21 @@ namespace Xamarin.Essentials
 
     public enum NetworkAccess { None, Internet }
 
+    public enum ConnectionProfile
+    {
+        Unknown,
+        Bluetooth,
+        Cellular,
+        Ethernet,
+        WiFi
+    }
+
     public class ConnectivityChangedEventArgs : EventArgs
     {
         public ConnectivityChangedEventArgs(NetworkAccess access) => NetworkAccess = access;
         public NetworkAccess NetworkAccess { get; }
+        // This machine's connection is its Ethernet.
+        public IEnumerable<ConnectionProfile> ConnectionProfiles { get; } = new[] { ConnectionProfile.Ethernet };
     }
 
     public static class Connectivity
