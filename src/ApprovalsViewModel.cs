@@ -347,6 +347,16 @@ namespace JalveTo
                 else
                     RMTicketCount = Convert.ToInt32(count.rmChange);
 
+                if (count.ServiceOrderFin == String.Empty)
+                    SOFinTicketCount = 0;
+                else
+                    SOFinTicketCount = Convert.ToInt32(count.ServiceOrderFin);
+
+                if (count.ServiceOrderRMG == String.Empty)
+                    SORMGTicketCount = 0;
+                else
+                    SORMGTicketCount = Convert.ToInt32(count.ServiceOrderRMG);
+
                 if (count.PurchaseOrder == String.Empty)
                     POTicketCount = 0;
                 else
@@ -432,6 +442,9 @@ namespace JalveTo
                 {"PURCHASE REQUEST",PRTicketCount},
                 {"CASH ADVANCE",CashAdvanceTicketCount },
                 {"PO APPROVAL",POTicketCount},
+                {"RM REQUEST",RMTicketCount},
+                {"SO FINANCE APPROVAL",SOFinTicketCount},
+                {"SO RMG APPROVAL",SORMGTicketCount},
                 {"eSETTLEMENT APPROVAL",eSettlementTicketCount} ,
                 { "COMP OFF APPROVAL",CompOffTicketCount},
                 {"iSOLVE REQUEST",IsolveTicketCount },
