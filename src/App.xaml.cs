@@ -139,6 +139,11 @@ namespace JalveTo
 
         public static bool IsPOBack { get; set; }
 
+        /// <summary>
+        /// The popup stack that pages open their popups on (RMDetailPage).
+        /// </summary>
+        public static Rg.Plugins.Popup.Services.IPopupNavigation PopupNavigation => Rg.Plugins.Popup.Services.PopupNavigation.Instance;
+
         public static bool AppStartUp { get; set; }
         public static double AppScreenHeight { get; set; }
         public static double AppScreenWidth { get; set; }
