@@ -6,6 +6,7 @@ using JalveTo.Models.VMTRequest;
 using JalveTo.ViewModels;
 using Xamarin.Forms;
 using User = JalveTo.Models.VMTRequest.User;
+using Response = JalveTo.Models.VMTRequest.Response;
 
 namespace JalveTo
 {

@@ -26,7 +26,7 @@ namespace JalveTo.Views.OAR
                 Padding = new Thickness(0),
                 Margin = new Thickness(0)
             };
-            nameScope.RegisterName("Svhistory", swipeView);
+            ((INameScope)nameScope).RegisterName("Svhistory", swipeView);
             swipeView.SetDynamicResource(VisualElement.BackgroundColorProperty, "PageSecondaryColor");
 
             var swipeTap = new TapGestureRecognizer { NumberOfTapsRequired = 1 };
@@ -45,7 +45,7 @@ namespace JalveTo.Views.OAR
                 Text = "Cancel"
             };
             cancelItem.SetDynamicResource(SwipeItem.BackgroundColorProperty, "NavigationBarColor");
-            cancelItem.SetBinding(MenuItem.CommandParameterProperty, new Binding("."));
+            cancelItem.SetBinding(Xamarin.Forms.MenuItem.CommandParameterProperty, new Binding("."));
             // IsVisible follows IsCancel on the bound item, so the swipe cancel action only
             // appears for requests whose item sets IsCancel to true.
             cancelItem.SetBinding(SwipeItem.IsVisibleProperty, new Binding("IsCancel", BindingMode.TwoWay));
