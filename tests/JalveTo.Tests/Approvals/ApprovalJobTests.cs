@@ -1,0 +1,248 @@
+using System;
+using System.Linq;
+using System.Threading;
+using JalveTo.Host;
+using Xamarin.Forms;
+using Xunit;
+
+namespace JalveTo.Tests.Approvals
+{
+    /// <summary>
+    /// One test a job of the approvals area, each from the page the app opens it from, with the API
+    /// stand-in answering from Approvals/Data.
+    /// </summary>
+    public class ApprovalJobTests : IClassFixture<Api>
+    {
+        readonly Api api;
+
+        public ApprovalJobTests(Api api)
+        {
+            this.api = api;
+            api.Clear();
+            api.AnswerFrom("Approvals/Data");
+            HostPlatform.CreateApp();
+        }
+
+        /// <summary>
+        /// Repeats a step until it no longer throws (a list still loading), for up to 10 s.
+        /// </summary>
+        static void Until(Action step)
+        {
+            for (int i = 0; ; i++)
+            {
+                try { step(); return; }
+                catch (InvalidOperationException) when (i < 100) { Thread.Sleep(100); }
+            }
+        }
+
+        /// <summary>
+        /// The last body posted to path, as the app wrote it before its transport encoding
+        /// (Common.Serialise: base64 reversed, with the user id appended, in {"Data":...}).
+        /// </summary>
+        string Sent(string path)
+        {
+            api.Posted(path);
+            var data = Newtonsoft.Json.Linq.JObject.Parse(api.Received(path).Last())["Data"].ToString();
+            var encoded = new string(data.Substring(0, data.LastIndexOf("UTEsI")).Reverse().ToArray());
+            return System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(encoded));
+        }
+
+        [Fact]
+        public void Approvals_home_lists_the_approval_types_with_their_pending_counts()
+        {
+            Screen.Show(new ContentPage());
+            Screen.Show(new NavigationPage(new ApprovalsPage()));
+
+            var screen = Screen.WaitFor("- PO APPROVAL | 3");
+            Assert.Contains("- RM REQUEST | 2", screen);
+            Assert.Contains("- PURCHASE REQUEST | 0", screen);
+        }
+
+        [Fact]
+        public void Purchase_order_approval_shows_the_order_and_posts_the_decision()
+        {
+            Screen.Show(new NavigationPage(new POApprovalReportPage()));
+            Until(() => Screen.Tap("Acme Supplies"));
+            Screen.WaitFor("PO #PO1");
+            Screen.Type("CommentBox", "Within budget");
+            Screen.Tap("APPROVE");
+            Screen.Tap("OK");
+
+            Screen.WaitFor("PO #PO1 is approved");
+            var body = Sent("api/PurchaseOrder");
+            Assert.Contains("\"POApproval\":{", body);
+            Assert.Contains("\"APPRAcition\":\"A\"", body);
+            Assert.Contains("\"Comments\":\"Within budget\"", body);
+        }
+
+        [Fact]
+        public void Purchase_request_approval_shows_the_request_and_posts_the_decision()
+        {
+            Screen.Show(new NavigationPage(new PurchaseRequestReportsPage()));
+            Until(() => Screen.Tap("Ann Lee"));
+            Screen.WaitFor("Claim #PR7");
+            Screen.Tap("APPROVE");
+            Screen.Tap("OK");
+
+            Screen.WaitFor("is approved");
+            var body = Sent("api/PurchaseRequest");
+            Assert.Contains("\"Reqid\":\"PR7\"", body);
+            Assert.Contains("\"Approval_Pb\":\"y\"", body);
+        }
+
+        [Fact]
+        public void Sales_order_approval_shows_the_order_its_job_description_and_posts_the_decision()
+        {
+            Screen.Show(new NavigationPage(new SOApprovalReportPage()));
+            Until(() => Screen.Tap("SO-11"));
+            Screen.WaitFor("Service Order #SO-11");
+            Screen.Tap("View More");
+            Screen.WaitFor("Builds the billing services");
+            Screen.Back();
+            Screen.Tap("APPROVE");
+            Screen.Tap("OK");
+
+            Screen.WaitFor("Service Order SO-11 is approved");
+            var body = Sent("api/SOApproval");
+            Assert.Contains("\"SOId\":\"SO-11\"", body);
+            Assert.Contains("\"ApproveType\":\"A\"", body);
+        }
+
+        [Fact]
+        public void Sales_order_finance_approval_shows_the_order_a_line_and_posts_the_decision()
+        {
+            Screen.Show(new NavigationPage(new SOFinReportPage()));
+            Until(() => Screen.Tap("Service Order #SO-21"));
+            Screen.WaitFor("Globex");
+            Screen.Tap("ViewMore...");
+            Screen.WaitFor("B.Tech");
+            Screen.Tap("View More");
+            Screen.WaitFor("Runs the ledger team");
+            Screen.Back();
+            Screen.Back();
+            Screen.Tap("APPROVE");
+            Screen.Tap("OK");
+
+            Screen.WaitFor("Service Order SO-21 is approved");
+            var body = Sent("api/SOApproval");
+            Assert.Contains("\"LINE_DETAILS\":[{\"LineNBR\":\"1\",\"DistNumber\":\"1\",\"SEQ_NO\":\"3\"}]", body);
+        }
+
+        [Fact]
+        public void RM_approval_shows_the_request_and_posts_the_decision()
+        {
+            Screen.Show(new NavigationPage(new RMApprovalReportPage()));
+            Until(() => Screen.Tap("Lena Cho"));
+            Screen.WaitFor("RM REQUEST");
+            Screen.Type("CommentBox", "Agreed");
+            Screen.Tap("APPROVE");
+            Screen.Tap("OK");
+
+            var body = Sent("api/RMApp");
+            Assert.Contains("\"status\":\"APV\"", body);
+        }
+
+        [Fact]
+        public void Change_of_reporting_manager_posts_the_new_supervisor_from_the_date_picked()
+        {
+            Screen.Show(new NavigationPage(new RMReporteeList()));
+            Until(() => Screen.Tap("Lena Cho"));
+            Screen.WaitFor("REPORTING CHANGE DETAILS");
+            Screen.Type("fromDatePicker", DateTime.Today.AddDays(3).ToString("yyyy-MM-dd"));
+            Screen.Tap("--Select--");
+            Screen.Type("Employee First Name", "Omar");
+            Screen.Tap("Search");
+            Until(() => Screen.Tap("Omar Haddad"));
+            Screen.WaitFor("Omar Haddad");
+            Screen.Tap("SUBMIT");
+
+            Screen.WaitFor("Reporting manager changed");
+            var body = Sent("api/RMNew");
+            Assert.Contains("\"employeeId\":\"E300\"", body);
+            Assert.Contains("\"supervisorId\":\"E900\"", body);
+            Assert.Contains("\"effectiveDate\":\"" + DateTime.Today.AddDays(3).ToString("yyyy-MM-dd") + "\"", body);
+        }
+
+        [Fact]
+        public void Reportees_lists_the_new_joinees_of_the_supervisor()
+        {
+            Screen.Show(new NavigationPage(new MyReporteesPage(1)));
+
+            Screen.WaitFor("Mia Wong");
+        }
+
+        [Fact]
+        public void Visitor_request_looks_up_the_visitor_and_posts_the_request_for_a_facility()
+        {
+            Screen.Show(new NavigationPage(new VMTInstructions()));
+            Screen.Tap("Create Request");
+            Screen.Type("Enter Visitor Email Id", "sam@visitor.com");
+            Screen.Tap("Submit");
+            Screen.WaitFor("sam@visitor.com");
+            Until(() => Screen.Pick("ID Proof", "Passport"));
+            Screen.Type("Purpose of Visit", "Audit");
+            Until(() => Screen.Pick("Facility", "Tower A"));
+            Screen.Type("To Meet", "Ravi Nair");
+            Screen.Tap("ADD FACILITY");
+            Screen.Tap("SUBMIT");
+
+            Screen.WaitFor("The VMT request 77  created successfully");
+            var body = Sent("api/VmtRequest/AddRequest");
+            Assert.Contains("\"visit_facility_id\":\"3\"", body);
+            Assert.Contains("\"first_name\":\"SAM\"", body);
+        }
+
+        [Fact]
+        public void Visitor_approval_shows_the_request_and_posts_the_decision()
+        {
+            Screen.Show(new NavigationPage(new VMTApprovalReport()));
+            Until(() => Screen.Tap("Kai"));
+            Screen.WaitFor("Request #55");
+            Screen.Tap("APPROVE");
+            Screen.Tap("OK");
+
+            var body = Sent("api/VMTApproval");
+            Assert.Contains("\"requestId\":\"55\"", body);
+        }
+
+        [Fact]
+        public void Travel_approval_shows_the_request_and_posts_the_decision_with_the_token()
+        {
+            Screen.Show(new NavigationPage(new LeapOverApprovalListPage()));
+            Until(() => Screen.Tap("Noor Ali"));
+            Screen.WaitFor("Dubai");
+            Screen.Tap("APPROVE");
+            Screen.Tap("OK");
+
+            Screen.WaitFor("Request approved");
+            Screen.Tap("OK");
+            var body = Sent("api/LeapOver");
+            Assert.Contains("\"Type\":\"Approve\",\"Id\":12", body);
+            Assert.Contains("\"Token\":\"T-1\"", body);
+        }
+
+        [Fact]
+        public void Office_access_request_posts_the_request_and_cancels_one_of_the_history()
+        {
+            Screen.Show(new NavigationPage(new Views.OAR.OAR()));
+            Until(() => Screen.Pick("Project", "Atlas"));
+            Until(() => Screen.Pick("Location", "Chennai One"));
+            Until(() => Screen.Pick("Select Reason", "Client visit"));
+            Screen.Type("Phone Number", "9876543210");
+            Until(() => { if (Screen.Text().Contains("(busy)")) throw new InvalidOperationException("the project's approvers are loading"); });
+            Screen.Pick("Manager", "Kim Park");
+            Screen.Tap("SUBMIT");
+            Screen.Tap("I agree");
+            Screen.Tap("CONFIRM");
+
+            Screen.WaitFor("Request saved");
+            var body = Sent("api/OfficeAccessRequest");
+            Assert.Contains("\"PhoneNumber\":\"9876543210\",\"Location\":\"F1\",\"ManagerId\":\"M1\",\"ProjectId\":\"P7\"", body);
+            Screen.Tap("OK");
+            Until(() => Screen.Tap("Approved"));
+            Screen.Tap("CANCEL REQUEST");
+            Screen.Tap("YES");
+            Assert.Contains("\"ReqId\":4", Sent("api/OARMyRequest"));
+        }
+    }
+}
