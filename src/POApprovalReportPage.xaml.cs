@@ -4,12 +4,9 @@ using System.Linq;
 
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 using Xamarin.Essentials;
 
 using JalveTo.Strings;
-using JalveTo.Helpers;
-using JalveTo.APIServices;
 using JalveTo.ViewModels;
 using Models = JalveTo.Models;
 
