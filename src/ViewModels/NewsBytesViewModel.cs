@@ -1,11 +1,21 @@
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq;
+using System.Text;
+using System.Threading.Tasks;
 using JalveTo.Models;
+using JalveTo.Services;
 using Xamarin.Forms;
 
 
 
 namespace JalveTo.ViewModels
 {
+    /// <summary>
+    /// Hands the Newsbytes items, once fetched, to every tab.
+    /// </summary>
+    public delegate void mydeligate(ObservableCollection<NewsBytesData> newsData);
+
     public partial class NewsBytesViewModel : BaseViewModel
     {
         /// <summary>
@@ -175,6 +185,94 @@ namespace JalveTo.ViewModels
             }
         }
       
+        /// <summary>
+        /// The items shown: a tab's own items, or the search's matches.
+        /// </summary>
+        public IEnumerable<NewsBytesData> NewsItems
+        {
+            get
+            {
+                return _newsItems;
+            }
+            set
+            {
+                _newsItems = value;
+                OnPropertyChanged("NewsItems");
+            }
+        }
+
+        /// <summary>
+        /// All the items that the search filters.
+        /// </summary>
+        public IEnumerable<NewsBytesData> NewsBytesData
+        {
+            get
+            {
+                return _NewsBytes;
+            }
+            set
+            {
+                _NewsBytes = value;
+                OnPropertyChanged("NewsBytesData");
+            }
+        }
+
+        /// <summary>
+        /// The search text: the items whose title or text holds it (case ignored) are shown.
+        /// </summary>
+        public string FilterText
+        {
+            get
+            {
+                return _filterText;
+            }
+            set
+            {
+                _filterText = value;
+                OnPropertyChanged("FilterText");
+                var all = _NewsBytes ?? new List<NewsBytesData>();
+                NewsItems = string.IsNullOrWhiteSpace(value) ? all : all.Where(x =>
+                    (x.Title ?? "").IndexOf(value.Trim(), System.StringComparison.OrdinalIgnoreCase) >= 0 ||
+                    (x.Body ?? "").IndexOf(value.Trim(), System.StringComparison.OrdinalIgnoreCase) >= 0).ToList();
+                IsNoNews = !NewsItems.Any();
+            }
+        }
+
+        /// <summary>
+        /// The Newsbytes tabs: the server's menus under the NEWSBYTES tile, in upper case as the
+        /// items' partition keys are matched.
+        /// </summary>
+        public List<string> GetAllMenuTitles()
+        {
+            return (App.GetMenuItems ?? new List<ExternalMenus>())
+                .Where(x => x.ParentTile?.ToUpper().Contains("NEWSBYTES") == true && !string.IsNullOrWhiteSpace(x.MenuName))
+                .Select(x => x.MenuName.ToUpper()).Distinct().ToList();
+        }
+
+        /// <summary>
+        /// Fetches every Newsbytes item and hands them to the tabs through myEvent; null when the
+        /// call failed or a fetch is already running.
+        /// </summary>
+        public async Task<ObservableCollection<NewsBytesData>> GetNewsBytesData(bool noAlertEvenIfOff)
+        {
+            if (isProcessing)
+            {
+                return null;
+            }
+            try
+            {
+                isProcessing = true;
+                OperationInProgress = true;
+                var result = await ServiceProvider.GetHttpService().GetAsync<List<NewsBytes>>("", Config.GetNewsbytesUrl, new StringBuilder(), true, true, noAlertEvenIfOff);
+                var newsData = result == null ? null : new ObservableCollection<NewsBytesData>(result.Where(x => x?.newsbytes != null).Select(x => x.newsbytes));
+                myEvent?.Invoke(newsData);
+                return newsData;
+            }
+            finally
+            {
+                isProcessing = false;
+            }
+        }
     }
 
 }

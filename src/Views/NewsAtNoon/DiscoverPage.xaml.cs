@@ -2,8 +2,6 @@ using System;
 using System.Threading.Tasks;
 using JalveTo.Helper.NewsAtNoon;
 using JalveTo.Models;
-using JalveTo.Models.Config;
-using JalveTo.Models.Enums;
 using JalveTo.Models.NewsAtNoon;
 using JalveTo.Models.NewsAtNoon.ActionCommands;
 using JalveTo.Services.NewsAtNoon.DeviceServices;

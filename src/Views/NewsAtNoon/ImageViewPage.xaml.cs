@@ -1,6 +1,4 @@
 using JalveTo.Models;
-using JalveTo.Models.Config;
-using JalveTo.Models.Enums;
 using JalveTo.Models.NewsAtNoon;
 using JalveTo.Services.NewsAtNoon.DeviceServices;
 using JalveTo.Styles.NewsAtNoon;

@@ -1,6 +1,7 @@
 using System;
 using JalveTo.Models.NewsAtNoon;
 using JalveTo.Models.NewsAtNoon.ActionCommands;
+using ActionCommands = JalveTo.Models.NewsAtNoon.ActionCommands;
 using JalveTo.ViewModels.NewsAtNoon;
 using Xamarin.Essentials;
 using Xamarin.Forms;

@@ -29,7 +29,7 @@ namespace JalveTo.Views.NewsAtNoon.UserControls
 		public static IReadOnlyList<HtmlTextUrl> GetUrlsFromHtml(string htmlString)
 		{
 			var urls = Regex
-				.Matches(htmlString, @"<\s*[a,A]\s+(?:[^>]*?\s+)?[hH][rR][eE][fF]=[""']\s*(.*?)\s*[""']\s*>\s*(.*?)\s*<\s*\/\s*[a,A]>").ToArray()
+				.Matches(htmlString, @"<\s*[a,A]\s+(?:[^>]*?\s+)?[hH][rR][eE][fF]=[""']\s*(.*?)\s*[""']\s*>\s*(.*?)\s*<\s*\/\s*[a,A]>").Cast<Match>().ToArray()
 				.Select((m, index) => new HtmlTextUrl(index, m.Groups[1].Value, m.Groups[2].Value)).ToList();
 			return urls.AsReadOnly();
 		}

@@ -3,7 +3,6 @@ using System.Threading;
 using FFImageLoading.Forms;
 using FFImageLoading.Work;
 using Microsoft.AppCenter.Crashes;
-using JalveTo.AdvancedPDFViewerForXamarin;
 using JalveTo.Services.NewsAtNoon.ArticleServices;
 using Xamarin.Essentials;
 using Xamarin.Forms;

@@ -1,0 +1,15 @@
+using Xamarin.Forms;
+
+namespace JalveTo
+{
+    /// <summary>
+    /// The search term field: its return key searches.
+    /// </summary>
+    public class SearchEntry : Entry
+    {
+        public SearchEntry()
+        {
+            ReturnType = ReturnType.Search;
+        }
+    }
+}
