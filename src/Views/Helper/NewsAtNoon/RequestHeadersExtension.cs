@@ -3,7 +3,7 @@ using System.Net.Http.Headers;
 using System.Threading.Tasks;
 using JalveTo.Services.HttpServices;
 using JalveTo.Views.Helper.NewsAtNoon.Config;
-using Xamarin.Essentials;
+using Plugin.SecureStorage;
 using Xamarin.Forms;
 
 namespace JalveTo.Views.Helper.NewsAtNoon
@@ -16,16 +16,17 @@ namespace JalveTo.Views.Helper.NewsAtNoon
     {
         public static void AddUsernameToRequestHeaders(this HttpRequestMessage request)
         {
-            request.Headers.Add("Username", DependencyService.Get<IAppConfig>().GetUserId());
+            request.Headers.Add("UserName", DependencyService.Get<IAppConfig>().GetUserId() ?? string.Empty);
         }
 
-        public static async Task AddAuthorizedRequestHeaders(this HttpRequestMessage request)
+        public static Task AddAuthorizedRequestHeaders(this HttpRequestMessage request)
         {
-            var token = await SecureStorage.GetAsync(HttpService.TokenKey);
+            var token = CrossSecureStorage.Current.GetValue(HttpService.TokenKey, null);
             if (!string.IsNullOrEmpty(token))
             {
                 request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", token);
             }
+            return Task.CompletedTask;
         }
     }
 }
