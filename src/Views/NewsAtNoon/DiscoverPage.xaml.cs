@@ -8,6 +8,7 @@ using JalveTo.Services.NewsAtNoon.DeviceServices;
 using JalveTo.Styles.NewsAtNoon;
 using JalveTo.ViewModels.NewsAtNoon;
 using JalveTo.Views.Helper.NewsAtNoon;
+using JalveTo.Views.Helper.NewsAtNoon.Theme;
 using JalveTo.Views.Home;
 using JalveTo.Views.NewsAtNoon;
 using JalveTo.Views.NewsAtNoon.UserControls;

@@ -1,5 +1,6 @@
 using System;
 using JalveTo.Helper.NewsAtNoon;
+using JalveTo.Views.Helper.NewsAtNoon.Theme;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
