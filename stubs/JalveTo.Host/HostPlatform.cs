@@ -125,8 +125,8 @@ namespace JalveTo.Host
 
         public Color GetNamedColor(string name) => Color.Default;
         public Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken) => new HttpClient().GetStreamAsync(uri, cancellationToken);
-        // Only the image cache of a renderer asks for it, and there is no renderer here.
-        public IIsolatedStorageFile GetUserStoreForApplication() => null;
+        // Xamarin.Forms keeps the images it downloads (UriImageSource) in the app's own store.
+        public IIsolatedStorageFile GetUserStoreForApplication() => new AppStore();
         public void OpenUriAction(Uri uri) => Screen.Note("(opened) " + uri);
         public void QuitApplication() => Environment.Exit(0);
         public SizeRequest GetNativeSize(VisualElement view, double widthConstraint, double heightConstraint) => new SizeRequest(new Size(100, 40));
@@ -147,6 +147,19 @@ namespace JalveTo.Host
         Timer timer;
         protected override void EnableTimer() => timer = new Timer(_ => Device.BeginInvokeOnMainThread(() => SendSignals()), null, 16, 16);
         protected override void DisableTimer() => timer?.Dispose();
+    }
+
+    /// <summary>The app's own file store: a folder in the data folder.</summary>
+    class AppStore : IIsolatedStorageFile
+    {
+        static string Full(string path) => Path.Combine(HostPlatform.DataFolder, "store", path);
+
+        public Task CreateDirectoryAsync(string path) => Task.FromResult(Directory.CreateDirectory(Full(path)));
+        public Task<bool> GetDirectoryExistsAsync(string path) => Task.FromResult(Directory.Exists(Full(path)));
+        public Task<bool> GetFileExistsAsync(string path) => Task.FromResult(System.IO.File.Exists(Full(path)));
+        public Task<DateTimeOffset> GetLastWriteTimeAsync(string path) => Task.FromResult(new DateTimeOffset(System.IO.File.GetLastWriteTimeUtc(Full(path))));
+        public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access) => Task.FromResult<Stream>(System.IO.File.Open(Full(path), mode, access));
+        public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access, FileShare share) => Task.FromResult<Stream>(System.IO.File.Open(Full(path), mode, access, share));
     }
 
     class HostDeviceInfo : DeviceInfo

@@ -179,6 +179,9 @@ namespace JalveTo.Host
                 scene.Lines.Add("(no page)");
                 return scene;
             }
+            // A renderer gives the main page the screen's size (pages size their pictures by it).
+            if (root.Width <= 0)
+                root.Layout(new Rectangle(Point.Zero, Device.Info.ScaledScreenSize));
             // The page shown: the top modal page, or the main page, each down through its containers.
             var chain = new List<Page>();
             for (Page page = root.Navigation.ModalStack.LastOrDefault() ?? root; page != null; page = Inner(page, scene))
@@ -222,7 +225,7 @@ namespace JalveTo.Host
                 case Shell shell:
                     var controller = (IShellController)shell;
                     var items = controller.GenerateFlyoutGrouping().SelectMany(g => g).ToList();
-                    var titles = items.Select(e => (e as BaseShellItem)?.Title ?? (e as MenuItem)?.Text).ToList();
+                    var titles = items.Select(e => (e as BaseShellItem)?.Title ?? (e as Xamarin.Forms.MenuItem)?.Text).ToList();
                     scene.Lines.Add("menu: " + string.Join(" | ", titles));
                     for (int i = 0; i < items.Count; i++)
                     {
@@ -294,6 +297,8 @@ namespace JalveTo.Host
                     line = "(web) " + ((web.Source as UrlWebViewSource)?.Url ?? (web.Source as HtmlWebViewSource)?.Html);
                     break;
                 case ListView list:
+                    if (list.HeaderElement is View header)
+                        Render(header, scene);
                     Rows(list, scene);
                     return;
                 case ItemsView items:
