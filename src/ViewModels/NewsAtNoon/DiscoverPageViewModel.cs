@@ -5,7 +5,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using JalveTo.Models.NewsAtNoon;
-using JalveTo.Services.NewsAtNoon.ArticleServices;
 using JalveTo.Services.NewsAtNoon.CategoryServices;
 using Xamarin.Forms;
 
@@ -57,7 +56,6 @@ namespace JalveTo.ViewModels.NewsAtNoon
         {
             try
             {
-                DependencyService.Get<IAppResourceService>().Sync(_tokenSource.Token);
                 await Sync(_tokenSource.Token);
                 await LoadCategories();
             }
