@@ -1,9 +1,7 @@
 using FFImageLoading;
 using FFImageLoading.Forms;
 using JalveTo.Helper;
-using JalveTo.Helper.Resolver;
 using JalveTo.ViewModels;
-using JalveTo.Views.Popups;
 using Microsoft.AppCenter.Analytics;
 using System;
 using Xamarin.Essentials;

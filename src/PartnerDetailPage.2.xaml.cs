@@ -3,6 +3,13 @@ using JalveTo.Views.Controls;
 
 namespace JalveTo {
     public partial class PartnerDetailPage : ContentPage {
+        private CustomNavigationBar navBar;
+        private Grid Grid_data;
+        private Frame CoreView, CorparateView, oblelinContactView, PartnerView;
+        private Image Img1, Img2;
+        private Label UContact, UPhone, UEmail, PContact, PPhone, PEmail;
+        private ActivityIndicator Loader;
+
         /// <summary>
         /// Builds the page in code: a two-row grid with the nav bar in row 0, while the data view
         /// and the no-data and no-internet overlays share row 1 and stack in the order they are

@@ -1,5 +1,4 @@
 using System;
-using JalveTo.Constants.Constants;
 using JalveTo.Helper;
 using JalveTo.Models;
 using JalveTo.ViewModels;

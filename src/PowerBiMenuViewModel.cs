@@ -545,7 +545,7 @@ namespace JalveTo
                 if (data == null) return;
                 // Dashboards open the tile page with id first; reports open the mobile layout page
                 // with title first.
-                if (SelectedItem.ReportType == Models.PowerBi.ReportMode.Dashboard)
+                if (SelectedItem.ReportType == Models.PowerBi.ReportType.Dashboard)
                 {
                     await menuPageInstance.Navigation.PushAsync(new DashboardTilePage(SelectedItem.Id, SelectedItem.Title));
                 }

@@ -77,6 +77,14 @@ namespace JalveTo.Models
         public System.Collections.ObjectModel.ObservableCollection<LeapOver> LeapOver { get; set; }
 
     }
+    /// <summary>
+    /// The travel policy document of Config.TravelDocUrl, as base64 text.
+    /// </summary>
+    public class LeapoverPolicy
+    {
+        public string Content { get; set; }
+    }
+
     public class LeapoverToken{
         public int ID { get; set; }
         public DateTime TokenGenerated { get; set; }

@@ -1,10 +1,18 @@
 using Rg.Plugins.Popup.Pages;
+using JalveTo.ViewModels.PowerBi;
 using Xamarin.Forms;
 
 namespace JalveTo.Views.PowerBi
 {
     public partial class FeedBackPopUpPage : PopupPage
     {
+        public FeedBackPopUpPage()
+        {
+            InitializeComponent();
+            reportList.ItemTemplate = new DataTemplate(CreateReportCell);
+            BindingContext = new FeedBackViewModel();
+        }
+
         /// <summary>
         /// Builds one list row from a template; bindings resolve against each item's
         /// BindingContext, so items need Title, AvgRating and RatingImage properties or the cells
