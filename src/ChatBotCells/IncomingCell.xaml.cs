@@ -1,6 +1,5 @@
 using System;
 using Xamarin.Forms;
-using JalveTo.Views.DataItems;
 using System.Threading.Tasks;
 using Xamarin.Forms.Xaml;
 using JalveTo.Models;
