@@ -107,7 +107,7 @@ namespace JalveTo
         {
             if (!string.IsNullOrEmpty(reply.text))
                 Messages.Add(Incoming(reply.text));
-            foreach (var content in (reply.attachments ?? new List<Attachment>()).Select(a => a.content).Where(c => c != null))
+            foreach (var content in (reply.attachments ?? new List<Models.ChatBot.Attachment>()).Select(a => a.content).Where(c => c != null))
             {
                 if (content.buttons != null && content.buttons.Count > 0)
                 {
