@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Net.Http;
 using System.Threading.Tasks;
-using JalveTo.Helper;
 using JalveTo.Models;
 using JalveTo.Services;
 using JalveTo.Services.DependencyServices;
