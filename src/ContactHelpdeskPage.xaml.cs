@@ -33,29 +33,6 @@ namespace JalveTo
 
         }
 
-        /// <summary>
-        /// Drives IsVisible of the PSTN label and number: a null or empty value hides both, so the
-        /// PSTN row only shows when a number exists.
-        /// </summary>
-        public class StringConverter : IValueConverter
-        {
-            public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
-            {
-                if (!string.IsNullOrEmpty(value?.ToString()))
-                {
-                    return true;
-                }
-                return false;
-            }
-
-            public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
-            {
-                // ConvertBack is never reached through the one-way IsVisible bindings in this
-                // page.
-                return true;
-            }
-        }
-
         void OnSendMailTapped(object s, EventArgs e)
         {
             OnMailClicked();
@@ -131,6 +108,29 @@ namespace JalveTo
                     });
 
             }
+        }
+    }
+
+    /// <summary>
+    /// Drives IsVisible of the PSTN label and number: a null or empty value hides both, so the
+    /// PSTN row only shows when a number exists.
+    /// </summary>
+    public class StringConverter : IValueConverter
+    {
+        public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            if (!string.IsNullOrEmpty(value?.ToString()))
+            {
+                return true;
+            }
+            return false;
+        }
+
+        public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            // ConvertBack is never reached through the one-way IsVisible bindings in this
+            // page.
+            return true;
         }
     }
 }

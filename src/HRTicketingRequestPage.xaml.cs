@@ -1,6 +1,5 @@
 using System;
 using Rg.Plugins.Popup.Services;
-using JalveTo.Views.Popups;
 using JalveTo.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -19,6 +19,7 @@ namespace JalveTo
         #region Constants
 
         public const string ScreenID_for_bg = "7";
+        const string Folder_name = "Images";
 
         #endregion
 

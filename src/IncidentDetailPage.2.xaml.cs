@@ -7,6 +7,19 @@ namespace JalveTo {
 
     public partial class IncidentDetailPage : ContentPage {
 
+        private IncidentDetailPage root;
+        private CustomNavigationBar NavbarControl;
+        private CurvedLayout IncidentView;
+        private Label businessservice;
+        private Label category;
+        private EntryControl seatloc;
+        private EntryControl assetid;
+        private EntryControl description;
+        private Button submit_button;
+        private Grid DoneView;
+        private Button DoneButton;
+        private ActivityIndicator Spinner;
+
         /// <summary>
         /// Every row below is a child of rootGrid row 1. The done, no-network and form layers
         /// overlap there, and their visibility decides which one shows. The spinner spans both

@@ -1,6 +1,5 @@
 using System;
 using JalveTo.Models;
-using JalveTo.Views.It;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -9,8 +9,6 @@ using Xamarin.Essentials;
 
 using JalveTo.Models;
 using JalveTo.ViewModels;
-using JalveTo.Attributes;
-using JalveTo.Views.PopupPages;
 using Newtonsoft.Json;
 using Rg.Plugins.Popup.Services;
 

@@ -18,6 +18,7 @@ namespace JalveTo
         #region Constants
 
         public const string ScreenID_for_bg = "22";
+        const string Folder_name = "Images";
 
         #endregion
 

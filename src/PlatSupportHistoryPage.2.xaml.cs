@@ -6,6 +6,9 @@ namespace JalveTo {
 
         private sealed partial class HistoryItemTemplate {
 
+            internal object[] parentValues;
+            internal PlatSupportHistoryPage root;
+
             internal object LoadDataTemplate() {
                 var cell = new ViewCell();
 

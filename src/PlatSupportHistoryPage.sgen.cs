@@ -182,7 +182,7 @@ namespace JalveTo
             CloseTickets.ItemTapped += ClosedTicketsListItemTapped;
             CloseTickets.SetBinding(VisualElement.IsVisibleProperty, "CloseTicketsVisible");
             var closedTemplate = new DataTemplate();
-            var closedLoader = new ClosedTicketsTemplateLoader
+            var closedLoader = new HistoryItemTemplate
             {
                 parentValues = new object[] { closedTemplate, CloseTickets, Sthistory, listArea, listStack, listGrid, contentLayout, pageGrid, this },
                 root = this
@@ -203,7 +203,7 @@ namespace JalveTo
             OpenTickets.SetBinding(VisualElement.IsVisibleProperty, "OpenTicketsVisible");
             OpenTickets.ItemTapped += OpenTicketsListItemTapped;
             var openTemplate = new DataTemplate();
-            var openLoader = new OpenTicketsTemplateLoader
+            var openLoader = new HistoryItemTemplate
             {
                 parentValues = new object[] { openTemplate, OpenTickets, Sthistory, listArea, listStack, listGrid, contentLayout, pageGrid, this },
                 root = this

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Threading.Tasks;
-using JalveTo.Controls;
 using JalveTo.Helper.Controls;
 using JalveTo.Models;
 using JalveTo.ViewModels;
@@ -11,7 +10,6 @@ using JalveTo.Views.Controls;
 using Xamarin.Auth;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static JalveTo.Helper.HttpHelper;
 
 namespace JalveTo
 {

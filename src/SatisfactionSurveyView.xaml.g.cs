@@ -7,6 +7,16 @@ namespace JalveTo
 {
     public partial class SatisfactionSurveyView : ContentPage
     {
+        private CustomNavigationBar NavBarControl;
+        private Label q1label, q2label, q3label, q4label, q5label, q6label;
+        private StackLayout stackratingbar1, stackratingbar2, stackratingbar3, stackratingbar4, stackratingbar5;
+        private EntryControl Remarks6;
+        private Button btnSubmit;
+        private Grid FormSubmit;
+        private Grid DoneView;
+        private Button DoneButton;
+        private ActivityIndicator Spinner;
+
         private void InitializeComponent()
         {
             NavigationPage.SetHasBackButton(this, false);

@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using JalveTo.Models;
 using JalveTo.Services.HttpServices;
 using JalveTo.Services.NewsAtNoon.DeviceServices;
-using JalveTo.Services.ServiceUtilities;
 using JalveTo.Views.Helper.NewsAtNoon.Config;
 using Xamarin.Forms;
 

@@ -10,11 +10,7 @@ using JalveTo.Tasks;
 using Xamarin.Forms;
 using Plugin.SecureStorage;
 using JalveTo;
-using JalveTo.Views.MyRequests;
 using Rg.Plugins.Popup.Extensions;
-using JalveTo.Views.POPups;
-using JalveTo.Views.Pages.Homepage;
-using JalveTo.Views.Pages.Login;
 using Newtonsoft.Json;
 using Xamarin.Essentials;
 
