@@ -3,7 +3,6 @@ using System.Net.Http;
 using System.Text;
 using System.Threading.Tasks;
 using JalveTo.Helper.Controls;
-using JalveTo.Helper.NATConstants;
 using JalveTo.Models;
 using JalveTo.Models.ChatBot;
 using JalveTo.Services;
@@ -28,13 +27,10 @@ using System.Threading;
 using Newtonsoft.Json;
 using System.Collections.ObjectModel;
 using JalveTo.ViewModels;
-using JalveTo.Common;
 using JalveTo.Tasks;
 using JalveTo.Views.NewsAtNoon;
 using JalveTo.Helper.NewsAtNoon;
-using JalveTo.Views.Featured;
 using JalveTo.Views.Home;
-using JalveTo.Models.NewsBytes;
 
 namespace JalveTo
 {
@@ -300,7 +296,7 @@ namespace JalveTo
                 DateTime modified_at = CommonSettings.Resources.Modified_At;
                 var lastupdatedate = modified_at.ToString("G", new CultureInfo("en-US"));
                 string CommunicationIdentifier = "?lastupdateat=" + lastupdatedate;
-                Resources result = await ServiceProvider.GetHttpService().GetAsync<Resources>(CommunicationIdentifier, URL, ServicePerformance, true, false, false, false);
+                Models.Resources result = await ServiceProvider.GetHttpService().GetAsync<Models.Resources>(CommunicationIdentifier, URL, ServicePerformance, true, false, false, false);
                 // Only an instance of exactly Resources is accepted; anything else keeps the
                 // current colours and fonts.
                 if (result != null && result.GetType() == typeof(Models.Resources))
@@ -321,7 +317,7 @@ namespace JalveTo
         /// Each colour goes through Color.FromHex, so the server must send hex strings such as
         /// "#RRGGBB". BrandTheme is copied as sent.
         /// </summary>
-        private void InitialiseResources(Resources res)
+        private void InitialiseResources(Models.Resources res)
         {
             Style.BrandTheme = res.colors.brandTheme;
             Style.BackgroundColor_Gray = Xamarin.Forms.Color.FromHex(res.colors.backgroundColor_Gray);

@@ -465,7 +465,7 @@ namespace JalveTo
                         {
                             modules = module;
                             CrossSecureStorage.Current.DeleteKey("appmodulesinfo");
-                            DependencyService.Get<ITicketCountService>().SaveModules(modules);
+                            DependencyService.Get<ITicketCountService>().SaveModules(modules, System.Threading.CancellationToken.None);
                         }
                     }
                 }
