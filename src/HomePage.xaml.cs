@@ -121,7 +121,7 @@ namespace JalveTo
                 Detail = new NavigationPage(JalveTo.Helper.PageLoader.GetPage)
                 {
                     BarBackgroundColor = BrandStyleResources.PageBackgroundColorBlack,
-                    BarTextColor = Style.BarTextColor
+                    BarTextColor = JalveTo.Style.BarTextColor
                 };
                 PageTitle = "NEWS @ NOON";
             }
@@ -129,8 +129,8 @@ namespace JalveTo
             {
                 Detail = new NavigationPage(JalveTo.Helper.PageLoader.GetPage)
                 {
-                    BarBackgroundColor = Style.BarBackgroundColor,
-                    BarTextColor = Style.BarTextColor
+                    BarBackgroundColor = JalveTo.Style.BarBackgroundColor,
+                    BarTextColor = JalveTo.Style.BarTextColor
                 };
             }
         }
@@ -173,8 +173,8 @@ namespace JalveTo
             {
                 Detail = new NavigationPage(new MyProfileListPage())
                 {
-                    BarBackgroundColor = Style.BarBackgroundColor,
-                    BarTextColor = Style.BarTextColor
+                    BarBackgroundColor = JalveTo.Style.BarBackgroundColor,
+                    BarTextColor = JalveTo.Style.BarTextColor
                 };
                 PageTitle = "JalveTo";
                 return true;
@@ -197,8 +197,8 @@ namespace JalveTo
             {
                 Detail = new NavigationPage(new MessageAdmin())
                 {
-                    BarBackgroundColor = Style.BarBackgroundColor,
-                    BarTextColor = Style.BarTextColor
+                    BarBackgroundColor = JalveTo.Style.BarBackgroundColor,
+                    BarTextColor = JalveTo.Style.BarTextColor
                 };
                 PageTitle = "JalveTo";
                 return true;
@@ -261,8 +261,8 @@ namespace JalveTo
                 case "HOME":
                     Detail = new NavigationPage(new AppsListPage())
                     {
-                        BarBackgroundColor = Style.BarBackgroundColor,
-                        BarTextColor = Style.BarTextColor
+                        BarBackgroundColor = JalveTo.Style.BarBackgroundColor,
+                        BarTextColor = JalveTo.Style.BarTextColor
                     };
                     PageTitle = "JalveTo";
                     App.IsFirstTime = true;
@@ -272,8 +272,8 @@ namespace JalveTo
                 case "Approval App":
                     Detail = new NavigationPage(new ApprovalsPage())
                     {
-                        BarBackgroundColor = Style.BarBackgroundColor,
-                        BarTextColor = Style.BarTextColor
+                        BarBackgroundColor = JalveTo.Style.BarBackgroundColor,
+                        BarTextColor = JalveTo.Style.BarTextColor
                     };
                     PageTitle = "Approval App";
                     break;
@@ -281,8 +281,8 @@ namespace JalveTo
                 case "EmployeeSelfService":
                     Detail = new NavigationPage(new EmployeeSelfServicePage())
                     {
-                        BarBackgroundColor = Style.BarBackgroundColor,
-                        BarTextColor = Style.BarTextColor
+                        BarBackgroundColor = JalveTo.Style.BarBackgroundColor,
+                        BarTextColor = JalveTo.Style.BarTextColor
                     };
                     PageTitle = "EmployeeSelfService";
                     break;
@@ -290,64 +290,64 @@ namespace JalveTo
                 case "OLD_PROFILE":
                     Detail = new NavigationPage(new MyProfileListPage())
                     {
-                        BarBackgroundColor = Style.BarBackgroundColor,
-                        BarTextColor = Style.BarTextColor
+                        BarBackgroundColor = JalveTo.Style.BarBackgroundColor,
+                        BarTextColor = JalveTo.Style.BarTextColor
                     };
                     PageTitle = "My Profile";
                     break;
                 case "MY PROFILE":
                     Detail = new NavigationPage(new ITOnboardingListPage())
                     {
-                        BarBackgroundColor = Style.BarBackgroundColor,
-                        BarTextColor = Style.BarTextColor
+                        BarBackgroundColor = JalveTo.Style.BarBackgroundColor,
+                        BarTextColor = JalveTo.Style.BarTextColor
                     };
                     PageTitle = "My Profile";
                     break;
                 case "RATE THE APP":
                     Detail = new NavigationPage(new RateTheApp())
                     {
-                        BarBackgroundColor = Style.BarBackgroundColor,
-                        BarTextColor = Style.BarTextColor
+                        BarBackgroundColor = JalveTo.Style.BarBackgroundColor,
+                        BarTextColor = JalveTo.Style.BarTextColor
                     };
                     PageTitle = "Rate the App";
                     break;
                 case "HELP & SUPPORT":
                     Detail = new NavigationPage(new HelpnSupport())
                     {
-                        BarBackgroundColor = Style.BarBackgroundColor,
-                        BarTextColor = Style.BarTextColor
+                        BarBackgroundColor = JalveTo.Style.BarBackgroundColor,
+                        BarTextColor = JalveTo.Style.BarTextColor
                     };
                     PageTitle = "HELP & SUPPORT";
                     break;
                 case "ABOUT":
                     Detail = new NavigationPage(new About())
                     {
-                        BarBackgroundColor = Style.BarBackgroundColor,
-                        BarTextColor = Style.BarTextColor
+                        BarBackgroundColor = JalveTo.Style.BarBackgroundColor,
+                        BarTextColor = JalveTo.Style.BarTextColor
                     };
                     PageTitle = "ABOUT";
                     break;
                 case "TERMS AND CONDITIONS":
                     Detail = new NavigationPage(new TermsndConditions())
                     {
-                        BarBackgroundColor = Style.BarBackgroundColor,
-                        BarTextColor = Style.BarTextColor
+                        BarBackgroundColor = JalveTo.Style.BarBackgroundColor,
+                        BarTextColor = JalveTo.Style.BarTextColor
                     };
                     PageTitle = "TERMS AND CONDITIONS";
                     break;
                 case "TIME APPROVAL":
                     Detail = new NavigationPage(new TimeManagerReportees())
                     {
-                        BarBackgroundColor = Style.BarBackgroundColor,
-                        BarTextColor = Style.BarTextColor
+                        BarBackgroundColor = JalveTo.Style.BarBackgroundColor,
+                        BarTextColor = JalveTo.Style.BarTextColor
                     };
                     PageTitle = "TERMS AND CONDITIONS";
                     break;
                 case "ADMIN":
                     Detail = new NavigationPage(new MessageAdmin())
                     {
-                        BarBackgroundColor = Style.BarBackgroundColor,
-                        BarTextColor = Style.BarTextColor
+                        BarBackgroundColor = JalveTo.Style.BarBackgroundColor,
+                        BarTextColor = JalveTo.Style.BarTextColor
                     };
                     PageTitle = "ADMIN";
                     break;
@@ -367,8 +367,8 @@ namespace JalveTo
                     {
                         this.Detail = new NavigationPage(new Log())
                         {
-                            BarBackgroundColor = Style.BarBackgroundColor,
-                            BarTextColor = Style.BarTextColor
+                            BarBackgroundColor = JalveTo.Style.BarBackgroundColor,
+                            BarTextColor = JalveTo.Style.BarTextColor
                         };
                         this.PageTitle = "Log";
                     }
@@ -380,16 +380,16 @@ namespace JalveTo
                 case "Tile Management":
                     Detail = new NavigationPage(new TileManagementPage())
                     {
-                        BarBackgroundColor = Style.BarBackgroundColor,
-                        BarTextColor = Style.BarTextColor
+                        BarBackgroundColor = JalveTo.Style.BarBackgroundColor,
+                        BarTextColor = JalveTo.Style.BarTextColor
                     };
                     PageTitle = "Tile Management";
                     break;
                 case "Survey":
                     Detail = new NavigationPage(new SatisfactionSurveyView(Config.UserId))
                     {
-                        BarBackgroundColor = Style.BarBackgroundColor,
-                        BarTextColor = Style.BarTextColor
+                        BarBackgroundColor = JalveTo.Style.BarBackgroundColor,
+                        BarTextColor = JalveTo.Style.BarTextColor
                     };
                     PageTitle = "Survey";
                     break;
@@ -450,8 +450,8 @@ namespace JalveTo
                     page.Title = item.Title;
                     Detail = new NavigationPage(page)
                     {
-                        BarBackgroundColor = Style.BarBackgroundColor,
-                        BarTextColor = Style.BarTextColor
+                        BarBackgroundColor = JalveTo.Style.BarBackgroundColor,
+                        BarTextColor = JalveTo.Style.BarTextColor
                     };
                     PageTitle = "";
                     break;
@@ -490,8 +490,8 @@ namespace JalveTo
                 }
             };
 
-            page.BarBackgroundColor = Style.BarBackgroundColor;
-            page.BarTextColor = Style.BarTextColor;
+            page.BarBackgroundColor = JalveTo.Style.BarBackgroundColor;
+            page.BarTextColor = JalveTo.Style.BarTextColor;
 
             await page.PushAsync(settings);
         }
@@ -502,7 +502,7 @@ namespace JalveTo
             Detail = new NavigationPage(new DiscoverPage())
             {
                 BarBackgroundColor = BrandStyleResources.PageBackgroundColorBlack,
-                BarTextColor = Style.BarTextColor
+                BarTextColor = JalveTo.Style.BarTextColor
             };
             PageTitle = "NEWS @ NOON";
 
@@ -513,8 +513,8 @@ namespace JalveTo
         {
             Detail = new NavigationPage(new AppsListPage())
             {
-                BarBackgroundColor = Style.BarBackgroundColor,
-                BarTextColor = Style.BarTextColor
+                BarBackgroundColor = JalveTo.Style.BarBackgroundColor,
+                BarTextColor = JalveTo.Style.BarTextColor
             };
             PageTitle = "JalveTo";
             DependencyService.Get<IAppStatusBarService>().SetAppBarColor(BrandStyleResources.AppThemeStatusBarColor);

@@ -14,8 +14,6 @@ using JalveTo.Services.NewsAtNoon.ArticleServices;
 using JalveTo.Views.Leapover;
 using JalveTo.Helper;
 using System.Collections.Generic;
-using JalveTo.Views.Login;
-using JalveTo.Views.LearnAndGrow;
 using Xamarin.Forms;
 using Microsoft.IdentityModel.Clients.ActiveDirectory;
 using Plugin.SecureStorage;
@@ -39,6 +37,7 @@ namespace JalveTo
         public HomePageTiles()
         {
             InitializeComponent();
+            listItems.ItemTemplate = new DataTemplate(LoadDataTemplate);
             ActionMenuShortCuts();
             BindingContext = vm = App.HomePageVM;
             LoadData();
@@ -422,6 +421,15 @@ namespace JalveTo
             {
                 await this.ProfileAnimation();
             }
+        }
+
+        /// <summary>
+        /// The profile picture grows to 130% over 1.5 s and comes back over 2 s.
+        /// </summary>
+        async Task ProfileAnimation()
+        {
+            await imgProfile.ScaleTo(1.3, 1500, Easing.CubicInOut);
+            await imgProfile.ScaleTo(1.0, 2000);
         }
 
         async Task ShowVersion()

@@ -5,10 +5,7 @@ using System.Text;
 using System.Threading.Tasks;
 using Microsoft.Rest;
 using JalveTo.Auth;
-using JalveTo.DataBase;
-using JalveTo.Helpers;
 using JalveTo.Models;
-using JalveTo.Repositories;
 using JalveTo.Services;
 using JalveTo.Services.AppSettingServices;
 using JalveTo.Services.DependencyServices;
@@ -19,7 +16,6 @@ using Xamarin.Auth.Presenters;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static JalveTo.DataBase.JalveToTable;
 
 namespace JalveTo
 {

@@ -3,7 +3,6 @@ using JalveTo.Models;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using JalveTo.Services;
-using JalveTo.Services.Offline;
 using Xamarin.Essentials;
 using System.Net.Http;
 using System.Text;

@@ -3,10 +3,8 @@ using Rg.Plugins.Popup.Services;
 using System;
 using System.Collections.ObjectModel;
 using JalveTo.Auth;
-using JalveTo.CrossPlatform.Interfaces;
 using JalveTo.Services;
 using JalveTo.Services.NewsAtNoon.DeviceServices;
-using JalveTo.Views.Newsatnoon;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 

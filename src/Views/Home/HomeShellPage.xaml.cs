@@ -2,8 +2,6 @@ using System;
 using System.Threading.Tasks;
 using JalveTo.Helper;
 using JalveTo.Models;
-using JalveTo.Repositories;
-using JalveTo.Repositories.NewsAtNoon;
 using JalveTo.Tasks;
 using JalveTo.Views.NewsAtNoon;
 using Xamarin.Essentials;
@@ -57,7 +55,7 @@ namespace JalveTo.Views.Home
             if (PageLoader.NotificationType == "NEWSNOON")
             {
                 DependencyService.Get<Services.NewsAtNoon.DeviceServices.IAppStatusBarService>().SetAppBarColor(Styles.NewsAtNoon.BrandStyleResources.PageBackgroundColorBlack);
-                Detail = new NavigationPage(PageLoader.GetPage) { BarBackgroundColor = Styles.NewsAtNoon.BrandStyleResources.PageBackgroundColorBlack, BarTextColor = Style.BarTextColor };
+                Detail = new NavigationPage(PageLoader.GetPage) { BarBackgroundColor = Styles.NewsAtNoon.BrandStyleResources.PageBackgroundColorBlack, BarTextColor = JalveTo.Style.BarTextColor };
                 PageTitle = "NEWS @ NOON";
                 DependencyService.Get<Services.NewsAtNoon.DeviceServices.IAppStatusBarService>().SetStatusBarToFitWindowSize(true);
             }
@@ -207,7 +205,7 @@ namespace JalveTo.Views.Home
             Color bgColor;
             bgColor = Styles.NewsAtNoon.BrandStyleResources.PageBackgroundColorBlack;
             DependencyService.Get<Services.NewsAtNoon.DeviceServices.IAppStatusBarService>().SetAppBarColor(bgColor);
-            var newsPage = new NavigationPage(new DiscoverPage()) { BarBackgroundColor = Styles.NewsAtNoon.BrandStyleResources.PageBackgroundColorBlack, BarTextColor = Style.BarTextColor };
+            var newsPage = new NavigationPage(new DiscoverPage()) { BarBackgroundColor = Styles.NewsAtNoon.BrandStyleResources.PageBackgroundColorBlack, BarTextColor = JalveTo.Style.BarTextColor };
             PageTitle = "NEWS @ NOON";
             Application.Current.MainPage = newsPage;
             UserTask.GetNewsNoonTitle();
