@@ -1,7 +1,6 @@
 using System;
 using JalveTo.Models;
 using JalveTo.ViewModels;
-using JalveTo.Views.ApplicationsDashboard;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,24 +1,27 @@
 using System;
-using JalveTo.CieDictionary;
-using JalveTo.Commands;
-using JalveTo.ConstantUrl;
-using JalveTo.Globalization;
-using JalveTo.Util;
-using JalveTo.Widget;
 using JalveTo.ViewModels;
 using JalveTo.Views;
-using JalveTo.Views.ShowSlideRules;
-using JalveTo.Views.TutotialView;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace JalveTo
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
 	[XamlFilePath("Views\\AppsListPage.xaml")]
     public partial class AppsListPage : ContentPage
     {
+        // The elements InitializeComponent builds and the page's code uses.
+        private AppsListPage root;
+        private Grid innerGrid, mainGrid;
+        private CarouselView cv;
+        private StackLayout Indicators, Indicators2, StFooter;
+        private Frame a, b, c, d, E;
+        private Label Your_Apps_Label, View_All_Button, comingsoon_label, lblVersion, lblUpdateDescription, lblCancel;
+        private CustomListView list;
+        private Image dia, imgLogo;
+        private ActivityIndicator Spinner;
+        private ContentView overlay;
+
         /// <summary>
         /// Builds the whole page in code; children added later in a Grid or AbsoluteLayout draw on
         /// top, so the version overlay is added last to cover everything.
@@ -171,7 +174,7 @@ namespace JalveTo
             Grid.SetRow(list, 0);
             Grid.SetColumn(list, 0);
             Grid.SetColumnSpan(list, 2);
-            list.ItemTemplate = new DataTemplate(LoadAppTemplate);
+            list.ItemTemplate = CreateAppItemTemplate();
 
             // Footer with upcoming apps
             StFooter = new StackLayout
@@ -241,7 +244,7 @@ namespace JalveTo
             Spinner = new ActivityIndicator { VerticalOptions = LayoutOptions.Center };
             Spinner.SetBinding(VisualElement.IsVisibleProperty, "OperationInProgress");
             Spinner.SetBinding(ActivityIndicator.IsRunningProperty, "OperationInProgress");
-            Spinner.Color = Style.BrandColor;
+            Spinner.Color = JalveTo.Style.BrandColor;
             progressLayout.Children.Add(Spinner);
 
             progressGrid.Children.Add(progressLayout);
@@ -368,7 +371,7 @@ namespace JalveTo
                 FontAttributes = FontAttributes.Bold,
                 BackgroundColor = Color.Transparent,
                 Margin = new Thickness(0, 0, 15, 10),
-                TextColor = Style.BrandColor
+                TextColor = JalveTo.Style.BrandColor
             };
             var cancelTap = new TapGestureRecognizer();
             cancelTap.Tapped += CancelButton_Clicked;
@@ -383,7 +386,7 @@ namespace JalveTo
                 FontAttributes = FontAttributes.Bold,
                 BackgroundColor = Color.Transparent,
                 Margin = new Thickness(0, 0, 15, 10),
-                TextColor = Style.BrandColor
+                TextColor = JalveTo.Style.BrandColor
             };
             var updateTap = new TapGestureRecognizer();
             updateTap.Tapped += UpdateButton_Clicked;
@@ -397,6 +400,42 @@ namespace JalveTo
             absoluteLayout.Children.Add(overlay);
 
             Content = absoluteLayout;
+        }
+
+        /// <summary>
+        /// A top news picture; a tap opens the news (OnTap).
+        /// </summary>
+        private object LoadTopNewsTemplate()
+        {
+            var image = new Image { Aspect = Aspect.Fill };
+            image.SetBinding(Image.SourceProperty, "Base_Image");
+            var tap = new TapGestureRecognizer();
+            tap.Tapped += OnTap;
+            image.GestureRecognizers.Add(tap);
+            return new Grid { Children = { image } };
+        }
+
+        /// <summary>
+        /// A row of apps still to come: their icons and names, two on a phone.
+        /// </summary>
+        private object LoadComingSoonTemplate()
+        {
+            var row = new Grid { ColumnSpacing = 10 };
+            row.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
+            row.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
+            foreach (var (side, column) in new[] { ("Left", 0), ("Right", 1) })
+            {
+                var tile = new StackLayout();
+                tile.SetBinding(VisualElement.IsVisibleProperty, side + ".visibility");
+                var icon = new Image { HeightRequest = 35 };
+                icon.SetBinding(Image.SourceProperty, new Binding(side + ".groupIcon", converter: (IValueConverter)Application.Current.Resources["Base64ToImage"]));
+                var name = new Label { HorizontalOptions = LayoutOptions.Center };
+                name.SetBinding(Label.TextProperty, side + ".applicationName");
+                tile.Children.Add(icon);
+                tile.Children.Add(name);
+                row.Children.Add(tile, column, 0);
+            }
+            return new ViewCell { View = row };
         }
     }
 }

@@ -3,7 +3,6 @@ using Xamarin.Forms.Internals;
 using Xamarin.Forms.Xaml;
 
 namespace JalveTo {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class HomePageTiles : ContentPage {
 		/// <summary>
 		/// Builds one tile for the tiles collection; every child sits in row 0, so later children

@@ -13,6 +13,7 @@ using JalveTo.Tasks;
 using JalveTo.Services.NewsAtNoon.ArticleServices;
 using JalveTo.Views.Leapover;
 using JalveTo.Helper;
+using JalveTo.Views.Helper.NewsAtNoon.Theme;
 using System.Collections.Generic;
 using Xamarin.Forms;
 using Microsoft.IdentityModel.Clients.ActiveDirectory;

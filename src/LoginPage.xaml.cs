@@ -11,6 +11,8 @@ using JalveTo.Services.AppSettingServices;
 using JalveTo.Services.DependencyServices;
 using JalveTo.Views.Google;
 using JalveTo.Views.Home;
+using JalveTo.Views.Helper.NewsAtNoon.Theme;
+using User = JalveTo.Auth.User;
 using Xamarin.Auth;
 using Xamarin.Auth.Presenters;
 using Xamarin.Essentials;

@@ -4,7 +4,8 @@ namespace JalveTo.Models
 {
     /// <summary>
     /// Answer of Config.ShowAlertMessageUrl: a message the home screen shows once, to everyone
-    /// (IsShowAll) or, when IsShow is set, to the employees listed in EmpId.
+    /// (IsShowAll) or, when IsShow is set, to the employees listed in EmpId; with IsLogShow the app
+    /// keeps its log for the employees listed in LogEmpId.
     /// </summary>
     public class ShowAlertMessage
     {
@@ -13,5 +14,7 @@ namespace JalveTo.Models
         public bool IsShowAll { get; set; }
         public bool IsShow { get; set; }
         public List<string> EmpId { get; set; }
+        public bool IsLogShow { get; set; }
+        public List<string> LogEmpId { get; set; }
     }
 }

@@ -234,6 +234,15 @@ namespace JalveTo.Tasks
         }
 
         /// <summary>
+        /// Logs a visit of the home screen (the apps list), as the home tiles page does.
+        /// </summary>
+        public static Task AddLog()
+        {
+            Config.NewsNoonLog("U&OBLELIN_Home", "", "U&OBLELIN", "Category", "Page", "Version", "");
+            return Task.CompletedTask;
+        }
+
+        /// <summary>
         /// Returns true when the installed version is 5.9.4 or lower, for example "5.9.3" gives
         /// true and "5.10.0" gives false.
         /// </summary>

@@ -97,7 +97,7 @@ namespace JalveTo.Views
                 var errorLog = new StringBuilder();
                 // The returned task is never awaited, so the overlay closes right away, whatever
                 // the post's outcome.
-                var result = ServiceProvider.GetHttpService().PostAsync<TimeSheetModel.ResponseMessage>(HttpMethod.Post, Tasks.Common.Serialise(jsonObj), url, errorLog, true, true);
+                var result = ServiceProvider.GetHttpService().PostAsync<Models.TimeSheetModel.ResponseMessage>(HttpMethod.Post, Tasks.Common.Serialise(jsonObj), url, errorLog, true, true);
 
                 lblMore.Text = string.Empty;
                 // This hides the view directly and leaves vm.IsSendLog true, unlike Cancel, which

@@ -4,6 +4,7 @@ using JalveTo.Helper;
 using JalveTo.Models;
 using JalveTo.Tasks;
 using JalveTo.Views.NewsAtNoon;
+using JalveTo.Views.Helper.NewsAtNoon.Theme;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -15,7 +16,7 @@ namespace JalveTo.Views.Home
     {
         private string _title;
         private ViewModels.HomeShellVM vm;
-        private MenuItem menuItem;
+        private Xamarin.Forms.MenuItem menuItem;
         private bool Execute;
 
         public string PageTitle
