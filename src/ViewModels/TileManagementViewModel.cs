@@ -321,9 +321,16 @@ namespace JalveTo.ViewModels
             return "";
         }
 
-        private void AddData()
+        /// <summary>
+        /// Posts the form as a new tile, as UpdateCommand posts a changed one, and shows the server's
+        /// message.
+        /// </summary>
+        private async void AddData()
         {
-
+            OperationInProgress = true;
+            var s = await UpdateData();
+            OperationInProgress = false;
+            await Application.Current.MainPage.DisplayAlert("", s, "OK");
         }
 
         #region Service request methods

@@ -1,0 +1,221 @@
+using System;
+using System.Threading;
+using JalveTo.Host;
+using JalveTo.Models;
+using JalveTo.Views.Google;
+using JalveTo.Views.Helper.NewsAtNoon.Theme;
+using JalveTo.Views.Home;
+using Newtonsoft.Json.Linq;
+using Plugin.SecureStorage;
+using Xamarin.Auth;
+using Xamarin.Forms;
+using Xunit;
+
+namespace JalveTo.Tests.Shell
+{
+    /// <summary>
+    /// The start and the shell: sign-in, the home tiles, tile management and the menu's pages.
+    /// </summary>
+    public class ShellTests : IClassFixture<Api>
+    {
+        readonly Api api;
+
+        public ShellTests(Api api)
+        {
+            this.api = api;
+            api.Clear();
+            api.AnswerFrom("Shell/Data");
+            HostPlatform.CreateApp();
+            // A new user: no account, no profile and no home loaded yet.
+            DependencyService.Get<ILocalStorage>().DeleteAll();
+            if (CrossSecureStorage.Current.HasKey("profile"))
+                CrossSecureStorage.Current.DeleteKey("profile");
+            App.HomePageVM = null;
+            Config.UserId = Models.User.Id = "U00001";
+        }
+
+        static void Until(Func<bool> done)
+        {
+            for (int i = 0; i < 100 && !done(); i++)
+                Thread.Sleep(100);
+            Assert.True(done());
+        }
+
+        [Fact]
+        public void Company_sign_in_shows_the_home_with_the_modules_as_tiles()
+        {
+            Screen.Show(new LoginPage());
+            Screen.Tap("Login With OBLELIN");
+
+            var home = Screen.WaitFor("PEOPLE FINDER");
+            Assert.Contains("APPROVALS", home);
+            Assert.IsType<HomeShellPage>(Application.Current.MainPage);
+            Assert.Equal("U00001", Config.UserId);
+            Until(() => CrossSecureStorage.Current.HasKey("profile"));
+        }
+
+        [Fact]
+        public void Google_sign_in_shows_the_Google_home_with_the_account()
+        {
+            Environment.SetEnvironmentVariable(OAuth2Authenticator.AccountSetting, "access_token=google-token");
+            try
+            {
+                Screen.Show(new LoginPage());
+                Screen.Tap("Login With Google");
+                Until(() => Application.Current.MainPage is GoogleHomePage);
+
+                Screen.Tap("PROFILE");
+                Screen.WaitFor("g.user@gmail.example");
+                Assert.NotNull(DependencyService.Get<ILocalStorage>().GetGoogleData().Result);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable(OAuth2Authenticator.AccountSetting, null);
+            }
+        }
+
+        [Fact]
+        public void A_tile_tap_opens_its_module()
+        {
+            Screen.Show(new HomeShellPage());
+            Screen.WaitFor("PEOPLE FINDER");
+
+            Screen.Tap("PEOPLE FINDER");
+
+            Until(() => Xamarin.Forms.Shell.Current.CurrentPage is PeopleFinderSearch);
+        }
+
+        [Fact]
+        public void The_home_search_shows_the_tiles_whose_name_holds_the_text()
+        {
+            Screen.Show(new HomeShellPage());
+            Screen.WaitFor("EXPENSE");
+
+            Screen.Type("Search apps", "people");
+
+            var screen = Screen.Text();
+            Assert.Contains("PEOPLE FINDER", screen);
+            Assert.DoesNotContain("EXPENSE", screen);
+        }
+
+        [Theory]
+        [InlineData("99.0", true)]
+        [InlineData("1.0", false)]
+        public void The_update_popup_shows_only_for_a_newer_store_version(string storeVersion, bool shown)
+        {
+            api.Answer("api/AppVersion", new AppVersionInfo { AndroidVersion = storeVersion, AndroidDescription = "Faster tiles" });
+            Config.IsVersionUpdateEnable = true;
+
+            Screen.Show(new HomeShellPage());
+            Until(() => App.HomePageVM.VersionNumber == storeVersion);
+
+            Assert.Equal(shown, Screen.Text().Contains("WHAT'S NEW ( Version 99.0)"));
+            if (shown)
+            {
+                Screen.Tap("X Cancel");
+                Assert.DoesNotContain("WHAT'S NEW", Screen.Text());
+            }
+        }
+
+        [Fact]
+        public void Tile_management_posts_a_new_tile()
+        {
+            Screen.Show(new NavigationPage(new TileManagementPage()));
+            Screen.WaitFor("APPROVALS");
+
+            Screen.Type("Tile Name", "SURVEY");
+            Screen.Tap("ADD");
+
+            Assert.Equal("SURVEY", (string)JObject.Parse(api.Posted("api/TileManagement"))["APPLICATION_NAME"]);
+        }
+
+        [Fact]
+        public void Settings_apply_a_theme_only_once_it_is_confirmed()
+        {
+            Screen.Show(new HomeShellPage());
+            Screen.Tap("SETTINGS");
+
+            Screen.Tap("Dark");
+            Screen.WaitFor("Would you like to apply the theme?");
+            Screen.Tap("CANCEL");
+            Assert.Equal(BribeRia.Light, ThemeManager.SelectedTheme);
+
+            Screen.Tap("Dark");
+            Screen.Tap("YES");
+            Assert.Equal(BribeRia.Dark, ThemeManager.SelectedTheme);
+            ThemeManager.ChangeTheme(BribeRia.Light);
+        }
+
+        [Fact]
+        public void Rate_the_app_posts_a_rating_only_once_a_star_is_chosen()
+        {
+            Screen.Show(new HomeShellPage());
+            Screen.Tap("RATE THE APP");
+
+            Screen.Tap("SUBMIT");
+            Screen.WaitFor("Please rate to submit.");
+            Screen.Tap("OK");
+            Assert.Empty(api.Received("api/Feedback"));
+
+            Screen.Tap("\u2606");
+            Screen.Pick("Select Category", "Time");
+            Screen.Type("Your Comments", "Handy");
+            Screen.Tap("SUBMIT");
+
+            Screen.WaitFor("Thank you for your feedback");
+            var rating = JObject.Parse(api.Posted("api/Feedback"));
+            Assert.Equal(("1", "Time", "Handy"), ((string)rating["Rating"], (string)rating["Title"], (string)rating["Comments"]));
+        }
+
+        [Fact]
+        public void Help_and_support_opens_the_help_document()
+        {
+            Screen.Show(new HomeShellPage());
+            Screen.Tap("HELP AND SUPPORT");
+            Screen.WaitFor("support@company.example");
+
+            Screen.Tap("Please click here to refer the Help Document");
+
+            Screen.WaitFor("HELP DOCUMENT");
+        }
+
+        [Theory]
+        [InlineData("ABOUT", "Version 2.4")]
+        [InlineData("TERMS AND CONDITIONS", "PLEASE READ ALL OF THE FOLLOWING TERMS")]
+        [InlineData("LOG", "APP LOG INFORMATION")]
+        [InlineData("MY PROFILE", "MY PROFILE")]
+        public void A_menu_entry_opens_its_page(string entry, string shown)
+        {
+            Screen.Show(new HomeShellPage());
+            Screen.Tap(entry);
+
+            Screen.WaitFor(shown);
+            Assert.Equal(entry, Xamarin.Forms.Shell.Current.CurrentItem.Title);
+        }
+
+        [Theory]
+        [InlineData("U00002", true)]
+        [InlineData("U00001", false)]
+        public void The_admin_entry_is_offered_only_to_admins(string user, bool offered)
+        {
+            Config.UserId = user;
+
+            Screen.Show(new HomeShellPage());
+
+            Assert.Equal(offered, Screen.Text().Contains("| ADMIN |"));
+        }
+
+        [Fact]
+        public void Sign_out_asks_and_goes_back_to_the_login()
+        {
+            Screen.Show(new HomeShellPage());
+            Screen.Tap("SIGN OUT");
+            Screen.WaitFor("Are you sure you want to signout?");
+
+            Screen.Tap("Yes");
+
+            Screen.WaitFor("Login With OBLELIN");
+            Assert.False(Config.AutoLogin);
+        }
+    }
+}
