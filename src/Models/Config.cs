@@ -149,8 +149,8 @@ namespace JalveTo.Models
         public static string AuthorizeUrl = "https://accounts.google.com/o/oauth2/auth";
         public static string AccessTokenUrl = "https://www.googleapis.com/oauth2/v4/token";
         public static string UserInfoUrl = "https://www.googleapis.com/oauth2/v2/userinfo";
-        public static string iOSRedirectUrl = "com.googleusercontent.apps.<IOS_CLIENT_ID>:/oauth2redirect";
-        public static string AndroidRedirectUrl = "com.googleusercontent.apps.<ANDROID_CLIENT_ID>:/oauth2redirect";
+        public static string iOSRedirectUrl = "com.googleusercontent.apps.ios-client-id:/oauth2redirect";
+        public static string AndroidRedirectUrl = "com.googleusercontent.apps.android-client-id:/oauth2redirect";
         public const string AndroidRedirectCustomUrl = "com.googleusercontent.apps.<ANDROID_CLIENT_ID>";
 
         public static string GetKuberaBlobUrls = "https://blob.company.example/topnews/";

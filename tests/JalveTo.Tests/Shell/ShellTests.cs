@@ -5,7 +5,6 @@ using JalveTo.Models;
 using JalveTo.Views.Google;
 using JalveTo.Views.Helper.NewsAtNoon.Theme;
 using JalveTo.Views.Home;
-using Newtonsoft.Json.Linq;
 using Plugin.SecureStorage;
 using Xamarin.Auth;
 using Xamarin.Forms;
@@ -40,6 +39,9 @@ namespace JalveTo.Tests.Shell
                 Thread.Sleep(100);
             Assert.True(done());
         }
+
+        /// <summary>A body as the app posts it (Tasks/Common.Serialise).</summary>
+        static string Sent(object body) => Tasks.Common.Serialise(body).ReadAsStringAsync().Result;
 
         [Fact]
         public void Company_sign_in_shows_the_home_with_the_modules_as_tiles()
@@ -125,8 +127,11 @@ namespace JalveTo.Tests.Shell
 
             Screen.Type("Tile Name", "SURVEY");
             Screen.Tap("ADD");
+            Screen.WaitFor("ALERT");
+            Screen.Tap("OK");
 
-            Assert.Equal("SURVEY", (string)JObject.Parse(api.Posted("api/TileManagement"))["APPLICATION_NAME"]);
+            var tile = new ViewModels.MST_APPLICATION { APPLICATION_NAME = "SURVEY", APPLIATION_VERSION = "", GROUP_ICON = "", STATUS = "I" };
+            Assert.Equal(Sent(tile), api.Posted("api/TileManagement"));
         }
 
         [Fact]
@@ -163,8 +168,8 @@ namespace JalveTo.Tests.Shell
             Screen.Tap("SUBMIT");
 
             Screen.WaitFor("Thank you for your feedback");
-            var rating = JObject.Parse(api.Posted("api/Feedback"));
-            Assert.Equal(("1", "Time", "Handy"), ((string)rating["Rating"], (string)rating["Title"], (string)rating["Comments"]));
+            var rating = new Feedback { Title = "Time", Rating = "1", FeedbackGivenBy = "U00001", Comments = "Handy" };
+            Assert.Equal(Sent(rating), api.Posted("api/Feedback"));
         }
 
         [Fact]
