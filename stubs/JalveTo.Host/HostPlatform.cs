@@ -31,6 +31,8 @@ namespace JalveTo.Host
             started = true;
             DataFolder = dataFolder ?? Environment.GetEnvironmentVariable("JALVETO_DATA") ?? Path.Combine(Path.GetTempPath(), "jalveto-host");
             Directory.CreateDirectory(DataFolder);
+            // The phone's secure store (stubs/Plugin.SecureStorage) keeps its file here too.
+            Environment.SetEnvironmentVariable("JALVETO_DATA", DataFolder);
             Device.PlatformServices = new PlatformServices();
             Device.Info = new HostDeviceInfo();
             Device.SetIdiom(TargetIdiom.Phone);

@@ -1,6 +1,7 @@
 // Stand-in for the package Plugin.SecureStorage (not served by the registry here): the values
-// that the app keeps in the phone's secure store are kept in a JSON file under the user's local
-// application data folder (Plugin.SecureStorage/values.json), read once and written on each change.
+// that the app keeps in the phone's secure store are kept in a JSON file in the phone's data folder
+// $JALVETO_DATA (else the user's local application data folder), Plugin.SecureStorage/values.json,
+// read once and written on each change.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -28,7 +29,8 @@ namespace Plugin.SecureStorage
     class FileSecureStorage : ISecureStorage
     {
         static readonly string FilePath = Path.Combine(
-            Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create),
+            Environment.GetEnvironmentVariable("JALVETO_DATA") is string phone && phone.Length > 0 ? phone
+                : Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create),
             "Plugin.SecureStorage", "values.json");
 
         Dictionary<string, string> values;
