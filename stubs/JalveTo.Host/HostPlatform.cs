@@ -47,8 +47,12 @@ namespace JalveTo.Host
         {
             if (app == null)
             {
+#if APP_IN_BUILD
+                app = new App();
+#else
                 var type = typeof(JalveTo.BaseViewModel).Assembly.GetType("JalveTo.App");
                 app = type == null ? new Application() : (Application)Activator.CreateInstance(type, new object[] { null });
+#endif
                 Application.Current = app;
             }
             return app;
