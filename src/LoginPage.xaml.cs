@@ -5,21 +5,19 @@ using System.Text;
 using System.Threading.Tasks;
 using Microsoft.Rest;
 using JalveTo.Auth;
-using JalveTo.DataBase;
-using JalveTo.Helpers;
 using JalveTo.Models;
-using JalveTo.Repositories;
 using JalveTo.Services;
 using JalveTo.Services.AppSettingServices;
 using JalveTo.Services.DependencyServices;
 using JalveTo.Views.Google;
 using JalveTo.Views.Home;
+using JalveTo.Views.Helper.NewsAtNoon.Theme;
+using User = JalveTo.Auth.User;
 using Xamarin.Auth;
 using Xamarin.Auth.Presenters;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static JalveTo.DataBase.JalveToTable;
 
 namespace JalveTo
 {

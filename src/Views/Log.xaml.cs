@@ -3,7 +3,6 @@ using JalveTo.Models;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using JalveTo.Services;
-using JalveTo.Services.Offline;
 using Xamarin.Essentials;
 using System.Net.Http;
 using System.Text;
@@ -98,7 +97,7 @@ namespace JalveTo.Views
                 var errorLog = new StringBuilder();
                 // The returned task is never awaited, so the overlay closes right away, whatever
                 // the post's outcome.
-                var result = ServiceProvider.GetHttpService().PostAsync<TimeSheetModel.ResponseMessage>(HttpMethod.Post, Tasks.Common.Serialise(jsonObj), url, errorLog, true, true);
+                var result = ServiceProvider.GetHttpService().PostAsync<Models.TimeSheetModel.ResponseMessage>(HttpMethod.Post, Tasks.Common.Serialise(jsonObj), url, errorLog, true, true);
 
                 lblMore.Text = string.Empty;
                 // This hides the view directly and leaves vm.IsSendLog true, unlike Cancel, which
