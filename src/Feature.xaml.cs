@@ -4,20 +4,6 @@ namespace JalveTo
 {
     public partial class ApplyWorkFromHome : ContentPage
     {
-        private new Image Background;
-        private StackLayout StSingleDay, StMultipleDay;
-        private DatePicker DP_Start, DP_End;
-        private Frame Calender_Start, StCalender_Start, st2comments, st_comments;
-        private CurvedLayout Calender_End;
-        private CustomEntry Et_Comments;
-        private CustomFeedbackEditor Et_Comments2;
-        private ScrollView MainView;
-        private Button BtnDone, btnSubmit, btnCancel;
-        private Grid DoneView;
-        private ActivityIndicator Spinner;
-        private Label lblSubmissionContent;
-        private ContentView overlay;
-
         /// <summary>
         /// Builds the page in code; ColorVisible true shows the date-range controls.
         /// </summary>

@@ -24,7 +24,7 @@ namespace JalveTo
         private JalveTo.Models.PF.Details _EmployeeDetails1 = new Models.PF.Details();
 
 
-        private JalveTo.ViewModels.PeopleFinderSearchViewModel ViewModel = new PeopleFinderSearchViewModel();
+        private JalveTo.ViewModels.RMSearchVM ViewModel = new JalveTo.ViewModels.RMSearchVM();
         int _newrequests;
 
         private ImageSource _background;
