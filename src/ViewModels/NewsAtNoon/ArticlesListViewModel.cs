@@ -1,10 +1,8 @@
-using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using System.Windows.Input;
 using JalveTo.Models.NewsAtNoon;
 using JalveTo.Models.NewsAtNoon.ResponseDtos;
 using JalveTo.Services.NewsAtNoon.ArticleServices;
@@ -16,7 +14,7 @@ namespace JalveTo.ViewModels.NewsAtNoon
     /// What the News@Noon article lists share: the articles shown, pull to refresh, and the
     /// favourite state of a shown article kept current.
     /// </summary>
-    public abstract class ArticlesListViewModel : BaseViewModel, IDisposable
+    public abstract class ArticlesListViewModel : RefreshingViewModel
     {
         /// <summary>
         /// Articles asked of the server for one category at a time.
@@ -25,12 +23,6 @@ namespace JalveTo.ViewModels.NewsAtNoon
 
         protected readonly IArticlesService ArticlesService = DependencyService.Get<IArticlesService>();
         protected readonly IArticlesRepository ArticlesRepository = DependencyService.Get<IArticlesRepository>();
-        protected readonly CancellationTokenSource TokenSource = new CancellationTokenSource();
-
-        protected ArticlesListViewModel()
-        {
-            RefreshCommand = new Command(async parameter => await Refresh());
-        }
 
         ObservableCollection<Article> _articles = new ObservableCollection<Article>();
         public ObservableCollection<Article> Articles
@@ -46,38 +38,14 @@ namespace JalveTo.ViewModels.NewsAtNoon
 
         public bool HasArticles => Articles.Any();
 
-        bool _isRefreshing;
-        public bool IsRefreshing
-        {
-            get => _isRefreshing;
-            set
-            {
-                _isRefreshing = value;
-                OnPropertyChanged(nameof(IsRefreshing));
-            }
-        }
-
-        public ICommand RefreshCommand { get; }
-
         /// <summary>
         /// The articles of this list, fetched and stored where the list needs it.
         /// </summary>
         protected abstract Task<IEnumerable<Article>> LoadArticles(CancellationToken cancellationToken);
 
-        protected async Task Refresh()
+        protected override async Task Reload(CancellationToken cancellationToken)
         {
-            try
-            {
-                IsRefreshing = true;
-                Articles = new ObservableCollection<Article>(await LoadArticles(TokenSource.Token));
-            }
-            catch (Exception)
-            {
-            }
-            finally
-            {
-                IsRefreshing = false;
-            }
+            Articles = new ObservableCollection<Article>(await LoadArticles(cancellationToken));
         }
 
         public void UpdateArticleInView(Article article)
@@ -113,11 +81,6 @@ namespace JalveTo.ViewModels.NewsAtNoon
             {
                 await DependencyService.Get<IArticlesRepository>().SaveArticles(result.Articles, cancellationToken);
             }
-        }
-
-        public void Dispose()
-        {
-            TokenSource.Cancel();
         }
     }
 }

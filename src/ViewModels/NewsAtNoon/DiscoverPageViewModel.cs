@@ -3,7 +3,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using System.Windows.Input;
 using JalveTo.Models.NewsAtNoon;
 using JalveTo.Services.NewsAtNoon.CategoryServices;
 using Xamarin.Forms;
@@ -14,16 +13,10 @@ namespace JalveTo.ViewModels.NewsAtNoon
     /// The categories of News@Noon, each shown with its newest stored articles. The server's
     /// categories and articles are stored first, so the page also shows what was fetched before.
     /// </summary>
-    public class DiscoverPageViewModel : BaseViewModel
+    public class DiscoverPageViewModel : RefreshingViewModel
     {
         readonly ICategoriesService _categoriesService = DependencyService.Get<ICategoriesService>();
         readonly ICategoriesRepository _categoriesRepository = DependencyService.Get<ICategoriesRepository>();
-        readonly CancellationTokenSource _tokenSource = new CancellationTokenSource();
-
-        public DiscoverPageViewModel()
-        {
-            RefreshCommand = new Command(async parameter => await Refresh());
-        }
 
         ObservableCollection<Category> _categories = new ObservableCollection<Category>();
         public ObservableCollection<Category> Categories
@@ -36,19 +29,6 @@ namespace JalveTo.ViewModels.NewsAtNoon
             }
         }
 
-        bool _isRefreshing;
-        public bool IsRefreshing
-        {
-            get => _isRefreshing;
-            set
-            {
-                _isRefreshing = value;
-                OnPropertyChanged(nameof(IsRefreshing));
-            }
-        }
-
-        public ICommand RefreshCommand { get; }
-
         /// <summary>
         /// Fetches and stores the categories and their articles, then shows them.
         /// </summary>
@@ -56,8 +36,7 @@ namespace JalveTo.ViewModels.NewsAtNoon
         {
             try
             {
-                await Sync(_tokenSource.Token);
-                await LoadCategories();
+                await Reload(TokenSource.Token);
             }
             catch (Exception)
             {
@@ -66,7 +45,7 @@ namespace JalveTo.ViewModels.NewsAtNoon
 
         public async Task LoadCategories()
         {
-            var categories = await _categoriesRepository.GetAllCategories(_tokenSource.Token);
+            var categories = await _categoriesRepository.GetAllCategories(TokenSource.Token);
             Categories = new ObservableCollection<Category>(categories.SortCategories());
         }
 
@@ -82,24 +61,7 @@ namespace JalveTo.ViewModels.NewsAtNoon
             }
         }
 
-        async Task Refresh()
-        {
-            try
-            {
-                IsRefreshing = true;
-                await Sync(_tokenSource.Token);
-                await LoadCategories();
-            }
-            catch (Exception)
-            {
-            }
-            finally
-            {
-                IsRefreshing = false;
-            }
-        }
-
-        async Task Sync(CancellationToken cancellationToken)
+        protected override async Task Reload(CancellationToken cancellationToken)
         {
             var categories = await _categoriesService.GetCategories(cancellationToken);
             await _categoriesRepository.SaveCategories(categories, cancellationToken);
@@ -107,6 +69,7 @@ namespace JalveTo.ViewModels.NewsAtNoon
             {
                 await ArticlesListViewModel.SyncArticles(category, ArticlesListViewModel.PageSize, cancellationToken);
             }
+            await LoadCategories();
         }
     }
 }

@@ -171,7 +171,8 @@ namespace JalveTo.Tests.News
                 ((TapGestureRecognizer)video.GestureRecognizers[0]).SendTapped(video);
                 Wait("Proceed in browser");
                 Screen.Tap("Proceed in browser");
-                for (int i = 0; i < 100 && !output.ToString().Contains("embed/video/1"); i++)
+                // The description is read aloud 100 ms after the title, beside the taps.
+                for (int i = 0; i < 100 && !(output.ToString().Contains("embed/video/1") && output.ToString().Contains("Speak: Clouds gather.")); i++)
                     Thread.Sleep(100);
             }
             finally
@@ -257,6 +258,26 @@ namespace JalveTo.Tests.News
             TapIcon("search.png");
             Screen.Type("Search", "kick-off");
             Assert.DoesNotContain("Chips get faster", Wait("Cup final tonight"));
+        }
+
+        // The discover page saves what it syncs while its rows and header read the same new file.
+        [Fact]
+        public void Store_calls_that_overlap_keep_every_write()
+        {
+            var categories = DependencyService.Get<ICategoriesRepository>();
+            var articles = DependencyService.Get<IArticlesRepository>();
+            var path = DependencyService.Get<IDataBaseAccess>().DatabasePath(DependencyService.Get<IAppConfig>().GetUserDbName());
+            for (int round = 0; round < 30; round++)
+            {
+                System.IO.File.WriteAllBytes(path, new byte[0]);   // a new store, as DatabasePath makes it
+                System.Threading.Tasks.Task.WaitAll(
+                    categories.SaveCategories(new() { new Models.NewsAtNoon.Category { Id = "7", Title = "World" } }, default),
+                    articles.SaveArticles(new() { new Models.NewsAtNoon.Article { Id = "a1", CategoryId = "7" } }, default),
+                    categories.GetAllCategories(default));
+
+                Assert.Single(categories.GetAllCategories(default).Result);
+                Assert.NotNull(articles.GetArticle("a1", default).Result);
+            }
         }
 
         [Theory]

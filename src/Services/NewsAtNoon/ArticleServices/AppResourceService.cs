@@ -109,9 +109,11 @@ namespace JalveTo.Services.NewsAtNoon.ArticleServices
             return false;
         }
 
+        // The store is opened in shared mode, as in CategoriesRepository: this runs beside the
+        // discover page's sync.
         private bool DeleteResourceIdInDb(string screenName)
         {
-            using (var db = new LiteDatabase(_dataBaseAccess.DatabasePath(_appConfig.GetUserDbName())))
+            using (var db = new LiteDatabase(new ConnectionString(_dataBaseAccess.DatabasePath(_appConfig.GetUserDbName())) { Connection = ConnectionType.Shared }))
             {
                 var col = db.GetCollection<AppResourceData>();
                 col.Delete(screenName);
@@ -121,7 +123,7 @@ namespace JalveTo.Services.NewsAtNoon.ArticleServices
 
         private bool SaveResourceIdInDb(string screenName, long resourceId)
         {
-            using (var db = new LiteDatabase(_dataBaseAccess.DatabasePath(_appConfig.GetUserDbName())))
+            using (var db = new LiteDatabase(new ConnectionString(_dataBaseAccess.DatabasePath(_appConfig.GetUserDbName())) { Connection = ConnectionType.Shared }))
             {
                 var col = db.GetCollection<AppResourceData>();
                 col.Upsert(new AppResourceData()
@@ -154,7 +156,7 @@ namespace JalveTo.Services.NewsAtNoon.ArticleServices
             }
             else
             {
-                using (var db = new LiteDatabase(_dataBaseAccess.DatabasePath(_appConfig.GetUserDbName())))
+                using (var db = new LiteDatabase(new ConnectionString(_dataBaseAccess.DatabasePath(_appConfig.GetUserDbName())) { Connection = ConnectionType.Shared }))
                 {
                     var col = db.GetCollection<AppResourceData>();
                     data = col.FindById(screenName);

@@ -29,8 +29,9 @@ namespace JalveTo.Services.NewsAtNoon.ArticleServices
             await Task.Yield();
 
             // Each call opens the database file and disposes it at the end of the block, so
-            // nothing stays open between calls.
-            using (LiteDatabase db = new LiteDatabase(_dataBaseAccess.DatabasePath(_appConfig.GetUserDbName())))
+            // nothing stays open between calls; shared mode, as in CategoriesRepository, lets
+            // calls that overlap take the file one at a time.
+            using (LiteDatabase db = new LiteDatabase(new ConnectionString(_dataBaseAccess.DatabasePath(_appConfig.GetUserDbName())) { Connection = ConnectionType.Shared }))
             {
                 // Upsert inserts new articles and replaces stored ones with the same Id, so saving
                 // an article again does not make a duplicate.
@@ -43,7 +44,7 @@ namespace JalveTo.Services.NewsAtNoon.ArticleServices
         {
             await Task.Yield();
 
-            using (LiteDatabase db = new LiteDatabase(_dataBaseAccess.DatabasePath(_appConfig.GetUserDbName())))
+            using (LiteDatabase db = new LiteDatabase(new ConnectionString(_dataBaseAccess.DatabasePath(_appConfig.GetUserDbName())) { Connection = ConnectionType.Shared }))
             {
                 var entities = db.GetCollection<Article>().Find(x => x.IsFavorite);
 
@@ -65,7 +66,7 @@ namespace JalveTo.Services.NewsAtNoon.ArticleServices
         {
             await Task.Yield();
 
-            using (LiteDatabase db = new LiteDatabase(_dataBaseAccess.DatabasePath(_appConfig.GetUserDbName())))
+            using (LiteDatabase db = new LiteDatabase(new ConnectionString(_dataBaseAccess.DatabasePath(_appConfig.GetUserDbName())) { Connection = ConnectionType.Shared }))
             {
                 // Only articles with a non-blank video address count as videos.
                 var entities = db.GetCollection<Article>().Find(x => x != null && !string.IsNullOrWhiteSpace(x.VideoUrl));
@@ -85,7 +86,7 @@ namespace JalveTo.Services.NewsAtNoon.ArticleServices
         {
             await Task.Yield();
 
-            using (LiteDatabase db = new LiteDatabase(_dataBaseAccess.DatabasePath(_appConfig.GetUserDbName())))
+            using (LiteDatabase db = new LiteDatabase(new ConnectionString(_dataBaseAccess.DatabasePath(_appConfig.GetUserDbName())) { Connection = ConnectionType.Shared }))
             {
                 var entities = db.GetCollection<Article>().Find(x => x.CategoryId == categoryId);                
 
@@ -104,7 +105,7 @@ namespace JalveTo.Services.NewsAtNoon.ArticleServices
         {
             await Task.Yield();
 
-            using (LiteDatabase db = new LiteDatabase(_dataBaseAccess.DatabasePath(_appConfig.GetUserDbName())))
+            using (LiteDatabase db = new LiteDatabase(new ConnectionString(_dataBaseAccess.DatabasePath(_appConfig.GetUserDbName())) { Connection = ConnectionType.Shared }))
             {
                 // Returns only stored articles whose Id is in the given list; ids with no stored
                 // article are left out.
@@ -125,7 +126,7 @@ namespace JalveTo.Services.NewsAtNoon.ArticleServices
         {
             await Task.Yield();
 
-            using (LiteDatabase db = new LiteDatabase(_dataBaseAccess.DatabasePath(_appConfig.GetUserDbName())))
+            using (LiteDatabase db = new LiteDatabase(new ConnectionString(_dataBaseAccess.DatabasePath(_appConfig.GetUserDbName())) { Connection = ConnectionType.Shared }))
             {
                 var entities = db.GetCollection<Article>().Find(x => x.IsFeatured);
 
@@ -144,7 +145,7 @@ namespace JalveTo.Services.NewsAtNoon.ArticleServices
         {
             await Task.Yield();
 
-            using (LiteDatabase db = new LiteDatabase(_dataBaseAccess.DatabasePath(_appConfig.GetUserDbName())))
+            using (LiteDatabase db = new LiteDatabase(new ConnectionString(_dataBaseAccess.DatabasePath(_appConfig.GetUserDbName())) { Connection = ConnectionType.Shared }))
             {
                 var entities = db.GetCollection<Article>().Find(x => x.IsTrending);
 
@@ -163,7 +164,7 @@ namespace JalveTo.Services.NewsAtNoon.ArticleServices
         {
             await Task.Yield();
 
-            using (LiteDatabase db = new LiteDatabase(_dataBaseAccess.DatabasePath(_appConfig.GetUserDbName())))
+            using (LiteDatabase db = new LiteDatabase(new ConnectionString(_dataBaseAccess.DatabasePath(_appConfig.GetUserDbName())) { Connection = ConnectionType.Shared }))
             {
                 // Every category is loaded, then filtered in memory for the bookmarked ones.
                 var categories = db.GetCollection<Category>().FindAll().ToList().Where(x => x.IsBookmarked).ToList();
@@ -227,7 +228,7 @@ namespace JalveTo.Services.NewsAtNoon.ArticleServices
         {
             await Task.Yield();
 
-            using (LiteDatabase db = new LiteDatabase(_dataBaseAccess.DatabasePath(_appConfig.GetUserDbName())))
+            using (LiteDatabase db = new LiteDatabase(new ConnectionString(_dataBaseAccess.DatabasePath(_appConfig.GetUserDbName())) { Connection = ConnectionType.Shared }))
             {
                 var entity = db.GetCollection<Article>().FindById(articleId);
 
@@ -248,7 +249,7 @@ namespace JalveTo.Services.NewsAtNoon.ArticleServices
                 return new List<Article>();
             }
 
-            using (LiteDatabase db = new LiteDatabase(_dataBaseAccess.DatabasePath(_appConfig.GetUserDbName())))
+            using (LiteDatabase db = new LiteDatabase(new ConnectionString(_dataBaseAccess.DatabasePath(_appConfig.GetUserDbName())) { Connection = ConnectionType.Shared }))
             {
                 var entities = db.GetCollection<Article>();
                 // Lowercasing both sides makes the match case-insensitive, so "Rain" finds "rain"
@@ -275,7 +276,7 @@ namespace JalveTo.Services.NewsAtNoon.ArticleServices
                 return new List<Article>();
             }
 
-            using (LiteDatabase db = new LiteDatabase(_dataBaseAccess.DatabasePath(_appConfig.GetUserDbName())))
+            using (LiteDatabase db = new LiteDatabase(new ConnectionString(_dataBaseAccess.DatabasePath(_appConfig.GetUserDbName())) { Connection = ConnectionType.Shared }))
             {
                 var entities = db.GetCollection<Article>();
                 var lower = query.SearchString?.ToLower();
@@ -306,7 +307,7 @@ namespace JalveTo.Services.NewsAtNoon.ArticleServices
         {
             try
             {
-                using (LiteDatabase db = new LiteDatabase(_dataBaseAccess.DatabasePath(_appConfig.GetUserDbName())))
+                using (LiteDatabase db = new LiteDatabase(new ConnectionString(_dataBaseAccess.DatabasePath(_appConfig.GetUserDbName())) { Connection = ConnectionType.Shared }))
                 {
                     var entities = db.GetCollection<Article>().FindAll().ToList();
 
@@ -349,7 +350,7 @@ namespace JalveTo.Services.NewsAtNoon.ArticleServices
         {
             await Task.Yield();
 
-            using (LiteDatabase db = new LiteDatabase(_dataBaseAccess.DatabasePath(_appConfig.GetUserDbName())))
+            using (LiteDatabase db = new LiteDatabase(new ConnectionString(_dataBaseAccess.DatabasePath(_appConfig.GetUserDbName())) { Connection = ConnectionType.Shared }))
             {
                 var entities = db.GetCollection<Article>();
 
@@ -376,7 +377,7 @@ namespace JalveTo.Services.NewsAtNoon.ArticleServices
         {
             await Task.Yield();
 
-            using (LiteDatabase db = new LiteDatabase(_dataBaseAccess.DatabasePath(_appConfig.GetUserDbName())))
+            using (LiteDatabase db = new LiteDatabase(new ConnectionString(_dataBaseAccess.DatabasePath(_appConfig.GetUserDbName())) { Connection = ConnectionType.Shared }))
             {
                 var entities = db.GetCollection<Article>();
                 // Reading now once gives every article in this pass the same cut-off.
@@ -403,7 +404,7 @@ namespace JalveTo.Services.NewsAtNoon.ArticleServices
         {
             await Task.Yield();
 
-            using (LiteDatabase db = new LiteDatabase(_dataBaseAccess.DatabasePath(_appConfig.GetUserDbName())))
+            using (LiteDatabase db = new LiteDatabase(new ConnectionString(_dataBaseAccess.DatabasePath(_appConfig.GetUserDbName())) { Connection = ConnectionType.Shared }))
             {
                 var entities = db.GetCollection<Article>();
                 return entities.FindAll().Select(x => x.Id).ToList();
@@ -420,7 +421,7 @@ namespace JalveTo.Services.NewsAtNoon.ArticleServices
                 return true;
             }
 
-            using (LiteDatabase db = new LiteDatabase(_dataBaseAccess.DatabasePath(_appConfig.GetUserDbName())))
+            using (LiteDatabase db = new LiteDatabase(new ConnectionString(_dataBaseAccess.DatabasePath(_appConfig.GetUserDbName())) { Connection = ConnectionType.Shared }))
             {
                 var entities = db.GetCollection<Article>();
 

@@ -12,7 +12,9 @@ namespace JalveTo.Services.NewsAtNoon.CategoryServices
 {
     /// <summary>
     /// Each call opens the user database by path and disposes it before returning, so no connection
-    /// outlives a method.
+    /// outlives a method. It opens it in LiteDB's shared mode, so calls that overlap (the discover
+    /// page's sync and its rows, the header picture's sync) take the file one at a time: two
+    /// instances open on one file at once lose writes or throw.
     /// </summary>
     public class CategoriesRepository : ICategoriesRepository
     {
@@ -30,7 +32,7 @@ namespace JalveTo.Services.NewsAtNoon.CategoryServices
             // Yields once so the synchronous LiteDB work runs after the caller regains control;
             // the cancellation token is never checked afterwards.
             await Task.Yield();
-            using (var db = new LiteDB.LiteDatabase(_dataBaseAccess.DatabasePath(_appConfig.GetUserDbName())))
+            using (var db = new LiteDB.LiteDatabase(new LiteDB.ConnectionString(_dataBaseAccess.DatabasePath(_appConfig.GetUserDbName())) { Connection = LiteDB.ConnectionType.Shared }))
             {
                 var col = db.GetCollection<Category>();
                 // Deletes by Id one at a time; an empty list touches nothing and still returns
@@ -47,7 +49,7 @@ namespace JalveTo.Services.NewsAtNoon.CategoryServices
         public async Task<bool> SaveCategories(List<Category> categories, CancellationToken cancellationToken)
         {
             await Task.Yield();
-            using (var db = new LiteDB.LiteDatabase(_dataBaseAccess.DatabasePath(_appConfig.GetUserDbName())))
+            using (var db = new LiteDB.LiteDatabase(new LiteDB.ConnectionString(_dataBaseAccess.DatabasePath(_appConfig.GetUserDbName())) { Connection = LiteDB.ConnectionType.Shared }))
             {
                 var col = db.GetCollection<Category>();
                 // Upsert inserts new Ids and replaces existing ones, so saving the same list twice
@@ -60,7 +62,7 @@ namespace JalveTo.Services.NewsAtNoon.CategoryServices
         public async Task<List<Category>> GetAllCategories(CancellationToken cancellationToken)
         {
             await Task.Yield();
-            using (var db = new LiteDB.LiteDatabase(_dataBaseAccess.DatabasePath(_appConfig.GetUserDbName())))
+            using (var db = new LiteDB.LiteDatabase(new LiteDB.ConnectionString(_dataBaseAccess.DatabasePath(_appConfig.GetUserDbName())) { Connection = LiteDB.ConnectionType.Shared }))
             {
                 var col = db.GetCollection<Category>();
                 return col.FindAll().ToList();
@@ -70,7 +72,7 @@ namespace JalveTo.Services.NewsAtNoon.CategoryServices
         public async Task<Category> GetCategory(string categoryId, CancellationToken cancellationToken)
         {
             await Task.Yield();
-            using (var db = new LiteDB.LiteDatabase(_dataBaseAccess.DatabasePath(_appConfig.GetUserDbName())))
+            using (var db = new LiteDB.LiteDatabase(new LiteDB.ConnectionString(_dataBaseAccess.DatabasePath(_appConfig.GetUserDbName())) { Connection = LiteDB.ConnectionType.Shared }))
             {
                 var col = db.GetCollection<Category>();
                 // Returns null when no category has this Id.
