@@ -28,17 +28,7 @@ namespace JalveTo.Tests.News
             this.api = api;
             api.Clear();
             api.AnswerFrom("News/Data");
-            // The services that App.RegisterServices registers for News@Noon.
-            DependencyService.Register<IAppConfig, AppConfig>();
-            DependencyService.Register<INetworkHelper, NetworkHelper>();
-            DependencyService.Register<ICategoriesService, CategoriesService>();
-            DependencyService.Register<ICategoriesRepository, CategoriesRepository>();
-            DependencyService.Register<IArticlesService, ArticlesService>();
-            DependencyService.Register<IArticlesRepository, ArticlesRepository>();
-            DependencyService.Register<IFavoriteService, FavoriteService>();
-            DependencyService.Register<IFavoriteRepository, FavoriteRepository>();
-            DependencyService.Register<IBookmarkService, BookmarkService>();
-            DependencyService.Register<IAppResourceService, AppResourceService>();
+            HostPlatform.CreateApp();   // the app registers the News@Noon services
             Config.UserId = "U00001";
             System.IO.File.Delete(DependencyService.Get<IDataBaseAccess>().DatabasePath(DependencyService.Get<IAppConfig>().GetUserDbName()));
         }
