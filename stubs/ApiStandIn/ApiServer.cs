@@ -14,7 +14,8 @@ namespace JalveTo.ApiStandIn
     public static class ApiServer
     {
         public const string DefaultPem = "/tmp/jalveto-api.pem";
-        static readonly object Lock = new object();
+        // Held while a received body is kept; a test's clearing of the data folder takes it too.
+        public static readonly object Lock = new object();
 
         public static string PemPath(string[] args)
         {

@@ -33,6 +33,8 @@ namespace JalveTo.Host
             Directory.CreateDirectory(DataFolder);
             // The phone's secure store (stubs/Plugin.SecureStorage) keeps its file here too.
             Environment.SetEnvironmentVariable("JALVETO_DATA", DataFolder);
+            // So do the app's own files under LocalApplicationData (its log), as on a phone.
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", DataFolder);
             Device.PlatformServices = new PlatformServices();
             Device.Info = new HostDeviceInfo();
             Device.SetIdiom(TargetIdiom.Phone);

@@ -51,8 +51,9 @@ namespace JalveTo.Tests
         /// <summary>Forgets all answers and all that was received.</summary>
         public void Clear()
         {
-            foreach (var entry in new DirectoryInfo(DataFolder).GetFileSystemInfos())
-                if (entry is DirectoryInfo folder) folder.Delete(true); else entry.Delete();
+            lock (ApiServer.Lock)
+                foreach (var entry in new DirectoryInfo(DataFolder).GetFileSystemInfos())
+                    if (entry is DirectoryInfo folder) folder.Delete(true); else entry.Delete();
         }
 
         /// <summary>Answers requests to path with json: JSON text, or an object to serialise.</summary>
