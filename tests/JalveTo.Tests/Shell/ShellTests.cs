@@ -163,6 +163,7 @@ namespace JalveTo.Tests.Shell
             Assert.Empty(api.Received("api/Feedback"));
 
             Screen.Tap("\u2606");
+            Until(() => ((ViewModels.FeedbackViewModel)Xamarin.Forms.Shell.Current.CurrentPage.BindingContext).RatingCategory.Count > 0);
             Screen.Pick("Select Category", "Time");
             Screen.Type("Your Comments", "Handy");
             Screen.Tap("SUBMIT");
