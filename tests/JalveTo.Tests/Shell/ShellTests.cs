@@ -88,6 +88,21 @@ namespace JalveTo.Tests.Shell
         }
 
         [Fact]
+        public void The_menu_home_opens_the_apps_list_whose_tile_opens_its_module()
+        {
+            Screen.Show(new HomePage());
+            Screen.WaitFor("- SIGN OUT");
+
+            Screen.Tap("HOME");
+            var detail = (NavigationPage)((HomePage)Application.Current.MainPage).Detail;
+            Assert.IsType<AppsListPage>(detail.RootPage);
+            Screen.WaitFor("- APPROVALS | PEOPLE FINDER");
+            Screen.Tap("PEOPLE FINDER");
+
+            Until(() => detail.CurrentPage is PeopleFinderSearch);
+        }
+
+        [Fact]
         public void The_home_search_shows_the_tiles_whose_name_holds_the_text()
         {
             Screen.Show(new HomeShellPage());
