@@ -150,6 +150,20 @@ namespace JalveTo.Tests.Shell
         }
 
         [Fact]
+        public void The_tile_popup_lists_the_dashboard_tiles_and_shows_the_one_picked()
+        {
+            api.Answer("v1.0/myorg/dashboards/D1/tiles", "{\"value\":[{\"id\":\"T2\",\"title\":\"Sales\"},{\"id\":\"T1\",\"title\":\"Hiring\"}]}");
+            Screen.Show(new NavigationPage(new DashboardTilePage("D1", "REPORTS")));
+            Screen.WaitFor("[Select Report: Hiring]");
+
+            Screen.Tap("[Select Report: Hiring]");
+            Screen.WaitFor("--Select a Dashboard--");
+            Screen.Tap("Sales");
+
+            Screen.WaitFor("[Select Report: Sales]");
+        }
+
+        [Fact]
         public void Settings_apply_a_theme_only_once_it_is_confirmed()
         {
             Screen.Show(new HomeShellPage());
