@@ -30,6 +30,7 @@ namespace JalveTo.Tests.Shell
             if (CrossSecureStorage.Current.HasKey("profile"))
                 CrossSecureStorage.Current.DeleteKey("profile");
             App.HomePageVM = null;
+            App.isGoogleLogin = false;
             Config.UserId = Models.User.Id = "U00001";
         }
 
