@@ -30,6 +30,7 @@ namespace JalveTo.Tests.Shell
             if (CrossSecureStorage.Current.HasKey("profile"))
                 CrossSecureStorage.Current.DeleteKey("profile");
             App.HomePageVM = null;
+            App.isGoogleLogin = false;
             Config.UserId = Models.User.Id = "U00001";
         }
 
@@ -88,6 +89,21 @@ namespace JalveTo.Tests.Shell
         }
 
         [Fact]
+        public void The_menu_home_opens_the_apps_list_whose_tile_opens_its_module()
+        {
+            Screen.Show(new HomePage());
+            Screen.WaitFor("- SIGN OUT");
+
+            Screen.Tap("HOME");
+            var detail = (NavigationPage)((HomePage)Application.Current.MainPage).Detail;
+            Assert.IsType<AppsListPage>(detail.RootPage);
+            Screen.WaitFor("- APPROVALS | PEOPLE FINDER");
+            Screen.Tap("PEOPLE FINDER");
+
+            Until(() => detail.CurrentPage is PeopleFinderSearch);
+        }
+
+        [Fact]
         public void The_home_search_shows_the_tiles_whose_name_holds_the_text()
         {
             Screen.Show(new HomeShellPage());
@@ -135,6 +151,20 @@ namespace JalveTo.Tests.Shell
         }
 
         [Fact]
+        public void The_tile_popup_lists_the_dashboard_tiles_and_shows_the_one_picked()
+        {
+            api.Answer("v1.0/myorg/dashboards/D1/tiles", "{\"value\":[{\"id\":\"T2\",\"title\":\"Sales\"},{\"id\":\"T1\",\"title\":\"Hiring\"}]}");
+            Screen.Show(new NavigationPage(new DashboardTilePage("D1", "REPORTS")));
+            Screen.WaitFor("[Select Report: Hiring]");
+
+            Screen.Tap("[Select Report: Hiring]");
+            Screen.WaitFor("--Select a Dashboard--");
+            Screen.Tap("Sales");
+
+            Screen.WaitFor("[Select Report: Sales]");
+        }
+
+        [Fact]
         public void Settings_apply_a_theme_only_once_it_is_confirmed()
         {
             Screen.Show(new HomeShellPage());
@@ -163,6 +193,7 @@ namespace JalveTo.Tests.Shell
             Assert.Empty(api.Received("api/Feedback"));
 
             Screen.Tap("\u2606");
+            Until(() => ((ViewModels.FeedbackViewModel)Xamarin.Forms.Shell.Current.CurrentPage.BindingContext).RatingCategory.Count > 0);
             Screen.Pick("Select Category", "Time");
             Screen.Type("Your Comments", "Handy");
             Screen.Tap("SUBMIT");
