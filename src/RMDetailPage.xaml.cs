@@ -280,8 +280,9 @@ namespace JalveTo
                 Format = "dd/MM/yyyy"
             };
             fromDatePicker.SetBinding(DatePicker.DateProperty, "Date");
+            // No fixed last date: 31/12/2025 lies before today, and a DatePicker refuses a last
+            // date before its first, so the page could not be built.
             fromDatePicker.MinimumDate = DateTime.Now;
-            fromDatePicker.MaximumDate = new DateTime(2025, 12, 31);
             datePickerGrid.Children.Add(fromDatePicker);
             datePickerGrid.Children.Add(new Image
             {

@@ -50,12 +50,15 @@ namespace JalveTo.Tests.Approvals
         [Fact]
         public void Approvals_home_lists_the_approval_types_with_their_pending_counts()
         {
-            Screen.Show(new ContentPage());
-            Screen.Show(new NavigationPage(new ApprovalsPage()));
+            // The home keeps the pending counts that the APPROVALS tile opens with.
+            Screen.Show(new Views.Home.HomeShellPage());
+            Screen.WaitFor("APPROVALS");
+            Until(() => { if (DependencyService.Get<Services.ITicketCountService>().GetTicketCount()?.PurchaseOrder != "3") throw new InvalidOperationException("the counts are loading"); });
+            Screen.Tap("APPROVALS");
 
             var screen = Screen.WaitFor("- PO APPROVAL | 3");
             Assert.Contains("- RM REQUEST | 2", screen);
-            Assert.Contains("- PURCHASE REQUEST | 0", screen);
+            Assert.Contains("- PURCHASE REQUEST | PURCHASE REQUEST | 0", screen);
         }
 
         [Fact]
@@ -168,7 +171,7 @@ namespace JalveTo.Tests.Approvals
         {
             Screen.Show(new NavigationPage(new MyReporteesPage(1)));
 
-            Screen.WaitFor("Mia Wong");
+            Assert.Contains("Mia Wong | DOJ : | 01/02/2024 | E401", Screen.WaitFor("Mia Wong"));
         }
 
         [Fact]
