@@ -175,6 +175,27 @@ namespace JalveTo.Tests.Approvals
         }
 
         [Fact]
+        public void Reportee_details_of_the_profile_list_the_supervisor_reportees()
+        {
+            var profile = new NavigationPage(new ITOnboardingListPage());
+            Screen.Show(profile);
+            // A tap opens nothing until the profile is loaded.
+            Until(() => { if (!(profile.CurrentPage is ReporteePage)) { Screen.Tap("Reportee Details"); throw new InvalidOperationException("the profile is loading"); } });
+
+            Screen.WaitFor("Tom Reed");
+        }
+
+        [Fact]
+        public void Visitor_request_history_shows_a_request_with_its_details()
+        {
+            Screen.Show(new NavigationPage(new VMTInstructions()));
+            Screen.Tap("VIEW HISTORY");
+            Until(() => Screen.Tap("Moss Audit"));
+
+            Assert.Contains("Kai Moss", Screen.WaitFor("Request #55"));
+        }
+
+        [Fact]
         public void Visitor_request_looks_up_the_visitor_and_posts_the_request_for_a_facility()
         {
             Screen.Show(new NavigationPage(new VMTInstructions()));
