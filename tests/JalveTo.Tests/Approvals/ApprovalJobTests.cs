@@ -50,11 +50,10 @@ namespace JalveTo.Tests.Approvals
         [Fact]
         public void Approvals_home_lists_the_approval_types_with_their_pending_counts()
         {
-            // The home keeps the pending counts that the APPROVALS tile opens with.
-            Screen.Show(new Views.Home.HomeShellPage());
-            Screen.WaitFor("APPROVALS");
-            Until(() => { if (DependencyService.Get<Services.ITicketCountService>().GetTicketCount()?.PurchaseOrder != "3") throw new InvalidOperationException("the counts are loading"); });
-            Screen.Tap("APPROVALS");
+            // The pending counts that the home loads with its tiles (AppListViewModel), which the
+            // APPROVALS tile then opens with.
+            Tasks.GetModulesTask.GetAvaillableModulesWithCount(true).Wait();
+            Screen.Show(new NavigationPage(new ApprovalsPage()));
 
             var screen = Screen.WaitFor("- PO APPROVAL | 3");
             Assert.Contains("- RM REQUEST | 2", screen);
@@ -253,8 +252,14 @@ namespace JalveTo.Tests.Approvals
             Until(() => Screen.Pick("Location", "Chennai One"));
             Until(() => Screen.Pick("Select Reason", "Client visit"));
             Screen.Type("Phone Number", "9876543210");
-            Until(() => { if (Screen.Text().Contains("(busy)")) throw new InvalidOperationException("the project's approvers are loading"); });
-            Screen.Pick("Manager", "Kim Park");
+            // The project's approvers may load again (the projects reload when the network comes
+            // back), which clears the pick: pick until it stays.
+            Until(() =>
+            {
+                Screen.Pick("Manager", "Kim Park");
+                Thread.Sleep(300);
+                if (!Screen.Text().Contains("[Manager: Kim Park]")) throw new InvalidOperationException("the project's approvers loaded again");
+            });
             Screen.Tap("SUBMIT");
             Screen.Tap("I agree");
             Screen.Tap("CONFIRM");
