@@ -50,12 +50,14 @@ namespace JalveTo.Tests.Approvals
         [Fact]
         public void Approvals_home_lists_the_approval_types_with_their_pending_counts()
         {
-            Screen.Show(new ContentPage());
+            // The pending counts that the home loads with its tiles (AppListViewModel), which the
+            // APPROVALS tile then opens with.
+            Tasks.GetModulesTask.GetAvaillableModulesWithCount(true).Wait();
             Screen.Show(new NavigationPage(new ApprovalsPage()));
 
             var screen = Screen.WaitFor("- PO APPROVAL | 3");
             Assert.Contains("- RM REQUEST | 2", screen);
-            Assert.Contains("- PURCHASE REQUEST | 0", screen);
+            Assert.Contains("- PURCHASE REQUEST | PURCHASE REQUEST | 0", screen);
         }
 
         [Fact]
@@ -168,7 +170,28 @@ namespace JalveTo.Tests.Approvals
         {
             Screen.Show(new NavigationPage(new MyReporteesPage(1)));
 
-            Screen.WaitFor("Mia Wong");
+            Assert.Contains("Mia Wong | DOJ : | 01/02/2024 | E401", Screen.WaitFor("Mia Wong"));
+        }
+
+        [Fact]
+        public void Reportee_details_of_the_profile_list_the_supervisor_reportees()
+        {
+            var profile = new NavigationPage(new ITOnboardingListPage());
+            Screen.Show(profile);
+            // A tap opens nothing until the profile is loaded.
+            Until(() => { if (!(profile.CurrentPage is ReporteePage)) { Screen.Tap("Reportee Details"); throw new InvalidOperationException("the profile is loading"); } });
+
+            Screen.WaitFor("Tom Reed");
+        }
+
+        [Fact]
+        public void Visitor_request_history_shows_a_request_with_its_details()
+        {
+            Screen.Show(new NavigationPage(new VMTInstructions()));
+            Screen.Tap("VIEW HISTORY");
+            Until(() => Screen.Tap("Moss Audit"));
+
+            Assert.Contains("Kai Moss", Screen.WaitFor("Request #55"));
         }
 
         [Fact]
@@ -229,8 +252,14 @@ namespace JalveTo.Tests.Approvals
             Until(() => Screen.Pick("Location", "Chennai One"));
             Until(() => Screen.Pick("Select Reason", "Client visit"));
             Screen.Type("Phone Number", "9876543210");
-            Until(() => { if (Screen.Text().Contains("(busy)")) throw new InvalidOperationException("the project's approvers are loading"); });
-            Screen.Pick("Manager", "Kim Park");
+            // The project's approvers may load again (the projects reload when the network comes
+            // back), which clears the pick: pick until it stays.
+            Until(() =>
+            {
+                Screen.Pick("Manager", "Kim Park");
+                Thread.Sleep(300);
+                if (!Screen.Text().Contains("[Manager: Kim Park]")) throw new InvalidOperationException("the project's approvers loaded again");
+            });
             Screen.Tap("SUBMIT");
             Screen.Tap("I agree");
             Screen.Tap("CONFIRM");
