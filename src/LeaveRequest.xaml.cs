@@ -29,6 +29,8 @@ namespace JalveTo
             InitializeComponent();
             WireDatePickers();
             BindingContext = ViewModel = new LeaveRequestVM();
+            // No type is picked yet (-1), which SAVE and SUBMIT check before anything else.
+            ViewModel.abs_index = abstype.SelectedIndex;
             var loadCountry = Task.Run(async () => await this.ViewModel.GetAbsenceCountry());
             loadCountry.Wait();
             NavigationPage.SetBackButtonTitle(this, "");

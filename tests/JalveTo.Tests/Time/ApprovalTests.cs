@@ -4,17 +4,10 @@ using Xunit;
 
 namespace JalveTo.Tests.Time
 {
-    public class ApprovalTests : IClassFixture<Api>
+    public class ApprovalTests : TimeTest
     {
-        readonly Api api;
-
-        public ApprovalTests(Api api)
+        public ApprovalTests(Api api) : base(api)
         {
-            this.api = api;
-            api.Clear();
-            api.AnswerFrom("Time/Data");
-            HostPlatform.CreateApp();
-            Models.Config.UserId = Models.User.Id = "1001";
         }
 
         [Fact]

@@ -5,17 +5,10 @@ using Xunit;
 
 namespace JalveTo.Tests.Time
 {
-    public class CompOffTests : IClassFixture<Api>
+    public class CompOffTests : TimeTest
     {
-        readonly Api api;
-
-        public CompOffTests(Api api)
+        public CompOffTests(Api api) : base(api)
         {
-            this.api = api;
-            api.Clear();
-            api.AnswerFrom("Time/Data");
-            HostPlatform.CreateApp();
-            Models.Config.UserId = Models.User.Id = "1001";
         }
 
         [Fact]

@@ -4,17 +4,10 @@ using Xunit;
 
 namespace JalveTo.Tests.Time
 {
-    public class LeaveRuleTests : IClassFixture<Api>
+    public class LeaveRuleTests : TimeTest
     {
-        readonly Api api;
-
-        public LeaveRuleTests(Api api)
+        public LeaveRuleTests(Api api) : base(api)
         {
-            this.api = api;
-            api.Clear();
-            api.AnswerFrom("Time/Data");
-            HostPlatform.CreateApp();
-            Models.Config.UserId = Models.User.Id = "1001";
             Models.EmpProfile.MyProfile.type = "Employee";
         }
 
@@ -27,16 +20,19 @@ namespace JalveTo.Tests.Time
                 TimeTest.Retry(() => Screen.Pick("abstype", type));
         }
 
+        // The dates and comments are shown once an absence type is picked; with no type, only SUBMIT.
         [Theory]
-        [InlineData("India", null, "2024-03-04", "2024-03-05", "", "Please select absence type to continue")]
-        [InlineData("India", "Earned Leave", "2024-03-05", "2024-03-04", "", "End date should be greater than start date")]
-        [InlineData("Mexico", "Earned Leave", "2024-03-04", "2024-03-05", "", "Please enter comments")]
-        public void An_absence_request_that_breaks_a_rule_is_not_sent(string country, string type, string start, string end, string comment, string message)
+        [InlineData("India", null, null, null, "Please select absence type to continue")]
+        [InlineData("India", "Earned Leave", "2024-03-05", "2024-03-04", "End date should be greater than start date")]
+        [InlineData("Mexico", "Earned Leave", "2024-03-04", "2024-03-05", "Please enter comments")]
+        public void An_absence_request_that_breaks_a_rule_is_not_sent(string country, string type, string start, string end, string message)
         {
             OpenRequest(country, type);
-            Screen.Type("startDatePicker", start);
-            Screen.Type("endDatePicker", end);
-            Screen.Type("Your Comments", comment);
+            if (type != null)
+            {
+                Screen.Type("startDatePicker", start);
+                Screen.Type("endDatePicker", end);
+            }
             Screen.Tap("SUBMIT");
             Screen.WaitFor(message);
             Assert.Empty(api.Received("api/AbsenceApproval"));

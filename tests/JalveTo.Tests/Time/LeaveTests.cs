@@ -4,17 +4,10 @@ using Xunit;
 
 namespace JalveTo.Tests.Time
 {
-    public class LeaveTests : IClassFixture<Api>
+    public class LeaveTests : TimeTest
     {
-        readonly Api api;
-
-        public LeaveTests(Api api)
+        public LeaveTests(Api api) : base(api)
         {
-            this.api = api;
-            api.Clear();
-            api.AnswerFrom("Time/Data");
-            HostPlatform.CreateApp();
-            Models.Config.UserId = Models.User.Id = "1001";
             Models.EmpProfile.MyProfile.locationCountry = "India";
             Models.EmpProfile.MyProfile.type = "Employee";
         }

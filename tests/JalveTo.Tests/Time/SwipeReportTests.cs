@@ -4,14 +4,10 @@ using Xunit;
 
 namespace JalveTo.Tests.Time
 {
-    public class SwipeReportTests : IClassFixture<Api>
+    public class SwipeReportTests : TimeTest
     {
-        public SwipeReportTests(Api api)
+        public SwipeReportTests(Api api) : base(api)
         {
-            api.Clear();
-            api.AnswerFrom("Time/Data");
-            HostPlatform.CreateApp();
-            Models.Config.UserId = Models.User.Id = "1001";
         }
 
         [Fact]

@@ -4,17 +4,10 @@ using Xunit;
 
 namespace JalveTo.Tests.Time
 {
-    public class TimeSheetTests : IClassFixture<Api>
+    public class TimeSheetTests : TimeTest
     {
-        readonly Api api;
-
-        public TimeSheetTests(Api api)
+        public TimeSheetTests(Api api) : base(api)
         {
-            this.api = api;
-            api.Clear();
-            api.AnswerFrom("Time/Data");
-            HostPlatform.CreateApp();
-            Models.Config.UserId = Models.User.Id = "1001";
         }
 
         [Fact]

@@ -5,11 +5,26 @@ using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
+using JalveTo.Host;
+using Xunit;
 
 namespace JalveTo.Tests.Time
 {
-    static class TimeTest
+    /// <summary>What the Time tests share: each starts the app with the API stand-in answering
+    /// from Time/Data, signed in as employee 1001.</summary>
+    public abstract class TimeTest : IClassFixture<Api>
     {
+        protected readonly Api api;
+
+        protected TimeTest(Api api)
+        {
+            this.api = api;
+            api.Clear();
+            api.AnswerFrom("Time/Data");
+            HostPlatform.CreateApp();
+            Models.Config.UserId = Models.User.Id = "1001";
+        }
+
         /// <summary>Runs act until it passes (what it needs is still loading), for up to 10 s.</summary>
         internal static void Retry(Action act)
         {

@@ -4,17 +4,10 @@ using Xunit;
 
 namespace JalveTo.Tests.Time
 {
-    public class WorkFromHomeTests : IClassFixture<Api>
+    public class WorkFromHomeTests : TimeTest
     {
-        readonly Api api;
-
-        public WorkFromHomeTests(Api api)
+        public WorkFromHomeTests(Api api) : base(api)
         {
-            this.api = api;
-            api.Clear();
-            api.AnswerFrom("Time/Data");
-            HostPlatform.CreateApp();
-            Models.Config.UserId = Models.User.Id = "1001";
         }
 
         [Fact]
