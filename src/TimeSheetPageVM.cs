@@ -181,11 +181,10 @@ namespace JalveTo
             var entries = TimeSheetFullHistory.Where(x => !string.IsNullOrEmpty(x.projectId) && (string.IsNullOrEmpty(x.timeEntryStatus) || x.timeEntryStatus == "Saved" || x.timeEntryStatus == "Rejected")).ToList();
             if (!entries.Any())
                 return "No records found";
-            var body = new Post.TimeEntryDetailsResponse
+            OperationInProgress = true;
+            try
             {
-                timeEntryDetails = new Post.TimeEntryDetails
-                {
-                    timeEntry = entries.Select(x => new Post.TimeEntry
+                return await PostTimeEntries(entries.Select(x => new Post.TimeEntry
                     {
                         employeeId = Config.UserId,
                         timeEntryWeek = StartWeek.ToString("yyyy-MM-dd"),
@@ -200,24 +199,28 @@ namespace JalveTo
                         endTime = x.endTime,
                         comments = x.comments,
                         task = x.task
-                    }).ToList()
-                }
-            };
-            OperationInProgress = true;
-            try
-            {
-                var result = await ServiceProvider.GetHttpService().PostAsync<ResponseMessage>(HttpMethod.Post, Common.Serialise(body), Config.PostTimeSheetSaveSubmitUrl, new StringBuilder());
-                if (result?.Response?.status == "Success")
-                {
-                    await LoadWeek(StartWeek);
-                    return "Success";
-                }
-                return result?.Response?.message ?? "Fail";
+                    }).ToList());
             }
             finally
             {
                 OperationInProgress = false;
             }
+        }
+
+        /// <summary>
+        /// Posts time entries of this week (those of the week page and of the weekly entry page).
+        /// Returns "Success", reloading the week, or the server's message.
+        /// </summary>
+        public async Task<string> PostTimeEntries(List<Post.TimeEntry> entries)
+        {
+            var body = new Post.TimeEntryDetailsResponse { timeEntryDetails = new Post.TimeEntryDetails { timeEntry = entries } };
+            var result = await ServiceProvider.GetHttpService().PostAsync<ResponseMessage>(HttpMethod.Post, Common.Serialise(body), Config.PostTimeSheetSaveSubmitUrl, new StringBuilder());
+            if (result?.Response?.status == "Success")
+            {
+                await LoadWeek(StartWeek);
+                return "Success";
+            }
+            return result?.Response?.message ?? "Fail";
         }
     }
 }

@@ -228,11 +228,7 @@ namespace JalveTo
             var rows = Days.SelectMany(x => x).Where(x => x.IsEditable && !string.IsNullOrEmpty(x.projectId) && x.TotalWorkduration > 0).ToList();
             if (!rows.Any())
                 return "No records found";
-            var body = new Post.TimeEntryDetailsResponse
-            {
-                timeEntryDetails = new Post.TimeEntryDetails
-                {
-                    timeEntry = rows.Select(x => new Post.TimeEntry
+            return await _pageVM.PostTimeEntries(rows.Select(x => new Post.TimeEntry
                     {
                         employeeId = Config.UserId,
                         timeEntryWeek = _pageVM.StartWeek.ToString("yyyy-MM-dd"),
@@ -247,16 +243,7 @@ namespace JalveTo
                         endTime = x.EndTime.ToString(),
                         comments = x.comments,
                         task = x.task
-                    }).ToList()
-                }
-            };
-            var result = await ServiceProvider.GetHttpService().PostAsync<ResponseMessage>(HttpMethod.Post, Common.Serialise(body), Config.PostTimeSheetSaveSubmitUrl, new StringBuilder());
-            if (result?.Response?.status == "Success")
-            {
-                await _pageVM.LoadWeek(_pageVM.StartWeek);
-                return "Success";
-            }
-            return result?.Response?.message ?? "Fail";
+                    }).ToList());
         }
     }
 }
