@@ -14,7 +14,8 @@ namespace JalveTo.Tests.Time
         [Fact]
         public void Comp_off_request_and_history()
         {
-            Screen.Show(new NavigationPage(new TimeSheetCompOffHistoryPage()));
+            Screen.Show(new NavigationPage(new AbsenceModulePage()));
+            Screen.Tap("COMP OFF REGISTRATION");
             Screen.WaitFor("Approved");
             TimeTest.TapView(v => v.StyleId == "More");
             Screen.WaitFor("Enter your comments");

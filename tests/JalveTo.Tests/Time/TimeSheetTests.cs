@@ -13,7 +13,8 @@ namespace JalveTo.Tests.Time
         [Fact]
         public void Weekly_timesheet()
         {
-            Screen.Show(new NavigationPage(new TimeSheetPage()));
+            Screen.Show(new NavigationPage(new AbsenceModulePage()));
+            Screen.Tap("TIME SHEET");
             Screen.WaitFor("Monday");
             Screen.Tap("Monday");
             Screen.WaitFor("Add To Timesheet");
@@ -53,6 +54,19 @@ namespace JalveTo.Tests.Time
             Assert.Equal("PRJ-100", (string)entry["projectId"]);
             Assert.Equal("Regular", (string)entry["timeEntryType"]);
             Assert.Equal("Saved", (string)entry["submissionStatus"]);
+        }
+
+        [Theory]
+        [InlineData("TIME SHEET", false, true)]
+        [InlineData("COMP OFF REGISTRATION", true, false)]
+        public void The_timesheet_and_comp_off_pages_need_the_profile_to_enable_them(string tile, bool timesheet, bool compOff)
+        {
+            api.Answer("api/EmpBasicInfo", new { employeeBasicInfo = new { empDetails = new[] { new { isTimesheetEnabled = timesheet, isCompOffEnabled = compOff } } } });
+            Screen.Show(new NavigationPage(new AbsenceModulePage()));
+            Screen.Tap(tile);
+            Screen.WaitFor("Sorry, you are not allowed to access this page.");
+            Screen.Tap("Ok");
+            Assert.Contains("COMP OFF REGISTRATION", Screen.Text());
         }
     }
 }

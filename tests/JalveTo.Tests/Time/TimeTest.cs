@@ -23,6 +23,7 @@ namespace JalveTo.Tests.Time
             api.AnswerFrom("Time/Data");
             HostPlatform.CreateApp();
             Models.Config.UserId = Models.User.Id = "1001";
+            Models.Config.EmpBasicDetailsItems = null;
         }
 
         /// <summary>Runs act until it passes (what it needs is still loading), for up to 10 s.</summary>
