@@ -62,5 +62,24 @@ namespace JalveTo.Tests.Time
             Assert.Equal("ORA_WITHDRAWN", (string)body["absenceStatusCd"]);
             Assert.Equal("300100", (string)body["PAbsenceEntryId"]);
         }
+    
+        [Fact]
+        public void A_saved_absence_request_is_edited_from_the_history()
+        {
+            api.Answer("api/LeaveHistory", "{\"EmpAbsenceHistory\":{\"AbsencesApprovedStatus\":[{\"absenceType\":\"Earned Leave\",\"startDateTime\":\"2024-04-01T09:00:00\"," +
+                "\"EndDateTime\":\"2024-04-02T17:00:00\",\"approvalStatusCd\":\"\",\"absenceStatusCd\":\"SAVED\",\"PAbsenceEntryId\":\"300200\",\"comments\":\"trip\"}]}}");
+            Screen.Show(new NavigationPage(new AbsenceHistory()));
+            Screen.WaitFor("EDIT");
+            Screen.Tap("EDIT");
+            Screen.WaitFor("trip");
+            Screen.Type("endDatePicker", "2024-04-03");
+            Screen.Tap("SAVE");
+            Screen.WaitFor("Success");
+            var body = TimeTest.Body(api.Posted("api/AbsenceApproval"))["CreateAbsence"];
+            Assert.Equal("SAVED", (string)body["absenceStatusCd"]);
+            Assert.Equal("300200", (string)body["PAbsenceEntryId"]);
+            Assert.Equal("2024-04-01", (string)body["startDate"]);
+            Assert.Equal("2024-04-03", (string)body["endDate"]);
+        }
     }
 }
