@@ -36,7 +36,7 @@ namespace JalveTo.Tests.Self
         public void Onboarding_experience_is_answered_once_and_posted()
         {
             api.Answer("api/OnboardingExp", new { successflag = false });
-            Screen.Show(new NavigationPage(new CandidateOnboardingExprience()));
+            WeeklyFormTests.OpenFromSurveys("NEW JOINEE ONBOARDING EXPERIENCE");
             Screen.WaitFor("Question 7");
             for (int question = 1; question <= 7; question++)
                 Screen.Type("Question" + question, "Answer " + question);

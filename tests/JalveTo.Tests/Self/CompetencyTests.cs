@@ -7,6 +7,9 @@ using Xunit;
 
 namespace JalveTo.Tests.Self
 {
+    /// <summary>
+    /// The COMPETENCY tile (CompetencyPage) and the competency corner of self service.
+    /// </summary>
     public class CompetencyTests : IClassFixture<Api>
     {
         readonly Api api;
@@ -48,6 +51,45 @@ namespace JalveTo.Tests.Self
             Screen.WaitFor("No modifications made to save");
             Screen.Tap("OK");
             Assert.Empty(api.Received("api/ComptencySkills/PutAsync"));
+        }
+
+        static void OpenCompetencyCorner()
+        {
+            Screen.Show(new NavigationPage(new EmployeeSelfServicePage()));
+            Screen.Tap("COMPETENCY CORNER");
+        }
+
+        [Fact]
+        public void Competency_corner_shows_the_tracker_record_and_saves_its_edits()
+        {
+            OpenCompetencyCorner();
+            var screen = Screen.WaitFor("Retail banking");
+            Assert.Contains("Asha Rao", screen);
+            Assert.Contains("H1B", screen);
+
+            Screen.Tap("Edit");
+            Screen.WaitFor("Preferred Locations");
+            Screen.Type("Preferred_role", "Architect");
+            Screen.Tap("Save");
+
+            var saved = JObject.Parse(api.Posted("api/EmpTracker"));
+            Assert.Equal("E100", (string)saved["UserId"]);
+        }
+
+        [Fact]
+        public void Competency_corner_is_not_saved_with_fewer_than_five_skills()
+        {
+            api.Answer("api/EmpSkill", "{\"skills\":[{\"ID\":1,\"SkillName\":\"C#\",\"Proficiency\":\"Expert\",\"MonthsWorked\":\"60\"}]}");
+            OpenCompetencyCorner();
+            Screen.WaitFor("Retail banking");
+            Screen.Tap("Edit");
+            Screen.WaitFor("Preferred Locations");
+
+            Screen.Tap("Save");
+
+            Screen.WaitFor("Please add 5 or more skills");
+            Screen.Tap("OK");
+            Assert.Empty(api.Received("api/EmpTracker"));
         }
     }
 }

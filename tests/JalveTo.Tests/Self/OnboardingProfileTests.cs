@@ -41,5 +41,16 @@ namespace JalveTo.Tests.Self
             var screen = Screen.WaitFor("PRJ-77");
             Assert.DoesNotContain("Hermes", screen);
         }
+
+        [Fact]
+        public void My_assets_lists_the_assets_issued_to_the_employee()
+        {
+            Screen.Show(new NavigationPage(new ITOnboardingListPage()));
+            Screen.WaitFor("Asset Details");
+            Screen.Tap("Asset Details");
+
+            var screen = Screen.WaitFor("LAP-0042");
+            Assert.Contains("Laptop 14 inch", screen);
+        }
     }
 }

@@ -6,7 +6,8 @@ using Xunit;
 namespace JalveTo.Tests.Self
 {
     /// <summary>
-    /// The profile list (MY PROFILE) and the pages it opens.
+    /// The profile list (MY PROFILE of the master-detail home, which HomePage shows) and the allocation
+    /// that self service opens.
     /// </summary>
     public class ProfileTests : IClassFixture<Api>
     {
@@ -20,12 +21,10 @@ namespace JalveTo.Tests.Self
             HostPlatform.CreateApp();
         }
 
-        static void ShowProfileList() => Screen.Show(new NavigationPage(new MyProfileListPage()));
-
         [Fact]
         public void My_profile_shows_the_general_details_the_profile_service_gives()
         {
-            ShowProfileList();
+            Screen.Show(new NavigationPage(new MyProfileListPage()));
             Screen.Tap("GENERAL");
 
             var screen = Screen.WaitFor("12/05/1990");
@@ -33,20 +32,10 @@ namespace JalveTo.Tests.Self
         }
 
         [Fact]
-        public void My_assets_lists_the_assets_issued_to_the_employee()
-        {
-            ShowProfileList();
-            Screen.Tap("ASSET DETAILS");
-
-            var screen = Screen.WaitFor("LAP-0042");
-            Assert.Contains("Laptop 14 inch", screen);
-        }
-
-        [Fact]
         public void My_allocation_shows_current_allocations_and_the_history_on_the_switch()
         {
-            ShowProfileList();
-            Screen.Tap("ALLOCATION DETAILS");
+            Screen.Show(new NavigationPage(new EmployeeSelfServicePage()));
+            Screen.Tap("MY ALLOCATION DETAILS");
 
             var screen = Screen.WaitFor("PRJ-77");
             Assert.DoesNotContain("PRJ-12", screen);

@@ -17,15 +17,12 @@ namespace JalveTo.Tests.Self
         }
 
         [Fact]
-        public void Self_service_lists_its_actions_and_opens_the_one_tapped()
+        public void Self_service_lists_its_actions()
         {
             Screen.Show(new NavigationPage(new EmployeeSelfServicePage()));
             var screen = Screen.WaitFor("OFFICE ACCESS REQUEST");
             Assert.Contains("SCAN VISITING CARD", screen);
-
-            Screen.Tap("REQUEST FOR TEMPORARY ID");
-
-            Screen.WaitFor("Carry your employee ID");
+            Assert.Contains("HRMS", screen);
         }
 
         [Fact]

@@ -19,12 +19,20 @@ namespace JalveTo.Tests.Self
             HostPlatform.CreateApp();
         }
 
+        void OpenJobEffectiveness()
+        {
+            api.Answer("api/ReporteeList", new { SupervisorReporteesList = new { SupervisorReportee = new[] { new { EMP_ID = "E300", EMP_FIRST_NAME = "Kiran", EMP_LAST_NAME = "Das" } } } });
+            WeeklyFormTests.OpenFromSurveys("SUPERVISOR OVERALL FEEDBACK");
+            Screen.WaitFor("Kiran Das");
+            Screen.Tap("Kiran Das");
+            Screen.WaitFor("Org Values");
+        }
+
         [Fact]
         public void Hiring_manager_job_effectiveness_is_rated_and_posted()
         {
             api.Answer("api/FdBkFormSupOverallFB", new { successflag = false });
-            Screen.Show(new NavigationPage(new HiringManagerJobEffectiveness("E300", "Kiran Das")));
-            Screen.WaitFor("Org Values");
+            OpenJobEffectiveness();
             for (int star = 0; star < 21; star++)
                 Screen.Tap("\u2606");
             Screen.Type("editorRemarks", "Settled in well");
@@ -41,8 +49,7 @@ namespace JalveTo.Tests.Self
         public void Hiring_manager_job_effectiveness_asks_for_each_rating_in_turn()
         {
             api.Answer("api/FdBkFormSupOverallFB", new { successflag = false });
-            Screen.Show(new NavigationPage(new HiringManagerJobEffectiveness("E300", "Kiran Das")));
-            Screen.WaitFor("Org Values");
+            OpenJobEffectiveness();
             for (int star = 0; star < 5; star++)
                 Screen.Tap("\u2606");
 

@@ -20,10 +20,16 @@ namespace JalveTo.Tests.Self
             HostPlatform.CreateApp();
         }
 
+        static void OpenInstructions()
+        {
+            Screen.Show(new NavigationPage(new EmployeeSelfServicePage()));
+            Screen.Tap("REQUEST FOR TEMPORARY ID");
+            Screen.WaitFor("Return the card the same day");
+        }
+
         static void OpenRequestForm()
         {
-            Screen.Show(new NavigationPage(new ApplyTempIDInstructions()));
-            Screen.WaitFor("Return the card the same day");
+            OpenInstructions();
             Screen.Tap("APPLY");
             Screen.WaitFor("Select Location");
         }
@@ -48,8 +54,7 @@ namespace JalveTo.Tests.Self
                 "{\"TEMP_CARD_ID\":\"TMP-0001\",\"REQUESTED_DATE\":\"2024-01-10T09:00:00\",\"STATUS_ID\":4,\"STATUS_DESC\":\"Returned\"}," +
                 "{\"TEMP_CARD_ID\":\"TMP-0003\",\"TEMP_PIN\":\"4711\",\"REQUESTED_DATE\":\"2024-03-05T09:00:00\",\"ISSUED_DATE\":\"2024-03-05 10:00:00\",\"STATUS_ID\":1,\"STATUS_DESC\":\"Issued\",\"ISSUED_LOCATION\":\"CO\"}]}");
             api.Answer("api/TempID1", new { QRCodeImage = "iVBORw0KGgo=", Successflag = true });
-            Screen.Show(new NavigationPage(new ApplyTempIDInstructions()));
-            Screen.WaitFor("Return the card the same day");
+            OpenInstructions();
             Screen.Tap("VIEW HISTORY");
 
             var history = Screen.WaitFor("05/03/2024");

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using JalveTo.Host;
 using JalveTo.Models;
-using JalveTo.Views.VisitingCard;
 using Newtonsoft.Json.Linq;
 using Xamarin.Forms;
 using Xunit;
@@ -30,7 +29,8 @@ namespace JalveTo.Tests.Self
             Environment.SetEnvironmentVariable("FILE_PICKER_FILE", card);
             try
             {
-                Screen.Show(new NavigationPage(new VisitingCardPage()));
+                Screen.Show(new NavigationPage(new EmployeeSelfServicePage()));
+                Screen.Tap("SCAN VISITING CARD");
                 Screen.Tap("Pick From File");
 
                 Screen.WaitFor("NEW CONTACT: Priya Shah, Architect, +91 98200 00001, priya.shah@globex.example, 12 MG Road, Pune");

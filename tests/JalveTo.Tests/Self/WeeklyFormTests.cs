@@ -50,7 +50,7 @@ namespace JalveTo.Tests.Self
         [Fact]
         public void Weekly_status_of_an_open_week_is_posted()
         {
-            Screen.Show(new NavigationPage(new EmpWeeklyReport()));
+            OpenFromSurveys("NEW JOINEE WEEKLY STATUS");
             Screen.WaitFor("Week 2");
             Screen.Tap("Week 3");
             Screen.WaitFor("WEEKLY STATUS");
@@ -68,7 +68,7 @@ namespace JalveTo.Tests.Self
         [Fact]
         public void Weekly_status_is_not_sent_while_a_required_answer_is_missing()
         {
-            Screen.Show(new NavigationPage(new EmpWeeklyReport()));
+            OpenFromSurveys("NEW JOINEE WEEKLY STATUS");
             Screen.WaitFor("Week 2");
             Screen.Tap("Week 3");
             Screen.WaitFor("WEEKLY STATUS");
@@ -88,7 +88,7 @@ namespace JalveTo.Tests.Self
         public void Weekly_status_forms_end_two_months_and_a_week_after_joining(int monthsAgo)
         {
             MyProfile.hiredDate = DateTime.Today.AddMonths(monthsAgo).ToString("yyyy-MM-dd");
-            Screen.Show(new NavigationPage(new EmpWeeklyReport()));
+            OpenFromSurveys("NEW JOINEE WEEKLY STATUS");
 
             Assert.DoesNotContain("Week 2", Screen.WaitFor("You don't have any weekly forms"));
         }
@@ -96,8 +96,10 @@ namespace JalveTo.Tests.Self
         [Fact]
         public void Weekly_assessment_of_an_open_week_is_posted()
         {
-            var joinee = new SupervisorReportee { EMP_ID = "E300", EMP_FIRST_NAME = "Kiran", EMP_LAST_NAME = "Das", EMP_DOJ = Joined };
-            Screen.Show(new NavigationPage(new WeekFeedbackReport(joinee)));
+            api.Answer("api/ReporteeList", new { SupervisorReporteesList = new { SupervisorReportee = new[] { new { EMP_ID = "E300", EMP_FIRST_NAME = "Kiran", EMP_LAST_NAME = "Das", EMP_DOJ = Joined } } } });
+            OpenFromSurveys("SUPERVISOR WEEKLY FEEDBACK");
+            Screen.WaitFor("Kiran Das");
+            Screen.Tap("Kiran Das");
             Screen.WaitFor("Week 2");
             Screen.Tap("Week 3");
             Screen.WaitFor("Overall fitment");
@@ -111,6 +113,13 @@ namespace JalveTo.Tests.Self
 
             Screen.WaitFor("Your feedback has been submitted");
             Assert.Equal("E300", (string)JObject.Parse(api.Posted("api/FdbkFormWeeklyFeedback"))["UserId"]);
+        }
+
+        /// <summary>The SURVEY tile's page, and the entry tapped on it.</summary>
+        internal static void OpenFromSurveys(string entry)
+        {
+            Screen.Show(new NavigationPage(new SurveyListPage()));
+            Screen.Tap(entry);
         }
 
         /// <summary>
