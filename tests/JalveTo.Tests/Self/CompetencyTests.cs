@@ -1,5 +1,7 @@
+using System.Collections.Generic;
 using JalveTo.Host;
 using JalveTo.Models;
+using JalveTo.Tasks;
 using JalveTo.Views;
 using Newtonsoft.Json.Linq;
 using Xamarin.Forms;
@@ -90,6 +92,26 @@ namespace JalveTo.Tests.Self
             Screen.WaitFor("Please add 5 or more skills");
             Screen.Tap("OK");
             Assert.Empty(api.Received("api/EmpTracker"));
+        }
+
+        [Fact]
+        public void Competency_corner_adds_a_domain_and_posts_it_with_the_save()
+        {
+            OpenCompetencyCorner();
+            Screen.WaitFor("Retail banking");
+            Screen.Tap("Edit");
+            Screen.Tap("Edit Domains");
+            Screen.WaitFor("Retail banking");
+            Screen.Tap("More");
+            Screen.Type("Area", "Insurance");
+            Screen.Type("Years Worked", "24");
+            Screen.Tap("ADD");
+            Screen.WaitFor("Insurance");
+            Screen.Back();
+            Screen.Tap("Save");
+
+            var added = new List<AddDomain> { new AddDomain { Title = "Insurance", MonthsWorked = "24", LookupID = "41", EmpID = "E100" } };
+            Assert.Equal(Common.Serialise(added).ReadAsStringAsync().Result, api.Posted("api/AddDomain"));
         }
     }
 }
