@@ -12,18 +12,9 @@ namespace JalveTo.Tests.Self
     /// <summary>
     /// The COMPETENCY tile (CompetencyPage) and the competency corner of self service.
     /// </summary>
-    public class CompetencyTests : IClassFixture<Api>
+    public class CompetencyTests : SelfDataTests
     {
-        readonly Api api;
-
-        public CompetencyTests(Api api)
-        {
-            this.api = api;
-            api.Clear();
-            api.AnswerFrom("Self/Data");
-            Config.UserId = User.Id = "E100";
-            HostPlatform.CreateApp();
-        }
+        public CompetencyTests(Api api) : base(api) { }
 
         [Fact]
         public void Competency_profile_shows_the_saved_skills_and_saves_a_new_certification()

@@ -8,15 +8,9 @@ using Xunit;
 
 namespace JalveTo.Tests.Self
 {
-    public class HandbookTests : IClassFixture<Api>
+    public class HandbookTests : SelfDataTests
     {
-        public HandbookTests(Api api)
-        {
-            api.Clear();
-            api.AnswerFrom("Self/Data");
-            Config.UserId = "E100";
-            HostPlatform.CreateApp();
-        }
+        public HandbookTests(Api api) : base(api) { }
 
         [Fact]
         public void Employee_handbook_is_downloaded_and_opened()

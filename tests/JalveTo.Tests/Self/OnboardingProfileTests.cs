@@ -8,15 +8,9 @@ namespace JalveTo.Tests.Self
     /// <summary>
     /// The profile that the flyout's MY PROFILE opens (ITOnboardingListPage) and its sections.
     /// </summary>
-    public class OnboardingProfileTests : IClassFixture<Api>
+    public class OnboardingProfileTests : SelfDataTests
     {
-        public OnboardingProfileTests(Api api)
-        {
-            api.Clear();
-            api.AnswerFrom("Self/Data");
-            Config.UserId = "E100";
-            HostPlatform.CreateApp();
-        }
+        public OnboardingProfileTests(Api api) : base(api) { }
 
         [Fact]
         public void IT_onboarding_profile_opens_contact_details_with_their_report_a_change_list()

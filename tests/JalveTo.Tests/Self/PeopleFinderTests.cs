@@ -5,15 +5,9 @@ using Xunit;
 
 namespace JalveTo.Tests.Self
 {
-    public class PeopleFinderTests : IClassFixture<Api>
+    public class PeopleFinderTests : SelfDataTests
     {
-        public PeopleFinderTests(Api api)
-        {
-            api.Clear();
-            api.AnswerFrom("Self/Data");
-            Config.UserId = "E100";
-            HostPlatform.CreateApp();
-        }
+        public PeopleFinderTests(Api api) : base(api) { }
 
         [Fact]
         public void People_finder_searches_by_name_and_opens_the_person_found()

@@ -9,16 +9,11 @@ namespace JalveTo.Tests.Self
     /// The profile list (MY PROFILE of the master-detail home, which HomePage shows) and the allocation
     /// that self service opens.
     /// </summary>
-    public class ProfileTests : IClassFixture<Api>
+    public class ProfileTests : SelfDataTests
     {
-        public ProfileTests(Api api)
+        public ProfileTests(Api api) : base(api)
         {
-            api.Clear();
-            api.AnswerFrom("Self/Data");
-            Config.UserId = "E100";
             User.Name = "Asha Rao";
-            User.Id = "E100";
-            HostPlatform.CreateApp();
         }
 
         [Fact]

@@ -6,15 +6,9 @@ using Xunit;
 
 namespace JalveTo.Tests.Self
 {
-    public class SelfServiceTests : IClassFixture<Api>
+    public class SelfServiceTests : SelfDataTests
     {
-        public SelfServiceTests(Api api)
-        {
-            api.Clear();
-            api.AnswerFrom("Self/Data");
-            Config.UserId = User.Id = "E100";
-            HostPlatform.CreateApp();
-        }
+        public SelfServiceTests(Api api) : base(api) { }
 
         [Fact]
         public void Self_service_lists_its_actions()

@@ -7,18 +7,9 @@ using Xunit;
 
 namespace JalveTo.Tests.Self
 {
-    public class TemporaryIdTests : IClassFixture<Api>
+    public class TemporaryIdTests : SelfDataTests
     {
-        readonly Api api;
-
-        public TemporaryIdTests(Api api)
-        {
-            this.api = api;
-            api.Clear();
-            api.AnswerFrom("Self/Data");
-            Config.UserId = "E100";
-            HostPlatform.CreateApp();
-        }
+        public TemporaryIdTests(Api api) : base(api) { }
 
         static void OpenInstructions()
         {

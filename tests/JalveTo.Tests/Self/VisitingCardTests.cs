@@ -8,18 +8,9 @@ using Xunit;
 
 namespace JalveTo.Tests.Self
 {
-    public class VisitingCardTests : IClassFixture<Api>
+    public class VisitingCardTests : SelfDataTests
     {
-        readonly Api api;
-
-        public VisitingCardTests(Api api)
-        {
-            this.api = api;
-            api.Clear();
-            api.AnswerFrom("Self/Data");
-            Config.UserId = "E100";
-            HostPlatform.CreateApp();
-        }
+        public VisitingCardTests(Api api) : base(api) { }
 
         [Fact]
         public void Visiting_card_picked_from_a_file_is_read_and_opened_as_a_new_contact()
