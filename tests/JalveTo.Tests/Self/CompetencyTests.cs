@@ -46,6 +46,22 @@ namespace JalveTo.Tests.Self
             Assert.Empty(api.Received("api/ComptencySkills/PutAsync"));
         }
 
+        [Theory]
+        [InlineData("", "Please enter your total experience")]
+        [InlineData("150", "Please enter your total experience below 100")]
+        public void Competency_profile_needs_a_total_experience_below_100_years(string years, string message)
+        {
+            Screen.Show(new NavigationPage(new CompetencyPage()));
+            Screen.WaitFor("Kubernetes");
+            Screen.Type("Experience", years);
+
+            Screen.Tap("Save");
+
+            Screen.WaitFor(message);
+            Screen.Tap("OK");
+            Assert.Empty(api.Received("api/ComptencySkills/PutAsync"));
+        }
+
         static void OpenCompetencyCorner()
         {
             Screen.Show(new NavigationPage(new EmployeeSelfServicePage()));
@@ -103,6 +119,26 @@ namespace JalveTo.Tests.Self
 
             var added = new List<AddDomain> { new AddDomain { Title = "Insurance", MonthsWorked = "24", LookupID = "41", EmpID = "E100" } };
             Assert.Equal(Common.Serialise(added).ReadAsStringAsync().Result, api.Posted("api/AddDomain"));
+        }
+
+        [Theory]
+        [InlineData("", "Please fill all the required fields")]
+        [InlineData("Retail banking", "Remove duplicate and try submitting again")]
+        public void Competency_corner_takes_a_new_domain_only_once_and_filled_in(string domain, string message)
+        {
+            OpenCompetencyCorner();
+            Screen.WaitFor("Retail banking");
+            Screen.Tap("Edit");
+            Screen.Tap("Edit Domains");
+            Screen.WaitFor("Retail banking");
+            Screen.Tap("More");
+            Screen.Type("Area", domain);
+            Screen.Type("Years Worked", "24");
+
+            Screen.Tap("ADD");
+
+            Screen.WaitFor(message);
+            Screen.Tap("OK");
         }
     }
 }

@@ -96,13 +96,7 @@ namespace JalveTo.Tests.Self
         [Fact]
         public void Weekly_assessment_of_an_open_week_is_posted()
         {
-            api.Answer("api/ReporteeList", new { SupervisorReporteesList = new { SupervisorReportee = new[] { new { EMP_ID = "E300", EMP_FIRST_NAME = "Kiran", EMP_LAST_NAME = "Das", EMP_DOJ = Joined } } } });
-            OpenFromSurveys("SUPERVISOR WEEKLY FEEDBACK");
-            Screen.WaitFor("Kiran Das");
-            Screen.Tap("Kiran Das");
-            Screen.WaitFor("Week 2");
-            Screen.Tap("Week 3");
-            Screen.WaitFor("Overall fitment");
+            OpenWeeklyAssessmentOfWeek3();
             foreach (var field in new[] { "editorRemarks1", "editorRemarks2", "editorRemarks4", "editorRemarks6" })
                 Screen.Type(field, "Doing well");
             for (int star = 0; star < 6; star++)
@@ -113,6 +107,32 @@ namespace JalveTo.Tests.Self
 
             Screen.WaitFor("Your feedback has been submitted");
             Assert.Equal("E300", (string)JObject.Parse(api.Posted("api/FdbkFormWeeklyFeedback"))["UserId"]);
+        }
+
+        [Fact]
+        public void Weekly_assessment_is_not_sent_without_its_additional_comments()
+        {
+            OpenWeeklyAssessmentOfWeek3();
+            foreach (var field in new[] { "editorRemarks1", "editorRemarks2", "editorRemarks6" })
+                Screen.Type(field, "Doing well");
+
+            Screen.Tap("Submit");
+
+            Screen.WaitFor("Please fill Additional comments");
+            Screen.Tap("OK");
+            Assert.Empty(api.Received("api/FdbkFormWeeklyFeedback"));
+        }
+
+        /// <summary>The supervisor's new joinee Kiran Das, and the assessment of the joinee's third week.</summary>
+        void OpenWeeklyAssessmentOfWeek3()
+        {
+            api.Answer("api/ReporteeList", new { SupervisorReporteesList = new { SupervisorReportee = new[] { new { EMP_ID = "E300", EMP_FIRST_NAME = "Kiran", EMP_LAST_NAME = "Das", EMP_DOJ = Joined } } } });
+            OpenFromSurveys("SUPERVISOR WEEKLY FEEDBACK");
+            Screen.WaitFor("Kiran Das");
+            Screen.Tap("Kiran Das");
+            Screen.WaitFor("Week 2");
+            Screen.Tap("Week 3");
+            Screen.WaitFor("Overall fitment");
         }
 
         /// <summary>The SURVEY tile's page, and the entry tapped on it.</summary>
