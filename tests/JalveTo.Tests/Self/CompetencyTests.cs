@@ -46,6 +46,23 @@ namespace JalveTo.Tests.Self
             Assert.Empty(api.Received("api/ComptencySkills/PutAsync"));
         }
 
+        [Fact]
+        public void Competency_profile_takes_a_role_and_a_country_from_their_searches()
+        {
+            api.Answer("api/ComptencySkills/GetAllDetails", "{\"BAND_DESIGNATION\":[{\"DESIGNATION_ID\":3,\"DESIGNATION\":\"Technical Lead\"},{\"DESIGNATION_ID\":5,\"DESIGNATION\":\"Solution Architect\"}]}");
+            Screen.Show(new NavigationPage(new CompetencyPage()));
+            Screen.WaitFor("Kubernetes");
+
+            Field.Focus("Role");
+            Screen.Tap("Solution Architect");
+            Field.Focus("CountryName");
+            Screen.Tap("Germany");
+
+            var screen = Screen.WaitFor("Germany");
+            Assert.Contains("Solution Architect", screen);
+            Assert.Contains("India", screen);
+        }
+
         [Theory]
         [InlineData("", "Please enter your total experience")]
         [InlineData("150", "Please enter your total experience below 100")]

@@ -1,6 +1,4 @@
 using System;
-using System.Linq;
-using System.Reflection;
 using JalveTo.Host;
 using JalveTo.Models;
 using JalveTo.Models.EmpProfile;
@@ -149,13 +147,7 @@ namespace JalveTo.Tests.Self
         static void TypeAndLeave(string field, string text)
         {
             Screen.Type(field, text);
-            var entry = Descendants(Application.Current.MainPage.Navigation.NavigationStack.Last()).OfType<VisualElement>().First(e => e.StyleId == field);
-            var focused = (BindablePropertyKey)typeof(VisualElement).GetField("IsFocusedPropertyKey", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).GetValue(null);
-            ((IVisualElementController)entry).SetValueFromRenderer(focused, true);
-            ((IVisualElementController)entry).SetValueFromRenderer(focused, false);
+            Field.Focus(field, leave: true);
         }
-
-        static System.Collections.Generic.IEnumerable<Element> Descendants(Element element)
-            => new[] { element }.Concat(((IElementController)element).LogicalChildren.SelectMany(Descendants));
     }
 }
