@@ -88,7 +88,26 @@ namespace JalveTo.ViewModels
         public bool iserror
         {
             get => _iserror;
-            set { _iserror = value; OnPropertyChanged(nameof(iserror)); }
+            set { _iserror = value; OnPropertyChanged(nameof(iserror)); OnPropertyChanged(nameof(DataStoreReachable)); }
+        }
+
+        /// <summary>
+        /// The tracker record was read; otherwise the corner page shows its "Locked" banner.
+        /// </summary>
+        public bool DataStoreReachable => !iserror;
+
+        public string NoPendingImage { get; } = CommonSettings.NoPendingRegImage;
+
+        /// <summary>
+        /// The visa types the add-visa page offers; "Other" lets the user type one.
+        /// </summary>
+        public List<string> VisaCategory { get; } = new List<string> { "H1B", "L1", "B1", "Other" };
+
+        string _visaStatus;
+        public string VisaStatus
+        {
+            get => _visaStatus;
+            set { _visaStatus = value; OnPropertyChanged(nameof(VisaStatus)); }
         }
 
         public bool IsCountNull

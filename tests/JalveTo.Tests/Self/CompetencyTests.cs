@@ -92,6 +92,7 @@ namespace JalveTo.Tests.Self
             var screen = Screen.WaitFor("Retail banking");
             Assert.Contains("Asha Rao", screen);
             Assert.Contains("H1B", screen);
+            Assert.DoesNotContain("Locked", screen);
 
             Screen.Tap("Edit");
             Screen.WaitFor("Preferred Locations");
@@ -156,6 +157,26 @@ namespace JalveTo.Tests.Self
 
             Screen.WaitFor(message);
             Screen.Tap("OK");
+        }
+
+        [Fact]
+        public void Competency_corner_adds_a_visa_that_the_save_posts()
+        {
+            OpenCompetencyCorner();
+            Screen.WaitFor("Retail banking");
+            Screen.Tap("Edit");
+            Screen.Tap("Edit Visas");
+            Screen.WaitFor("H1B");
+            Screen.Tap("More");
+            Screen.Pick("Status", "L1");
+            Screen.Type("Visa_Valid", "2027-06-30");
+            Screen.Tap("ADD");
+            Screen.WaitFor("L1");
+            Screen.Back();
+            Screen.Tap("Save");
+
+            var added = new List<AddDomain> { new AddDomain { Status = "L1", Validtill = new System.DateTime(2027, 6, 30).ToString(), LookupID = "41", EmpID = "E100" } };
+            Assert.Equal(Common.Serialise(added).ReadAsStringAsync().Result, api.Posted("api/EmpVisa"));
         }
     }
 }
