@@ -64,6 +64,13 @@ namespace JalveTo.Models
         public string Update_Employee { get; set; }
         public string ID { get; set; }
         public string EmpID { get; set; }
+        public string EmailAddress { get; set; }
+        public string PersonalEmail { get; set; }
+        public string JoiningDate { get; set; }
+        public string State { get; set; }
+        public string City { get; set; }
+        public string Zipcode { get; set; }
+        public string Country { get; set; }
 
         [JsonIgnore]
         public string Last_UsedDate_primary

@@ -7,6 +7,7 @@ namespace JalveTo.Models
     public class VisaDetails : INotifyPropertyChanged
     {
         public string Status { get; set; }
+        public string VisaStartDate { get; set; }
         public string Validtill { get; set; }
 
         /// <summary>

@@ -90,7 +90,7 @@ namespace JalveTo.Tests.Self
         {
             OpenCompetencyCorner();
             var screen = Screen.WaitFor("Retail banking");
-            Assert.Contains("Asha Rao", screen);
+            Assert.Contains("asha.rao@company.example", screen);
             Assert.Contains("H1B", screen);
             Assert.DoesNotContain("Locked", screen);
 
@@ -177,6 +177,29 @@ namespace JalveTo.Tests.Self
 
             var added = new List<AddDomain> { new AddDomain { Status = "L1", Validtill = new System.DateTime(2027, 6, 30).ToString(), LookupID = "41", EmpID = "E100" } };
             Assert.Equal(Common.Serialise(added).ReadAsStringAsync().Result, api.Posted("api/EmpVisa"));
+        }
+
+        [Fact]
+        public void Competency_corner_adds_a_skill_found_by_its_name_that_the_save_posts()
+        {
+            api.Answer("api/SkillData", "{\"skills\":[{\"SkillName\":\"Kotlin\",\"Team\":\"Mobile\"},{\"SkillName\":\"Go\",\"Team\":\"Cloud\"}]}");
+            OpenCompetencyCorner();
+            Screen.WaitFor("Retail banking");
+            Screen.Tap("Edit");
+            Screen.Tap("Edit Skills");
+            Screen.WaitFor("Docker");
+            Screen.Tap("More");
+            Eventually.Do(() => { Screen.Type("Area", ""); Screen.Type("Area", "kot"); Screen.Tap("Mobile.Kotlin"); });
+            Screen.Pick("Proficiency", "Expert");
+            Screen.Type("Years Worked", "12");
+            Screen.Type("DatePicker_LastUsed", "2024-05-31");
+            Screen.Tap("ADD");
+            Screen.WaitFor("Mobile.Kotlin");
+            Screen.Back();
+            Screen.Tap("Save");
+
+            var added = new List<AddSkills> { new AddSkills { SkillName = "Mobile.Kotlin", Proficiency = "Expert", LastUsed = new System.DateTime(2024, 5, 31).ToString(), MonthsWorked = "12", EmpID = "E100" } };
+            Assert.Equal(Common.Serialise(added).ReadAsStringAsync().Result, api.Posted("api/AddSkills"));
         }
     }
 }
