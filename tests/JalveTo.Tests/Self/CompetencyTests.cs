@@ -119,21 +119,33 @@ namespace JalveTo.Tests.Self
             Assert.Empty(api.Received("api/EmpTracker"));
         }
 
-        [Fact]
-        public void Competency_corner_adds_a_domain_and_posts_it_with_the_save()
+        /// <summary>The corner's editor, one of its lists (shown once it holds a saved row), and the page adding a row to it.</summary>
+        static void AddToCornerList(string button, string savedRow)
         {
             OpenCompetencyCorner();
             Screen.WaitFor("Retail banking");
             Screen.Tap("Edit");
-            Screen.Tap("Edit Domains");
-            Screen.WaitFor("Retail banking");
+            Screen.Tap(button);
+            Screen.WaitFor(savedRow);
             Screen.Tap("More");
+        }
+
+        /// <summary>Back from the list to the corner's editor, and its Save.</summary>
+        static void SaveCorner()
+        {
+            Screen.Back();
+            Screen.Tap("Save");
+        }
+
+        [Fact]
+        public void Competency_corner_adds_a_domain_and_posts_it_with_the_save()
+        {
+            AddToCornerList("Edit Domains", "Retail banking");
             Screen.Type("Area", "Insurance");
             Screen.Type("Years Worked", "24");
             Screen.Tap("ADD");
             Screen.WaitFor("Insurance");
-            Screen.Back();
-            Screen.Tap("Save");
+            SaveCorner();
 
             var added = new List<AddDomain> { new AddDomain { Title = "Insurance", MonthsWorked = "24", LookupID = "41", EmpID = "E100" } };
             Assert.Equal(Common.Serialise(added).ReadAsStringAsync().Result, api.Posted("api/AddDomain"));
@@ -144,12 +156,7 @@ namespace JalveTo.Tests.Self
         [InlineData("Retail banking", "Remove duplicate and try submitting again")]
         public void Competency_corner_takes_a_new_domain_only_once_and_filled_in(string domain, string message)
         {
-            OpenCompetencyCorner();
-            Screen.WaitFor("Retail banking");
-            Screen.Tap("Edit");
-            Screen.Tap("Edit Domains");
-            Screen.WaitFor("Retail banking");
-            Screen.Tap("More");
+            AddToCornerList("Edit Domains", "Retail banking");
             Screen.Type("Area", domain);
             Screen.Type("Years Worked", "24");
 
@@ -162,18 +169,12 @@ namespace JalveTo.Tests.Self
         [Fact]
         public void Competency_corner_adds_a_visa_that_the_save_posts()
         {
-            OpenCompetencyCorner();
-            Screen.WaitFor("Retail banking");
-            Screen.Tap("Edit");
-            Screen.Tap("Edit Visas");
-            Screen.WaitFor("H1B");
-            Screen.Tap("More");
+            AddToCornerList("Edit Visas", "H1B");
             Screen.Pick("Status", "L1");
             Screen.Type("Visa_Valid", "2027-06-30");
             Screen.Tap("ADD");
             Screen.WaitFor("L1");
-            Screen.Back();
-            Screen.Tap("Save");
+            SaveCorner();
 
             var added = new List<AddDomain> { new AddDomain { Status = "L1", Validtill = new System.DateTime(2027, 6, 30).ToString(), LookupID = "41", EmpID = "E100" } };
             Assert.Equal(Common.Serialise(added).ReadAsStringAsync().Result, api.Posted("api/EmpVisa"));
@@ -183,20 +184,14 @@ namespace JalveTo.Tests.Self
         public void Competency_corner_adds_a_skill_found_by_its_name_that_the_save_posts()
         {
             api.Answer("api/SkillData", "{\"skills\":[{\"SkillName\":\"Kotlin\",\"Team\":\"Mobile\"},{\"SkillName\":\"Go\",\"Team\":\"Cloud\"}]}");
-            OpenCompetencyCorner();
-            Screen.WaitFor("Retail banking");
-            Screen.Tap("Edit");
-            Screen.Tap("Edit Skills");
-            Screen.WaitFor("Docker");
-            Screen.Tap("More");
+            AddToCornerList("Edit Skills", "Docker");
             Eventually.Do(() => { Screen.Type("Area", ""); Screen.Type("Area", "kot"); Screen.Tap("Mobile.Kotlin"); });
             Screen.Pick("Proficiency", "Expert");
             Screen.Type("Years Worked", "12");
             Screen.Type("DatePicker_LastUsed", "2024-05-31");
             Screen.Tap("ADD");
             Screen.WaitFor("Mobile.Kotlin");
-            Screen.Back();
-            Screen.Tap("Save");
+            SaveCorner();
 
             var added = new List<AddSkills> { new AddSkills { SkillName = "Mobile.Kotlin", Proficiency = "Expert", LastUsed = new System.DateTime(2024, 5, 31).ToString(), MonthsWorked = "12", EmpID = "E100" } };
             Assert.Equal(Common.Serialise(added).ReadAsStringAsync().Result, api.Posted("api/AddSkills"));
