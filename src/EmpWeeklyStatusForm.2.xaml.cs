@@ -47,7 +47,7 @@ namespace JalveTo {
             this.FeedbackView = new Grid();
             this.FeedbackView.StyleId = "FeedbackView";
             Grid.SetRow(this.FeedbackView, 1);
-            this.FeedbackView.SetDynamicResource(VisualElement.BackgroundColorProperty, "GridBackgroundColor_Primary");
+            this.FeedbackView.SetDynamicResource(VisualElement.StyleProperty, "GridBackgroundColor_Primary");
 
             StackLayout formStack = new StackLayout();
 
