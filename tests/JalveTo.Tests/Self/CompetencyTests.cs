@@ -1,5 +1,7 @@
+using System.Collections.Generic;
 using JalveTo.Host;
 using JalveTo.Models;
+using JalveTo.Tasks;
 using JalveTo.Views;
 using Newtonsoft.Json.Linq;
 using Xamarin.Forms;
@@ -7,18 +9,12 @@ using Xunit;
 
 namespace JalveTo.Tests.Self
 {
-    public class CompetencyTests : IClassFixture<Api>
+    /// <summary>
+    /// The COMPETENCY tile (CompetencyPage) and the competency corner of self service.
+    /// </summary>
+    public class CompetencyTests : SelfDataTests
     {
-        readonly Api api;
-
-        public CompetencyTests(Api api)
-        {
-            this.api = api;
-            api.Clear();
-            api.AnswerFrom("Self/Data");
-            Config.UserId = User.Id = "E100";
-            HostPlatform.CreateApp();
-        }
+        public CompetencyTests(Api api) : base(api) { }
 
         [Fact]
         public void Competency_profile_shows_the_saved_skills_and_saves_a_new_certification()
@@ -48,6 +44,157 @@ namespace JalveTo.Tests.Self
             Screen.WaitFor("No modifications made to save");
             Screen.Tap("OK");
             Assert.Empty(api.Received("api/ComptencySkills/PutAsync"));
+        }
+
+        [Fact]
+        public void Competency_profile_takes_a_role_and_a_country_from_their_searches()
+        {
+            api.Answer("api/ComptencySkills/GetAllDetails", "{\"BAND_DESIGNATION\":[{\"DESIGNATION_ID\":3,\"DESIGNATION\":\"Technical Lead\"},{\"DESIGNATION_ID\":5,\"DESIGNATION\":\"Solution Architect\"}]}");
+            Screen.Show(new NavigationPage(new CompetencyPage()));
+            Screen.WaitFor("Kubernetes");
+
+            Field.Focus("Role");
+            Screen.Tap("Solution Architect");
+            Field.Focus("CountryName");
+            Screen.Tap("Germany");
+
+            var screen = Screen.WaitFor("Germany");
+            Assert.Contains("Solution Architect", screen);
+            Assert.Contains("India", screen);
+        }
+
+        [Theory]
+        [InlineData("", "Please enter your total experience")]
+        [InlineData("150", "Please enter your total experience below 100")]
+        public void Competency_profile_needs_a_total_experience_below_100_years(string years, string message)
+        {
+            Screen.Show(new NavigationPage(new CompetencyPage()));
+            Screen.WaitFor("Kubernetes");
+            Screen.Type("Experience", years);
+
+            Screen.Tap("Save");
+
+            Screen.WaitFor(message);
+            Screen.Tap("OK");
+            Assert.Empty(api.Received("api/ComptencySkills/PutAsync"));
+        }
+
+        static void OpenCompetencyCorner()
+        {
+            Screen.Show(new NavigationPage(new EmployeeSelfServicePage()));
+            Screen.Tap("COMPETENCY CORNER");
+        }
+
+        [Fact]
+        public void Competency_corner_shows_the_tracker_record_and_saves_its_edits()
+        {
+            OpenCompetencyCorner();
+            var screen = Screen.WaitFor("Retail banking");
+            Assert.Contains("asha.rao@company.example", screen);
+            Assert.Contains("H1B", screen);
+            Assert.DoesNotContain("Locked", screen);
+
+            Screen.Tap("Edit");
+            Screen.WaitFor("Preferred Locations");
+            Screen.Type("Preferred_role", "Architect");
+            Screen.Tap("Save");
+
+            var saved = JObject.Parse(api.Posted("api/EmpTracker"));
+            Assert.Equal("E100", (string)saved["UserId"]);
+        }
+
+        [Fact]
+        public void Competency_corner_is_not_saved_with_fewer_than_five_skills()
+        {
+            api.Answer("api/EmpSkill", "{\"skills\":[{\"ID\":1,\"SkillName\":\"C#\",\"Proficiency\":\"Expert\",\"MonthsWorked\":\"60\"}]}");
+            OpenCompetencyCorner();
+            Screen.WaitFor("Retail banking");
+            Screen.Tap("Edit");
+            Screen.WaitFor("Preferred Locations");
+
+            Screen.Tap("Save");
+
+            Screen.WaitFor("Please add 5 or more skills");
+            Screen.Tap("OK");
+            Assert.Empty(api.Received("api/EmpTracker"));
+        }
+
+        /// <summary>The corner's editor, one of its lists (shown once it holds a saved row), and the page adding a row to it.</summary>
+        static void AddToCornerList(string button, string savedRow)
+        {
+            OpenCompetencyCorner();
+            Screen.WaitFor("Retail banking");
+            Screen.Tap("Edit");
+            Screen.Tap(button);
+            Screen.WaitFor(savedRow);
+            Screen.Tap("More");
+        }
+
+        /// <summary>Back from the list to the corner's editor, and its Save.</summary>
+        static void SaveCorner()
+        {
+            Screen.Back();
+            Screen.Tap("Save");
+        }
+
+        [Fact]
+        public void Competency_corner_adds_a_domain_and_posts_it_with_the_save()
+        {
+            AddToCornerList("Edit Domains", "Retail banking");
+            Screen.Type("Area", "Insurance");
+            Screen.Type("Years Worked", "24");
+            Screen.Tap("ADD");
+            Screen.WaitFor("Insurance");
+            SaveCorner();
+
+            var added = new List<AddDomain> { new AddDomain { Title = "Insurance", MonthsWorked = "24", LookupID = "41", EmpID = "E100" } };
+            Assert.Equal(Common.Serialise(added).ReadAsStringAsync().Result, api.Posted("api/AddDomain"));
+        }
+
+        [Theory]
+        [InlineData("", "Please fill all the required fields")]
+        [InlineData("Retail banking", "Remove duplicate and try submitting again")]
+        public void Competency_corner_takes_a_new_domain_only_once_and_filled_in(string domain, string message)
+        {
+            AddToCornerList("Edit Domains", "Retail banking");
+            Screen.Type("Area", domain);
+            Screen.Type("Years Worked", "24");
+
+            Screen.Tap("ADD");
+
+            Screen.WaitFor(message);
+            Screen.Tap("OK");
+        }
+
+        [Fact]
+        public void Competency_corner_adds_a_visa_that_the_save_posts()
+        {
+            AddToCornerList("Edit Visas", "H1B");
+            Screen.Pick("Status", "L1");
+            Screen.Type("Visa_Valid", "2027-06-30");
+            Screen.Tap("ADD");
+            Screen.WaitFor("L1");
+            SaveCorner();
+
+            var added = new List<AddDomain> { new AddDomain { Status = "L1", Validtill = new System.DateTime(2027, 6, 30).ToString(), LookupID = "41", EmpID = "E100" } };
+            Assert.Equal(Common.Serialise(added).ReadAsStringAsync().Result, api.Posted("api/EmpVisa"));
+        }
+
+        [Fact]
+        public void Competency_corner_adds_a_skill_found_by_its_name_that_the_save_posts()
+        {
+            api.Answer("api/SkillData", "{\"skills\":[{\"SkillName\":\"Kotlin\",\"Team\":\"Mobile\"},{\"SkillName\":\"Go\",\"Team\":\"Cloud\"}]}");
+            AddToCornerList("Edit Skills", "Docker");
+            Eventually.Do(() => { Screen.Type("Area", ""); Screen.Type("Area", "kot"); Screen.Tap("Mobile.Kotlin"); });
+            Screen.Pick("Proficiency", "Expert");
+            Screen.Type("Years Worked", "12");
+            Screen.Type("DatePicker_LastUsed", "2024-05-31");
+            Screen.Tap("ADD");
+            Screen.WaitFor("Mobile.Kotlin");
+            SaveCorner();
+
+            var added = new List<AddSkills> { new AddSkills { SkillName = "Mobile.Kotlin", Proficiency = "Expert", LastUsed = new System.DateTime(2024, 5, 31).ToString(), MonthsWorked = "12", EmpID = "E100" } };
+            Assert.Equal(Common.Serialise(added).ReadAsStringAsync().Result, api.Posted("api/AddSkills"));
         }
     }
 }

@@ -8,15 +8,9 @@ namespace JalveTo.Tests.Self
     /// <summary>
     /// The profile that the flyout's MY PROFILE opens (ITOnboardingListPage) and its sections.
     /// </summary>
-    public class OnboardingProfileTests : IClassFixture<Api>
+    public class OnboardingProfileTests : SelfDataTests
     {
-        public OnboardingProfileTests(Api api)
-        {
-            api.Clear();
-            api.AnswerFrom("Self/Data");
-            Config.UserId = "E100";
-            HostPlatform.CreateApp();
-        }
+        public OnboardingProfileTests(Api api) : base(api) { }
 
         [Fact]
         public void IT_onboarding_profile_opens_contact_details_with_their_report_a_change_list()
@@ -40,6 +34,17 @@ namespace JalveTo.Tests.Self
 
             var screen = Screen.WaitFor("PRJ-77");
             Assert.DoesNotContain("Hermes", screen);
+        }
+
+        [Fact]
+        public void My_assets_lists_the_assets_issued_to_the_employee()
+        {
+            Screen.Show(new NavigationPage(new ITOnboardingListPage()));
+            Screen.WaitFor("Asset Details");
+            Screen.Tap("Asset Details");
+
+            var screen = Screen.WaitFor("LAP-0042");
+            Assert.Contains("Laptop 14 inch", screen);
         }
     }
 }

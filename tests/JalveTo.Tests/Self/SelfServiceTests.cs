@@ -6,26 +6,17 @@ using Xunit;
 
 namespace JalveTo.Tests.Self
 {
-    public class SelfServiceTests : IClassFixture<Api>
+    public class SelfServiceTests : SelfDataTests
     {
-        public SelfServiceTests(Api api)
-        {
-            api.Clear();
-            api.AnswerFrom("Self/Data");
-            Config.UserId = User.Id = "E100";
-            HostPlatform.CreateApp();
-        }
+        public SelfServiceTests(Api api) : base(api) { }
 
         [Fact]
-        public void Self_service_lists_its_actions_and_opens_the_one_tapped()
+        public void Self_service_lists_its_actions()
         {
             Screen.Show(new NavigationPage(new EmployeeSelfServicePage()));
             var screen = Screen.WaitFor("OFFICE ACCESS REQUEST");
             Assert.Contains("SCAN VISITING CARD", screen);
-
-            Screen.Tap("REQUEST FOR TEMPORARY ID");
-
-            Screen.WaitFor("Carry your employee ID");
+            Assert.Contains("HRMS", screen);
         }
 
         [Fact]

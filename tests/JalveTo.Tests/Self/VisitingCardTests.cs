@@ -2,25 +2,15 @@ using System;
 using System.IO;
 using JalveTo.Host;
 using JalveTo.Models;
-using JalveTo.Views.VisitingCard;
 using Newtonsoft.Json.Linq;
 using Xamarin.Forms;
 using Xunit;
 
 namespace JalveTo.Tests.Self
 {
-    public class VisitingCardTests : IClassFixture<Api>
+    public class VisitingCardTests : SelfDataTests
     {
-        readonly Api api;
-
-        public VisitingCardTests(Api api)
-        {
-            this.api = api;
-            api.Clear();
-            api.AnswerFrom("Self/Data");
-            Config.UserId = "E100";
-            HostPlatform.CreateApp();
-        }
+        public VisitingCardTests(Api api) : base(api) { }
 
         [Fact]
         public void Visiting_card_picked_from_a_file_is_read_and_opened_as_a_new_contact()
@@ -30,7 +20,8 @@ namespace JalveTo.Tests.Self
             Environment.SetEnvironmentVariable("FILE_PICKER_FILE", card);
             try
             {
-                Screen.Show(new NavigationPage(new VisitingCardPage()));
+                Screen.Show(new NavigationPage(new EmployeeSelfServicePage()));
+                Screen.Tap("SCAN VISITING CARD");
                 Screen.Tap("Pick From File");
 
                 Screen.WaitFor("NEW CONTACT: Priya Shah, Architect, +91 98200 00001, priya.shah@globex.example, 12 MG Road, Pune");

@@ -1,6 +1,4 @@
 using System;
-using System.Linq;
-using System.Reflection;
 using JalveTo.Host;
 using JalveTo.Models;
 using JalveTo.Models.EmpProfile;
@@ -50,7 +48,7 @@ namespace JalveTo.Tests.Self
         [Fact]
         public void Weekly_status_of_an_open_week_is_posted()
         {
-            Screen.Show(new NavigationPage(new EmpWeeklyReport()));
+            OpenFromSurveys("NEW JOINEE WEEKLY STATUS");
             Screen.WaitFor("Week 2");
             Screen.Tap("Week 3");
             Screen.WaitFor("WEEKLY STATUS");
@@ -68,7 +66,7 @@ namespace JalveTo.Tests.Self
         [Fact]
         public void Weekly_status_is_not_sent_while_a_required_answer_is_missing()
         {
-            Screen.Show(new NavigationPage(new EmpWeeklyReport()));
+            OpenFromSurveys("NEW JOINEE WEEKLY STATUS");
             Screen.WaitFor("Week 2");
             Screen.Tap("Week 3");
             Screen.WaitFor("WEEKLY STATUS");
@@ -88,7 +86,7 @@ namespace JalveTo.Tests.Self
         public void Weekly_status_forms_end_two_months_and_a_week_after_joining(int monthsAgo)
         {
             MyProfile.hiredDate = DateTime.Today.AddMonths(monthsAgo).ToString("yyyy-MM-dd");
-            Screen.Show(new NavigationPage(new EmpWeeklyReport()));
+            OpenFromSurveys("NEW JOINEE WEEKLY STATUS");
 
             Assert.DoesNotContain("Week 2", Screen.WaitFor("You don't have any weekly forms"));
         }
@@ -96,11 +94,7 @@ namespace JalveTo.Tests.Self
         [Fact]
         public void Weekly_assessment_of_an_open_week_is_posted()
         {
-            var joinee = new SupervisorReportee { EMP_ID = "E300", EMP_FIRST_NAME = "Kiran", EMP_LAST_NAME = "Das", EMP_DOJ = Joined };
-            Screen.Show(new NavigationPage(new WeekFeedbackReport(joinee)));
-            Screen.WaitFor("Week 2");
-            Screen.Tap("Week 3");
-            Screen.WaitFor("Overall fitment");
+            OpenWeeklyAssessmentOfWeek3();
             foreach (var field in new[] { "editorRemarks1", "editorRemarks2", "editorRemarks4", "editorRemarks6" })
                 Screen.Type(field, "Doing well");
             for (int star = 0; star < 6; star++)
@@ -113,6 +107,39 @@ namespace JalveTo.Tests.Self
             Assert.Equal("E300", (string)JObject.Parse(api.Posted("api/FdbkFormWeeklyFeedback"))["UserId"]);
         }
 
+        [Fact]
+        public void Weekly_assessment_is_not_sent_without_its_additional_comments()
+        {
+            OpenWeeklyAssessmentOfWeek3();
+            foreach (var field in new[] { "editorRemarks1", "editorRemarks2", "editorRemarks6" })
+                Screen.Type(field, "Doing well");
+
+            Screen.Tap("Submit");
+
+            Screen.WaitFor("Please fill Additional comments");
+            Screen.Tap("OK");
+            Assert.Empty(api.Received("api/FdbkFormWeeklyFeedback"));
+        }
+
+        /// <summary>The supervisor's new joinee Kiran Das, and the assessment of the joinee's third week.</summary>
+        void OpenWeeklyAssessmentOfWeek3()
+        {
+            api.Answer("api/ReporteeList", new { SupervisorReporteesList = new { SupervisorReportee = new[] { new { EMP_ID = "E300", EMP_FIRST_NAME = "Kiran", EMP_LAST_NAME = "Das", EMP_DOJ = Joined } } } });
+            OpenFromSurveys("SUPERVISOR WEEKLY FEEDBACK");
+            Screen.WaitFor("Kiran Das");
+            Screen.Tap("Kiran Das");
+            Screen.WaitFor("Week 2");
+            Screen.Tap("Week 3");
+            Screen.WaitFor("Overall fitment");
+        }
+
+        /// <summary>The SURVEY tile's page, and the entry tapped on it.</summary>
+        internal static void OpenFromSurveys(string entry)
+        {
+            Screen.Show(new NavigationPage(new SurveyListPage()));
+            Screen.Tap(entry);
+        }
+
         /// <summary>
         /// Types into a field and moves on from it, as a person does (the form reads its fields when
         /// they lose focus).
@@ -120,13 +147,7 @@ namespace JalveTo.Tests.Self
         static void TypeAndLeave(string field, string text)
         {
             Screen.Type(field, text);
-            var entry = Descendants(Application.Current.MainPage.Navigation.NavigationStack.Last()).OfType<VisualElement>().First(e => e.StyleId == field);
-            var focused = (BindablePropertyKey)typeof(VisualElement).GetField("IsFocusedPropertyKey", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).GetValue(null);
-            ((IVisualElementController)entry).SetValueFromRenderer(focused, true);
-            ((IVisualElementController)entry).SetValueFromRenderer(focused, false);
+            Field.Focus(field, leave: true);
         }
-
-        static System.Collections.Generic.IEnumerable<Element> Descendants(Element element)
-            => new[] { element }.Concat(((IElementController)element).LogicalChildren.SelectMany(Descendants));
     }
 }
