@@ -64,7 +64,11 @@ namespace JalveTo.Tests.Tickets
         {
             AnswerPending();
             api.Answer("api/IsolveApproval", new { response = new { Success = true, message = "ok" } });
-            Screen.Show(new NavigationPage(new IsolveReportPage()));
+            api.Answer("api/PendingTicketsNew", new { PendingTickets = new { Isolve = "1" } });
+            Tasks.GetModulesTask.GetTicketCount(true).Wait();     // the pending counts, as the home keeps them
+            Screen.Show(new NavigationPage(new ApprovalsPage()));
+            Screen.WaitFor("iSOLVE REQUEST | 1");
+            Screen.Tap("iSOLVE REQUEST");
             Screen.WaitFor("Anil Menon");
 
             Screen.Tap("Anil Menon");

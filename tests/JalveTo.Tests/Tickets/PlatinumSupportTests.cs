@@ -55,7 +55,7 @@ namespace JalveTo.Tests.Tickets
         public void Platinum_support_history_shows_open_tickets_newest_first_and_closed_ones_on_the_switch()
         {
             Answer();
-            Screen.Show(new NavigationPage(new PlatSupportHistoryPage()));
+            TicketingTests.OpenTile(api, "PLATINUM SUPPORT");
 
             var screen = Screen.WaitFor("Laptop slow");
             Assert.Contains("- INC | Printer jam | INC2002 | 04/03/2024 | Open", screen);

@@ -24,7 +24,7 @@ namespace JalveTo.Tests.Tickets
         {
             api.Answer("api/Survey/GetAsync", new { successflag = false });
             api.Answer("api/Survey/PostAnswers", new { successflag = true });
-            Screen.Show(new NavigationPage(new SurveyListPage()));
+            TicketingTests.OpenTile(api, "SURVEY");
             Assert.Contains("SUPERVISOR OVERALL FEEDBACK", Screen.WaitFor("NEW JOINEE WEEKLY STATUS"));
 
             Screen.Tap("RETAIL");

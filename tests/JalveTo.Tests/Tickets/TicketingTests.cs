@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Threading;
 using JalveTo.Host;
 using JalveTo.Models;
+using JalveTo.Views.Home;
 using Xamarin.Forms;
 using Xunit;
 using MyProfile = JalveTo.Models.EmpProfile.MyProfile;
@@ -26,6 +27,8 @@ namespace JalveTo.Tests.Tickets
         [Fact]
         public void Ticketing_home_lists_the_ticketing_entries()
         {
+            OpenTile(api, "TICKETING");
+
             var screen = Screen.WaitFor("HELPDESK");
 
             Assert.Contains("- CREATE iSOLVE TICKET\n- iSOLVE TICKET STATUS\n- HR REQUEST\n- HELPDESK", screen.Replace("\r", ""));
@@ -153,6 +156,17 @@ namespace JalveTo.Tests.Tickets
             Screen.WaitFor("Please enter Description");
             Screen.Tap("OK");
             Assert.Empty(api.Received("api/IncidentCreation"));
+        }
+
+        /// <summary>Opens a tile of the home page, as the user does after sign-in: the server's module
+        /// list names only that tile.</summary>
+        internal static void OpenTile(Api api, string tile)
+        {
+            api.Answer("api/apps", new { MstApplicationCollection = new { MstApplication = new[] { new { applicationName = tile, appName = tile } } } });
+            App.HomePageVM = null;
+            Screen.Show(new HomeShellPage());
+            Screen.WaitFor(tile);
+            Screen.Tap(tile);
         }
 
         /// <summary>Retries a step that needs data the page is still loading (a picker's items).</summary>
