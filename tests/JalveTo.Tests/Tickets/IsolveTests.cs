@@ -87,6 +87,24 @@ namespace JalveTo.Tests.Tickets
         }
 
         [Fact]
+        public void iSolve_request_decided_on_comes_back_once_five_minutes_of_server_time_have_passed()
+        {
+            AnswerPending();
+            api.Answer("api/IsolveApproval", new { response = new { Success = true, message = "ok" } });
+            Screen.Show(new NavigationPage(new IsolveReportPage()));
+            Screen.WaitFor("Anil Menon");
+            Screen.Tap("Anil Menon");
+            Screen.Tap("Approve");
+            Screen.Tap("OK");
+            Screen.WaitFor("Your approval has been registered");
+
+            api.Answer("api/QuaveLor", DateTime.Now.AddMinutes(6));
+            Screen.Show(new NavigationPage(new IsolveReportPage()));
+
+            Screen.WaitFor("Anil Menon");
+        }
+
+        [Fact]
         public void iSolve_reject_needs_a_comment()
         {
             AnswerPending();
