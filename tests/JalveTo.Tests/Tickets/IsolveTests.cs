@@ -64,7 +64,11 @@ namespace JalveTo.Tests.Tickets
         {
             AnswerPending();
             api.Answer("api/IsolveApproval", new { response = new { Success = true, message = "ok" } });
-            Screen.Show(new NavigationPage(new IsolveReportPage()));
+            api.Answer("api/PendingTicketsNew", new { PendingTickets = new { Isolve = "1" } });
+            Tasks.GetModulesTask.GetTicketCount(true).Wait();     // the pending counts, as the home keeps them
+            Screen.Show(new NavigationPage(new ApprovalsPage()));
+            Screen.WaitFor("iSOLVE REQUEST | 1");
+            Screen.Tap("iSOLVE REQUEST");
             Screen.WaitFor("Anil Menon");
 
             Screen.Tap("Anil Menon");
@@ -80,6 +84,24 @@ namespace JalveTo.Tests.Tickets
             Assert.Equal("meera@company.example", (string)request["approveremail"]);
             Screen.Tap("Done");
             Screen.WaitFor("No pending requests for approval");
+        }
+
+        [Fact]
+        public void iSolve_request_decided_on_comes_back_once_five_minutes_of_server_time_have_passed()
+        {
+            AnswerPending();
+            api.Answer("api/IsolveApproval", new { response = new { Success = true, message = "ok" } });
+            Screen.Show(new NavigationPage(new IsolveReportPage()));
+            Screen.WaitFor("Anil Menon");
+            Screen.Tap("Anil Menon");
+            Screen.Tap("Approve");
+            Screen.Tap("OK");
+            Screen.WaitFor("Your approval has been registered");
+
+            api.Answer("api/QuaveLor", DateTime.Now.AddMinutes(6));
+            Screen.Show(new NavigationPage(new IsolveReportPage()));
+
+            Screen.WaitFor("Anil Menon");
         }
 
         [Fact]
