@@ -37,17 +37,9 @@ namespace JalveTo.Views.Home
 
             InitializeComponent();
 
-            //Routes
+            //Routes (the menu's own routes, home, profile, about ..., are the ShellContents' in the XAML:
+            // registered again as global routes they made every pop below the first fail as ambiguous)
             Routing.RegisterRoute("dis", typeof(DiscoverPage));
-            Routing.RegisterRoute("home", typeof(HomePageTiles));
-            Routing.RegisterRoute("profile", typeof(ITOnboardingListPage));
-            Routing.RegisterRoute("admin", typeof(MessageAdmin));
-            Routing.RegisterRoute("terms", typeof(TermsndConditions));
-            Routing.RegisterRoute("about", typeof(About));
-            Routing.RegisterRoute("log", typeof(Log));
-            Routing.RegisterRoute("rate", typeof(RateTheApp));
-            Routing.RegisterRoute("help", typeof(HelpnSupport));
-            Routing.RegisterRoute("settings", typeof(AppSettingsPage));
             Routing.RegisterRoute("LoginPage", typeof(LoginPage));
 
             BindingContext = vm = new ViewModels.HomeShellVM(Navigation);

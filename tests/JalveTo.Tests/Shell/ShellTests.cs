@@ -89,6 +89,23 @@ namespace JalveTo.Tests.Shell
         }
 
         [Fact]
+        public void Back_from_a_page_a_module_opened_returns_to_the_module()
+        {
+            api.Answer("api/PeopleFinder", "{\"EmployeeProfile\":{\"Details\":[{\"PersonalInformation\":{\"id\":\"E200\",\"firstName\":\"Anand\",\"lastName\":\"Iyer\"}}]}}");
+            Screen.Show(new HomeShellPage());
+            Screen.WaitFor("PEOPLE FINDER");
+            Screen.Tap("PEOPLE FINDER");
+            Until(() => Xamarin.Forms.Shell.Current.CurrentPage is PeopleFinderSearch);
+            Screen.Type("FNAME", "Anand");
+            Screen.Tap("Search");
+            Screen.WaitFor("Profiles - 1");
+
+            Screen.Back();
+
+            Until(() => Xamarin.Forms.Shell.Current.CurrentPage is PeopleFinderSearch);
+        }
+
+        [Fact]
         public void The_menu_home_opens_the_apps_list_whose_tile_opens_its_module()
         {
             Screen.Show(new HomePage());
