@@ -32,6 +32,7 @@ namespace JalveTo.Host
         static readonly List<Dialog> dialogs = new List<Dialog>();
         static readonly List<string> notes = new List<string>();
         static Page shown;
+        static readonly HashSet<WebView> scripted = new HashSet<WebView>();
 
         internal static void Listen()
         {
@@ -295,6 +296,9 @@ namespace JalveTo.Host
                     break;
                 case WebView web:
                     line = "(web) " + ((web.Source as UrlWebViewSource)?.Url ?? (web.Source as HtmlWebViewSource)?.Html);
+                    // No browser runs a page's script here: a script the app runs in it is shown as a note.
+                    if (scripted.Add(web))
+                        ((IWebViewController)web).EvaluateJavaScriptRequested += script => { Note("(script) " + script); return System.Threading.Tasks.Task.FromResult<string>(null); };
                     break;
                 case ListView list:
                     if (list.HeaderElement is View header)

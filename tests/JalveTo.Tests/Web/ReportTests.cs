@@ -1,0 +1,105 @@
+using System.Linq;
+using JalveTo.Host;
+using JalveTo.Models.PowerBi;
+using JalveTo.Views.PowerBi;
+using Xamarin.Forms;
+using Xunit;
+
+namespace JalveTo.Tests.Web
+{
+    /// <summary>The REPORT / BASE CAMP tile: reports and dashboards, and feedback on them.</summary>
+    public class ReportTests : IClassFixture<Api>
+    {
+        readonly Api api;
+
+        public ReportTests(Api api)
+        {
+            this.api = api;
+            api.Clear();
+            api.AnswerFrom("Web/Data");
+            Models.Config.UserId = Models.User.Id = "E300";
+            var app = HostPlatform.CreateApp();
+            while (app.MainPage?.Navigation.ModalStack.Count > 0)
+                app.MainPage.Navigation.PopModalAsync(false).Wait();
+            Screen.Show(new NavigationPage(new PowerBiMenuPage("REPORTS")));
+            // The list may change while the screen reads it (its groups are filled from the answer).
+            for (int i = 0; ; i++)
+                try { Screen.WaitFor("People"); break; }
+                catch (System.ArgumentOutOfRangeException) when (i < 20) { System.Threading.Thread.Sleep(100); }
+        }
+
+        static string Sent(object body) => Tasks.Common.Serialise(body).ReadAsStringAsync().Result;
+
+        [Fact]
+        public void Reports_open_a_dashboard_with_its_tiles()
+        {
+            Screen.Tap("Sales");
+            Screen.WaitFor("Quarterly review");
+
+            Screen.Tap("Monthly sales");
+
+            var screen = Screen.WaitFor("embedTile(");
+            Assert.Contains("- Orders\n- Revenue", screen.Replace("\r", ""));
+            Assert.Contains("[Select Report: Orders]", screen);
+            Assert.Contains("(web) " + new System.Uri(HostPlatform.DataFolder + "/").AbsoluteUri + "index.html", screen);
+            Assert.Matches("embedTile\\(\".+\",\"t1\",\"d1\"\\)", screen);
+        }
+
+        [Fact]
+        public void Reports_open_a_report_in_its_mobile_layout()
+        {
+            Screen.Tap("People");
+            Screen.WaitFor("Head count");
+
+            Screen.Tap("Head count");
+
+            var screen = Screen.WaitFor("embedReport(");
+            Assert.Contains("(web) " + new System.Uri(HostPlatform.DataFolder + "/").AbsoluteUri + "index.html", screen);
+            Assert.Matches("embedReport\\(\".+\",\"r2\"\\)", screen);
+        }
+
+        [Fact]
+        public void The_favourite_switch_lists_only_the_groups_that_hold_a_favourite()
+        {
+            Screen.Tap("REPORTS");
+            Screen.Tap("Sales");
+
+            var screen = Screen.WaitFor("Quarterly review");
+            Assert.DoesNotContain("People", screen);
+            Assert.DoesNotContain("Monthly sales", screen);
+        }
+
+        [Fact]
+        public void Report_feedback_posts_a_suggestion_for_a_new_report()
+        {
+            api.Answer("api/PowerBiFeedback", new FavReturnModel { successResponse = new SuccessResponse { description = "Thanks for the suggestion" } });
+            ((PowerBiMenuViewModel)((NavigationPage)Application.Current.MainPage).CurrentPage.BindingContext).FeedbackCommandClicked.Execute(null);
+            Screen.WaitFor("FEEDBACK");
+
+            Screen.Type("Suggest a report", "Attrition by month");
+            Screen.Tap("Submit");
+
+            Screen.WaitFor("Thanks for the suggestion");
+            var feedback = new FeedbackModel { userComments = new UserComments { empId = "E300", pageType = "REPS", comments = "Attrition by month" } };
+            Assert.Equal(Sent(feedback), api.Posted("api/PowerBiFeedback"));
+        }
+
+        [Fact]
+        public void Feedback_on_a_report_asks_for_the_report_then_a_rating()
+        {
+            ((PowerBiMenuViewModel)((NavigationPage)Application.Current.MainPage).CurrentPage.BindingContext).FeedbackCommandClicked.Execute(null);
+            Screen.WaitFor("FEEDBACK");
+            Screen.Tap("ExistingReport");
+            Screen.WaitFor("Head count");
+
+            Screen.Tap("Submit");
+            Screen.WaitFor("Please select a report");
+            Screen.Tap("Head count");
+            Screen.Tap("Submit");
+
+            Screen.WaitFor("Please provide a rating for the Head count");
+            Assert.Empty(api.Received("api/PowerBiFeedback"));
+            Screen.Tap("Close");
+        }
+    }
+}
