@@ -1,0 +1,68 @@
+using JalveTo.Host;
+using JalveTo.Models;
+using JalveTo.Views;
+using Plugin.SecureStorage;
+using Xamarin.Forms;
+using Xunit;
+
+namespace JalveTo.Tests.Web
+{
+    /// <summary>The CRM and HRMS tiles, the chat bot's page and the viewers: pages that show a site.</summary>
+    public class WebPageTests : IClassFixture<Api>
+    {
+        readonly Api api;
+
+        public WebPageTests(Api api)
+        {
+            this.api = api;
+            api.Clear();
+            api.AnswerFrom("Web/Data");
+            Config.UserId = User.Id = "E300";
+            User.Name = "Meera Nair";
+            HostPlatform.CreateApp();
+        }
+
+        [Fact]
+        public void CRM_menu_opens_the_link_of_the_entry_tapped()
+        {
+            if (CrossSecureStorage.Current.HasKey("crmmenulist"))
+                CrossSecureStorage.Current.DeleteKey("crmmenulist");
+            Screen.Show(new NavigationPage(new CRMMenu(Config.CRMMenu_Title)));
+            Screen.WaitFor("SERVICE");
+
+            Screen.Tap("Open");
+
+            var screen = Screen.WaitFor("(web) https://crm.company.example/cases");
+            Assert.Contains("Open cases", screen);
+        }
+
+        [Fact]
+        public void HRMS_opens_the_HRMS_site()
+        {
+            Screen.Show(new NavigationPage(new HRMSPage(Config.HRMS_Title, PageType.Fusion, Config.HRMSURL)));
+
+            Screen.WaitFor("(web) https://hrms.company.example/fscmUI/faces/FuseWelcome");
+        }
+
+        [Fact]
+        public void Dia_chat_opens_the_assistant_for_the_user()
+        {
+            Screen.Show(new NavigationPage(new ChatBotWebView()));
+
+            Screen.WaitFor("(web) https://chatbot.example/dia/Pages/DiaMobileView.aspx?id=E300&name=Meera&eu=enc-E300");
+        }
+
+        [Fact]
+        public void A_document_shows_in_the_viewer_and_a_link_in_it_opens_a_web_page()
+        {
+            var viewer = new PDFViewer("Policy.pdf", null, ".pdf", "POLICY");
+            Screen.Show(new NavigationPage(viewer));
+            var web = viewer.FindByName<Helper.Controls.PdfWebView>("viewer");
+            Assert.Equal(DependencyService.Get<Services.DependencyServices.IFileHelper>().GetFilePath("Policy.pdf", "Attachment"), web.Uri);
+
+            ((IWebViewController)web).SendNavigating(new WebNavigatingEventArgs(WebNavigationEvent.NewPage, null, "https://intranet.company.example/rules"));
+
+            Screen.WaitFor("(web) https://intranet.company.example/rules");
+        }
+    }
+}
