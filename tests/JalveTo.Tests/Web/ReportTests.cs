@@ -18,6 +18,7 @@ namespace JalveTo.Tests.Web
             api.Clear();
             api.AnswerFrom("Web/Data");
             Models.Config.UserId = Models.User.Id = "E300";
+            App.isGoogleLogin = false;   // signed in with the company's account, whose token Power BI takes
             var app = HostPlatform.CreateApp();
             while (app.MainPage?.Navigation.ModalStack.Count > 0)
                 app.MainPage.Navigation.PopModalAsync(false).Wait();

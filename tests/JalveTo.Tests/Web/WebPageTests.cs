@@ -37,11 +37,31 @@ namespace JalveTo.Tests.Web
         }
 
         [Fact]
+        public void CRM_menu_with_no_entries_says_it_is_not_available()
+        {
+            if (CrossSecureStorage.Current.HasKey("crmmenulist"))
+                CrossSecureStorage.Current.DeleteKey("crmmenulist");
+            api.Answer("api/CRMMenu", new { CRMMenuList = new object[0] });
+
+            Screen.Show(new NavigationPage(new CRMMenu(Config.CRMMenu_Title)));
+
+            Screen.WaitFor("CRM Menu items not available now, Please try later!");
+        }
+
+        [Fact]
         public void HRMS_opens_the_HRMS_site()
         {
             Screen.Show(new NavigationPage(new HRMSPage(Config.HRMS_Title, PageType.Fusion, Config.HRMSURL)));
 
             Screen.WaitFor("(web) https://hrms.company.example/fscmUI/faces/FuseWelcome");
+        }
+
+        [Fact]
+        public void HRMS_with_no_address_says_it_is_not_available()
+        {
+            Screen.Show(new NavigationPage(new HRMSPage(Config.HRMS_Title, PageType.Fusion, "")));
+
+            Screen.WaitFor("FUSION not available now, Please try later!");
         }
 
         [Fact]
