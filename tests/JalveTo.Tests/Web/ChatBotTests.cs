@@ -34,5 +34,29 @@ namespace JalveTo.Tests.Web
             Assert.Equal("leave balance", (string)activity["text"]);
             Assert.Equal("E300", (string)activity["from"]["id"]);
         }
+
+        [Fact]
+        public void A_button_of_the_bot_s_card_sends_its_answer()
+        {
+            api.Answer("v3/directline/conversations/c1/activities", new
+            {
+                watermark = "3",
+                activities = new[] { new { type = "message", from = new { id = "dia" }, attachments = new[] { new { content = new
+                {
+                    text = "Which asset?",
+                    buttons = new[] { new { type = "imBack", title = "Laptop", value = "Laptop" }, new { type = "imBack", title = "Phone", value = "Phone" } }
+                } } } } }
+            });
+            Screen.Show(new NavigationPage(new ChatBotClientPage()));
+            Screen.Type("Type your message...", "new asset");
+            Screen.Tap("Send");
+            Screen.WaitFor("Which asset?");
+
+            Screen.Tap("Phone");
+
+            for (int i = 0; i < 100 && api.Received("v3/directline/conversations/c1/activities").Count < 2; i++)
+                System.Threading.Thread.Sleep(100);
+            Assert.Equal("Phone", (string)JObject.Parse(api.Posted("v3/directline/conversations/c1/activities"))["text"]);
+        }
     }
 }
