@@ -71,6 +71,24 @@ namespace JalveTo.Tests.Web
         }
 
         [Fact]
+        public void A_report_is_marked_favourite()
+        {
+            api.Answer("api/PowerBiFavoriate", new FavReturnModel { successResponse = new SuccessResponse { message = "Saved" } });
+            Screen.Tap("Sales");
+            Screen.WaitFor("Monthly sales");
+            var menu = (PowerBiMenuViewModel)((NavigationPage)Application.Current.MainPage).CurrentPage.BindingContext;
+            var report = menu.PowerBiCollection.SelectMany(g => g).First(r => r.Title == "Monthly sales");
+
+            menu.FavorateIconCommand.Execute(report);
+
+            var favourite = new PowerBiFavoriateModel { userFavourites = new UserFavourites { empId = Models.User.ADuserId, categoryDetailsId = "7", isFavourite = "Y" } };
+            Assert.Equal(Sent(favourite), api.Posted("api/PowerBiFavoriate"));
+            for (int i = 0; i < 50 && !report.IsFavorate; i++)
+                System.Threading.Thread.Sleep(100);
+            Assert.True(report.IsFavorate);
+        }
+
+        [Fact]
         public void Report_feedback_posts_a_suggestion_for_a_new_report()
         {
             api.Answer("api/PowerBiFeedback", new FavReturnModel { successResponse = new SuccessResponse { description = "Thanks for the suggestion" } });

@@ -65,11 +65,17 @@ namespace JalveTo.Tests.Web
         }
 
         [Fact]
-        public void Dia_chat_opens_the_assistant_for_the_user()
+        public void Dia_chat_opens_the_assistant_for_the_user_and_other_links_in_the_browser()
         {
-            Screen.Show(new NavigationPage(new ChatBotWebView()));
-
+            var page = new ChatBotWebView();
+            Screen.Show(new NavigationPage(page));
             Screen.WaitFor("(web) https://chatbot.example/dia/Pages/DiaMobileView.aspx?id=E300&name=Meera&eu=enc-E300");
+
+            var link = new WebNavigatingEventArgs(WebNavigationEvent.NewPage, null, "https://intranet.company.example/leave");
+            ((IWebViewController)((Views.Home.DiaChatbot)((StackLayout)page.Content).Children[0]).FindByName<WebView>("cstWebview")).SendNavigating(link);
+
+            Screen.WaitFor("(opened) https://intranet.company.example/leave");
+            Assert.True(link.Cancel);
         }
 
         [Fact]
