@@ -20,8 +20,8 @@ namespace JalveTo.Tests.Web
             Models.Config.UserId = Models.User.Id = "E300";
             App.isGoogleLogin = false;   // signed in with the company's account, whose token Power BI takes
             var app = HostPlatform.CreateApp();
-            while (app.MainPage?.Navigation.ModalStack.Count > 0)
-                app.MainPage.Navigation.PopModalAsync(false).Wait();
+            for (int i = 0; i < 5 && app.MainPage?.Navigation.ModalStack.Count > 0; i++)
+                app.MainPage.Navigation.PopModalAsync(false).Wait(5000);
             Screen.Show(new NavigationPage(new PowerBiMenuPage("REPORTS")));
             // The list may change while the screen reads it (its groups are filled from the answer).
             for (int i = 0; ; i++)

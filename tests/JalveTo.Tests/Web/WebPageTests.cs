@@ -90,5 +90,21 @@ namespace JalveTo.Tests.Web
 
             Screen.WaitFor("(web) https://intranet.company.example/rules");
         }
+
+        [Fact]
+        public void A_PDF_linked_from_a_document_is_fetched_and_opened()
+        {
+            api.Answer("api/QMSHandBookRef", new { Issuccess = true, base64string = System.Convert.ToBase64String(System.Text.Encoding.ASCII.GetBytes("%PDF-1.4 rules")) });
+            var saved = DependencyService.Get<Services.DependencyServices.IFileHelper>().GetFilePath("Pdf_file.pdf", "Attachment");
+            if (System.IO.File.Exists(saved))
+                System.IO.File.Delete(saved);
+            var viewer = new PDFViewer("Policy.pdf", null, ".pdf", "POLICY");
+            Screen.Show(new NavigationPage(viewer));
+
+            ((IWebViewController)viewer.FindByName<WebView>("viewer")).SendNavigating(new WebNavigatingEventArgs(WebNavigationEvent.NewPage, null, "https://docs.company.example/rules.pdf"));
+
+            Screen.WaitFor("PM HandBook");
+            Assert.Equal("%PDF-1.4 rules", System.IO.File.ReadAllText(saved));
+        }
     }
 }
