@@ -5,23 +5,17 @@ using Xunit;
 
 namespace JalveTo.Tests.Time
 {
-    public class CompOffTests : IClassFixture<Api>
+    public class CompOffTests : TimeTest
     {
-        readonly Api api;
-
-        public CompOffTests(Api api)
+        public CompOffTests(Api api) : base(api)
         {
-            this.api = api;
-            api.Clear();
-            api.AnswerFrom("Time/Data");
-            HostPlatform.CreateApp();
-            Models.Config.UserId = Models.User.Id = "1001";
         }
 
         [Fact]
         public void Comp_off_request_and_history()
         {
-            Screen.Show(new NavigationPage(new TimeSheetCompOffHistoryPage()));
+            Screen.Show(new NavigationPage(new AbsenceModulePage()));
+            Screen.Tap("COMP OFF REGISTRATION");
             Screen.WaitFor("Approved");
             TimeTest.TapView(v => v.StyleId == "More");
             Screen.WaitFor("Enter your comments");
