@@ -32,7 +32,7 @@ namespace JalveTo.Host
         static readonly List<Dialog> dialogs = new List<Dialog>();
         static readonly List<string> notes = new List<string>();
         static Page shown;
-        static readonly HashSet<WebView> scripted = new HashSet<WebView>();
+        static readonly System.Runtime.CompilerServices.ConditionalWeakTable<WebView, object> scripted = new System.Runtime.CompilerServices.ConditionalWeakTable<WebView, object>();
 
         internal static void Listen()
         {
@@ -297,7 +297,7 @@ namespace JalveTo.Host
                 case WebView web:
                     line = "(web) " + ((web.Source as UrlWebViewSource)?.Url ?? (web.Source as HtmlWebViewSource)?.Html);
                     // No browser runs a page's script here: a script the app runs in it is shown as a note.
-                    if (scripted.Add(web))
+                    if (scripted.TryAdd(web, null))
                         ((IWebViewController)web).EvaluateJavaScriptRequested += script => { Note("(script) " + script); return System.Threading.Tasks.Task.FromResult<string>(null); };
                     break;
                 case ListView list:
