@@ -654,7 +654,8 @@ namespace JalveTo
             ExpenseLineList.SetDynamicResource(ListView.SeparatorColorProperty, "TransperantBackgroundColor");
             ExpenseLineList.ItemTapped += ExpenseLine_Tapped;
             ExpenseLineList.SetDynamicResource(BackgroundColorProperty, "PageSecondaryColor");
-            ExpenseLineList.ItemTemplate = CreateExpenseItemTemplate();
+            var expenseLineTemplate = new ExpenseLineTemplate { root = this };
+            ExpenseLineList.ItemTemplate = new DataTemplate(expenseLineTemplate.LoadDataTemplate);
             linesStack.Children.Add(ExpenseLineList);
             claimGrid.Children.Add(linesStack);
 
@@ -875,126 +876,37 @@ namespace JalveTo
         }
 
         /// <summary>
-        /// Each row shows a checkbox spanning both rows in the narrow column, project and expense
-        /// type in the middle, and date over currency and amount on the right. Star widths 10:50:40
-        /// split the row width in those proportions.
+        /// The row of an expense line: the approver's tick for the line (only the line's own
+        /// approver may change it), project and expense type, date, currency and amount.
         /// </summary>
-        private static DataTemplate CreateExpenseItemTemplate()
+        private sealed class ExpenseLineTemplate
         {
-            return new DataTemplate(() =>
+            internal ExpenseReportDetailPage root;
+
+            internal object LoadDataTemplate()
             {
-                var grid = new Grid
-                {
-                    RowDefinitions =
-                    {
-                        new RowDefinition { Height = GridLength.Auto },
-                        new RowDefinition { Height = GridLength.Auto }
-                    },
-                    ColumnDefinitions =
-                    {
-                        new ColumnDefinition { Width = new GridLength(10, GridUnitType.Star) },
-                        new ColumnDefinition { Width = new GridLength(50, GridUnitType.Star) },
-                        new ColumnDefinition { Width = new GridLength(40, GridUnitType.Star) }
-                    }
-                };
-                grid.SetDynamicResource(VisualElement.BackgroundColorProperty, "PageHighlited");
+                var grid = new Grid();
+                grid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
+                grid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
+                grid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
+                grid.SetDynamicResource(BackgroundColorProperty, "PageHighlited");
 
-                // Two checkboxes share the same cell. The dimmed one is always visible; the active
-                // one appears only when IsEnabled is true and covers it, so disabled rows show a
-                // greyed box.
-                var disabledCheckBox = new CheckBoxContentView
-                {
-                    HorizontalOptions = LayoutOptions.Center,
-                    VerticalOptions = LayoutOptions.Center,
-                    HeightRequest = 30,
-                    WidthRequest = 30,
-                    IsVisible = true,
-                    Opacity = 0.5
-                };
-                Grid.SetRow(disabledCheckBox, 0);
-                Grid.SetColumn(disabledCheckBox, 0);
-                Grid.SetRowSpan(disabledCheckBox, 2);
-                disabledCheckBox.SetBinding(CheckBoxContentView.IsCheckedProperty, "IsChecked", BindingMode.TwoWay);
-                disabledCheckBox.SetBinding(VisualElement.IsEnabledProperty, "IsEnabled");
-                grid.Children.Add(disabledCheckBox);
-
-                var checkBox = new CheckBoxContentView
-                {
-                    HorizontalOptions = LayoutOptions.Center,
-                    VerticalOptions = LayoutOptions.Center,
-                    HeightRequest = 30,
-                    WidthRequest = 30
-                };
-                Grid.SetRow(checkBox, 0);
-                Grid.SetColumn(checkBox, 0);
-                Grid.SetRowSpan(checkBox, 2);
-                checkBox.SetBinding(CheckBoxContentView.IsCheckedProperty, "IsChecked", BindingMode.TwoWay);
-                checkBox.SetBinding(VisualElement.IsEnabledProperty, "IsEnabled");
-                checkBox.SetBinding(VisualElement.IsVisibleProperty, "IsEnabled");
-                grid.Children.Add(checkBox);
-
-                var projectLabel = new Label
-                {
-                    Margin = new Thickness(0, 5, 0, 0),
-                    HorizontalOptions = LayoutOptions.StartAndExpand,
-                    VerticalOptions = LayoutOptions.CenterAndExpand
-                };
-                Grid.SetRow(projectLabel, 0);
-                Grid.SetColumn(projectLabel, 1);
-                projectLabel.SetBinding(Label.TextProperty, "PROJECT_ID");
-                projectLabel.SetDynamicResource(VisualElement.StyleProperty, "Label_Normal");
-                grid.Children.Add(projectLabel);
-
-                var expenseTypeLabel = new Label
-                {
-                    Margin = new Thickness(0, 0, 0, 5),
-                    HorizontalOptions = LayoutOptions.StartAndExpand,
-                    VerticalOptions = LayoutOptions.CenterAndExpand
-                };
-                Grid.SetRow(expenseTypeLabel, 1);
-                Grid.SetColumn(expenseTypeLabel, 1);
-                expenseTypeLabel.SetBinding(Label.TextProperty, "EXPENSE_TYPE");
-                expenseTypeLabel.SetDynamicResource(VisualElement.StyleProperty, "Label_Normal");
-                grid.Children.Add(expenseTypeLabel);
-
-                var dateLabel = new Label
-                {
-                    Margin = new Thickness(0, 5, 10, 0),
-                    HorizontalOptions = LayoutOptions.EndAndExpand,
-                    VerticalOptions = LayoutOptions.CenterAndExpand,
-                    HorizontalTextAlignment = TextAlignment.End
-                };
-                Grid.SetRow(dateLabel, 0);
-                Grid.SetColumn(dateLabel, 2);
-                dateLabel.SetBinding(Label.TextProperty, "TRANS_DT_label");
-                dateLabel.SetDynamicResource(VisualElement.StyleProperty, "Label_Normal");
-                grid.Children.Add(dateLabel);
-
-                var currencySpan = new Span();
-                currencySpan.SetBinding(Span.TextProperty, "CURRENCY_CD");
-                var amountSpan = new Span();
-                amountSpan.SetBinding(Span.TextProperty, "MONETARY_AMOUNT");
-                var formattedAmount = new FormattedString();
-                formattedAmount.Spans.Add(currencySpan);
-                // Two spaces separate currency from amount, for example "IDR  150000".
-                formattedAmount.Spans.Add(new Span { Text = "  " });
-                formattedAmount.Spans.Add(amountSpan);
-
-                var amountLabel = new Label
-                {
-                    Margin = new Thickness(0, 0, 10, 5),
-                    HorizontalOptions = LayoutOptions.EndAndExpand,
-                    VerticalOptions = LayoutOptions.CenterAndExpand,
-                    HorizontalTextAlignment = TextAlignment.End,
-                    FormattedText = formattedAmount
-                };
-                amountLabel.SetDynamicResource(VisualElement.StyleProperty, "Label_Normal");
-                Grid.SetRow(amountLabel, 1);
-                Grid.SetColumn(amountLabel, 2);
-                grid.Children.Add(amountLabel);
-
+                var tick = new CheckBoxContentView { WidthRequest = 30, HeightRequest = 30, VerticalOptions = LayoutOptions.Center };
+                tick.SetBinding(CheckBoxContentView.IsCheckedProperty, "IsChecked", BindingMode.TwoWay);
+                tick.SetBinding(IsEnabledProperty, "IsEnabled");
+                grid.Children.Add(tick, 0, 0);
+                grid.Children.Add(LineLabel(TextAlignment.Start, "{0}\n{1}", "PROJECT_ID", "EXPENSE_TYPE"), 1, 0);
+                grid.Children.Add(LineLabel(TextAlignment.End, "{0}\n{1}  {2}", "TRANS_DT_label", "CURRENCY_CD", "MONETARY_AMOUNT"), 2, 0);
                 return new ViewCell { View = grid };
-            });
+            }
+
+            private static Label LineLabel(TextAlignment alignment, string format, params string[] paths)
+            {
+                var label = new Label { HorizontalTextAlignment = alignment, VerticalOptions = LayoutOptions.Center, Margin = new Thickness(0, 5, 10, 5) };
+                label.SetDynamicResource(StyleProperty, "Label_Normal");
+                label.SetBinding(Label.TextProperty, new MultiBinding { StringFormat = format, Bindings = paths.Select(path => (BindingBase)new Binding(path)).ToList() });
+                return label;
+            }
         }
 
     }

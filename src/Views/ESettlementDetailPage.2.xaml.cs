@@ -38,11 +38,11 @@ namespace JalveTo.Views
                 // page in code. It must run before the BindingContext is set so that every
                 // SetBinding call already exists when the view model is attached.
                 this.InitializeComponent();
-                this.BindingContext = new ApprovalsDetailsViewModel();
+                this.BindingContext = new ESettlementDetailViewModel();
             }
             catch (Exception ex)
             {
-                JalveTo.Helpers.LoggingUtility.LogException(ex, "Error initializing ESettlementDetailPage");
+                JalveTo.Models.Config.WriteLogInfo("Error initializing ESettlementDetailPage", ex.ToString());
                 System.Diagnostics.Debug.WriteLine($"FATAL ERROR: {ex}");
                 throw;
             }
