@@ -105,6 +105,24 @@ namespace JalveTo.Tests.ExpenseArea
             Assert.Equal(new[] { "1 " + action, "2 " + action }, claim.Lines.LineItem.Select(l => l.Line_NBR + " " + l.actionnamea));
         }
 
+        [Fact]
+        public void AnInvoiceIsRejectedOnlyWithAComment()
+        {
+            Show(new NavigationPage(new ESettlementDetailPage(new PendingInvoices { VOUCHER_ID = "V0077", BUSINESS_UNIT = "IND01" })));
+            WaitFor("Printer paper");
+            Screen.Tap("REJECT");
+            WaitFor("ALERT Error: Please leave a comment before you reject");
+            Screen.Tap("OK");
+            Assert.Empty(api.Received("api/ESettlement").Skip(1));   // only the load of the invoice
+
+            Screen.Type("Your Comments", "Wrong cost centre");
+            Screen.Tap("REJECT");
+            Screen.Tap("OK");
+            WaitFor("Acme Supplies's Claim for 1180INR is rejected");
+            var rejection = Sent(api.Posted("api/ESettlement"))["eSIApprOrRej"];
+            Assert.Equal(("R", "Wrong cost centre"), ((string)rejection["ApproveType"], (string)rejection["Comments"]));
+        }
+
         [Theory]
         [InlineData("SUB", "APR", "REV", "Review")]
         [InlineData("PAR", "APR", "APR", "Approve")]
