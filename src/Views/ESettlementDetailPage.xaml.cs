@@ -12,10 +12,8 @@ using Rg.Plugins.Popup.Services;
 using JalveTo.ViewModels;
 using JalveTo.Helper.Controls;
 using JalveTo.Views.Controls;
-using System.CodeDom.Compiler;
 using System.IO;
 using System.Text.RegularExpressions;
-using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using System.Threading.Tasks;
 
