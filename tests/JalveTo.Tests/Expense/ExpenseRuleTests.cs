@@ -38,7 +38,8 @@ namespace JalveTo.Tests.ExpenseArea
         {
             Show(new NavigationPage(new ExpenseListPage()));
             WaitFor("Team offsite");
-            while (!LookupsRepo.GetLookupRepo().IsOnceInitialized)
+            var lookups = LookupsRepo.GetLookupRepo();
+            while (!lookups.IsOnceInitialized || lookups.IsInitializingLookups)
                 System.Threading.Thread.Sleep(100);
             Screen.Tap("Client visit");
             WaitFor("Total Amount : INR 1200");
@@ -70,8 +71,9 @@ namespace JalveTo.Tests.ExpenseArea
         public void TheLookupsLeaveOutUnsupportedTypesAndInactiveApprovers()
         {
             var lookups = LookupsRepo.GetLookupRepo();
-            while (!lookups.IsOnceInitialized)
+            while (lookups.IsInitializingLookups)   // one fetch may have begun before this test's data
                 System.Threading.Thread.Sleep(100);
+            lookups.FetchLookupData().Wait();
             lookups.GetApproverIDs("P100").Wait();
 
             Assert.Equal(new[] { "Taxi" }, lookups.ExpenseTypes);
