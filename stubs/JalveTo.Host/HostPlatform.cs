@@ -61,7 +61,7 @@ namespace JalveTo.Host
         }
     }
 
-    /// <summary>The main thread of the console host. Tests have none: there an action runs at once.</summary>
+    /// <summary>The main thread of the console host; tests run one on a thread of its own (Start).</summary>
     public class MainLoop : SynchronizationContext
     {
         public static MainLoop Running { get; private set; }
@@ -96,6 +96,17 @@ namespace JalveTo.Host
         }
 
         public void Stop() => queue.CompleteAdding();
+
+        /// <summary>For tests: a main loop on a background thread, once.</summary>
+        public static void Start()
+        {
+            if (Running != null)
+                return;
+            var loop = new MainLoop();
+            var started = new ManualResetEventSlim();
+            new Thread(() => { loop.Post(_ => started.Set(), null); loop.Run(); }) { IsBackground = true }.Start();
+            started.Wait();
+        }
     }
 
     class PlatformServices : IPlatformServices

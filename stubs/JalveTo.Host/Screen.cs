@@ -56,14 +56,19 @@ namespace JalveTo.Host
         public static void Note(string text) { lock (gate) notes.Add(text); }
 
         /// <summary>For tests: shows a page as the main page of the app (HostPlatform.CreateApp).</summary>
-        public static string Show(Page page)
+        public static string Show(Page page) => OnMain(() =>
         {
             lock (gate) { dialogs.Clear(); notes.Clear(); }
             HostPlatform.CreateApp().MainPage = page;
-            return Text();
-        }
+            return Build().ToString();
+        });
 
-        public static string Text() => Build().ToString();
+        public static string Text() => OnMain(() => Build().ToString());
+
+        /// <summary>Runs f on the main loop, as a phone runs all UI work on its main thread, and waits for it.</summary>
+        static T OnMain<T>(Func<T> f) => MainLoop.Running == null || MainLoop.Running.IsMainThread ? f() : MainLoop.Running.Invoke(f).GetAwaiter().GetResult();
+
+        static void OnMain(Action a) => OnMain(() => { a(); return true; });
 
         /// <summary>For tests: the screen once it shows text (case ignored), or a TimeoutException with what it shows.</summary>
         public static string WaitFor(string text, int seconds = 10)
@@ -107,7 +112,7 @@ namespace JalveTo.Host
             return (parts[0], parts.Length > 1 ? parts[1] : "");
         }
 
-        public static void Tap(string text)
+        public static void Tap(string text) => OnMain(() =>
         {
             Dialog dialog;
             lock (gate) { dialog = dialogs.FirstOrDefault(); notes.Clear(); }
@@ -121,9 +126,9 @@ namespace JalveTo.Host
             var scene = Build();
             var target = Match(scene.Targets, t => t.Label, text) ?? throw new InvalidOperationException($"nothing to tap named \"{text}\" on:\n{scene}");
             target.Act();
-        }
+        });
 
-        public static void Type(string field, string text)
+        public static void Type(string field, string text) => OnMain(() =>
         {
             lock (gate) notes.Clear();
             switch (Find(field))
@@ -134,18 +139,18 @@ namespace JalveTo.Host
                 case TimePicker time: time.Time = TimeSpan.Parse(text); break;
                 default: throw new InvalidOperationException($"\"{field}\" takes no typing");
             }
-        }
+        });
 
-        public static void Pick(string field, string item)
+        public static void Pick(string field, string item) => OnMain(() =>
         {
             lock (gate) notes.Clear();
             var picker = Find(field) as Picker ?? throw new InvalidOperationException($"\"{field}\" is no list to pick from");
             var chosen = Match(picker.Items, i => i, item) ?? throw new InvalidOperationException($"\"{field}\" offers: {string.Join(", ", picker.Items)}");
             picker.SelectedIndex = picker.Items.IndexOf(chosen);
-        }
+        });
 
         /// <summary>The phone's back button: the top page handles it, or its navigation goes back.</summary>
-        public static void Back()
+        public static void Back() => OnMain(() =>
         {
             lock (gate) notes.Clear();
             var root = Application.Current.MainPage;
@@ -157,7 +162,7 @@ namespace JalveTo.Host
             }
             else if (!root.SendBackButtonPressed())
                 Note("(the app would close: nothing to go back to)");
-        }
+        });
 
         static Element Find(string name)
         {

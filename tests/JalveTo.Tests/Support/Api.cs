@@ -45,6 +45,7 @@ namespace JalveTo.Tests
         {
             Directory.CreateDirectory(DataFolder);
             HostPlatform.Init(Path.Combine(Run, "phone"));
+            MainLoop.Start();
             _ = Server.Value;
         }
 
