@@ -89,7 +89,7 @@ namespace JalveTo.ViewModels
         /// <summary>
         /// Menu names are matched in upper case against these entries. Server items whose
         /// ParentTile contains "self service", in any letter case, are removed so they do not
-        /// appear twice. With no server menu, all seven entries are shown.
+        /// appear twice. With no server menu, all ten entries are shown.
         /// </summary>
         public ObservableCollection<EmployeeSelfService> GetEmployeeSelfServiceMenu()
         {
@@ -101,6 +101,9 @@ namespace JalveTo.ViewModels
             temp.Add("SCAN VISITING CARD");
             temp.Add("HRMS");
             temp.Add("OFFICE ACCESS REQUEST");
+            temp.Add("GENERATE SALARY CERTIFICATE");
+            temp.Add("REPORTING MANAGER CHANGE");
+            temp.Add("PM HANDBOOK");
             if (App.GetMenuItems != null)
             {
                 // A null ParentTile or MenuName on a server item makes this throw.

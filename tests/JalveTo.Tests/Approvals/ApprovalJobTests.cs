@@ -147,7 +147,8 @@ namespace JalveTo.Tests.Approvals
         [Fact]
         public void Change_of_reporting_manager_posts_the_new_supervisor_from_the_date_picked()
         {
-            Screen.Show(new NavigationPage(new RMReporteeList()));
+            Screen.Show(new NavigationPage(new EmployeeSelfServicePage()));
+            Screen.Tap("REPORTING MANAGER CHANGE");
             Until(() => Screen.Tap("Lena Cho"));
             Screen.WaitFor("REPORTING CHANGE DETAILS");
             Screen.Type("fromDatePicker", DateTime.Today.AddDays(3).ToString("yyyy-MM-dd"));

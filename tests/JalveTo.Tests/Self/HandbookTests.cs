@@ -15,8 +15,9 @@ namespace JalveTo.Tests.Self
         [Fact]
         public void Employee_handbook_is_downloaded_and_opened()
         {
-            var navigation = new NavigationPage(new EmpHandbook());
+            var navigation = new NavigationPage(new EmployeeSelfServicePage());
             Screen.Show(navigation);
+            Screen.Tap("PM HANDBOOK");
 
             Screen.Tap("EMPLOYEE HANDBOOK");
 

@@ -22,7 +22,8 @@ namespace JalveTo.Tests.Self
         public async Task Salary_certificate_is_asked_for_the_signed_in_employee_and_the_answer_shown()
         {
             api.Answer("api/Salary", "{\"hrmsresponse\":{\"success\":\"true\",\"message\":\"Certificate sent to your mail\"}}");
-            Screen.Show(new NavigationPage(new SalaryCertificatePage()));
+            Screen.Show(new NavigationPage(new EmployeeSelfServicePage()));
+            Screen.Tap("GENERATE SALARY CERTIFICATE");
 
             Screen.Tap("GENERATE");
 
