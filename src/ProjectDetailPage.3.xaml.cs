@@ -60,10 +60,8 @@ namespace JalveTo
 				AddDetailRow(grid, 6, "Project Offshore PM", "projectOffPmName");
 				AddDetailRow(grid, 7, "Project Onshore AM", "projectOnAmName");
 				AddDetailRow(grid, 8, "Project Offshore AM", "projectOffAmName");
-				// Onsite caption binds projectPocOff and Offshore binds projectPocOn; changing
-				// either side swaps what the user sees.
-				AddDetailRow(grid, 9, "Project POC Onsite", "projectPocOff");
-				AddDetailRow(grid, 10, "Project POC Offshore", "projectPocOn");
+				AddDetailRow(grid, 9, "Project POC Onsite", "projectPocOn");
+				AddDetailRow(grid, 10, "Project POC Offshore", "projectPocOff");
 				AddDetailRow(grid, 11, "Start Date", "StartDate");
 
 				frame.Content = grid;

@@ -26,7 +26,7 @@ namespace JalveTo.Tests.Self
         }
 
         [Fact]
-        public void Project_details_show_the_current_project_and_the_previous_on_the_switch()
+        public void Project_details_show_the_current_project_with_its_POCs_and_the_previous_on_the_switch()
         {
             Screen.Show(new NavigationPage(new ITOnboardingListPage()));
             Screen.WaitFor("Project Details");
@@ -34,6 +34,7 @@ namespace JalveTo.Tests.Self
 
             var screen = Screen.WaitFor("PRJ-77");
             Assert.DoesNotContain("Hermes", screen);
+            Assert.Contains("Project POC Onsite | Ravi Iyer | Project POC Offshore | Mei Lin", screen);
         }
 
         [Fact]
