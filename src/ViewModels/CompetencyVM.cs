@@ -986,10 +986,19 @@ namespace JalveTo.ViewModels
             OperationInProgress = true;
             SpinnerMessage = true;
             EMP_Skill_Mster_MappingList mapping = new EMP_Skill_Mster_MappingList();
-            // EMP_SKILL_MASTER starts as a new instance, so the values built from the parameters
-            // below are used only when EMP_SKILL_MASTER has been set to null.
+            // EMP_SKILL_MASTER starts as a new instance (it holds the primary skill), so the values
+            // passed in are set on it; the values built below are used only when it is null.
             if (EMP_SKILL_MASTER != null)
             {
+                EMP_SKILL_MASTER.EMP_CURRENT_LOC = Location;
+                EMP_SKILL_MASTER.EMP_COUNTRY = CountryEntered;
+                EMP_SKILL_MASTER.EMP_ZIP = Zip;
+                EMP_SKILL_MASTER.EMP_TOT_EXP = Experience;
+                EMP_SKILL_MASTER.EMP_DOC_LINK = DOC_LINK;
+                EMP_SKILL_MASTER.FACEBOOK_URL = FBUrl;
+                EMP_SKILL_MASTER.TWITTER_URL = TwitterUrl;
+                EMP_SKILL_MASTER.LINKEDIN_URL = LinkedlnUrl;
+                EMP_SKILL_MASTER.INSTAGRAM_URL = instaurl;
                 mapping.EMP_SKILL_MASTER = new List<Emp_Skill_Master>() { EMP_SKILL_MASTER };
             }
             else

@@ -237,7 +237,7 @@ namespace JalveTo.Views
                     {
                         DOC_LINK = "";
                     }
-                    var response = ViewModel.SkillSetAddorDeleteorUpdateSubmit(CurrentLocation, Pincode, CountryEnteredSelected, EmpExp, DOC_LINK, FbUrl, LkdlnUrl, TwtUrl, InstaUrl);
+                    var response = ViewModel.SkillSetAddorDeleteorUpdateSubmit(CurrentLocation, Pincode, CountryEnteredSelected, EmpExp, DOC_LINK, FbUrl, TwtUrl, LkdlnUrl, InstaUrl);
                     // Both branches switch to the completion view, so the user sees DoneView
                     // whether the submit response is null or not.
                     if (response != null)

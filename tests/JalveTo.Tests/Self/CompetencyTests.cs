@@ -1,8 +1,10 @@
+using System;
 using System.Collections.Generic;
 using JalveTo.Host;
 using JalveTo.Models;
 using JalveTo.Tasks;
 using JalveTo.Views;
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Xamarin.Forms;
 using Xunit;
@@ -17,20 +19,32 @@ namespace JalveTo.Tests.Self
         public CompetencyTests(Api api) : base(api) { }
 
         [Fact]
-        public void Competency_profile_shows_the_saved_skills_and_saves_a_new_certification()
+        public void Competency_profile_shows_the_saved_skills_and_saves_the_edits_with_a_new_certification()
         {
             Screen.Show(new NavigationPage(new CompetencyPage()));
             var screen = Screen.WaitFor("Kubernetes");
             Assert.Contains(".NET", screen);
             Assert.Contains("Technical Lead", screen);
 
+            Screen.Type("Current Location", "Chennai");
+            Screen.Type("Twitter", "twitter.com/asha");
+            Screen.Type("LinkedIn", "linkedin.com/in/asha");
             Screen.Type("Add a certification", "AZ-204");
             Screen.Tap("Add");
             Screen.Tap("Save");
             Screen.Tap("YES");
 
             Screen.WaitFor("Saved Successfully");
-            Assert.Equal("E100", (string)JObject.Parse(api.Posted("api/ComptencySkills/PutAsync"))["UserId"]);
+            var saved = JsonConvert.DeserializeObject<EMP_Skill_Mster_MappingList>(System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "Self/Data/api/ComptencySkills/GetEmpSkillMasterMapping.json")));
+            saved.EMP_SKILL_MASTER[0].EMP_CURRENT_LOC = "Chennai";
+            saved.EMP_SKILL_MASTER[0].TWITTER_URL = "twitter.com/asha";
+            saved.EMP_SKILL_MASTER[0].LINKEDIN_URL = "linkedin.com/in/asha";
+            var posted = new EMP_Skill_Mster_MappingList
+            {
+                EMP_SKILL_MASTER = saved.EMP_SKILL_MASTER, TRN_EMP_SKILL_MAPPING = new List<Trn_Emp_Skill_Mapping>(), EMP_WORK_ELIGIBLE_COUNTRY = new List<EMP_WORK_ELIGIBLE_COUNTRY>(), SKILL_API_MASTER = new List<SKILL_API_MASTER>(),
+                EMP_CERTIFICATIONS = new List<EMP_CERTIFICATIONS> { new EMP_CERTIFICATIONS { EMP_CERTIFICATION = "AZ-204", ChangeFlag = 1, EMP_ID = "E100" } }, EMP_DESIGNATION_MAPPING = new List<EMP_DESIGNATION_MAPPING>()
+            };
+            Assert.Equal(Common.Serialise(posted).ReadAsStringAsync().Result, api.Posted("api/ComptencySkills/PutAsync"));
         }
 
         [Fact]
