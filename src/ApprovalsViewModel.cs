@@ -441,6 +441,7 @@ namespace JalveTo
                 {"TIME SHEET APPROVAL", TimesheetApprovalCount},
                 {"PURCHASE REQUEST",PRTicketCount},
                 {"CASH ADVANCE",CashAdvanceTicketCount },
+                {"ABSENCE REQUEST",LeaveTicketCount},
                 {"PO APPROVAL",POTicketCount},
                 {"RM REQUEST",RMTicketCount},
                 {"SO FINANCE APPROVAL",SOFinTicketCount},

@@ -13,7 +13,11 @@ namespace JalveTo.Tests.Time
         [Fact]
         public void Leave_approvals()
         {
-            Screen.Show(new NavigationPage(new LeaveAppReport()));
+            api.Answer("api/PendingTicketsNew", "{\"PendingTickets\":{\"Leave\":\"1\"}}");
+            Tasks.GetModulesTask.GetTicketCount(true).Wait();   // the pending counts, as the home loads them
+            Screen.Show(new NavigationPage(new ApprovalsPage()));
+            Screen.WaitFor("- ABSENCE REQUEST | 1");
+            Screen.Tap("ABSENCE REQUEST");
             Screen.WaitFor("Asha Rao");
             Screen.Tap("Asha Rao");
             Screen.WaitFor("asha@company.example");
