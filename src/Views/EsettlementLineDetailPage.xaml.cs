@@ -41,6 +41,11 @@ namespace JalveTo.Views
         public string Currency { get; }
 
         /// <summary>
+        /// True when the device is offline, which shows the no-network notice (as BaseViewModel's).
+        /// </summary>
+        public bool NoInternet { get; } = !DependencyService.Get<Services.IDeviceState>().isNetworkReachable(false);
+
+        /// <summary>
         /// One voucher line of an e-settlement invoice (index in the invoice's lines) and its
         /// distribution items.
         /// </summary>

@@ -131,6 +131,7 @@ namespace JalveTo.Tests.ExpenseArea
             var line = WaitFor("Distribution Items");
             Assert.Contains("1/2", line);
             Assert.Contains("INR 480", line);
+            Assert.DoesNotContain("Network Unavailable", line);   // online
             Screen.Back();
             Screen.Tap("APPROVE");
             Screen.Tap("OK");
