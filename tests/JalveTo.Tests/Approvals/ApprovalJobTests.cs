@@ -63,8 +63,12 @@ namespace JalveTo.Tests.Approvals
         [Fact]
         public void Purchase_order_approval_shows_the_order_and_posts_the_decision()
         {
-            Screen.Show(new NavigationPage(new POApprovalReportPage()));
-            Until(() => Screen.Tap("Acme Supplies"));
+            Tasks.GetModulesTask.GetAvaillableModulesWithCount(true).Wait();
+            Screen.Show(new NavigationPage(new ApprovalsPage()));
+            Screen.WaitFor("- PO APPROVAL | 3");
+            Screen.Tap("PO APPROVAL");
+            Assert.Contains("2024-03-01", Screen.WaitFor("Acme Supplies"));   // the order's date
+            Screen.Tap("Acme Supplies");
             Screen.WaitFor("PO #PO1");
             Screen.Type("CommentBox", "Within budget");
             Screen.Tap("APPROVE");
