@@ -59,6 +59,19 @@ namespace JalveTo.Host
             }
             return app;
         }
+
+        /// <summary>What MainActivity does with a tapped notification's intent: the extras LoaderPage (its type)
+        /// and LoaderPageData (its data, JSON) that src/Droid/GcmService.cs createNotification puts in go to
+        /// PageLoader, which the home reads to open the page. Here they are the settings of the same names.</summary>
+        public static void OpenFromNotification()
+        {
+            var type = Environment.GetEnvironmentVariable("LoaderPage");
+            var data = Environment.GetEnvironmentVariable("LoaderPageData");
+            JalveTo.Helper.PageLoader.NotificationType = type;
+            // A NEWSNOON notification carries its NanNotification (createNewsNoonNotification), read back as one.
+            JalveTo.Helper.PageLoader.NotificationData = type == JalveTo.Helper.PageLoader.NewsNoonNotificationType && data != null
+                ? Newtonsoft.Json.JsonConvert.DeserializeObject<JalveTo.Models.NewsAtNoon.NanNotification>(data) : data;
+        }
     }
 
     /// <summary>The main thread of the console host; tests run one on a thread of its own (Start).</summary>

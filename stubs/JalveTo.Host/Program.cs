@@ -1,5 +1,6 @@
 // The host: the phone's part of the app, and its start, on this machine (stand-in for src/Droid's
-// MainActivity). It sets up the platform (HostPlatform), creates the app, runs its start, and takes
+// MainActivity). It sets up the platform (HostPlatform), takes a tapped notification's LoaderPage and
+// LoaderPageData from the settings of those names, creates the app, runs its start, and takes
 // a person's commands on standard input (tap TEXT, type FIELD TEXT, pick FIELD ITEM, back, show,
 // quit), printing the current page as text after each.
 using System;
@@ -13,6 +14,7 @@ namespace JalveTo.Host
         static int Main()
         {
             HostPlatform.Init();
+            HostPlatform.OpenFromNotification();
             var loop = new MainLoop();
             loop.Post(_ =>
             {

@@ -48,7 +48,8 @@ namespace JalveTo.Views.Home
             if (PageLoader.NotificationType == "NEWSNOON")
             {
                 DependencyService.Get<Services.NewsAtNoon.DeviceServices.IAppStatusBarService>().SetAppBarColor(Styles.NewsAtNoon.BrandStyleResources.PageBackgroundColorBlack);
-                Detail = new NavigationPage(PageLoader.GetPage) { BarBackgroundColor = Styles.NewsAtNoon.BrandStyleResources.PageBackgroundColorBlack, BarTextColor = JalveTo.Style.BarTextColor };
+                // Queued: the caller makes this shell the main page after the constructor, replacing one set here.
+                Device.BeginInvokeOnMainThread(() => Detail = new NavigationPage(PageLoader.GetPage) { BarBackgroundColor = Styles.NewsAtNoon.BrandStyleResources.PageBackgroundColorBlack, BarTextColor = JalveTo.Style.BarTextColor });
                 PageTitle = "NEWS @ NOON";
                 DependencyService.Get<Services.NewsAtNoon.DeviceServices.IAppStatusBarService>().SetStatusBarToFitWindowSize(true);
             }

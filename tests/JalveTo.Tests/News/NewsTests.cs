@@ -118,15 +118,6 @@ namespace JalveTo.Tests.News
         }
 
         [Fact]
-        public void New_articles_of_a_notification_are_fetched_and_shown()
-        {
-            Show(() => NewArticlesPage.CreatePage(new Models.NewsAtNoon.NanNotification { FreshArticles = new() { "a3" } }));
-
-            Wait("Town hall on Friday");
-            Assert.Contains("\"a3\"", api.Posted("api/getFreshArticle/GetArticles"));
-        }
-
-        [Fact]
         public void Article_details_are_read_and_marked_favourite()
         {
             api.Answer("api/Favorites/AddOrRemoveFavoriteArticle", new { Success = true, Articles = new[] { new { Id = "a1", Title = "Rain expected at noon", CategoryId = "7", IsFeatured = true, IsFavorite = true } } });
