@@ -261,7 +261,7 @@ namespace JalveTo.Views.Google
             catch (Exception)
             {
             }
-            Application.Current.MainPage = new LoginPage();
+            Application.Current.MainPage = new JalveTo.LoginPage();
         }
     }
 }

@@ -78,6 +78,26 @@ namespace JalveTo.Tests.Shell
         }
 
         [Fact]
+        public void Google_sign_out_shows_the_login_with_both_buttons()
+        {
+            Environment.SetEnvironmentVariable(OAuth2Authenticator.AccountSetting, "access_token=google-token");
+            try
+            {
+                Screen.Show(new LoginPage());
+                Screen.Tap("Login With Google");
+                Until(() => Application.Current.MainPage is GoogleHomePage);
+
+                Screen.Tap("SIGN OUT");
+
+                Assert.Contains("[Login With OBLELIN]", Screen.WaitFor("[Login With Google]"));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable(OAuth2Authenticator.AccountSetting, null);
+            }
+        }
+
+        [Fact]
         public void A_tile_tap_opens_its_module()
         {
             Screen.Show(new HomeShellPage());
