@@ -82,13 +82,17 @@ namespace JalveTo.ViewModels
         });
 
         /// <summary>
-        /// Loads the user's modules (with the pending approvals count) from the server.
+        /// Loads the user's modules (with the pending approvals count) from the server. The count
+        /// it shows is the stored one; the fetch of the counts it starts ends later, and the cache's
+        /// update then sets the APPROVALS count from them.
         /// </summary>
         public async void GetItems()
         {
             try
             {
                 OperationInProgress = true;
+                DependencyService.Get<ITicketCountService>().OnCacheUpdated -= CountsUpdated;
+                DependencyService.Get<ITicketCountService>().OnCacheUpdated += CountsUpdated;
                 var modules = await GetModulesTask.GetAvaillableModulesWithCount(false);
                 homeTiles = modules?.MstApplicationCollection?.MstApplication ?? new List<MstApplication>();
                 RestValues();
@@ -101,6 +105,12 @@ namespace JalveTo.ViewModels
             {
                 OperationInProgress = false;
             }
+        }
+
+        async void CountsUpdated()
+        {
+            await GetModulesTask.GetCountAlone(new ModuleApplication { MstApplicationCollection = new MstApplicationCollection { MstApplication = homeTiles } }, true);
+            PerformSearch.Execute(null);
         }
 
         /// <summary>

@@ -2,7 +2,9 @@ using System;
 using System.Threading;
 using JalveTo.Host;
 using JalveTo.Models;
+using JalveTo.Services.NewsAtNoon.DeviceServices;
 using JalveTo.Views.Google;
+using JalveTo.Views.Helper.NewsAtNoon.Config;
 using JalveTo.Views.Helper.NewsAtNoon.Theme;
 using JalveTo.Views.Home;
 using Plugin.SecureStorage;
@@ -55,6 +57,18 @@ namespace JalveTo.Tests.Shell
             Assert.IsType<HomeShellPage>(Application.Current.MainPage);
             Assert.Equal("U00001", Config.UserId);
             Until(() => CrossSecureStorage.Current.HasKey("profile"));
+        }
+
+        [Fact]
+        public void The_home_after_sign_in_shows_the_servers_approvals_count_on_a_first_start()
+        {
+            System.IO.File.Delete(DependencyService.Get<IDataBaseAccess>().DatabasePath(DependencyService.Get<IAppConfig>().GetUserDbName()));
+            api.Answer("api/PendingTicketsNew", "{\"PendingTickets\":{\"Expense\":\"1\",\"Leave\":\"2\"}}");
+            Screen.Show(new LoginPage());
+
+            Screen.Tap("Login With OBLELIN");
+
+            Screen.WaitFor("- APPROVALS | 3");
         }
 
         [Fact]
