@@ -27,6 +27,7 @@ namespace JalveTo
             entryOnboardingExp.Text = string.Empty;
             entryDaterange.Text = string.Empty;
             entrySupervisor.Text = string.Empty;
+            ViewModel.GetFeedbackInfo();
             // The page opens on the notification tab: its grid and left indicator are shown, and
             // the configuration overlay and right indicator are hidden.
             gvSendNotification.IsVisible = true;

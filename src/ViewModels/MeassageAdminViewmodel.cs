@@ -58,6 +58,32 @@ namespace JalveTo.ViewModels
         }
 
         /// <summary>
+        /// Starts from the configuration the server gives (its first entry, as the login reads it),
+        /// so that a save changes only what the admin typed.
+        /// </summary>
+        public async void GetFeedbackInfo()
+        {
+            try
+            {
+                var configuration = await ServiceProvider.GetHttpService().GetAsync<Forms_configurationInfoList>("", Config.GetFeedbackBasicValues, new StringBuilder());
+                if (configuration != null && configuration.jalveto_forms_configuration.Count > 0)
+                {
+                    var config = configuration.jalveto_forms_configuration[0];
+                    Id = config.id;
+                    EffectiveDate = config.Effective_date;
+                    DateRange = config.date_range_in_months;
+                    OnboardingDays = config.enable_onboard_days;
+                    SupervisorEnableMonths = config.supervisor_enable_months;
+                    OnboardingExpMonths = config.expire_onboard_months;
+                }
+            }
+            catch (Exception ex)
+            {
+                Config.WriteLogInfo("GetFeedbackInfo", ex.Message, "", "", "MeassageAdminViewmodel", "");
+            }
+        }
+
+        /// <summary>
         /// Saves the configuration; true when the service accepts it.
         /// </summary>
         public async Task<bool> AddOrUpdateFeedbackInfo(jalveto_forms_configuration config)
