@@ -104,6 +104,18 @@ namespace JalveTo.Tests.News
         }
 
         [Fact]
+        public void News_at_noon_from_its_tile_shows_an_articles_category_in_upper_case()
+        {
+            api.Answer("api/apps", "{\"MstApplicationCollection\":{\"MstApplication\":[{\"applicationName\":\"NEWS@NOON\",\"appName\":\"NEWS@NOON\"}]}}");
+            App.HomePageVM = null;   // the home's tiles are loaded anew, from this module list
+            Screen.Show(new Views.Home.HomeShellPage());
+            Screen.WaitFor("NEWS@NOON");
+            Screen.Tap("NEWS@NOON");
+
+            Assert.Contains("| WORLD | Rain expected at noon", Wait("Rain expected at noon"));
+        }
+
+        [Fact]
         public void Article_lists_show_a_category_and_the_favourites()
         {
             OpenNewsAtNoon();
