@@ -2,7 +2,9 @@ using System;
 using System.Threading;
 using JalveTo.Host;
 using JalveTo.Models;
+using JalveTo.Services.NewsAtNoon.DeviceServices;
 using JalveTo.Views.Google;
+using JalveTo.Views.Helper.NewsAtNoon.Config;
 using JalveTo.Views.Helper.NewsAtNoon.Theme;
 using JalveTo.Views.Home;
 using Plugin.SecureStorage;
@@ -58,6 +60,18 @@ namespace JalveTo.Tests.Shell
         }
 
         [Fact]
+        public void The_home_after_sign_in_shows_the_servers_approvals_count_on_a_first_start()
+        {
+            System.IO.File.Delete(DependencyService.Get<IDataBaseAccess>().DatabasePath(DependencyService.Get<IAppConfig>().GetUserDbName()));
+            api.Answer("api/PendingTicketsNew", "{\"PendingTickets\":{\"Expense\":\"1\",\"Leave\":\"2\"}}");
+            Screen.Show(new LoginPage());
+
+            Screen.Tap("Login With OBLELIN");
+
+            Screen.WaitFor("- APPROVALS | 3");
+        }
+
+        [Fact]
         public void Google_sign_in_shows_the_Google_home_with_the_account()
         {
             Environment.SetEnvironmentVariable(OAuth2Authenticator.AccountSetting, "access_token=google-token");
@@ -70,6 +84,26 @@ namespace JalveTo.Tests.Shell
                 Screen.Tap("PROFILE");
                 Screen.WaitFor("g.user@gmail.example");
                 Assert.NotNull(DependencyService.Get<ILocalStorage>().GetGoogleData().Result);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable(OAuth2Authenticator.AccountSetting, null);
+            }
+        }
+
+        [Fact]
+        public void Google_sign_out_shows_the_login_with_both_buttons()
+        {
+            Environment.SetEnvironmentVariable(OAuth2Authenticator.AccountSetting, "access_token=google-token");
+            try
+            {
+                Screen.Show(new LoginPage());
+                Screen.Tap("Login With Google");
+                Until(() => Application.Current.MainPage is GoogleHomePage);
+
+                Screen.Tap("SIGN OUT");
+
+                Assert.Contains("[Login With OBLELIN]", Screen.WaitFor("[Login With Google]"));
             }
             finally
             {
