@@ -1,11 +1,15 @@
 // Stand-in for the phone's screen and a person's fingers: shows the current page of the app as
 // text (title, labels, entries, buttons, list rows, alerts) and does what a person does on it:
 // tap TEXT, type FIELD TEXT, pick FIELD ITEM, back. The console host and the tests both use it.
+// Typing focuses the field first and leaves it after (an entry is completed, as by the return key); a
+// picker opened by the app (Focus()) is reachable while its dialog would be open; a link of a web
+// page's HTML is tapped as on a phone (Navigating, then Navigated unless cancelled).
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using System.Threading;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
@@ -24,6 +28,7 @@ namespace JalveTo.Host
             public List<Target> Targets = new List<Target>();
             public List<Field> Fields = new List<Field>();
             public string LastLabel;
+            public string Caption;   // the last label shown, however far before: what a field of a repeated control is called
             public void Tappable(string label, Action act) { if (!string.IsNullOrWhiteSpace(label)) Targets.Add(new Target { Label = label.Trim(), Act = act }); }
             public override string ToString() => string.Join(Environment.NewLine, Lines);
         }
@@ -33,6 +38,8 @@ namespace JalveTo.Host
         static readonly List<string> notes = new List<string>();
         static Page shown;
         static readonly System.Runtime.CompilerServices.ConditionalWeakTable<WebView, object> scripted = new System.Runtime.CompilerServices.ConditionalWeakTable<WebView, object>();
+        static readonly System.Runtime.CompilerServices.ConditionalWeakTable<VisualElement, object> answered = new System.Runtime.CompilerServices.ConditionalWeakTable<VisualElement, object>();
+        static readonly BindablePropertyKey focusedKey = (BindablePropertyKey)typeof(VisualElement).GetField("IsFocusedPropertyKey", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).GetValue(null);
 
         internal static void Listen()
         {
@@ -131,23 +138,36 @@ namespace JalveTo.Host
         public static void Type(string field, string text) => OnMain(() =>
         {
             lock (gate) notes.Clear();
-            switch (Find(field))
+            var view = Find(field, e => !(e is Picker)) as View;
+            Focus(view, true);
+            switch (view)
             {
                 case SearchBar search: search.Text = text; search.OnSearchButtonPressed(); break;
+                case Entry entry: entry.Text = text; ((IEntryController)entry).SendCompleted(); break;
                 case InputView input: input.Text = text; break;
                 case DatePicker date: date.Date = DateTime.Parse(text); break;
                 case TimePicker time: time.Time = TimeSpan.Parse(text); break;
                 default: throw new InvalidOperationException($"\"{field}\" takes no typing");
             }
+            Focus(view, false);
         });
 
         public static void Pick(string field, string item) => OnMain(() =>
         {
             lock (gate) notes.Clear();
-            var picker = Find(field) as Picker ?? throw new InvalidOperationException($"\"{field}\" is no list to pick from");
+            var picker = (Picker)Find(field, e => e is Picker);
             var chosen = Match(picker.Items, i => i, item) ?? throw new InvalidOperationException($"\"{field}\" offers: {string.Join(", ", picker.Items)}");
+            Focus(picker, true);
             picker.SelectedIndex = picker.Items.IndexOf(chosen);
+            Focus(picker, false);
         });
+
+        // What a renderer does when a field gains or loses focus: IsFocused changes, raising Focused or Unfocused.
+        static void Focus(VisualElement view, bool focused)
+        {
+            if (view != null && view.IsFocused != focused)
+                ((IVisualElementController)view).SetValueFromRenderer(focusedKey, focused);
+        }
 
         /// <summary>The phone's back button: the top page handles it, or its navigation goes back.</summary>
         public static void Back() => OnMain(() =>
@@ -164,11 +184,13 @@ namespace JalveTo.Host
                 Note("(the app would close: nothing to go back to)");
         });
 
-        static Element Find(string name)
+        static Element Find(string name, Func<Element, bool> kind)
         {
             var scene = Build();
-            var field = scene.Fields.FirstOrDefault(f => f.Names.Any(n => string.Equals(n, name, StringComparison.OrdinalIgnoreCase)))
-                ?? scene.Fields.FirstOrDefault(f => f.Names.Any(n => n.Contains(name, StringComparison.OrdinalIgnoreCase)));
+            // A full match before a part, and a field's own (first) name before a caption it shares with others.
+            int Rank(string[] names) => names.Select((n, i) => string.Equals(n.TrimStart('*'), name, StringComparison.OrdinalIgnoreCase) ? i
+                : n.Contains(name, StringComparison.OrdinalIgnoreCase) ? 100 + i : int.MaxValue).Min();
+            var field = scene.Fields.Where(f => kind(f.Element) && Rank(f.Names) < int.MaxValue).OrderBy(f => Rank(f.Names)).FirstOrDefault();
             return field?.Element ?? throw new InvalidOperationException($"no field named \"{name}\" on:\n{scene}");
         }
 
@@ -252,10 +274,16 @@ namespace JalveTo.Host
             }
         }
 
-        static void Render(Element element, Scene scene)
+        static void Render(Element element, Scene scene, int above = -1)
         {
-            if (element is VisualElement visual && !visual.IsVisible)
-                return;
+            if (element is VisualElement visual)
+            {
+                // A picker the app asks to focus opens its dialog on a phone (hidden or not): it is reachable while focused.
+                if ((visual is Picker || visual is DatePicker || visual is TimePicker) && answered.TryAdd(visual, null))
+                    visual.FocusChangeRequested += (s, e) => { Focus(visual, e.Focus); e.Result = true; };
+                if (!visual.IsVisible && !visual.IsFocused)
+                    return;
+            }
             int start = scene.Lines.Count;
             string line = null;
             switch (element)
@@ -263,14 +291,14 @@ namespace JalveTo.Host
                 case Label label:
                     line = label.FormattedText?.ToString() ?? label.Text;
                     if (!string.IsNullOrWhiteSpace(line))
-                        scene.LastLabel = line;
+                        scene.LastLabel = scene.Caption = line;
                     break;
                 case Button button:
                     line = $"[{button.Text}]";
                     scene.Tappable(button.Text, ((IButtonController)button).SendClicked);
                     break;
                 case ImageButton image:
-                    var imageName = Names(image, scene).FirstOrDefault();
+                    var imageName = XName(image) ?? Pictures(image) ?? Names(image, scene).FirstOrDefault();
                     line = $"[{imageName}]";
                     scene.Tappable(imageName, ((IButtonController)image).SendClicked);
                     break;
@@ -300,10 +328,26 @@ namespace JalveTo.Host
                     line = busy.IsRunning ? "(busy)" : null;
                     break;
                 case WebView web:
-                    line = "(web) " + ((web.Source as UrlWebViewSource)?.Url ?? (web.Source as HtmlWebViewSource)?.Html);
+                    var html = (web.Source as HtmlWebViewSource)?.Html;
+                    scene.Lines.Add(("(web) " + ((web.Source as UrlWebViewSource)?.Url ?? html)).Trim());
                     // No browser runs a page's script here: a script the app runs in it is shown as a note.
                     if (scripted.TryAdd(web, null))
                         ((IWebViewController)web).EvaluateJavaScriptRequested += script => { Note("(script) " + script); return System.Threading.Tasks.Task.FromResult<string>(null); };
+                    // The page's links, tapped as on a phone: Navigating, then Navigated unless the app cancels it.
+                    foreach (System.Text.RegularExpressions.Match link in Regex.Matches(html ?? "", "<a\\s[^>]*href\\s*=\\s*[\"']([^\"']*)[\"'][^>]*>(.*?)</a>", RegexOptions.IgnoreCase | RegexOptions.Singleline))
+                    {
+                        var url = link.Groups[1].Value;
+                        var text = Regex.Replace(link.Groups[2].Value, "<[^>]*>", "").Trim();
+                        scene.Lines.Add($"(link) {text}: {url}");
+                        scene.Tappable(text == "" ? url : text, () =>
+                        {
+                            var navigating = new WebNavigatingEventArgs(WebNavigationEvent.NewPage, web.Source, url);
+                            ((IWebViewController)web).SendNavigating(navigating);
+                            if (!navigating.Cancel)
+                                ((IWebViewController)web).SendNavigated(new WebNavigatedEventArgs(WebNavigationEvent.NewPage, web.Source, url, WebNavigationResult.Success));
+                        });
+                    }
+                    scene.LastLabel = null;
                     break;
                 case ListView list:
                     if (list.HeaderElement is View header)
@@ -324,10 +368,27 @@ namespace JalveTo.Host
                 foreach (var item in new[] { swipe.LeftItems, swipe.RightItems, swipe.TopItems, swipe.BottomItems }.SelectMany(s => s).OfType<SwipeItem>())
                     scene.Tappable(item.Text, item.OnInvoked);
             foreach (var child in ((IElementController)element).LogicalChildren.ToList())
-                Render(child, scene);
+                Render(child, scene, start);
             if (element is View view)
                 foreach (var tap in view.GestureRecognizers.OfType<TapGestureRecognizer>())
-                    scene.Tappable(string.Join(" | ", scene.Lines.Skip(start)), () => tap.SendTapped(view));
+                {
+                    // A tapped view that shows no text: its pictures, its x:Name, or else what it lies over (shown before it).
+                    if (scene.Lines.Count == start && (Pictures(view) ?? ((XName(view) ?? view.StyleId) is string id ? $"({id})" : null)) is string name)
+                        scene.Lines.Add(name);
+                    var label = scene.Lines.Count > start || above < 0 ? string.Join(" | ", scene.Lines.Skip(start)) : string.Join(" | ", scene.Lines.Skip(above));
+                    scene.Tappable(label, () => tap.SendTapped(view));
+                }
+        }
+
+        // The file names of the pictures a view shows, e.g. "(bookmark_add.png)".
+        static string Pictures(Element element)
+        {
+            if (element is VisualElement visual && !visual.IsVisible)
+                return null;
+            var source = (element as Image)?.Source ?? (element as ImageButton)?.Source;
+            var file = (source as FileImageSource)?.File ?? (source as UriImageSource)?.Uri?.Segments.Last();
+            var files = new[] { string.IsNullOrEmpty(file) ? null : $"({file})" }.Concat(((IElementController)element).LogicalChildren.Select(Pictures)).Where(f => f != null);
+            return files.Any() ? string.Join(" ", files) : null;
         }
 
         static string Input(View view, Scene scene, string value)
@@ -337,11 +398,11 @@ namespace JalveTo.Host
             return $"[{names.FirstOrDefault()}: {value}]";
         }
 
-        // What a field is called: its placeholder or title, its x:Name, its AutomationId, the label just before it.
+        // What a field is called: its placeholder or title, its x:Name, its AutomationId, the label just before it, its caption.
         static string[] Names(Element element, Scene scene)
         {
             var own = (element as Entry)?.Placeholder ?? (element as Editor)?.Placeholder ?? (element as SearchBar)?.Placeholder ?? (element as Picker)?.Title;
-            return new[] { own, XName(element), element.AutomationId, scene.LastLabel }.Where(n => !string.IsNullOrWhiteSpace(n)).ToArray();
+            return new[] { own, XName(element), element.AutomationId, scene.LastLabel, scene.Caption }.Where(n => !string.IsNullOrWhiteSpace(n)).Distinct().ToArray();
         }
 
         static string XName(Element element)
