@@ -298,7 +298,7 @@ namespace JalveTo.Host
                     scene.Tappable(button.Text, ((IButtonController)button).SendClicked);
                     break;
                 case ImageButton image:
-                    var imageName = XName(image) ?? Pictures(image) ?? Names(image, scene).FirstOrDefault();
+                    var imageName = XName(image) ?? image.AutomationId ?? Pictures(image) ?? Names(image, scene).FirstOrDefault();
                     line = $"[{imageName}]";
                     scene.Tappable(imageName, ((IButtonController)image).SendClicked);
                     break;
@@ -367,12 +367,17 @@ namespace JalveTo.Host
             if (element is SwipeView swipe)
                 foreach (var item in new[] { swipe.LeftItems, swipe.RightItems, swipe.TopItems, swipe.BottomItems }.SelectMany(s => s).OfType<SwipeItem>())
                     scene.Tappable(item.Text, item.OnInvoked);
+            int before = -1;   // where the child before rendered its lines
             foreach (var child in ((IElementController)element).LogicalChildren.ToList())
-                Render(child, scene, start);
+            {
+                int at = scene.Lines.Count;
+                Render(child, scene, before);
+                before = at;
+            }
             if (element is View view)
                 foreach (var tap in view.GestureRecognizers.OfType<TapGestureRecognizer>())
                 {
-                    // A tapped view that shows no text: its pictures, its x:Name, or else what it lies over (shown before it).
+                    // A tapped view that shows no text: its pictures, its x:Name, or else what it lies over (the view before it).
                     if (scene.Lines.Count == start && (Pictures(view) ?? ((XName(view) ?? view.StyleId) is string id ? $"({id})" : null)) is string name)
                         scene.Lines.Add(name);
                     var label = scene.Lines.Count > start || above < 0 ? string.Join(" | ", scene.Lines.Skip(start)) : string.Join(" | ", scene.Lines.Skip(above));

@@ -1,12 +1,23 @@
+using System;
+using System.Linq;
 using JalveTo.Host;
 using JalveTo.Messages;
+using JalveTo.Models;
+using Xamarin.Forms;
 using Xunit;
 
 namespace JalveTo.Tests.Host
 {
     public class HostTests : IClassFixture<Api>
     {
-        public HostTests(Api api) => api.Clear();
+        readonly Api api;
+
+        public HostTests(Api api)
+        {
+            this.api = api;
+            api.Clear();
+            HostPlatform.CreateApp();
+        }
 
         [Fact]
         public async System.Threading.Tasks.Task An_alert_reaches_the_host_and_a_tap_answers_it()
@@ -18,6 +29,97 @@ namespace JalveTo.Tests.Host
             Screen.Tap("Ok");
             Assert.True(await answer);
             Assert.DoesNotContain("ALERT", Screen.Text());
+        }
+
+        [Fact]
+        public void A_picture_that_is_tapped_shows_by_its_file_name_and_takes_a_tap()
+        {
+            api.AnswerFrom("Time/Data");
+            Config.UserId = User.Id = "1001";
+            Config.EmpBasicDetailsItems = null;
+            Screen.Show(new NavigationPage(new AbsenceModulePage()));
+            Screen.Tap("COMP OFF REGISTRATION");
+
+            Screen.WaitFor("(addmore_icon.png)");   // the comp-off "+"
+            Screen.Tap("addmore_icon.png");
+
+            Screen.WaitFor("Enter your comments");
+        }
+
+        [Fact]
+        public void Typing_focuses_a_field_and_leaves_it()
+        {
+            var monday = DateTime.Today.AddDays(1 - (int)DateTime.Today.DayOfWeek);
+            Config.UserId = User.Id = "E300";
+            User.Name = "Kiran Das";
+            Models.EmpProfile.MyProfile.hiredDate = monday.AddDays(-14).ToString("yyyy-MM-dd");
+            api.Answer("api/FeedBackForms/GetWeekData", new { jalveto_weekly_data = new[] { new { id = 3, employee_id = "E300", employee_name = "Kiran Das", week_start_dt = monday, week_end_dt = monday.AddDays(4), week_desc = "Week 3", form_status = "Active" } } });
+            api.Answer("api/FdBkFormWeeklyStatus", new { successflag = true });
+            Self.WeeklyFormTests.OpenFromSurveys("NEW JOINEE WEEKLY STATUS");
+            Screen.WaitFor("Active");
+            Screen.Tap("Active");   // this week's form
+            Screen.WaitFor("WEEKLY STATUS");
+
+            foreach (var field in new[] { "Accomplishments", "Challenges", "HelpText", "Remarks" })
+                Screen.Type(field, field + " of the week");   // the form reads an answer when it is left
+            Screen.Tap("\u2606");
+            Screen.Tap("Submit");
+            Screen.Tap("YES");
+
+            var data = (string)Newtonsoft.Json.Linq.JObject.Parse(api.Posted("api/FdBkFormWeeklyStatus"))["Data"];   // base64 reversed, then "UTEsI" and the user
+            var answers = System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(new string(data.Substring(0, data.LastIndexOf("UTEsI")).Reverse().ToArray())));
+            Assert.Contains("Remarks of the week", answers);
+        }
+
+        [Fact]
+        public void A_hidden_picker_the_app_focuses_takes_a_date()
+        {
+            api.AnswerFrom("News/Data");
+            Config.UserId = "U00001";
+            System.IO.File.Delete(DependencyService.Get<Services.NewsAtNoon.DeviceServices.IDataBaseAccess>().DatabasePath(DependencyService.Get<Views.Helper.NewsAtNoon.Config.IAppConfig>().GetUserDbName()));
+            Screen.Show(new NavigationPage(new Views.NewsAtNoon.DiscoverPage()));
+            Self.Eventually.Do(() => Screen.Tap("search.png"));
+            Self.Eventually.Do(() => Screen.Tap("Advanced Search"));
+            var lines = Screen.WaitFor("Start date").Split(Environment.NewLine);
+            var start = DateTime.Parse(lines[Array.IndexOf(lines, "Start date") + 2]);
+            Assert.DoesNotContain("startDatePicker", string.Join(" ", lines));
+
+            Screen.Tap(start.ToString("d"));   // the start date's box
+            Screen.Type("startDatePicker", start.AddDays(1).ToString("yyyy-MM-dd"));
+
+            Assert.Contains(start.AddDays(1).ToString("d"), Screen.Text());
+            Assert.DoesNotContain("startDatePicker", Screen.Text());   // its dialog closed
+        }
+
+        [Fact]
+        public void A_field_with_a_shared_name_is_reached_by_its_caption()
+        {
+            api.AnswerFrom("Expense/Data");
+            Config.UserId = "1001";
+            Models.EmpProfile.MyProfile.type = "Employee";
+            new Repository.ExpenseProfileRepo().SaveExpenseProfiles(new System.Collections.Generic.List<ExpenseProfile>());
+            Screen.Show(new NavigationPage(new Views.ExpenseListPage()));
+            Screen.WaitFor("Team offsite");
+            Screen.Tap("more_icon.png");   // a new report
+            Self.Eventually.Do(() => Screen.Type("Project", ""));   // its lookup opens on focus
+            Self.Eventually.Do(() => Screen.Tap("P100"));
+
+            Self.Eventually.Do(() => Screen.Pick("Approver ID", "Asha Rao"));   // one of the pickers named _picker
+
+            Screen.WaitFor("[*Approver ID: 2002, Asha Rao]");
+        }
+
+        [Fact]
+        public void A_link_of_a_web_page_is_tapped()
+        {
+            var viewer = new Views.PDFViewer("Policy.pdf", null, ".pdf", "POLICY");
+            Screen.Show(new NavigationPage(viewer));
+            viewer.FindByName<WebView>("viewer").Source = new HtmlWebViewSource { Html = "<p>See <a href=\"https://intranet.company.example/rules\">the rules</a>.</p>" };
+
+            Assert.Contains("(link) the rules: https://intranet.company.example/rules", Screen.Text());
+            Screen.Tap("the rules");
+
+            Screen.WaitFor("(web) https://intranet.company.example/rules");   // PDFViewer opens a page it is not given a PDF for
         }
     }
 }
