@@ -24,7 +24,7 @@ namespace JalveTo.Tests.ExpenseArea
         {
             Show(new NavigationPage(new ExpenseListPage()));
             WaitFor("Team offsite");
-            ((IButtonController)Tree(Top).OfType<ImageButton>().ElementAt(2)).SendClicked();   // the filter icon, after back and refresh
+            Screen.Tap("filter_icon.png");
             WaitFor("Approvals in Process");
             Screen.Tap("Paid");
             Screen.Tap("Done");
@@ -41,7 +41,7 @@ namespace JalveTo.Tests.ExpenseArea
             System.Environment.SetEnvironmentVariable("FILE_PICKER_FILE", System.IO.Path.Combine(System.AppContext.BaseDirectory, "Expense/Data/receipt.jpg"));
             Show(new NavigationPage(new ExpenseListPage()));
             WaitFor("Team offsite");
-            Tap(Tree(Top).OfType<Image>().First(i => i.GestureRecognizers.Count > 0));   // the add icon
+            Screen.Tap("more_icon.png");   // the add icon
             WaitFor("Add Expense");
             Choose("Business Purpose", "Client Visit");
             Screen.Type("Description", "Pune client trip");
@@ -70,7 +70,7 @@ namespace JalveTo.Tests.ExpenseArea
             Assert.Equal("0000123", (string)JObject.Parse(api.Posted("api/SubmitExpense"))["SubmitReq"]["KEY1"]);
             WaitFor("Please rate your experience!");
 
-            Tap(Tree(Top).OfType<Grid>().First(g => g.GestureRecognizers.Count > 0 && g.Children.OfType<Image>().Count() == 2));   // like
+            Screen.Tap("liked_icon.png");   // like
             Screen.Tap("OK");
             WaitFor("Rating submitted successfully");
             var rating = Sent(api.Posted("api/ExpenseFeedback"));
@@ -81,9 +81,9 @@ namespace JalveTo.Tests.ExpenseArea
             WaitFor("Name your template");
             Screen.Type("Name can not be empty", "Pune trips");
             Screen.Tap("Done");
-            Tap(Tree(Top).OfType<Image>().First(i => i.GestureRecognizers.Count > 0));
+            Screen.Tap("more_icon.png");
             WaitFor("Select a template");
-            Screen.Tap("Pune trips | [Pune trips]");   // the row, not its delete button
+            Screen.Tap("Pune trips");   // the row, not its delete button
             WaitFor("[*Business Purpose: Client Visit]");
         }
         [Fact]

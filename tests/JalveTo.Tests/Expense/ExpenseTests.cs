@@ -29,33 +29,12 @@ namespace JalveTo.Tests.ExpenseArea
 
         protected readonly Api api;
 
-        protected static IEnumerable<Element> Tree(Element e) => new[] { e }.Concat(((IElementController)e).LogicalChildren.SelectMany(Tree));
-
-        protected static void Tap(View view)
-        {
-            foreach (var tap in view.GestureRecognizers.OfType<TapGestureRecognizer>())
-                tap.SendTapped(view);
-        }
-
         // A field of the expense forms, chosen as a person does: from the lookup page the field
-        // opens, or from its list.
+        // opens when it is focused, or from its list.
         protected static void Choose(string field, string item)
         {
-            var grid = Tree(Top).OfType<Views.Controls.PickerFieldValueGrid>().First(g => g.Title.Contains(field));
-            if (grid.IsSearchEnabled)
-            {
-                Tap(grid.Children.OfType<Image>().First());
-                for (int i = 0; i < 50 && !(Top is LookupPage); i++)
-                    System.Threading.Thread.Sleep(100);
-                Screen.Tap(item);
-            }
-            else
-            {
-                var picker = Tree(grid).OfType<Picker>().First();
-                for (int i = 0; i < 50 && !picker.Items.Any(x => x.Contains(item)); i++)
-                    System.Threading.Thread.Sleep(100);
-                picker.SelectedItem = picker.Items.First(x => x.Contains(item));
-            }
+            Screen.Type(field, "");
+            Self.Eventually.Do(() => { if (Top is LookupPage) Screen.Tap(item); else Screen.Pick(field, item); });
             WaitFor(Top is FileExpensePage ? "Add Expense" : "Exchange Amount");
         }
 

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Threading;
-using FFImageLoading.Forms;
 using JalveTo.Host;
 using JalveTo.Models;
 using JalveTo.Services.NewsAtNoon.ArticleServices;
@@ -64,31 +63,14 @@ namespace JalveTo.Tests.News
             return Assert.IsType<T>(Current);
         }
 
-        static System.Collections.Generic.IEnumerable<Element> Shown(Element element)
-        {
-            if (element is VisualElement visual && !visual.IsVisible)
-                yield break;
-            yield return element;
-            var children = ((IElementController)element).LogicalChildren.ToList();
-            if (element is ListView list)
-                children.AddRange(list.TemplatedItems.OfType<ViewCell>().Select(c => c.View));
-            foreach (var child in children.SelectMany(Shown))
-                yield return child;
-        }
-
         // An icon with no text (a heart, a bookmark, the search glass), once shown: a finger taps it.
         static void TapIcon(string file)
         {
-            for (int i = 0; i < 100; i++, Thread.Sleep(100))
+            for (int i = 0; ; i++, Thread.Sleep(100))
             {
-                var icon = Shown(Current).OfType<Image>().FirstOrDefault(v => (v.Source as FileImageSource)?.File == file && v.GestureRecognizers.Count > 0);
-                if (icon != null)
-                {
-                    ((TapGestureRecognizer)icon.GestureRecognizers[0]).SendTapped(icon);
-                    return;
-                }
+                try { Screen.Tap($"({file})"); return; }
+                catch (InvalidOperationException) when (i < 100) { }
             }
-            throw new TimeoutException(file + " is not shown");
         }
 
         [Fact]
@@ -157,8 +139,7 @@ namespace JalveTo.Tests.News
                 TapIcon("speaker.png");
                 Screen.Tap("forecast");
                 Screen.Tap("1. forecast");
-                var video = ((ArticleDetailsPage)Current).FindByName<CachedImage>("articleCachedVideoImage");
-                ((TapGestureRecognizer)video.GestureRecognizers[0]).SendTapped(video);
+                TapIcon("video_play.png");
                 Wait("Proceed in browser");
                 Screen.Tap("Proceed in browser");
                 // The description is read aloud 100 ms after the title, beside the taps.
@@ -198,13 +179,13 @@ namespace JalveTo.Tests.News
             Wait("Advanced Search");
 
             Screen.Type("Enter search term", "canteen");
-            ((IEntryController)((SearchArticlesListPage)Current).FindByName<Entry>("searchEntry")).SendCompleted();
             Assert.DoesNotContain("Rain expected at noon", Wait("Canteen opens a new counter"));
 
             Screen.Type("Enter search term", "");
-            ((IEntryController)((SearchArticlesListPage)Current).FindByName<Entry>("searchEntry")).SendCompleted();
             Screen.Tap("Advanced Search");
-            Opened<SearchArticlesAdvancedPage>().FindByName<DatePicker>("startDatePicker").Date = new DateTime(2024, 3, 5);
+            Opened<SearchArticlesAdvancedPage>();
+            Screen.Tap(new DateTime(2024, 3, 1).ToString("d"));   // the start date's box opens its dialog
+            Screen.Type("startDatePicker", "2024-03-05");
             Screen.Tap("Apply");
 
             Opened<SearchArticlesListPage>();
@@ -218,7 +199,8 @@ namespace JalveTo.Tests.News
             SearchArticlesAdvancedPage page = null;
             Show(() => page = SearchArticlesAdvancedPage.CreateAdvancedPage(query));
 
-            page.FindByName<DatePicker>("startDatePicker").Date = new DateTime(2024, 3, 6);
+            Screen.Tap(new DateTime(2024, 3, 1).ToString("d"));
+            Screen.Type("startDatePicker", "2024-03-06");
 
             Assert.Contains("(toast) Start Date can not be greater than End Date", Screen.Text());
             Assert.Equal(new DateTime(2024, 3, 5), page.FindByName<DatePicker>("startDatePicker").Date);
