@@ -53,9 +53,9 @@ namespace JalveTo.Tests.Self
             Screen.Show(new NavigationPage(new CompetencyPage()));
             Screen.WaitFor("Kubernetes");
 
-            Field.Focus("Role");
+            Screen.Type("Role", "");   // the searches open when their fields are focused
             Screen.Tap("Solution Architect");
-            Field.Focus("CountryName");
+            Screen.Type("CountryName", "");
             Screen.Tap("Germany");
 
             var screen = Screen.WaitFor("Germany");

@@ -53,7 +53,7 @@ namespace JalveTo.Tests.Self
             Screen.Tap("Week 3");
             Screen.WaitFor("WEEKLY STATUS");
             foreach (var field in new[] { "Accomplishments", "Challenges", "HelpText", "Remarks" })
-                TypeAndLeave(field, field + " of the week");
+                Screen.Type(field, field + " of the week");
             Screen.Tap("\u2606");
 
             Screen.Tap("Submit");
@@ -71,7 +71,7 @@ namespace JalveTo.Tests.Self
             Screen.Tap("Week 3");
             Screen.WaitFor("WEEKLY STATUS");
             foreach (var field in new[] { "Accomplishments", "Challenges", "HelpText" })
-                TypeAndLeave(field, field + " of the week");
+                Screen.Type(field, field + " of the week");
             Screen.Tap("\u2606");
 
             Screen.Tap("Submit");
@@ -138,16 +138,6 @@ namespace JalveTo.Tests.Self
         {
             Screen.Show(new NavigationPage(new SurveyListPage()));
             Screen.Tap(entry);
-        }
-
-        /// <summary>
-        /// Types into a field and moves on from it, as a person does (the form reads its fields when
-        /// they lose focus).
-        /// </summary>
-        static void TypeAndLeave(string field, string text)
-        {
-            Screen.Type(field, text);
-            Field.Focus(field, leave: true);
         }
     }
 }
