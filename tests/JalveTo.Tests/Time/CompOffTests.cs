@@ -17,9 +17,9 @@ namespace JalveTo.Tests.Time
             Screen.Show(new NavigationPage(new AbsenceModulePage()));
             Screen.Tap("COMP OFF REGISTRATION");
             Screen.WaitFor("Approved");
-            TimeTest.TapView(v => v.StyleId == "More");
+            Screen.Tap("addmore_icon.png");
             Screen.WaitFor("Enter your comments");
-            TimeTest.TapView(TimeTest.Blank);
+            Screen.Tap("Select Project");
             Screen.WaitFor("PRJ-100");
             Screen.Tap("PRJ-100");
             Screen.Type("Enter your comments", "worked on the release");
@@ -38,9 +38,9 @@ namespace JalveTo.Tests.Time
         {
             Screen.Show(new NavigationPage(new CompOffHistoryList()));
             Screen.WaitFor("Kiran Shah");
-            TimeTest.TapView(v => v is Image image && (image.Source as FileImageSource)?.File == "more.png");
+            Screen.Tap("more.png");
             Screen.WaitFor("Saturday, 09/03/2024");
-            TimeTest.TapView(v => v.Parent is CheckBoxContentView);
+            Screen.Tap("un_check_image.png");
             Screen.Type("Requestor Comments", "weekend release");
             Screen.Tap("SUBMIT");
             Screen.Tap("OK");

@@ -18,7 +18,7 @@ namespace JalveTo.Tests.Time
             Screen.WaitFor("Monday");
             Screen.Tap("Monday");
             Screen.WaitFor("Add To Timesheet");
-            TimeTest.TapView(TimeTest.Blank);
+            Screen.Tap("Select Project");
             Screen.Tap("PRJ-100");
             Screen.WaitFor("Add To Timesheet");
             TimeTest.Retry(() => Screen.Pick("Select type", "Regular"));
@@ -44,7 +44,7 @@ namespace JalveTo.Tests.Time
             Screen.WaitFor("Monday");
             Screen.Tap("WEEKLY ENTRY");
             Screen.WaitFor("WEEKLY TIMESHEET");
-            TimeTest.TapView(TimeTest.Blank);
+            Screen.Tap("Select Project");
             Screen.Tap("PRJ-100");
             TimeTest.Retry(() => Screen.Pick("Select type", "Regular"));
             Screen.Tap("SAVE");

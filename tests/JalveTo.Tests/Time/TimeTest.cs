@@ -36,34 +36,6 @@ namespace JalveTo.Tests.Time
             }
         }
 
-        /// <summary>Taps the first view of the page shown that takes a tap and that which picks: one
-        /// that shows no text, such as an icon or a field's tap area laid over it.</summary>
-        internal static void TapView(Func<View, bool> which)
-        {
-            var page = ((NavigationPage)Application.Current.MainPage).CurrentPage;
-            var view = Views(page).OfType<View>().First(v => v.GestureRecognizers.OfType<TapGestureRecognizer>().Any() && which(v));
-            view.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(view);
-        }
-
-        /// <summary>Picks a date in the date dialog that the page's date opens (its first date
-        /// picker, which the page keeps hidden).</summary>
-        internal static void PickDate(DateTime date)
-        {
-            var page = ((NavigationPage)Application.Current.MainPage).CurrentPage;
-            Views(page).OfType<DatePicker>().First().Date = date;
-        }
-
-        internal static bool Blank(View view) => view is Label label && string.IsNullOrEmpty(label.Text);
-
-        static IEnumerable<Element> Views(Element element)
-        {
-            yield return element;
-            var children = element is ListView list ? list.TemplatedItems.Cast<Element>() : ((IElementController)element).LogicalChildren;
-            foreach (var child in children.ToList())
-                foreach (var view in Views(child is ViewCell cell ? cell.View : child))
-                    yield return view;
-        }
-
         /// <summary>The request a body carries: the app posts {"Data": its JSON in base64, reversed,
         /// then "UTEsI" and the user id} (Tasks/Common.Serialise).</summary>
         internal static JObject Body(string posted)

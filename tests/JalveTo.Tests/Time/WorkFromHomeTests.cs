@@ -19,9 +19,10 @@ namespace JalveTo.Tests.Time
             Screen.Tap("20/03/2024");
             Screen.WaitFor("broadband installation");
             Screen.Back();
-            TimeTest.TapView(v => v is Image image && (image.Source as FileImageSource)?.File == "more.png");
+            Screen.Tap("more.png");
             Screen.WaitFor("Enter your comments");
-            TimeTest.PickDate(new System.DateTime(2024, 3, 25));
+            Screen.Tap("CalenderIcon.png");   // opens the hidden date's dialog
+            TimeTest.Retry(() => Screen.Type("DP_Start", "2024-03-25"));
             Screen.Type("Enter your comments", "electrician visit");
             Screen.Tap("Submit");
             Screen.Tap("Accept & Submit");
