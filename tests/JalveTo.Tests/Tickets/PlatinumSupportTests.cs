@@ -1,5 +1,3 @@
-using System.Collections.Generic;
-using System.Linq;
 using JalveTo.Host;
 using JalveTo.Models;
 using Xamarin.Forms;
@@ -84,7 +82,7 @@ namespace JalveTo.Tests.Tickets
             Answer();
             Screen.Show(new NavigationPage(new PlatSupportHistoryPage()));
             Screen.WaitFor("Laptop slow");
-            TapAddIcon();
+            Screen.Tap("addmore_icon.png");
             Screen.WaitFor("Hardware");
             Screen.Tap("Hardware");
             Screen.Type("Phone Number", "9876543210");
@@ -118,15 +116,5 @@ namespace JalveTo.Tests.Tickets
             Screen.Tap("OK");
             Assert.Empty(api.Received("api/PlatinumSupport"));
         }
-
-        static void TapAddIcon()
-        {
-            var page = ((NavigationPage)Application.Current.MainPage).CurrentPage;
-            var icon = Tree(page).OfType<Image>().First(i => i.IsVisible && i.GestureRecognizers.Count > 0);
-            ((TapGestureRecognizer)icon.GestureRecognizers[0]).SendTapped(icon);
-        }
-
-        static IEnumerable<Element> Tree(Element element)
-            => new[] { element }.Concat(((IElementController)element).LogicalChildren.SelectMany(Tree));
     }
 }

@@ -79,7 +79,7 @@ namespace JalveTo.Tests.Web
             var menu = (PowerBiMenuViewModel)((NavigationPage)Application.Current.MainPage).CurrentPage.BindingContext;
             var report = menu.PowerBiCollection.SelectMany(g => g).First(r => r.Title == "Monthly sales");
 
-            menu.FavorateIconCommand.Execute(report);
+            Screen.Tap("(#616161)");   // its star, in the colour of one not yet a favourite
 
             var favourite = new PowerBiFavoriateModel { userFavourites = new UserFavourites { empId = Models.User.ADuserId, categoryDetailsId = "7", isFavourite = "Y" } };
             Assert.Equal(Sent(favourite), api.Posted("api/PowerBiFavoriate"));
@@ -92,7 +92,7 @@ namespace JalveTo.Tests.Web
         public void Report_feedback_posts_a_suggestion_for_a_new_report()
         {
             api.Answer("api/PowerBiFeedback", new FavReturnModel { successResponse = new SuccessResponse { description = "Thanks for the suggestion" } });
-            ((PowerBiMenuViewModel)((NavigationPage)Application.Current.MainPage).CurrentPage.BindingContext).FeedbackCommandClicked.Execute(null);
+            Screen.Tap("feedback.png");
             Screen.WaitFor("FEEDBACK");
 
             Screen.Type("Suggest a report", "Attrition by month");
@@ -106,7 +106,7 @@ namespace JalveTo.Tests.Web
         [Fact]
         public void Feedback_on_a_report_asks_for_the_report_then_a_rating()
         {
-            ((PowerBiMenuViewModel)((NavigationPage)Application.Current.MainPage).CurrentPage.BindingContext).FeedbackCommandClicked.Execute(null);
+            Screen.Tap("feedback.png");
             Screen.WaitFor("FEEDBACK");
             Screen.Tap("ExistingReport");
             Screen.WaitFor("Head count");
