@@ -197,15 +197,20 @@ namespace JalveTo.Tests.Approvals
         [Fact]
         public void Visitor_request_looks_up_the_visitor_and_posts_the_request_for_a_facility()
         {
+            api.Answer("api/VmtRequest", new { UserInformation = new { User = new[] { new { empName = "Ravi Nair", empId = "E77" } } } });
             Screen.Show(new NavigationPage(new VMTInstructions()));
             Screen.Tap("Create Request");
-            Screen.Type("Enter Visitor Email Id", "sam@visitor.com");
+            Screen.Type("Enter Visitor Email Id", "");   // focused, it opens the visitor search
+            Screen.Type("Enter visitor email", "sam@visitor.com");
+            Until(() => Screen.Tap("Continue"));   // a new visitor
             Screen.Tap("Submit");
             Screen.WaitFor("sam@visitor.com");
             Until(() => Screen.Pick("ID Proof", "Passport"));
             Screen.Type("Purpose of Visit", "Audit");
             Until(() => Screen.Pick("Facility", "Tower A"));
-            Screen.Type("To Meet", "Ravi Nair");
+            Screen.Type("To Meet", "");   // focused, it opens the employee search
+            Screen.Type("Enter Employee Name", "Ravi");
+            Until(() => Screen.Tap("Ravi Nair"));
             Screen.Tap("ADD FACILITY");
             Screen.Tap("SUBMIT");
 
