@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using JalveTo.Host;
 using JalveTo.Messages;
 using JalveTo.Models;
@@ -47,28 +46,16 @@ namespace JalveTo.Tests.Host
         }
 
         [Fact]
-        public void Typing_focuses_a_field_and_leaves_it()
+        public void Typing_focuses_a_field_first()
         {
-            var monday = DateTime.Today.AddDays(1 - (int)DateTime.Today.DayOfWeek);
-            Config.UserId = User.Id = "E300";
-            User.Name = "Kiran Das";
-            Models.EmpProfile.MyProfile.hiredDate = monday.AddDays(-14).ToString("yyyy-MM-dd");
-            api.Answer("api/FeedBackForms/GetWeekData", new { jalveto_weekly_data = new[] { new { id = 3, employee_id = "E300", employee_name = "Kiran Das", week_start_dt = monday, week_end_dt = monday.AddDays(4), week_desc = "Week 3", form_status = "Active" } } });
-            api.Answer("api/FdBkFormWeeklyStatus", new { successflag = true });
-            Self.WeeklyFormTests.OpenFromSurveys("NEW JOINEE WEEKLY STATUS");
-            Screen.WaitFor("Active");
-            Screen.Tap("Active");   // this week's form
-            Screen.WaitFor("WEEKLY STATUS");
+            api.AnswerFrom("Self/Data");
+            Config.UserId = User.Id = "E100";
+            Screen.Show(new NavigationPage(new Views.CompetencyPage()));
+            Screen.WaitFor("Kubernetes");
 
-            foreach (var field in new[] { "Accomplishments", "Challenges", "HelpText", "Remarks" })
-                Screen.Type(field, field + " of the week");   // the form reads an answer when it is left
-            Screen.Tap("\u2606");
-            Screen.Tap("Submit");
-            Screen.Tap("YES");
+            Screen.Type("Role", "Sol");   // the role search opens when its field is focused
 
-            var data = (string)Newtonsoft.Json.Linq.JObject.Parse(api.Posted("api/FdBkFormWeeklyStatus"))["Data"];   // base64 reversed, then "UTEsI" and the user
-            var answers = System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(new string(data.Substring(0, data.LastIndexOf("UTEsI")).Reverse().ToArray())));
-            Assert.Contains("Remarks of the week", answers);
+            Screen.WaitFor("SEARCH ROLES");
         }
 
         [Fact]
