@@ -9,10 +9,6 @@ namespace JalveTo
     /// </summary>
     public class jalveto_forms_configuration
     {
-        /// <summary>
-        /// id stays out of the JSON in both directions.
-        /// </summary>
-        [JsonIgnore]
         public int id { get; set; }
         public DateTime effective_date { get; set; }
         public int date_range_in_months { get; set; }
