@@ -3,7 +3,8 @@
 // tap TEXT, type FIELD TEXT, pick FIELD ITEM, back. The console host and the tests both use it.
 // Typing focuses the field first and leaves it after (an entry is completed, as by the return key); a
 // picker opened by the app (Focus()) is reachable while its dialog would be open; a link of a web
-// page's HTML is tapped as on a phone (Navigating, then Navigated unless cancelled).
+// page (its HTML, or the page at its http(s) address, loaded in the background) is tapped as on a phone
+// (Navigating, then Navigated unless cancelled).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -38,6 +39,7 @@ namespace JalveTo.Host
         static readonly List<string> notes = new List<string>();
         static Page shown;
         static readonly System.Runtime.CompilerServices.ConditionalWeakTable<WebView, object> scripted = new System.Runtime.CompilerServices.ConditionalWeakTable<WebView, object>();
+        static readonly System.Runtime.CompilerServices.ConditionalWeakTable<WebView, Tuple<string, System.Threading.Tasks.Task<string>>> loads = new System.Runtime.CompilerServices.ConditionalWeakTable<WebView, Tuple<string, System.Threading.Tasks.Task<string>>>();
         static readonly System.Runtime.CompilerServices.ConditionalWeakTable<VisualElement, object> answered = new System.Runtime.CompilerServices.ConditionalWeakTable<VisualElement, object>();
         static readonly BindablePropertyKey focusedKey = (BindablePropertyKey)typeof(VisualElement).GetField("IsFocusedPropertyKey", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).GetValue(null);
 
@@ -243,6 +245,17 @@ namespace JalveTo.Host
             return scene;
         }
 
+        // A web view's page at an http(s) address, fetched as a phone's web view loads it: once per view and
+        // address, in the background; its HTML once it has arrived (none while loading or when the load failed).
+        static string Load(WebView web, string address)
+        {
+            if (address == null || !Regex.IsMatch(address, "^https?://", RegexOptions.IgnoreCase))
+                return null;
+            if (!loads.TryGetValue(web, out var load) || load.Item1 != address)
+                loads.AddOrUpdate(web, load = Tuple.Create(address, new System.Net.Http.HttpClient().GetStringAsync(address)));
+            return load.Item2.IsCompletedSuccessfully ? load.Item2.Result : null;
+        }
+
         // The page inside a container (navigation, shell, tabs), with the container's own lines.
         static Page Inner(Page page, Scene scene)
         {
@@ -328,15 +341,16 @@ namespace JalveTo.Host
                     line = busy.IsRunning ? "(busy)" : null;
                     break;
                 case WebView web:
-                    var html = (web.Source as HtmlWebViewSource)?.Html;
-                    scene.Lines.Add(("(web) " + ((web.Source as UrlWebViewSource)?.Url ?? html)).Trim());
+                    var address = (web.Source as UrlWebViewSource)?.Url;
+                    var html = (web.Source as HtmlWebViewSource)?.Html ?? Load(web, address);
+                    scene.Lines.Add(("(web) " + (address ?? html)).Trim());
                     // No browser runs a page's script here: a script the app runs in it is shown as a note.
                     if (scripted.TryAdd(web, null))
                         ((IWebViewController)web).EvaluateJavaScriptRequested += script => { Note("(script) " + script); return System.Threading.Tasks.Task.FromResult<string>(null); };
                     // The page's links, tapped as on a phone: Navigating, then Navigated unless the app cancels it.
                     foreach (System.Text.RegularExpressions.Match link in Regex.Matches(html ?? "", "<a\\s[^>]*href\\s*=\\s*[\"']([^\"']*)[\"'][^>]*>(.*?)</a>", RegexOptions.IgnoreCase | RegexOptions.Singleline))
                     {
-                        var url = link.Groups[1].Value;
+                        var url = address == null ? link.Groups[1].Value : new Uri(new Uri(address), link.Groups[1].Value).AbsoluteUri;
                         var text = Regex.Replace(link.Groups[2].Value, "<[^>]*>", "").Trim();
                         scene.Lines.Add($"(link) {text}: {url}");
                         scene.Tappable(text == "" ? url : text, () =>
