@@ -99,14 +99,19 @@ namespace JalveTo.Tests.Host
         [Fact]
         public void A_link_of_a_web_page_is_tapped()
         {
-            var viewer = new Views.PDFViewer("Policy.pdf", null, ".pdf", "POLICY");
-            Screen.Show(new NavigationPage(viewer));
-            viewer.FindByName<WebView>("viewer").Source = new HtmlWebViewSource { Html = "<p>See <a href=\"https://intranet.company.example/rules\">the rules</a>.</p>" };
+            api.AnswerFrom("Web/Data");
+            User.Id = "E300";
+            User.Name = "Meera Nair";
+            DependencyService.Get<ILocalStorage>().DeleteAll();
+            App.HomePageVM = null;
+            api.Answer("dia/Pages/DiaMobileView.aspx", "<a href=\"DiaMobileView.aspx?id=E300&name=Meera&eu=enc-E300\">Start again</a>");
+            Screen.Show(new Views.Home.HomeShellPage());
+            Self.Eventually.Do(() => Screen.Tap("DIA"));
 
-            Assert.Contains("(link) the rules: https://intranet.company.example/rules", Screen.Text());
-            Screen.Tap("the rules");
+            Screen.WaitFor("(link) Start again: https://chatbot.example/dia/Pages/DiaMobileView.aspx?id=E300&name=Meera&eu=enc-E300");
+            Screen.Tap("Start again");
 
-            Screen.WaitFor("(web) https://intranet.company.example/rules");   // PDFViewer opens a page it is not given a PDF for
+            Assert.DoesNotContain("(busy)", Screen.Text());   // Dia's own page is let through: Navigated hides its loading indicator
         }
     }
 }

@@ -67,15 +67,15 @@ namespace JalveTo.Tests.Web
         [Fact]
         public void Dia_chat_opens_the_assistant_for_the_user_and_other_links_in_the_browser()
         {
-            var page = new ChatBotWebView();
-            Screen.Show(new NavigationPage(page));
+            api.Answer("dia/Pages/DiaMobileView.aspx", "<p>See the <a href=\"https://intranet.company.example/leave\">leave policy</a></p>");
+            Screen.Show(new NavigationPage(new ChatBotWebView()));
             Screen.WaitFor("(web) https://chatbot.example/dia/Pages/DiaMobileView.aspx?id=E300&name=Meera&eu=enc-E300");
 
-            var link = new WebNavigatingEventArgs(WebNavigationEvent.NewPage, null, "https://intranet.company.example/leave");
-            ((IWebViewController)((Views.Home.DiaChatbot)((StackLayout)page.Content).Children[0]).FindByName<WebView>("cstWebview")).SendNavigating(link);
+            Screen.WaitFor("(link) leave policy");
+            Screen.Tap("leave policy");
 
-            Screen.WaitFor("(opened) https://intranet.company.example/leave");
-            Assert.True(link.Cancel);
+            var screen = Screen.WaitFor("(opened) https://intranet.company.example/leave");
+            Assert.Contains("(busy)", screen);   // cancelled: no Navigated, which would hide the assistant's loading indicator
         }
 
         [Fact]
