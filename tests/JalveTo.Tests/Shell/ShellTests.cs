@@ -72,7 +72,7 @@ namespace JalveTo.Tests.Shell
         }
 
         [Fact]
-        public void Google_sign_in_shows_the_Google_home_with_the_account()
+        public void Google_sign_in_shows_the_Google_home_with_the_account_and_sign_out_the_login()
         {
             Environment.SetEnvironmentVariable(OAuth2Authenticator.AccountSetting, "access_token=google-token");
             try
@@ -84,25 +84,8 @@ namespace JalveTo.Tests.Shell
                 Screen.Tap("PROFILE");
                 Screen.WaitFor("g.user@gmail.example");
                 Assert.NotNull(DependencyService.Get<ILocalStorage>().GetGoogleData().Result);
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable(OAuth2Authenticator.AccountSetting, null);
-            }
-        }
-
-        [Fact]
-        public void Google_sign_out_shows_the_login_with_both_buttons()
-        {
-            Environment.SetEnvironmentVariable(OAuth2Authenticator.AccountSetting, "access_token=google-token");
-            try
-            {
-                Screen.Show(new LoginPage());
-                Screen.Tap("Login With Google");
-                Until(() => Application.Current.MainPage is GoogleHomePage);
 
                 Screen.Tap("SIGN OUT");
-
                 Assert.Contains("[Login With OBLELIN]", Screen.WaitFor("[Login With Google]"));
             }
             finally
