@@ -52,7 +52,7 @@ namespace JalveTo.Tests.Approvals
         {
             // The pending counts that the home loads with its tiles (AppListViewModel), which the
             // APPROVALS tile then opens with.
-            Tasks.GetModulesTask.GetAvaillableModulesWithCount(true).Wait();
+            Api.OnMain(() => Tasks.GetModulesTask.GetAvaillableModulesWithCount(true));
             Screen.Show(new NavigationPage(new ApprovalsPage()));
 
             var screen = Screen.WaitFor("- PO APPROVAL | 3");
@@ -63,7 +63,7 @@ namespace JalveTo.Tests.Approvals
         [Fact]
         public void Purchase_order_approval_shows_the_order_and_posts_the_decision()
         {
-            Tasks.GetModulesTask.GetAvaillableModulesWithCount(true).Wait();
+            Api.OnMain(() => Tasks.GetModulesTask.GetAvaillableModulesWithCount(true));
             Screen.Show(new NavigationPage(new ApprovalsPage()));
             Screen.WaitFor("- PO APPROVAL | 3");
             Screen.Tap("PO APPROVAL");

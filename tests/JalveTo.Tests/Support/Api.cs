@@ -77,6 +77,10 @@ namespace JalveTo.Tests
             }
         }
 
+        /// <summary>Runs app work (e.g. the home's fetch of the pending counts) on the main loop, where a page
+        /// starts it on the phone, so that what it raises reaches the pages on their thread; waits for it.</summary>
+        public static void OnMain(Func<System.Threading.Tasks.Task> work) => MainLoop.Running.Invoke(work).Result.Wait();
+
         /// <summary>The bodies sent to path so far, oldest first.</summary>
         public IReadOnlyList<string> Received(string path)
         {

@@ -65,7 +65,7 @@ namespace JalveTo.Tests.Tickets
             AnswerPending();
             api.Answer("api/IsolveApproval", new { response = new { Success = true, message = "ok" } });
             api.Answer("api/PendingTicketsNew", new { PendingTickets = new { Isolve = "1" } });
-            Tasks.GetModulesTask.GetTicketCount(true).Wait();     // the pending counts, as the home keeps them
+            Api.OnMain(() => Tasks.GetModulesTask.GetTicketCount(true));     // the pending counts, as the home keeps them
             Screen.Show(new NavigationPage(new ApprovalsPage()));
             Screen.WaitFor("iSOLVE REQUEST | 1");
             Screen.Tap("iSOLVE REQUEST");

@@ -14,7 +14,7 @@ namespace JalveTo.Tests.Time
         public void Leave_approvals()
         {
             api.Answer("api/PendingTicketsNew", "{\"PendingTickets\":{\"Leave\":\"1\"}}");
-            Tasks.GetModulesTask.GetTicketCount(true).Wait();   // the pending counts, as the home loads them
+            Api.OnMain(() => Tasks.GetModulesTask.GetTicketCount(true));   // the pending counts, as the home loads them
             Screen.Show(new NavigationPage(new ApprovalsPage()));
             Screen.WaitFor("- ABSENCE REQUEST | 1");
             Screen.Tap("ABSENCE REQUEST");
