@@ -64,14 +64,7 @@ namespace JalveTo.Tests.News
         }
 
         // An icon with no text (a heart, a bookmark, the search glass), once shown: a finger taps it.
-        static void TapIcon(string file)
-        {
-            for (int i = 0; ; i++, Thread.Sleep(100))
-            {
-                try { Screen.Tap($"({file})"); return; }
-                catch (InvalidOperationException) when (i < 100) { }
-            }
-        }
+        static void TapIcon(string file) => Self.Eventually.Do(() => Screen.Tap($"({file})"));
 
         [Fact]
         public void Discover_shows_the_categories_with_their_articles()
