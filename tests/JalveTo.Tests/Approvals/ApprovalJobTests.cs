@@ -26,14 +26,7 @@ namespace JalveTo.Tests.Approvals
         /// <summary>
         /// Repeats a step until it no longer throws (a list still loading), for up to 10 s.
         /// </summary>
-        static void Until(Action step)
-        {
-            for (int i = 0; ; i++)
-            {
-                try { step(); return; }
-                catch (InvalidOperationException) when (i < 100) { Thread.Sleep(100); }
-            }
-        }
+        static void Until(Action step) => Self.Eventually.Do(step);
 
         /// <summary>
         /// The last body posted to path, as the app wrote it before its transport encoding

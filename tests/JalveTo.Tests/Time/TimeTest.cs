@@ -27,14 +27,7 @@ namespace JalveTo.Tests.Time
         }
 
         /// <summary>Runs act until it passes (what it needs is still loading), for up to 10 s.</summary>
-        internal static void Retry(Action act)
-        {
-            for (int i = 0; ; i++)
-            {
-                try { act(); return; }
-                catch (InvalidOperationException) when (i < 100) { Thread.Sleep(100); }
-            }
-        }
+        internal static void Retry(Action act) => Self.Eventually.Do(act);
 
         /// <summary>The request a body carries: the app posts {"Data": its JSON in base64, reversed,
         /// then "UTEsI" and the user id} (Tasks/Common.Serialise).</summary>
