@@ -92,8 +92,9 @@ namespace JalveTo.Tests.ExpenseArea
             Show(new NavigationPage(new ExpenseReportsPage()));
             Assert.Contains("0000555", WaitFor("Ravi Kumar"));
             Screen.Tap("Ravi Kumar");
-            WaitFor("Hotel");
+            Assert.DoesNotContain("(check_image.png)", WaitFor("Hotel"));   // no line shows ticked yet
             Screen.Tap("Taxi");        // checks the line; the hotel line stays unchecked
+            Assert.Contains("(un_check_image.png) | P100\nHotel", WaitFor("(check_image.png) | P100\nTaxi"));
             Screen.Tap("Approve");
             Screen.Tap("OK");
             WaitFor("Ravi Kumar's Claim for 2500 is approved");

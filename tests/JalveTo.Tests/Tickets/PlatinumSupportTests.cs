@@ -85,6 +85,7 @@ namespace JalveTo.Tests.Tickets
             Screen.Tap("addmore_icon.png");
             Screen.WaitFor("Hardware");
             Screen.Tap("Hardware");
+            Assert.Contains("(check_image.png)", Screen.WaitFor("RAISE REQUEST"));   // the consent box starts ticked
             Screen.Type("Phone Number", "9876543210");
 
             Screen.Tap("SUBMIT");
