@@ -166,6 +166,11 @@ namespace JalveTo.Views
 
         async void Save_ButtonClick(System.Object sender, System.EventArgs e)
         {
+            ZipCode = Zipcode.Text;
+            FacebookUrl = Facebook.Text;
+            TwitterUrl = Twitter.Text;
+            LinkedlnUrl = Linkedln.Text;
+            InstagramUrl = Instagram.Text;
             // The checks run in order and only the first failing one is shown, so the experience
             // check must stay ahead of the float.Parse calls that rely on non-empty text.
             if (string.IsNullOrWhiteSpace(Experience.Text))

@@ -38,7 +38,8 @@ namespace JalveTo.Views
         string resumelink;
         string DOC_LINK;
 
-        // The saved values, against which Save tells whether anything was changed.
+        // The saved primary skill, and the zip and links as their fields hold them on Save, against
+        // which Save tells whether anything was changed.
         string ZipCode;
         string PrimaryTechId;
         string PrimaryTech;
@@ -89,12 +90,12 @@ namespace JalveTo.Views
                 ViewModel.EMP_SKILL_MASTER = master;
                 CurrentLoc.Text = master.EMP_CURRENT_LOC;
                 CountryEntered.Text = master.EMP_COUNTRY;
-                Zipcode.Text = ZipCode = master.EMP_ZIP;
+                Zipcode.Text = master.EMP_ZIP;
                 Experience.Text = master.EMP_TOT_EXP.ToString();
-                Facebook.Text = FacebookUrl = master.FACEBOOK_URL;
-                Twitter.Text = TwitterUrl = master.TWITTER_URL;
-                Linkedln.Text = LinkedlnUrl = master.LINKEDIN_URL;
-                Instagram.Text = InstagramUrl = master.INSTAGRAM_URL;
+                Facebook.Text = master.FACEBOOK_URL;
+                Twitter.Text = master.TWITTER_URL;
+                Linkedln.Text = master.LINKEDIN_URL;
+                Instagram.Text = master.INSTAGRAM_URL;
                 PrimaryTechId = master.EMP_PRIMARY_TECH_ID;
                 PrimaryTech = master.EMP_PRIMARY_TECH;
                 PrimarySkillExp = master.EMP_PRIMARY_EXP;

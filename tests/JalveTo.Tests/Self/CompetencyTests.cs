@@ -48,7 +48,7 @@ namespace JalveTo.Tests.Self
         }
 
         [Fact]
-        public void Competency_profile_is_not_sent_when_nothing_was_changed()
+        public void Competency_profile_is_not_sent_when_nothing_was_changed_and_is_sent_with_only_its_zip_changed()
         {
             Screen.Show(new NavigationPage(new CompetencyPage()));
             Screen.WaitFor("Kubernetes");
@@ -58,6 +58,11 @@ namespace JalveTo.Tests.Self
             Screen.WaitFor("No modifications made to save");
             Screen.Tap("OK");
             Assert.Empty(api.Received("api/ComptencySkills/PutAsync"));
+
+            Screen.Type("Zip Code", "9610");
+            Screen.Tap("Save");
+            Screen.Tap("YES");
+            Assert.Equal("9610", (string)Tickets.Sent.Body(api.Posted("api/ComptencySkills/PutAsync"))["EMP_SKILL_MASTER"][0]["EMP_ZIP"]);
         }
 
         [Fact]
