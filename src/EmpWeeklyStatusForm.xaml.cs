@@ -47,8 +47,8 @@ namespace JalveTo
         }
 
         /// <summary>
-        /// Copies the current field values into the fields the submit handler reads, so submission
-        /// sends what was entered as of the last unfocus, not a fresh read of the controls.
+        /// Copies the current field values into the fields the submit handler reads, on each unfocus
+        /// and when Submit is tapped.
         /// </summary>
         private void GetInput()
         {
@@ -69,6 +69,7 @@ namespace JalveTo
 
         async void SubmitButton_Clicked(object sender, EventArgs e)
         {
+            GetInput();
             // The confirmation and everything after it run inside a main-thread callback, so the
             // click handler returns before the dialog is answered; it does not await the
             // submission.

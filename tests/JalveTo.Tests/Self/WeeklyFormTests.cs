@@ -46,7 +46,7 @@ namespace JalveTo.Tests.Self
         };
 
         [Fact]
-        public void Weekly_status_of_an_open_week_is_posted()
+        public void Weekly_status_of_an_open_week_is_posted_with_the_stars_tapped_last()
         {
             OpenFromSurveys("NEW JOINEE WEEKLY STATUS");
             Screen.WaitFor("Week 2");
@@ -54,13 +54,15 @@ namespace JalveTo.Tests.Self
             Screen.WaitFor("WEEKLY STATUS");
             foreach (var field in new[] { "Accomplishments", "Challenges", "HelpText", "Remarks" })
                 Screen.Type(field, field + " of the week");
-            Screen.Tap("\u2606");
+            for (int star = 0; star < 5; star++)
+                Screen.Tap("\u2606");
 
             Screen.Tap("Submit");
             Screen.Tap("YES");
 
             Screen.WaitFor("Your Feedback Form is submitted");
             Assert.Equal("E300", (string)JObject.Parse(api.Posted("api/FdBkFormWeeklyStatus"))["UserId"]);
+            Assert.Equal("5", (string)Tickets.Sent.Body(api.Posted("api/FdBkFormWeeklyStatus"))[3]["selected_ans_desc"]);
         }
 
         [Fact]

@@ -8,11 +8,11 @@ namespace JalveTo.Tests.Tickets
     {
         /// <summary>The request a posted body carries. The app's wire format (Tasks/Common.Serialise) is
         /// {"Data": the request's JSON in base64, reversed, then "UTEsI" and the user id, "UserId": ...}.</summary>
-        internal static JObject Body(string posted)
+        internal static JToken Body(string posted)
         {
             var data = (string)JObject.Parse(posted)["Data"];
             data = new string(data.Substring(0, data.LastIndexOf("UTEsI")).Reverse().ToArray());
-            return JObject.Parse(System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(data)));
+            return JToken.Parse(System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(data)));
         }
     }
 }
