@@ -133,7 +133,8 @@ namespace JalveTo.Host
                 return;
             }
             var scene = Build();
-            var target = Match(scene.Targets, t => t.Label, text) ?? throw new InvalidOperationException($"nothing to tap named \"{text}\" on:\n{scene}");
+            var nth = Regex.Match(text.Trim(), @"^(.+)#(\d+)$");   // TEXT#2: the second target named TEXT, where none is named TEXT#2
+            var target = Match(scene.Targets, t => t.Label, text) ?? (nth.Success ? Match(scene.Targets, t => t.Label, nth.Groups[1].Value, int.Parse(nth.Groups[2].Value)) : null) ?? throw new InvalidOperationException($"nothing to tap named \"{text}\" on:\n{scene}");
             target.Act();
         });
 
@@ -196,9 +197,9 @@ namespace JalveTo.Host
             return field?.Element ?? throw new InvalidOperationException($"no field named \"{name}\" on:\n{scene}");
         }
 
-        static T Match<T>(IEnumerable<T> items, Func<T, string> label, string text) where T : class
-            => items.FirstOrDefault(i => string.Equals(label(i)?.Trim(), text.Trim(), StringComparison.OrdinalIgnoreCase))
-            ?? items.FirstOrDefault(i => label(i)?.Contains(text.Trim(), StringComparison.OrdinalIgnoreCase) == true);
+        static T Match<T>(IEnumerable<T> items, Func<T, string> label, string text, int nth = 1) where T : class
+            => items.Where(i => string.Equals(label(i)?.Trim(), text.Trim(), StringComparison.OrdinalIgnoreCase)).Skip(nth - 1).FirstOrDefault()
+            ?? items.Where(i => label(i)?.Contains(text.Trim(), StringComparison.OrdinalIgnoreCase) == true).Skip(nth - 1).FirstOrDefault();
 
         static Scene Build()
         {
@@ -391,8 +392,9 @@ namespace JalveTo.Host
             if (element is View view)
                 foreach (var tap in view.GestureRecognizers.OfType<TapGestureRecognizer>())
                 {
-                    // A tapped view that shows no text: its pictures, its x:Name, or else what it lies over (the view before it).
-                    if (scene.Lines.Count == start && (Pictures(view) ?? ((XName(view) ?? view.StyleId) is string id ? $"({id})" : null)) is string name)
+                    // A tapped view that shows no text: its pictures, its x:Name, or else what it lies over (the view before it: its lines, or its pictures).
+                    if (scene.Lines.Count == start && (Pictures(view) ?? ((XName(view) ?? view.StyleId) is string id ? $"({id})" : null)
+                        ?? (above == start ? Pictures(((IElementController)view.Parent).LogicalChildren.TakeWhile(c => c != view).Last()) : null)) is string name)
                         scene.Lines.Add(name);
                     var label = scene.Lines.Count > start || above < 0 ? string.Join(" | ", scene.Lines.Skip(start)) : string.Join(" | ", scene.Lines.Skip(above));
                     scene.Tappable(label, () => tap.SendTapped(view));

@@ -46,6 +46,37 @@ namespace JalveTo.Tests.Host
         }
 
         [Fact]
+        public void A_tap_area_over_a_picture_is_named_by_the_picture()
+        {
+            api.AnswerFrom("News/Data");
+            api.Answer("api/getArticle/getArticles", new { Success = true, Articles = new[] { new { Id = "a4", Title = "Harbour at dawn", CategoryId = "7", CategoryTitle = "World", ImageUrl = "/images/harbour.png" } } });
+            Config.UserId = "U00001";
+            System.IO.File.Delete(DependencyService.Get<Services.NewsAtNoon.DeviceServices.IDataBaseAccess>().DatabasePath(DependencyService.Get<Views.Helper.NewsAtNoon.Config.IAppConfig>().GetUserDbName()));
+            Screen.Show(new NavigationPage(new Views.NewsAtNoon.DiscoverPage()));
+            Self.Eventually.Do(() => Screen.Tap("Harbour at dawn"));
+
+            Self.Eventually.Do(() => Screen.Tap("(harbour.png)"));   // the bare tap area over the article's image
+
+            for (int i = 0; i < 100 && !(((NavigationPage)Application.Current.MainPage).CurrentPage is Views.NewsAtNoon.ImageViewPage); i++)
+                System.Threading.Thread.Sleep(100);
+            Assert.IsType<Views.NewsAtNoon.ImageViewPage>(((NavigationPage)Application.Current.MainPage).CurrentPage);
+        }
+
+        [Fact]
+        public void The_second_of_a_repeated_name_is_tapped_by_its_number()
+        {
+            api.AnswerFrom("Expense/Data");
+            Config.UserId = "1001";
+            Screen.Show(new NavigationPage(new ESettlementReportPage()));
+            Self.Eventually.Do(() => Screen.Tap("Acme Supplies"));
+            Screen.WaitFor("2/2");   // the invoice's two lines, each with its Distribution Details...
+
+            Screen.Tap("Distribution Details...#2");
+
+            Assert.Contains("P300", Screen.WaitFor("Distribution Items"));   // line 2's distribution
+        }
+
+        [Fact]
         public void Typing_focuses_a_field_first()
         {
             api.AnswerFrom("Self/Data");
