@@ -229,7 +229,8 @@ namespace JalveTo.Host
                 page.SendAppearing();
 
             scene.Lines.Insert(0, $"== {top.Title} ==");
-            foreach (var item in top.ToolbarItems)
+            // A tabbed page's own toolbar items show along with its current child's, as on a phone.
+            foreach (var item in chain.Where(p => p == top || p is TabbedPage).SelectMany(p => p.ToolbarItems))
             {
                 scene.Lines.Add($"[{item.Text}]");
                 scene.Tappable(item.Text, ((IMenuItemController)item).Activate);

@@ -46,6 +46,19 @@ namespace JalveTo.Tests.Host
         }
 
         [Fact]
+        public void A_tabbed_pages_own_toolbar_item_shows_with_its_tabs_and_takes_a_tap()
+        {
+            api.AnswerFrom("News/Data");
+            App.GetMenuItems = new() { new ExternalMenus { MenuName = "Tech", ParentTile = "NEWSBYTES" } };
+            Screen.Show(new NavigationPage(new NewsbytesPage()));
+
+            Screen.WaitFor("[Searchbar]");   // Newsbytes adds its search once the news arrives
+            Screen.Tap("Searchbar");
+
+            Screen.WaitFor("[Search: ]");
+        }
+
+        [Fact]
         public void Typing_focuses_a_field_first()
         {
             api.AnswerFrom("Self/Data");
