@@ -75,6 +75,7 @@ namespace JalveTo {
         }
 
         private void Search_Clicked() {
+            Navigation.PushAsync(new global::JalveTo.Views.NewsbytesSearchPage(value));
         }
 
         protected override void OnAppearing() {

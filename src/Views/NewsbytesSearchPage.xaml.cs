@@ -35,6 +35,7 @@ namespace JalveTo.Views
 
                 _viewmodel.NewsItems = groupedResult;
                 _viewmodel.NewsBytesData = _viewmodel.NewsItems;
+                _viewmodel.IsNoNews = !_viewmodel.NewsItems.Any();
             }
 
             // Cleared even when data is null, so the spinner stops on every path.

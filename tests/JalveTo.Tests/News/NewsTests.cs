@@ -224,6 +224,7 @@ namespace JalveTo.Tests.News
             Assert.DoesNotContain("Cup final tonight", screen);
 
             TapIcon("search.png");
+            Assert.DoesNotContain("No results found", Wait("Cup final tonight"));
             Screen.Type("Search", "kick-off");
             Assert.DoesNotContain("Chips get faster", Wait("Cup final tonight"));
         }
