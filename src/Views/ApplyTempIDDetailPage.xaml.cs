@@ -46,9 +46,7 @@ namespace JalveTo.Views
             // Resets the shared view model before this page fills its labels, so values from an
             // earlier request do not carry over.
             _viewmodel.ResetValues();
-            // Not awaited: if facilities still have to be loaded, the issued location below is
-            // resolved against an empty list and shows the raw code.
-            CheckDataAvailble();
+            CheckDataAvailble(item);
             tempid.Text = item.TEMP_CARD_ID;
 
             Issueddate.Text = item.dateTimeOffset;
@@ -58,8 +56,6 @@ namespace JalveTo.Views
             Manager.Text = item.EMP_MANAGER;
             tempnum.Text = item.TEMP_PIN;
             lblLocation.Text = item.EMP_LOCATION;
-
-            lblIssuedLocation.Text = string.IsNullOrEmpty(item.ISSUED_LOCATION) ? "-" : GetLocationName(item.ISSUED_LOCATION);
 
             // Requests with status 3 to 7 keep only the text fields: no QR request is sent, so the
             // QR frame stays hidden.
@@ -80,12 +76,13 @@ namespace JalveTo.Views
         /// <summary>
         /// Check whether imported data is available, if not call the API to get the value
         /// </summary>
-        private async void CheckDataAvailble()
+        private async void CheckDataAvailble(TEMPCARDREQUEST item)
         {
             if (_viewmodel.FacilityCategory.Count <= 0)
             {
                 await _viewmodel.GetFacilityDetails();
             }
+            lblIssuedLocation.Text = string.IsNullOrEmpty(item.ISSUED_LOCATION) ? "-" : GetLocationName(item.ISSUED_LOCATION);
         }
         /// <summary>
         /// Gets the qr code 

@@ -54,6 +54,7 @@ namespace JalveTo.Tests.Self
 
             var detail = Screen.WaitFor("4711");
             Assert.Contains("TMP-0003", detail);
+            Screen.WaitFor("Chennai One");
             Assert.Equal("E100", (string)JObject.Parse(api.Posted("api/TempID1"))["UserId"]);
         }
 
