@@ -245,6 +245,7 @@ namespace JalveTo.ViewModels.CompOffVM
                     {
                         _projectIDS = AllocationDetails.ToList();
                         GetProjects();
+                        RemoveGlbalItem();
                     }
                     return AllocationDetails;
                 }

@@ -20,7 +20,7 @@ namespace JalveTo.Tests.Time
             Screen.Tap("addmore_icon.png");
             Screen.WaitFor("Enter your comments");
             Screen.Tap("Select Project");
-            Screen.WaitFor("PRJ-100");
+            Assert.DoesNotContain("USTC-GLBL-ITEMS", Screen.WaitFor("PRJ-100"));
             Screen.Tap("PRJ-100");
             Screen.Type("Enter your comments", "worked on the release");
             Screen.Tap("Submit");
