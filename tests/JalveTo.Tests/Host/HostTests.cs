@@ -51,15 +51,13 @@ namespace JalveTo.Tests.Host
             api.AnswerFrom("News/Data");
             api.Answer("api/getArticle/getArticles", new { Success = true, Articles = new[] { new { Id = "a4", Title = "Harbour at dawn", CategoryId = "7", CategoryTitle = "World", ImageUrl = "/images/harbour.png" } } });
             Config.UserId = "U00001";
-            System.IO.File.Delete(DependencyService.Get<Services.NewsAtNoon.DeviceServices.IDataBaseAccess>().DatabasePath(DependencyService.Get<Views.Helper.NewsAtNoon.Config.IAppConfig>().GetUserDbName()));
+            News.NewsTests.NewUserDatabase();
             Screen.Show(new NavigationPage(new Views.NewsAtNoon.DiscoverPage()));
             Self.Eventually.Do(() => Screen.Tap("Harbour at dawn"));
 
             Self.Eventually.Do(() => Screen.Tap("(harbour.png)"));   // the bare tap area over the article's image
 
-            for (int i = 0; i < 100 && !(((NavigationPage)Application.Current.MainPage).CurrentPage is Views.NewsAtNoon.ImageViewPage); i++)
-                System.Threading.Thread.Sleep(100);
-            Assert.IsType<Views.NewsAtNoon.ImageViewPage>(((NavigationPage)Application.Current.MainPage).CurrentPage);
+            News.NewsTests.Opened<Views.NewsAtNoon.ImageViewPage>();
         }
 
         [Fact]
@@ -107,7 +105,7 @@ namespace JalveTo.Tests.Host
         {
             api.AnswerFrom("News/Data");
             Config.UserId = "U00001";
-            System.IO.File.Delete(DependencyService.Get<Services.NewsAtNoon.DeviceServices.IDataBaseAccess>().DatabasePath(DependencyService.Get<Views.Helper.NewsAtNoon.Config.IAppConfig>().GetUserDbName()));
+            News.NewsTests.NewUserDatabase();
             Screen.Show(new NavigationPage(new Views.NewsAtNoon.DiscoverPage()));
             Self.Eventually.Do(() => Screen.Tap("search.png"));
             Self.Eventually.Do(() => Screen.Tap("Advanced Search"));

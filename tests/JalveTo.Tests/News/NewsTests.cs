@@ -29,8 +29,11 @@ namespace JalveTo.Tests.News
             api.AnswerFrom("News/Data");
             HostPlatform.CreateApp();   // the app registers the News@Noon services
             Config.UserId = "U00001";
-            System.IO.File.Delete(DependencyService.Get<IDataBaseAccess>().DatabasePath(DependencyService.Get<IAppConfig>().GetUserDbName()));
+            NewUserDatabase();
         }
+
+        // A first start: the signed-in user's LiteDB store (News@Noon's articles, favourites and bookmarks among what it keeps) is gone.
+        internal static void NewUserDatabase() => System.IO.File.Delete(DependencyService.Get<IDataBaseAccess>().DatabasePath(DependencyService.Get<IAppConfig>().GetUserDbName()));
 
         static void Show(Func<Page> page)
         {
@@ -56,7 +59,7 @@ namespace JalveTo.Tests.News
 
         static Page Current => ((NavigationPage)Application.Current.MainPage).CurrentPage;
 
-        static T Opened<T>() where T : Page
+        internal static T Opened<T>() where T : Page
         {
             for (int i = 0; i < 100 && !(Current is T); i++)
                 Thread.Sleep(100);

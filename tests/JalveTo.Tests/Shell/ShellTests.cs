@@ -2,9 +2,7 @@ using System;
 using System.Threading;
 using JalveTo.Host;
 using JalveTo.Models;
-using JalveTo.Services.NewsAtNoon.DeviceServices;
 using JalveTo.Views.Google;
-using JalveTo.Views.Helper.NewsAtNoon.Config;
 using JalveTo.Views.Helper.NewsAtNoon.Theme;
 using JalveTo.Views.Home;
 using Plugin.SecureStorage;
@@ -62,7 +60,7 @@ namespace JalveTo.Tests.Shell
         [Fact]
         public void The_home_after_sign_in_shows_the_servers_approvals_count_on_a_first_start()
         {
-            System.IO.File.Delete(DependencyService.Get<IDataBaseAccess>().DatabasePath(DependencyService.Get<IAppConfig>().GetUserDbName()));
+            News.NewsTests.NewUserDatabase();
             api.Answer("api/PendingTicketsNew", "{\"PendingTickets\":{\"Expense\":\"1\",\"Leave\":\"2\"}}");
             Screen.Show(new LoginPage());
 
