@@ -176,6 +176,7 @@ namespace JalveTo.ViewModels.CompOffVM
                         Projects.Clear();
                     GetProjects();
                 }
+                RemoveGlbalItem();
             }
             catch (Exception ex)
             {

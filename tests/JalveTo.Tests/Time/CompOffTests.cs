@@ -21,6 +21,10 @@ namespace JalveTo.Tests.Time
             Screen.WaitFor("Enter your comments");
             Screen.Tap("Select Project");
             Assert.DoesNotContain("USTC-GLBL-ITEMS", Screen.WaitFor("PRJ-100"));
+            Screen.Type("Search", "u");
+            Assert.DoesNotContain("USTC-GLBL-ITEMS", Screen.Text());
+            Screen.Type("Search", "");
+            Assert.DoesNotContain("USTC-GLBL-ITEMS", Screen.WaitFor("PRJ-100"));
             Screen.Tap("PRJ-100");
             Screen.Type("Enter your comments", "worked on the release");
             Screen.Tap("Submit");
