@@ -176,7 +176,6 @@ namespace JalveTo.ViewModels.CompOffVM
                         Projects.Clear();
                     GetProjects();
                 }
-                RemoveGlbalItem();
             }
             catch (Exception ex)
             {
@@ -188,6 +187,7 @@ namespace JalveTo.ViewModels.CompOffVM
         /// <summary>
         /// Projects and ProjectsItems are set to the same collection, so later changes to one show
         /// in the other. With no loaded projects, both keep their previous values.
+        /// The global items project is dropped from the list, as from every list this search shows.
         /// </summary>
         public void GetProjects()
         {
@@ -197,6 +197,7 @@ namespace JalveTo.ViewModels.CompOffVM
                 {
                     ProjectsItems = _projectIDS.ToObservableCollection();
                     Projects = ProjectsItems;
+                    RemoveGlbalItem();
                 }
             }
             catch (Exception ex)
@@ -246,7 +247,6 @@ namespace JalveTo.ViewModels.CompOffVM
                     {
                         _projectIDS = AllocationDetails.ToList();
                         GetProjects();
-                        RemoveGlbalItem();
                     }
                     return AllocationDetails;
                 }
