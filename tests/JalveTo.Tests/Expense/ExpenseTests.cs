@@ -57,7 +57,7 @@ namespace JalveTo.Tests.ExpenseArea
             catch (System.ArgumentOutOfRangeException) { }
         }
 
-        protected static string WaitFor(string text)
+        protected internal static string WaitFor(string text)
         {
             for (int i = 0; ; i++)
                 try { return Screen.WaitFor(text); }

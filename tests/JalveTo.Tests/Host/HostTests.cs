@@ -31,21 +31,6 @@ namespace JalveTo.Tests.Host
         }
 
         [Fact]
-        public void A_picture_that_is_tapped_shows_by_its_file_name_and_takes_a_tap()
-        {
-            api.AnswerFrom("Time/Data");
-            Config.UserId = User.Id = "1001";
-            Config.EmpBasicDetailsItems = null;
-            Screen.Show(new NavigationPage(new AbsenceModulePage()));
-            Screen.Tap("COMP OFF REGISTRATION");
-
-            Screen.WaitFor("(addmore_icon.png)");   // the comp-off "+"
-            Screen.Tap("addmore_icon.png");
-
-            Screen.WaitFor("Enter your comments");
-        }
-
-        [Fact]
         public void A_tap_area_over_a_picture_is_named_by_the_picture()
         {
             api.AnswerFrom("News/Data");

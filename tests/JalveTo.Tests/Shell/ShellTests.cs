@@ -34,7 +34,7 @@ namespace JalveTo.Tests.Shell
             Config.UserId = Models.User.Id = "U00001";
         }
 
-        static void Until(Func<bool> done)
+        internal static void Until(Func<bool> done)
         {
             for (int i = 0; i < 100 && !done(); i++)
                 Thread.Sleep(100);
@@ -42,7 +42,7 @@ namespace JalveTo.Tests.Shell
         }
 
         /// <summary>A body as the app posts it (Tasks/Common.Serialise).</summary>
-        static string Sent(object body) => Tasks.Common.Serialise(body).ReadAsStringAsync().Result;
+        internal static string Sent(object body) => Tasks.Common.Serialise(body).ReadAsStringAsync().Result;
 
         [Fact]
         public void Company_sign_in_shows_the_home_with_the_modules_as_tiles()

@@ -22,8 +22,6 @@ namespace JalveTo.Tests.Web
             HostPlatform.CreateApp();
         }
 
-        static string Sent(object body) => Tasks.Common.Serialise(body).ReadAsStringAsync().Result;
-
         [Fact]
         public void Admin_message_is_posted_to_all_users()
         {
@@ -33,7 +31,7 @@ namespace JalveTo.Tests.Web
             Screen.Type("Message to all users", "Office closed on Friday");
             Screen.Tap("Send");
 
-            Assert.Equal(Sent(new GenericNotification { Message = "Office closed on Friday", DeviceCategory = "all" }), api.Posted("api/PushNotiSender"));
+            Assert.Equal(Shell.ShellTests.Sent(new GenericNotification { Message = "Office closed on Friday", DeviceCategory = "all" }), api.Posted("api/PushNotiSender"));
         }
 
         [Fact]

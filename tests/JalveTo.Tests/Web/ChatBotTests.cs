@@ -54,8 +54,7 @@ namespace JalveTo.Tests.Web
 
             Screen.Tap("Phone");
 
-            for (int i = 0; i < 100 && api.Received("v3/directline/conversations/c1/activities").Count < 2; i++)
-                System.Threading.Thread.Sleep(100);
+            Shell.ShellTests.Until(() => api.Received("v3/directline/conversations/c1/activities").Count >= 2);
             Assert.Equal("Phone", (string)JObject.Parse(api.Posted("v3/directline/conversations/c1/activities"))["text"]);
         }
     }

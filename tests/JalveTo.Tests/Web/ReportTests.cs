@@ -24,12 +24,8 @@ namespace JalveTo.Tests.Web
                 app.MainPage.Navigation.PopModalAsync(false).Wait(5000);
             Screen.Show(new NavigationPage(new PowerBiMenuPage("REPORTS")));
             // The list may change while the screen reads it (its groups are filled from the answer).
-            for (int i = 0; ; i++)
-                try { Screen.WaitFor("People"); break; }
-                catch (System.ArgumentOutOfRangeException) when (i < 20) { System.Threading.Thread.Sleep(100); }
+            ExpenseArea.ExpenseTests.WaitFor("People");
         }
-
-        static string Sent(object body) => Tasks.Common.Serialise(body).ReadAsStringAsync().Result;
 
         [Fact]
         public void Reports_open_a_dashboard_with_its_tiles()
@@ -82,7 +78,7 @@ namespace JalveTo.Tests.Web
             Screen.Tap("(#616161)");   // its star, in the colour of one not yet a favourite
 
             var favourite = new PowerBiFavoriateModel { userFavourites = new UserFavourites { empId = Models.User.ADuserId, categoryDetailsId = "7", isFavourite = "Y" } };
-            Assert.Equal(Sent(favourite), api.Posted("api/PowerBiFavoriate"));
+            Assert.Equal(Shell.ShellTests.Sent(favourite), api.Posted("api/PowerBiFavoriate"));
             for (int i = 0; i < 50 && !report.IsFavorate; i++)
                 System.Threading.Thread.Sleep(100);
             Assert.True(report.IsFavorate);
@@ -100,7 +96,7 @@ namespace JalveTo.Tests.Web
 
             Screen.WaitFor("Thanks for the suggestion");
             var feedback = new FeedbackModel { userComments = new UserComments { empId = "E300", pageType = "REPS", comments = "Attrition by month" } };
-            Assert.Equal(Sent(feedback), api.Posted("api/PowerBiFeedback"));
+            Assert.Equal(Shell.ShellTests.Sent(feedback), api.Posted("api/PowerBiFeedback"));
         }
 
         [Fact]

@@ -1,5 +1,4 @@
 using System;
-using System.Threading;
 using JalveTo.Host;
 using JalveTo.Views;
 using JalveTo.Views.Home;
@@ -33,9 +32,7 @@ namespace JalveTo.Tests.Web
 
             Screen.Tap(tile);
 
-            for (int i = 0; i < 100 && !page.IsInstanceOfType(Xamarin.Forms.Shell.Current.CurrentPage); i++)
-                Thread.Sleep(100);
-            Assert.IsType(page, Xamarin.Forms.Shell.Current.CurrentPage);
+            Shell.ShellTests.Until(() => page.IsInstanceOfType(Xamarin.Forms.Shell.Current.CurrentPage));
         }
     }
 }
