@@ -32,8 +32,8 @@ namespace JalveTo
 
         public List<AbsencePendingApproval> LeaveSampleList = new List<AbsencePendingApproval>();
         /// <summary>
-        /// Only pending requests are listed, yet the empty check looks at both lists. A user with
-        /// only processed requests gets neither the no-data view nor any rows.
+        /// Pending and processed requests are both listed, and the no-data view shows only when
+        /// both lists are empty.
         /// </summary>
         public async void ContinueAbsenceReq()
         {
@@ -63,7 +63,9 @@ namespace JalveTo
                     // The list is kept in a field so OnDisappearing can clear it when the user
                     // leaves the page.
                     this.LeaveSampleList = vmResult.PendingApprovalList;
-                    leaveHistory.ItemsSource = this.LeaveSampleList;
+                    var historyItems = new List<object>(this.LeaveSampleList);
+                    historyItems.AddRange(vmResult.ProcessedList);
+                    leaveHistory.ItemsSource = historyItems;
                 }
             }
         }
