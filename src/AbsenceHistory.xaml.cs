@@ -54,9 +54,9 @@ namespace JalveTo
                     }
                     if (leaveBalance != null && leaveBalance.EmpAbsenceHistory != null)
                     {
-                        // A list holding a single null entry is treated as an empty history, so
-                        // the count check and the loop never touch a null row.
-                        if (leaveBalance.EmpAbsenceHistory.AbsencesApprovedStatus != null && leaveBalance.EmpAbsenceHistory.AbsencesApprovedStatus.Count == 1 && leaveBalance.EmpAbsenceHistory.AbsencesApprovedStatus[0] == null)
+                        // A missing list, or one holding a single null entry, is treated as an
+                        // empty history, so the count check and the loop never touch a null row.
+                        if (leaveBalance.EmpAbsenceHistory.AbsencesApprovedStatus == null || (leaveBalance.EmpAbsenceHistory.AbsencesApprovedStatus.Count == 1 && leaveBalance.EmpAbsenceHistory.AbsencesApprovedStatus[0] == null))
                         {
                             leaveBalance.EmpAbsenceHistory.AbsencesApprovedStatus = new ObservableCollection<AbsencesApprovedStatus>();
                         }
@@ -328,7 +328,7 @@ namespace JalveTo
                 }
                 if (leaveBalance != null && leaveBalance.EmpAbsenceHistory != null)
                 {
-                    if (leaveBalance.EmpAbsenceHistory.AbsencesApprovedStatus != null && leaveBalance.EmpAbsenceHistory.AbsencesApprovedStatus.Count == 1 && leaveBalance.EmpAbsenceHistory.AbsencesApprovedStatus[0] == null)
+                    if (leaveBalance.EmpAbsenceHistory.AbsencesApprovedStatus == null || (leaveBalance.EmpAbsenceHistory.AbsencesApprovedStatus.Count == 1 && leaveBalance.EmpAbsenceHistory.AbsencesApprovedStatus[0] == null))
                     {
                         leaveBalance.EmpAbsenceHistory.AbsencesApprovedStatus = new ObservableCollection<AbsencesApprovedStatus>();
                     }
