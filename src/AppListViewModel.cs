@@ -1026,9 +1026,12 @@ namespace JalveTo
                 {
                     try
                     {
-                        // Any failure falls back to the default arguments: FromServer, fromRefresh
-                        // false, no module string.
-                        await FillCollections();//on error ,obviously via services
+                        // A failure on the device path falls back to the default arguments:
+                        // FromServer, fromRefresh false, no module string.
+                        if (cacheLoad == CacheSettings.FromDevice)
+                        {
+                            await FillCollections();//on error ,obviously via services
+                        }
                     }
                     catch (Exception exx)
                     {
