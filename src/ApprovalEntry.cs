@@ -63,7 +63,7 @@ namespace JalveTo
                    string dateString = timeEntryWeekStartDate;
                     DateTime dt;
                     // Quoted slashes keep the output as dd/MM/yyyy whatever the culture's date
-                    // separator. If parsing fails, the first ten characters are returned, or null
+                    // separator. If parsing fails, up to the first ten characters are returned, or null
                     // for null.
                     if (DateTime.TryParse(dateString, out dt))
                     {
@@ -71,7 +71,7 @@ namespace JalveTo
                     }
                     else
                     {
-                        return dateString?.Substring(0, 10);
+                        return dateString?.Substring(0, Math.Min(10, dateString.Length));
                     }
 
             }

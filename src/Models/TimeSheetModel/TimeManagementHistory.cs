@@ -29,8 +29,8 @@ namespace JalveTo.Models.TimeSheetModel
                     // 2021 shows as "08/03/2021".
                     return dt.ToString("dd'/'MM'/'yyyy");
                 }
-                // Text that does not parse is cut to its first ten characters; null stays null.
-                return val?.Substring(0, 10);
+                // Text that does not parse is cut to at most its first ten characters; null stays null.
+                return val?.Substring(0, Math.Min(10, val.Length));
             }
         }
         [JsonIgnore]
