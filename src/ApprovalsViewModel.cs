@@ -434,7 +434,7 @@ namespace JalveTo
         /// </summary>
         public ObservableCollection<Approval> GetApprovals()
         {
-            Dictionary<string, int> approvalList = new Dictionary<string, int>()
+            Dictionary<string, int> approvalList = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase)
             {
                 {"LEAPOVER APPROVAL",LeapOverTicketCount },
                 { "EXPENSE REPORTS",ExpenseTicketCount},
