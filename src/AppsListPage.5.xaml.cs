@@ -107,7 +107,7 @@ namespace JalveTo
             badge.SetBinding(Label.TextProperty, position + ".count");
             badge.SetBinding(VisualElement.IsVisibleProperty, position + ".ShowNotificationIcon");
             // Added last, the badge sits above the icon in the upper right cell.
-            content.Children.Add(badge, 1, 1);
+            content.Children.Add(badge, 1, 0);
 
             tile.Children.Add(content);
             return tile;
