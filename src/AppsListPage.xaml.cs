@@ -36,7 +36,7 @@ namespace JalveTo
             {
                 Config.WriteLogInfo("AppListPage", ex.Message, "", "", "GetMenus", "");
             }
-            var responseDetail = new List<ExternalMenus>();
+            var responseDetail = App.GetMenuItems ?? new List<ExternalMenus>();
             App.GetMenuItems = responseDetail;
             return responseDetail;
         }
@@ -97,7 +97,7 @@ namespace JalveTo
                 }
                 else if (intentDataLastPathSegment.StartsWith("oblelin-"))
                 {
-                    string data = intentDataLastPathSegment.Remove(0, 4);
+                    string data = intentDataLastPathSegment.Remove(0, 8);
                     if (data == "Visitor Request Approval")
                     {
                         Device.BeginInvokeOnMainThread(async () =>
