@@ -249,7 +249,7 @@ namespace JalveTo
 					}
 					return menuList.CRMMenuList;
 				}
-				else
+				else if (CrmMenuItems == null || CrmMenuItems.Count == 0)
 				{
 					ISMainView = false;
 					ErrorMessage = "CRM Menu items not available now, Please try later!";
