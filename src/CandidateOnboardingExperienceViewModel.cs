@@ -317,12 +317,13 @@ namespace JalveTo
             UserName = User.Name;
             EmployeeId = User.Id;
 
-            // An empty hire date cannot be checked for eligibility, so the user is sent to the
-            // contact address instead.
-            if (!string.IsNullOrEmpty(EmpProfile.MyProfile.hiredDate))
+            // An empty or unparseable hire date cannot be checked for eligibility, so the user is
+            // sent to the contact address instead.
+            DateTime hiredDate;
+            if (!string.IsNullOrEmpty(EmpProfile.MyProfile.hiredDate) && DateTime.TryParse(EmpProfile.MyProfile.hiredDate, out hiredDate))
             {
-                // Convert.ToDateTime uses the current culture and throws on an unparseable date.
-                if (IsValidToShowForms(Convert.ToDateTime(EmpProfile.MyProfile.hiredDate)))
+                // DateTime.TryParse uses the current culture.
+                if (IsValidToShowForms(hiredDate))
                 {
 
                     // A successful lookup is read as "already submitted", leaving the default
@@ -554,9 +555,9 @@ namespace JalveTo
         /// </summary>
         public async Task<string> GetBackgroundImage(string screenid)
         {
+            bool running = false;
             try
             {
-                bool running = false;
                 string storedversionnumber = CrossSecureStorage.Current.HasKey(screenid) ? CrossSecureStorage.Current.GetValue(screenid) : "";
                 if (storedversionnumber == string.Empty)
                 {
@@ -575,6 +576,10 @@ namespace JalveTo
 
             catch (Exception)
             {
+                if (running)
+                {
+                    ImageOperationInProgress = false;
+                }
                 return App.BgAppReport();
             }
         }
