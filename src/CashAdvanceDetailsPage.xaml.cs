@@ -356,10 +356,9 @@ namespace JalveTo
         #endregion
         private async void Action_Reject_Clicked(object sender, EventArgs e)
         {
-            // Only an exactly empty string is rejected here. A null Text passes this check and
-            // goes on to the confirmation. On iOS the box may also hold its placeholder text,
-            // which passes this check too.
-            if (CommentBox.Text == string.Empty)
+            // A null or empty Text is rejected here. On iOS the box may also hold its placeholder
+            // text, which is rejected too.
+            if (string.IsNullOrEmpty(CommentBox.Text) || CommentBox.Text == CommentBox.Placeholder)
             {
                 await DisplayAlert("Error", "Please leave a comment before you reject", "OK");
             }
@@ -391,7 +390,7 @@ namespace JalveTo
         private async void Action_PushBack_Clicked(object sender, EventArgs e)
         {
             (sender as View).IsEnabled = false;
-            if (CommentBox.Text == string.Empty)
+            if (string.IsNullOrEmpty(CommentBox.Text) || CommentBox.Text == CommentBox.Placeholder)
             {
                 await DisplayAlert("Error", "Please leave a comment before you push back", "OK");
             }
