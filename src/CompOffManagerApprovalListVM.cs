@@ -18,7 +18,7 @@ namespace JalveTo
     {
         /// <summary>
         /// Starts true so the busy indicator shows until loading ends; it is cleared on every
-        /// non-exception path.
+        /// path, including the exception path.
         /// </summary>
         bool _isOperationProgress = true;
 
@@ -127,8 +127,8 @@ namespace JalveTo
 
                 if (response != null && response.approverCompoffHistoryResp != null)
                 {
-                    // Throws if compOffHistory is null; that case lands in the catch, which logs
-                    // without setting IsNoData or clearing IsOperationProgress.
+                    // Throws if compOffHistory is null; that case lands in the catch, which logs,
+                    // sets IsNoData and clears IsOperationProgress.
                     if (response.approverCompoffHistoryResp.compOffHistory.Any())
                     {
                         ApprovalList = response.approverCompoffHistoryResp.compOffHistory.Select(s => new ApprovalCompOffHistory()
@@ -158,6 +158,9 @@ namespace JalveTo
             catch (Exception e)
             {
                 Config.WriteLogInfo("CompOffApproval", e.Message, "", "", "CompoffApproval_Binding", "");
+                ErrorMessage = "No data available";
+                IsNoData = true;
+                IsOperationProgress = false;
             }
         }
 
