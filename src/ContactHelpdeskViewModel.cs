@@ -324,9 +324,9 @@ namespace JalveTo
 		/// </summary>
 		public async Task<string> GetBackgroundImage(string screenid)
 		{
+			bool running = false;
 			try
 			{
-				bool running = false;
 				string imageid = CrossSecureStorage.Current.HasKey(screenid) ? CrossSecureStorage.Current.GetValue(screenid) : "";
 				// An empty id means no image has been stored for this screen. Only then is the
 				// busy flag raised, so a refresh of a known image stays silent.
@@ -345,6 +345,10 @@ namespace JalveTo
 			catch (Exception ex)
 			{
 				Config.WriteLogInfo("GetBackgroundImage", ex.Message, "", "", "ContactHelpDeskPageViewModel", "");
+				if (running)
+				{
+					ImageOperationInProgress = false;
+				}
 				return App.BgAppReport();
 			}
 			finally

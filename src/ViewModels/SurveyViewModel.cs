@@ -99,9 +99,9 @@ namespace JalveTo.ViewModels
         /// </summary>
         public async Task<string> GetBackgroundImage(string screenid)
         {
+            bool Running = false;
             try
             {
-                bool Running = false;
                 string bg_versioncode = Plugin.SecureStorage.CrossSecureStorage.Current.HasKey(screenid) ? Plugin.SecureStorage.CrossSecureStorage.Current.GetValue(screenid) : "";
                 // An empty version code means nothing was stored yet, so the image spinner is
                 // shown only for that first fetch.
@@ -121,6 +121,10 @@ namespace JalveTo.ViewModels
             {
                 // On any failure the app-wide fallback from App.BgAppReport is returned instead of
                 // throwing.
+                if (Running)
+                {
+                    ImageOperationInProgress = false;
+                }
                 return App.BgAppReport();
             }
             finally
