@@ -52,6 +52,9 @@ namespace JalveTo
 
 		private void _viewmodel_myEvent(ObservableCollection<NewsBytesData> newsData)
 		{
+			// Each tab takes the one fetch of its Newsbytes page, then leaves the static event, so
+			// a closed page is not kept by it.
+			NewsBytesViewModel.myEvent -= _viewmodel_myEvent;
 			// The filtering and the empty check run on a pool thread, while the spinner is
 			// switched off at once without waiting for that work.
 			Task.Run(() =>
@@ -62,7 +65,7 @@ namespace JalveTo
 				}
 				else
 				{
-					DoneView.IsVisible = true;
+					Device.BeginInvokeOnMainThread(() => DoneView.IsVisible = true);
 				}
 			});
 			_viewmodel.OperationInProgress = false;
