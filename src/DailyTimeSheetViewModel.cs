@@ -330,11 +330,10 @@ namespace JalveTo
         {
             try
             {
-                // On an empty collection LastOrDefault returns null, the RowId read throws, and
-                // the catch below logs it without adding a row.
+                // On an empty collection the new row starts numbering again at 1.
                 UICollection.Add(new TimeEntry()
                 {
-                    RowId = UICollection.LastOrDefault().RowId + 1,
+                    RowId = (UICollection.LastOrDefault()?.RowId ?? 0) + 1,
                     StartTime = new TimeSpan(9, 0, 0),
                     IsBillableTM = false,
                     EndTime = new TimeSpan(18, 0, 0),
