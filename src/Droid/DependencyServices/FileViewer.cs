@@ -106,7 +106,7 @@ namespace JalveTo.Droid.DependencyServices
             {
                 string extn = System.IO.Path.GetExtension(filename).ToLower();
 
-                await SaveAny(dir, filename, stream);
+                return await SaveAny(dir, filename, stream);
             }
             catch (System.Exception ex)
             {
