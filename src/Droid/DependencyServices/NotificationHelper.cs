@@ -61,8 +61,8 @@ namespace JalveTo.Droid.DependencyServices
                     var stackBuilder = MAMTaskStackBuilder.CreateTaskStackBuilder(Android.App.Application.Context);
                     stackBuilder.AddParentStack(Java.Lang.Class.FromType(typeof(MainActivity)));
                     stackBuilder.AddNextIntent(mainIntent);
-                    // Request code 0 with OneShot: the tap intent can fire only once.
-                    var resultPendingIntent = MAMTaskStackBuilder.GetPendingIntent(stackBuilder, 0, (int)PendingIntentFlags.OneShot);
+                    // Request code is the notification id with OneShot: each tap intent can fire only once.
+                    var resultPendingIntent = MAMTaskStackBuilder.GetPendingIntent(stackBuilder, _notificationId, (int)(PendingIntentFlags.OneShot | PendingIntentFlags.UpdateCurrent));
 
                     NotificationCompat.Builder notificationCompatBuilder =
                         new NotificationCompat.Builder(global::Android.App.Application.Context, _notificationChannel);
@@ -74,9 +74,9 @@ namespace JalveTo.Droid.DependencyServices
 
                     if (badgeCount > 0)
                     {
-                        // Pre-increment: with the counter at 3, the badge notification gets id 4
-                        // and the counter stays at 4.
-                        _badgeNotificationId = ++_notificationId;
+                        // Post-increment: with the counter at 3, the badge notification gets id 3
+                        // and the counter moves to 4.
+                        _badgeNotificationId = _notificationId++;
                         // The later SetSmallIcon call overrides the first, so badge notifications
                         // show HRMSBell.
                         notification = notificationCompatBuilder.SetContentIntent(resultPendingIntent)
