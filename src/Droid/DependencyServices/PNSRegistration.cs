@@ -42,11 +42,11 @@ namespace JalveTo.Droid.DependencyServices
         }
 
         /// <summary>
-        /// Builds the dialog on the application context, not an activity.
+        /// Builds the dialog on the Forms activity context.
         /// </summary>
         private void CreateAndShowDialog(String message, String title)
         {
-            MAMAlertDialogBuilder builder = new MAMAlertDialogBuilder(Android.App.Application.Context);
+            MAMAlertDialogBuilder builder = new MAMAlertDialogBuilder(Xamarin.Forms.Forms.Context);
             builder.SetMessage(message);
             builder.SetTitle(title);
             builder.Create().Show();
