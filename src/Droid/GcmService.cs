@@ -138,9 +138,8 @@ namespace JalveTo.Droid
             catch (Exception ex)
             {
                 Log.Error("PushHandlerBroadcastReceiver-GCM", "GCM Error! " + Newtonsoft.Json.JsonConvert.SerializeObject(ex));
-                // Logs the error and then throws it again, so a failure is not hidden from the
-                // service.
-                throw;
+                // Logs the error and reports it to crash tracking, so a failure is not hidden.
+                Crashes.TrackError(ex);
             }
         }
 
@@ -151,7 +150,7 @@ namespace JalveTo.Droid
             // dropped.
             if (string.IsNullOrEmpty(JalveTo.Models.Config.UserId))
             {
-                Toast.MakeText(Application.Context, "Hii you have not been authenticated properly please close application and come back again", ToastLength.Short).Show();
+                new Handler(Looper.MainLooper).Post(() => Toast.MakeText(Application.Context, "Hii you have not been authenticated properly please close application and come back again", ToastLength.Short).Show());
                 return;
             }
 
@@ -224,9 +223,8 @@ namespace JalveTo.Droid
             // The channel is created once per process; later calls reuse the same id.
             if (_chanelId != null) return;
 
-            // A new random id is made on each process start, so each run adds another channel on
-            // Android 8 and later.
-            _chanelId = Guid.NewGuid().ToString();
+            // A fixed id is used, so every run reuses the same channel on Android 8 and later.
+            _chanelId = "push_notifications";
             
             var chanelTitle = "Contoso";
 
@@ -262,10 +260,10 @@ namespace JalveTo.Droid
             stackbuilder.AddParentStack((Java.Lang.Class.FromType(typeof(MainActivity))));
             stackbuilder.AddNextIntent(uiIntent);
 
-            // All notifications share request code 0, so the system may treat their pending
-            // intents as the same one; OneShot allows each one to fire only once.
+            // Each notification uses its own request code and updates any matching pending
+            // intent; OneShot allows each one to fire only once.
             var pendingIntent = MAMTaskStackBuilder.GetPendingIntent(
-                stackbuilder, 0, (int)PendingIntentFlags.OneShot);
+                stackbuilder, notificationId, (int)(PendingIntentFlags.OneShot | PendingIntentFlags.UpdateCurrent));
 
             var builder = new Android.Support.V4.App.NotificationCompat.Builder(this, _chanelId);
 
@@ -311,7 +309,7 @@ namespace JalveTo.Droid
             stackbuilder.AddNextIntent(uiIntent);
 
             var pendingIntent = MAMTaskStackBuilder.GetPendingIntent(
-                stackbuilder, 0, (int)PendingIntentFlags.OneShot);
+                stackbuilder, notificationId, (int)(PendingIntentFlags.OneShot | PendingIntentFlags.UpdateCurrent));
 
             var builder = new Android.Support.V4.App.NotificationCompat.Builder(this, _chanelId);
 
