@@ -15,6 +15,8 @@ namespace JalveTo.Droid.Renderer
 
 
             var baseBorder = e.NewElement as DatePickerCtrl;
+            if (baseBorder == null)
+                return;
             var lc = "1";
             // ToHex yields #AARRGGBB, so Color.Black gives "#FF000000", the format compared below.
             if (!string.IsNullOrEmpty(Convert.ToString(baseBorder.LineColor.ToHex())))
