@@ -38,7 +38,7 @@ namespace JalveTo.Droid.Renderer
                     // Older versions have no public setter, so the private mCursorDrawableRes
                     // field is written through JNI.
                     var str = Android.Runtime.JNIEnv.GetFieldID(Android.Runtime.JNIEnv.FindClass(typeof(Android.Widget.TextView)), "mCursorDrawableRes", "I");
-                    Android.Runtime.JNIEnv.SetField(Control.Handle, str, 2131165333);
+                    Android.Runtime.JNIEnv.SetField(Control.Handle, str, 0);
                 }
             }
         }
