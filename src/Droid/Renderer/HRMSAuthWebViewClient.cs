@@ -19,7 +19,16 @@ namespace JalveTo.Droid.Renderer
 
         public override void OnReceivedHttpAuthRequest(WebView view, HttpAuthHandler handler, string host, string realm)
         {
-            handler.UseHttpAuthUsernamePassword();
+            if (handler.UseHttpAuthUsernamePassword())
+            {
+                string[] credentials = view.GetHttpAuthUsernamePassword(host, realm);
+                if (credentials != null && credentials.Length == 2)
+                {
+                    handler.Proceed(credentials[0], credentials[1]);
+                    return;
+                }
+            }
+            handler.Cancel();
         }
 
         internal HRMSAuthWebViewClient(CustomWebViewHRMS cookieWebView)
