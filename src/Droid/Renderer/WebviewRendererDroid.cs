@@ -40,7 +40,11 @@ namespace JalveTo.Droid.Renderer
 
         public override void OnReceivedHttpAuthRequest(Android.Webkit.WebView view, HttpAuthHandler handler, string host, string realm)
         {
-            handler.UseHttpAuthUsernamePassword();
+            var credentials = handler.UseHttpAuthUsernamePassword() ? view.GetHttpAuthUsernamePassword(host, realm) : null;
+            if (credentials != null && credentials.Length == 2)
+                handler.Proceed(credentials[0], credentials[1]);
+            else
+                handler.Cancel();
         }
 
         internal AuthWebViewClient(CustomWebView cookieWebView)
@@ -67,6 +71,17 @@ namespace JalveTo.Droid.Renderer
         public override void OnPageFinished(Android.Webkit.WebView view, string url)
         {
             _cookieWebView.IsNavigating = false;
+            cookies = new CookieCollection();
+            var cookieHeader = Android.Webkit.CookieManager.Instance.GetCookie(url);
+            if (!string.IsNullOrEmpty(cookieHeader))
+            {
+                foreach (var part in cookieHeader.Split(';'))
+                {
+                    var pair = part.Split(new[] { '=' }, 2);
+                    try { cookies.Add(new Cookie(pair[0].Trim(), pair.Length == 2 ? pair[1].Trim() : string.Empty)); }
+                    catch (CookieException) { }
+                }
+            }
             // Cookies is never null, so handlers can enumerate it without a check.
             _cookieWebView.OnNavigated(new CookieNavigatedEventArgs()
             {
