@@ -384,6 +384,7 @@ namespace JalveTo
             catch (Exception)
             {
                 // Any failure falls back to the app's bundled background instead of an empty path.
+                ImageOperationInProgress = false;
                 return App.BgAppReportDetails();
             }
         }
