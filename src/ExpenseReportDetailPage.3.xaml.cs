@@ -283,7 +283,7 @@ namespace JalveTo
 
 
 
-        protected override void OnAppearing()
+        protected override async void OnAppearing()
         {
             // IsBusy is raised only on a repeat appearance; the first load is left to the view
             // model, and IsInitLoad is cleared below so every later return to this page shows the
@@ -291,24 +291,30 @@ namespace JalveTo
             if (!_ViewModel.IsInitLoad)
                 _ViewModel.IsBusy = true;
 
-            // The three lookups block the UI thread with .Result and take the first row without a
-            // null check, so an empty result throws here before IsInitLoad is cleared and before
-            // the evidence refresh runs.
-            fabric_location = RestService.For<ITorbeVex>(App.RefitSettings)
-                .GetFabricLocationAsync(_ViewModel.CashexpHdr.PO_NUMBER).Result
-                .FirstOrDefault().EXPENSE_SOURCE;
+            // The three lookups are awaited and an empty result leaves the field null; a failed
+            // request is reported and the page still clears IsInitLoad and refreshes the evidence.
+            try
+            {
+            fabric_location = (await RestService.For<ITorbeVex>(App.RefitSettings)
+                .GetFabricLocationAsync(_ViewModel.CashexpHdr.PO_NUMBER))
+                .FirstOrDefault()?.EXPENSE_SOURCE;
 
                 // admin_status and RETURN_REASON are fetched again on every appearance, so
                 // returning from an edit page picks up a status change made there.
-                admin_status = RestService.For<ITorbeVex>(App.RefitSettings)
-                .GetSubmitStatusAsync(_ViewModel.CashexpHdr.RM_TRX_NUMBER).Result
-                .FirstOrDefault().ADMIN_STATUS;
+                admin_status = (await RestService.For<ITorbeVex>(App.RefitSettings)
+                .GetSubmitStatusAsync(_ViewModel.CashexpHdr.RM_TRX_NUMBER))
+                .FirstOrDefault()?.ADMIN_STATUS;
             
             // This repeats the status request from just above to read a second field; both calls
             // hit the service, and the two values can come from different responses.
-            RETURN_REASON = RestService.For<ITorbeVex>(App.RefitSettings)
-            .GetSubmitStatusAsync(_ViewModel.CashexpHdr.RM_TRX_NUMBER).Result
-            .FirstOrDefault().RETURN_REASON;
+            RETURN_REASON = (await RestService.For<ITorbeVex>(App.RefitSettings)
+            .GetSubmitStatusAsync(_ViewModel.CashexpHdr.RM_TRX_NUMBER))
+            .FirstOrDefault()?.RETURN_REASON;
+            }
+            catch (Exception ex)
+            {
+                Crashes.TrackError(ex);
+            }
 
             // Clearing IsInitLoad before the evidence command runs means only the first appearance
             // skips the busy flag above.
