@@ -205,6 +205,7 @@ namespace JalveTo
             }
             else
             {
+                NoInternet = false;
                 IsCountNull = false;
             }
         }

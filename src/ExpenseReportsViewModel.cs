@@ -170,7 +170,10 @@ namespace JalveTo
                 }
             }
             else
+            {
+                NoInternet = false;
                 IsCountNull = false;
+            }
         }
         public void refresh()
         {

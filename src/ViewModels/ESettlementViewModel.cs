@@ -44,6 +44,7 @@ namespace JalveTo.ViewModels
             getPendingInvoiceResponse = await GetPendingInvoices();
             if (getPendingInvoiceResponse.Count > 0)
             {
+                NoInternet = false;
                 IsCountNull = false;
             }
             else if (!DependencyService.Get<IDeviceState>().isNetworkReachable(false))
