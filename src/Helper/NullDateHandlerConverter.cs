@@ -21,6 +21,9 @@ namespace JalveTo.Helper
             if (reader.Value == null)
                 return DateTime.MinValue;
 
+            if (reader.Value is DateTime)
+                return (DateTime)reader.Value;
+
             // The cast assumes the token is a string. When parsing fails, date is left at its
             // default, so MinValue is returned as well.
             DateTime.TryParse((string)reader.Value, out date);
