@@ -111,7 +111,9 @@ namespace JalveTo
             }
             catch(Exception)
             {
-
+                vm.OperationInProgress = false;
+                vm.DisMultiTap = true;
+                await DisplayAlert("Error", "Unable to open the file", "Ok");
             }
         }
     }
