@@ -267,8 +267,8 @@ namespace JalveTo
                 else
                 {
                     // Reached only when response is null or of another type; a null response
-                    // throws here and ends in the catch below.
-                    Message = response.message;
+                    // gets the generic error text.
+                    Message = response != null ? response.message : "Some error occured. Please check later!";
                     Result = Message;
                 }
             }
