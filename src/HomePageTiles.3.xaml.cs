@@ -44,7 +44,7 @@ namespace JalveTo
                 Models.Config.WriteLogInfo("AppListPage", ex.Message, "", "", "GetMenus", "");
             }
 
-            App.GetMenuItems = new List<ExternalMenus>();
+            App.GetMenuItems = App.GetMenuItems ?? new List<ExternalMenus>();
 
             return App.GetMenuItems;
         }
