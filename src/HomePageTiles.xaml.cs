@@ -296,7 +296,7 @@ namespace JalveTo
 
                 else if (intentDataLastPathSegment.StartsWith("oblelin-"))
                 {
-                    string newMenuName = intentDataLastPathSegment.Remove(0, 4);
+                    string newMenuName = intentDataLastPathSegment.Remove(0, "oblelin-".Length);
                     if (newMenuName == "Visitor Request Approval")
                     {
                         Device.BeginInvokeOnMainThread(async () =>
