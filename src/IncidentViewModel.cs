@@ -231,7 +231,7 @@ namespace JalveTo
                     {
 
                         // Assumes ISolveIncident is present; if not, the exception is logged and
-                        // Message keeps its old value.
+                        // Message asks the user to try again.
                         string SubmittedIncidentValue = response.ISolveIncident.ISolveIncidentValue;
                         Message = "Your incident " + SubmittedIncidentValue + " has been created";
                     }
@@ -246,6 +246,7 @@ namespace JalveTo
             catch (Exception ex)
             {
                 Config.WriteLogInfo("GetIncidentDetails", ex.Message, "", "", "IncidentViewModel", "");
+                Message = "Please try again later";
 
             }
             // Cleared after the catch, so the flag also resets when the post fails.
