@@ -79,7 +79,7 @@ namespace JalveTo
         private async void Action_Reject_Clicked(object sender, EventArgs e)
         {
             // A reject needs a comment; approve has no such check.
-            if (string.IsNullOrEmpty(CommentBox.Text))
+            if (string.IsNullOrEmpty(CommentBox.Text) || CommentBox.Text == CommentBox.Placeholder)
             {
                 await DisplayAlert("Error", "Please leave a comment before you reject", "OK");
             }
@@ -125,7 +125,7 @@ namespace JalveTo
         {
             var entry = sender as EntryControl;
             // On iOS an empty entry holds the placeholder as real text, so an untouched box has
-            // non-empty Text and passes the reject comment check.
+            // non-empty Text, which the reject comment check treats as empty.
             if (string.IsNullOrEmpty(entry.Text) && Device.RuntimePlatform == Device.iOS)
             {
                 entry.Text = entry.Placeholder;
