@@ -228,7 +228,7 @@ namespace JalveTo {
                 // same precision. For example, 1 hour 20 minutes is 1.33.
                 var totattimeSpam = Math.Round(difference.TotalHours,2);
 
-                if (Convert.ToDouble(_durationEntry.Text) > totattimeSpam) {
+                if (!double.TryParse(_durationEntry.Text, out var enteredHours) || enteredHours > totattimeSpam) {
                     await DisplayAlert("Alert", "Duration must be less than start time and end time difference","OK");
                     _durationEntry.Text = string.Empty;
                 }
@@ -237,8 +237,8 @@ namespace JalveTo {
             // The row is looked up by RowId in UICollection and its duration is written there. A
             // cleared or rejected entry stores 0, which the mandatory-field check then treats as
             // missing.
-            if (!string.IsNullOrEmpty(_durationEntry.Text) && !_selectedItem.TotalWorkdurationString.EndsWith("."))
-                this.viewModel.UICollection.Where(s => s.RowId == _selectedItem.RowId).FirstOrDefault().TotalWorkduration = Convert.ToDouble(_durationEntry.Text);
+            if (!string.IsNullOrEmpty(_durationEntry.Text) && !_selectedItem.TotalWorkdurationString.EndsWith(".") && double.TryParse(_durationEntry.Text, out var typedHours))
+                this.viewModel.UICollection.Where(s => s.RowId == _selectedItem.RowId).FirstOrDefault().TotalWorkduration = typedHours;
             else if (!_selectedItem.TotalWorkdurationString.EndsWith("."))
                 this.viewModel.UICollection.Where(s => s.RowId == _selectedItem.RowId).FirstOrDefault().TotalWorkduration = 0;
         }
@@ -250,7 +250,7 @@ namespace JalveTo {
             {
                 await DisplayAlert("Alert", "Please fill the mandatory fields", "OK");
             }
-            else if (this.viewModel.UICollection.Any(s => (s.projectId == "--Select Project" || s.SelectedCategory == "--Select Type--")))
+            else if (this.viewModel.UICollection.Any(s => (s.projectId == "--Select Project" || s.projectId == "--Select Project--" || s.SelectedCategory == "--Select Type--")))
             {
                 await DisplayAlert("Alert", "Please select valid a project and type", "OK");
             }
