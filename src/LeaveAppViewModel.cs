@@ -162,6 +162,7 @@ namespace JalveTo
             }
             else
             {
+                NoInternet = false;
                 IsCountNull = false;
             }
         }
