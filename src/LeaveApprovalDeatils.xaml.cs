@@ -220,7 +220,7 @@ namespace JalveTo
         async void Action_Reject_Clicked(object sender, EventArgs e)
         {
             // A reject needs a comment. Approve and push-back do not check the comment box.
-            if (string.IsNullOrEmpty(this.LeaveCommentBox.Text))
+            if (string.IsNullOrEmpty(this.LeaveCommentBox.Text) || this.LeaveCommentBox.Text == this.LeaveCommentBox.Placeholder)
             {
                 await DisplayAlert("Error", "Please leave a comment before you reject", "OK");
                 return;
