@@ -63,13 +63,15 @@ namespace JalveTo
         }
 
         /// <summary>
-        /// This constructor attaches no date picker handlers.
+        /// This constructor attaches the date picker handlers after the first load.
         /// </summary>
         public LeaveBalDetail(LeaveBalanceViewModel ViewModel)
         {
             InitializeComponent();
             BindingContext = ViewModel;
             GetLeaveBalance(string.Empty);            
+            fromDatePicker.DateSelected += FromDatePicker_DateSelected;
+            fromDatePicker.Unfocused += FromDatePicker_Unfocused;
         }
         protected async override void OnAppearing()
         {
