@@ -59,8 +59,8 @@ namespace JalveTo
                     }
                     lblMessageText.Text = "Your leave request will be submitted.Do you want to continue ?";
                     // MPM is the flag that makes YesLabel_Clicked send through
-                    // SubmitAbsNotCommonRequest. It stays set until BtnClose_Clicked clears it
-                    // after a failed submit.
+                    // SubmitAbsNotCommonRequest. It stays set until NoLabel_Clicked clears it, or
+                    // BtnClose_Clicked clears it after a failed submit.
                     ViewModel.MPM = true;
                     popupView.IsVisible = true;
                 }
@@ -369,6 +369,7 @@ namespace JalveTo
         /// </summary>
         private void NoLabel_Clicked(object sender, EventArgs e)
         {
+            ViewModel.MPM = false;
             ResetFields();
 
         }
