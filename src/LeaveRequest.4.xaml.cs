@@ -83,10 +83,10 @@ namespace JalveTo
                         else if (ViewModel.Country == "United Kingdom" && ViewModel.abs_type == "Ordinary Maternity Leave")          // only UK  Ordinary Maternity Leave
                         {
                             ViewModel.ExpectedBirthDate = expectedBirthDatePicker.Date.ToString("yyyy-MM-dd");
-                            ViewModel.ActualStartDate = actualStartDatePicker.Date.ToString("yyyy-MM-dd");
+                            ViewModel.StartDate = ViewModel.ActualStartDate = actualStartDatePicker.Date.ToString("yyyy-MM-dd");
                             ViewModel.StartDt = actualStartDatePicker.Date;
-                            // UK Ordinary Maternity Leave sets ActualStartDate and StartDt but
-                            // leaves StartDate as it was, and clears any planned start.
+                            // UK Ordinary Maternity Leave sets StartDate, ActualStartDate and
+                            // StartDt, and clears any planned start.
                             ViewModel.PlannedStartDate = "";
                         }
                         else if (ViewModel.Country == "Malaysia")
@@ -150,11 +150,8 @@ namespace JalveTo
                         {
 
                             ViewModel.ActualBirthDate = actualPlacementDatePicker.Date.ToString("yyyy-MM-dd");
-                            // Here StartDate and ActualEndDate are taken from the end picker in
-                            // the culture's short date format, not "yyyy-MM-dd" as everywhere
-                            // else.
-                            ViewModel.StartDate = ViewModel.ActualEndDate = actualEndDatePicker.Date.ToShortDateString();
-                            ViewModel.StartDt = actualEndDatePicker.Date;
+                            ViewModel.StartDate = ViewModel.ActualStartDate = actualStartDatePicker.Date.ToString("yyyy-MM-dd");
+                            ViewModel.StartDt = actualStartDatePicker.Date;
                         }
                         else
                         {
