@@ -139,7 +139,7 @@ namespace JalveTo
                                 if (!string.IsNullOrEmpty(savedHistory.expectedChildBirthDate))
                                 {
                                     MYSExpectedChildBirthDatePicker.Date = Convert.ToDateTime(savedHistory.expectedChildBirthDate).Date;
-                                    ViewModel.ActualBirthDate = actualBirthDatePicker.Date.ToString("yyyy-MM-dd");
+                                    ViewModel.ExpectedBirthDate = MYSExpectedChildBirthDatePicker.Date.ToString("yyyy-MM-dd");
                                 }
                                 if (!string.IsNullOrEmpty(savedHistory.plannedStartDate))
                                 {
@@ -154,12 +154,12 @@ namespace JalveTo
                                 if (!string.IsNullOrEmpty(savedHistory.actualStartDate))
                                 {
                                     MYSActualStartDatepicker.Date = Convert.ToDateTime(savedHistory.actualStartDate).Date;
-                                    ViewModel.PlannedStartDate = MYSActualStartDatepicker.Date.ToString("yyyy-MM-dd");
+                                    ViewModel.ActualStartDate = MYSActualStartDatepicker.Date.ToString("yyyy-MM-dd");
                                 }
                                 if (!string.IsNullOrEmpty(savedHistory.actualReturnDate))
                                 {
                                     MYSActualEndDatepicker.Date = Convert.ToDateTime(savedHistory.actualReturnDate).Date;
-                                    ViewModel.PlannedEndDate = MYSActualEndDatepicker.Date.ToString("yyyy-MM-dd");
+                                    ViewModel.ActualEndDate = MYSActualEndDatepicker.Date.ToString("yyyy-MM-dd");
                                 }
                             }
                             else//UK.
