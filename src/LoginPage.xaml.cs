@@ -96,6 +96,12 @@ namespace JalveTo
                     await ValidateAndLogin();
                     viewModel.OperationInProgress = false;
                 }
+                else
+                {
+                    viewModel.OperationInProgress = false;
+                    viewModel.IsLoginVisible = true;
+                    spinerGrid.IsVisible = false;
+                }
 
             }
             else
@@ -180,11 +186,26 @@ namespace JalveTo
                 viewModel.IsLoginGoogleVisible = false;
                 // If the user is authenticated, request their basic user data from Google
                 var request = new OAuth2Request("GET", new Uri(Config.UserInfoUrl), null, e.Account);
-                var response = await request.GetResponseAsync();
-                if (response != null)
+                try
                 {
-                    string userJson = await response.GetResponseTextAsync();
-                    user = Newtonsoft.Json.JsonConvert.DeserializeObject<User>(userJson);
+                    var response = await request.GetResponseAsync();
+                    if (response != null)
+                    {
+                        string userJson = await response.GetResponseTextAsync();
+                        user = Newtonsoft.Json.JsonConvert.DeserializeObject<User>(userJson);
+                    }
+                }
+                catch (Exception ex)
+                {
+                    Config.WriteLogInfo(ex.Message, ex.StackTrace, "", "", "LoginPage", "");
+                    viewModel.IsLoginVisible = true;
+                    viewModel.IsLoginGoogleVisible = true;
+                    viewModel.OperationInProgress = false;
+                    lblprogressText.IsVisible = false;
+                    Spinner.IsRunning = false;
+                    Spinner.IsVisible = false;
+                    spinerGrid.IsVisible = false;
+                    return;
                 }
 
                 if (account != null)
@@ -260,6 +281,14 @@ namespace JalveTo
             }
             catch(Exception ex)
             {
+                Config.WriteLogInfo(ex.Message, ex.StackTrace, "", "", "LoginPage", "");
+                viewModel.IsLoginVisible = true;
+                viewModel.IsLoginGoogleVisible = true;
+                viewModel.OperationInProgress = false;
+                lblprogressText.IsVisible = false;
+                Spinner.IsRunning = false;
+                Spinner.IsVisible = false;
+                spinerGrid.IsVisible = false;
             }
         }
         async void OnAuthError(object sender, AuthenticatorErrorEventArgs e)
@@ -359,8 +388,8 @@ namespace JalveTo
                     }
                     if (await viewModel.IsProfileExist())
                     {
-                        ValidateAndLogin();
-                        App.AppStartUp = true;
+                        viewModel.IsLoginVisible = true;
+                        App.AppStartUp = false;
                     }
                     else
                     {
