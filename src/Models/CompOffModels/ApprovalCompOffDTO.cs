@@ -32,7 +32,7 @@ namespace JalveTo.Models.CompOffModels
 
     public class CompoffApproverDetails
     {
-        string aprStatus { get; set; }
+        public string aprStatus { get; set; }
         public string projectId { get; set; }
         public string projectName { get; set; }
         public string reqDate { get; set; }
