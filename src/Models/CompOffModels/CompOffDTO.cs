@@ -100,7 +100,7 @@ namespace JalveTo.Models.CompOffModels
     {
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            switch (value.ToString().ToLower())
+            switch ((value != null ? value.ToString() : "").ToLower())
             {
                 case "approved": return "approvedImg";
                 case "availed": return "approvedImg";
