@@ -88,9 +88,9 @@ namespace JalveTo.Models
                     return dt.ToString("dd'/'MM'/'yyyy");
                 }
                 // Fallback when parsing fails: keep the first 10 characters, e.g.
-                // "2021-03-15T00:00:00Z" gives "2021-03-15". A non-null string shorter than 10
-                // characters throws ArgumentOutOfRangeException here.
-                return k == null ? k : k.Substring(0, 10);
+                // "2021-03-15T00:00:00Z" gives "2021-03-15". Null or shorter strings are returned
+                // as they are.
+                return k == null || k.Length <= 10 ? k : k.Substring(0, 10);
             }
         }
         [JsonIgnore]
@@ -104,9 +104,9 @@ namespace JalveTo.Models
                 {
                     return dt.ToString("dd'/'MM'/'yyyy");
                 }
-                // Same fallback as the primary date: take the first 10 characters, which throws
-                // for non-null strings shorter than 10.
-                return k == null ? k : k.Substring(0, 10);
+                // Same fallback as the primary date: take the first 10 characters, returning
+                // shorter strings as they are.
+                return k == null || k.Length <= 10 ? k : k.Substring(0, 10);
             }
         }
         [JsonIgnore]
@@ -246,9 +246,9 @@ namespace JalveTo.Models
                 {
                     return dt.ToString("dd'/'MM'/'yyyy");
                 }
-                // Unparseable dates are cut to their first 10 characters. A non-null value shorter
-                // than 10 throws, while null passes through as null.
-                return k == null ? k : k.Substring(0, 10);
+                // Unparseable dates are cut to their first 10 characters. A value shorter than 10
+                // is returned as it is, while null passes through as null.
+                return k == null || k.Length <= 10 ? k : k.Substring(0, 10);
             }
         }
         [JsonIgnore]
@@ -272,9 +272,8 @@ namespace JalveTo.Models
                 {
                     return dt.ToString("dd'/'MM'/'yyyy");
                 }
-                // The same 10-character fallback as CpDate, with the same throw for short non-null
-                // strings.
-                return k == null ? k : k.Substring(0, 10);
+                // The same 10-character fallback as CpDate, returning short strings as they are.
+                return k == null || k.Length <= 10 ? k : k.Substring(0, 10);
             }
         }
         public string Daycolor
