@@ -164,7 +164,7 @@ namespace JalveTo.Models
         public static string GetPendingTickets = "https://" + BaseUri + "/api/PendingTicketsNew";
         public static string GetAttachment = "https://" + BaseUri + "/api/attachment";
         public static string GetReportAndDashboard = "https://" + BaseUri + "/api/PowerBiPrd";
-        public static string GetResources = "http://" + BaseUri + "/api/resources";
+        public static string GetResources = "https://" + BaseUri + "/api/resources";
         public static string Appid = "1";
         public static string Version = "1";
         public static bool AutoLogin = true;

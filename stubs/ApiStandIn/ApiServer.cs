@@ -1,6 +1,6 @@
 // Stand-in for the company's API server: no such server can be had here. It listens on
 // 127.0.0.1:443 (HTTPS, with a self-signed certificate made at start for the names in the file
-// "hosts", written as PEM for SSL_CERT_FILE) and on 127.0.0.1:80 (Config.GetResources is http).
+// "hosts", written as PEM for SSL_CERT_FILE).
 // A request is answered from the data folder: /api/LeaveBalance?x=1 by DATA/api/LeaveBalance.json
 // (segments matched without regard to case, the query ignored, any method); a path with no file of
 // its own falls back to its parent (/api/Expense/12 to DATA/api/Expense.json); else 404.
@@ -34,12 +34,11 @@ namespace JalveTo.ApiStandIn
             builder.WebHost.ConfigureKestrel(k =>
             {
                 k.Listen(IPAddress.Loopback, 443, l => l.UseHttps(certificate));
-                k.Listen(IPAddress.Loopback, 80);
             });
             var app = builder.Build();
             app.Run(context => Answer(context, data));
             app.Start();
-            Console.WriteLine($"API stand-in on https://127.0.0.1:443 and http://127.0.0.1:80, data {data}, certificate {pemPath}");
+            Console.WriteLine($"API stand-in on https://127.0.0.1:443, data {data}, certificate {pemPath}");
             return app;
         }
 
