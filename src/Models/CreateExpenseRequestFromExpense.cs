@@ -102,7 +102,7 @@ namespace JalveTo.Models
                     ExpenseDetail1.CurCd = item.Currency;
                     ExpenseDetail1.LnTxnLoc = _lookupHelper.GetLocationCode(item.ExpenseLocation);
                     ExpenseDetail1.LnProjID = item.ExpenseProject;
-                    ExpenseDetail1.AprvrID = item.ExpenseApproverID.Split(',')[0];
+                    ExpenseDetail1.AprvrID = item.ExpenseApproverID?.Split(',')[0];
                     // Distinct on the anonymous type compares FileName and FileBase64Data by
                     // value, so an identical pair is sent only once. Attachments from every line
                     // go into the one request-level list.
@@ -177,7 +177,7 @@ namespace JalveTo.Models
                     ExpenseDetail1.CurCd = item1.Currency;
                     ExpenseDetail1.LnTxnLoc = _lookupHelper.GetLocationCode(item1.ExpenseLocation);
                     ExpenseDetail1.LnProjID = item1.ExpenseProject;
-                    ExpenseDetail1.AprvrID = item1.ExpenseApproverID.Split(',')[0];
+                    ExpenseDetail1.AprvrID = item1.ExpenseApproverID?.Split(',')[0];
                     foreach (var FileName in item1.Attachments.Select(o => new { o.FileName, o.FileBase64Data }).Distinct())
                     {
                         ExFileName ExFileName1 = new ExFileName();
