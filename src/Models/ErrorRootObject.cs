@@ -4,13 +4,13 @@ using Newtonsoft.Json.Linq;
 namespace JalveTo.Models
 {
     /// <summary>
-    /// errorCode and errorDescription are static, so Json.NET does not fill them and every instance
-    /// shares one value.
+    /// errorCode and errorDescription are instance properties, so Json.NET fills them and each instance
+    /// holds its own value.
     /// </summary>
     public class error
     {
-        public static string errorCode { get; set; }
-        public static string errorDescription { get; set; }
+        public string errorCode { get; set; }
+        public string errorDescription { get; set; }
 
         public VIPISolveTicket VIPISolveTicket { get; set; }
     }
