@@ -24,7 +24,10 @@ namespace JalveTo.Models
         {
             try
             {
-                ExpenseDetails = new ObservableCollection<ExpenseDetails>();
+                if (ExpenseDetails != null)
+                    ExpenseDetails.Clear();
+                else
+                    ExpenseDetails = new ObservableCollection<ExpenseDetails>();
                 DateTime temp;
                 // A null ExpenseSheetIDResp throws here and the whole method exits through the
                 // catch, before the null check below.
