@@ -53,7 +53,7 @@ namespace JalveTo.Models
         public string orginatorid { get; set; }
         public string name { get; set; }
         [Newtonsoft.Json.JsonIgnore]
-        public string C_FLName { get { return name[0].ToString(); } 
+        public string C_FLName { get { return string.IsNullOrEmpty(name) ? string.Empty : name[0].ToString(); } 
             set { } }
         public string actionDate { get; set; }
         public int transactionNumber { get; set; }
