@@ -32,8 +32,8 @@ namespace JalveTo.Models
                     else
                     {
                         // Lengths 2 and 3 use the first 2 characters; a single-character location
-                        // throws here.
-                        return Location.Substring(0, 2).ToString().ToUpper().Trim('.');
+                        // uses that one character.
+                        return Location.Substring(0, Location.Length > 1 ? 2 : 1).ToString().ToUpper().Trim('.');
                     }
                 }
                 else
