@@ -75,9 +75,8 @@ namespace JalveTo.Models
                     }
                     else
                     {
-                        // Unparsable text is cut to its first 10 characters; text shorter than 10
-                        // throws ArgumentOutOfRangeException.
-                        return dtstr?.Substring(0, 10);
+                        // Unparsable text is cut to its first 10 characters.
+                        return dtstr?.Substring(0, Math.Min(10, dtstr.Length));
                     }
                 }
                 else
@@ -99,7 +98,7 @@ namespace JalveTo.Models
                 }
                 else
                 {
-                    return dtstr?.Substring(0, 10);
+                    return dtstr?.Substring(0, Math.Min(10, dtstr.Length));
                 }
             }
         }
