@@ -46,6 +46,7 @@ namespace JalveTo.Models
            var prop = typeof(NewTickets).GetProperties();
             int nonempty=0;
             int iterator = 0;
+            int last = Array.FindLastIndex(prop, q => Convert.ToInt32(q.GetValue(this)) != 0);
 
             foreach (var p in prop)
             {
@@ -56,11 +57,11 @@ namespace JalveTo.Models
                 {
                     if (!string.IsNullOrEmpty(Message))
                     {
-                        // Inserts "and " only when the current property is third from last of the
-                        // six; other separators are ", ".
-                        if (iterator == prop.Length - 3)
+                        // Inserts " and " before the last non-zero category; other separators are
+                        // ", ".
+                        if (iterator == last)
                         {
-                            Message += "and ";
+                            Message += " and ";
                         }
                         else
                         {
