@@ -21,12 +21,12 @@ namespace JalveTo.Models
                 if (_isSelected != value)
                 {
                     _isSelected = value;
-                    OnPropertyChanged("_isSelected");
+                    OnPropertyChanged(nameof(IsSelected));
                 }
             }
         }
 
-        private bool _canNotifyPropertyChange = false;
+        private bool _canNotifyPropertyChange = true;
 
         public event PropertyChangedEventHandler PropertyChanged;
 
