@@ -55,7 +55,8 @@ namespace JalveTo.Models
                 if (name == "") { name = "--"; }
                 // A one-word name is returned whole, e.g. "Acme" gives "Acme".
                 if (!name.Contains(' ')) return name;
-                return name.Split(' ')[0];      // first name
+                string[] parts = name.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                return parts.Length > 0 ? parts[0] : name;      // first name
             }
         }
         // last Name
@@ -71,7 +72,8 @@ namespace JalveTo.Models
                 if (!name.Contains(' ')) return " ";
 
                 // Only the second word is taken: "Al Rayan Trading" gives "Rayan".
-                return name.Split(' ')[1];  // second word
+                string[] parts = name.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                return parts.Length > 1 ? parts[1] : " ";  // second word
             }
 
         }
