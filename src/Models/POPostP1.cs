@@ -45,7 +45,8 @@ namespace JalveTo.Models
                 // An empty vendor name becomes "--"; a null name throws on Contains.
                 if (name == "") { name = "--"; }
                 if (!name.Contains(' ')) return name;
-                return name.Split(' ')[0];      // first name
+                string[] parts = name.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                return parts.Length > 0 ? parts[0] : name;      // first name
             }
         }
 
@@ -62,7 +63,8 @@ namespace JalveTo.Models
                 if (!name.Contains(' ')) return " ";
 
                 // Returns the second word only: "North Sea Supplies" gives "Sea".
-                return name.Split(' ')[1];  // second word
+                string[] parts = name.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                return parts.Length > 1 ? parts[1] : " ";  // second word
             }
         }
         [JsonIgnore]
