@@ -51,8 +51,8 @@ namespace JalveTo.Models
                     }
                     else
                     {
-                        // Strings shorter than 10 characters that fail to parse throw here.
-                        return dtstr?.Substring(0, 10);
+                        // Strings that fail to parse are shown as their first 10 characters at most.
+                        return dtstr?.Substring(0, Math.Min(10, dtstr.Length));
                     }
                 }
                 else
@@ -76,7 +76,7 @@ namespace JalveTo.Models
                     }
                     else
                     {
-                        return dtstr?.Substring(0, 10);
+                        return dtstr?.Substring(0, Math.Min(10, dtstr.Length));
                     }
                 }
                 else
