@@ -46,15 +46,15 @@ namespace JalveTo.Models.TimeSheetModel
             {
                 string inputDate = timeEntryWeekStartDate;
                 DateTime dValue;
-                // Unparsable text falls back to its first 10 characters; a value shorter than 10
-                // throws.
+                // Unparsable text falls back to its first 10 characters; a shorter value is
+                // returned whole.
                 if (DateTime.TryParse(inputDate, out dValue))
                 {
                     return dValue.ToString("dd'/'MM'/'yyyy");
                 }
                 else
                 {
-                    return inputDate?.Substring(0, 10);
+                    return inputDate?.Substring(0, Math.Min(10, inputDate.Length));
                 }
             }
         }
