@@ -693,9 +693,9 @@ namespace JalveTo
                     projectSelectedItem = value;
                     IsErrorProject = false;
                     IsApproverEnable = false;
-                    // Assigning null is ignored by the ApproverList setter, so the old list
-                    // remains bound until GetProjectManager replaces it.
-                    ApproverList = null;
+                    // Assigning an empty list also resets the selected approver to an empty item
+                    // until GetProjectManager replaces the list.
+                    ApproverList = new ObservableCollection<OARProjectManager>();
                     // Picking a project clears the approver list and disables the approver picker
                     // before the managers of the new project are fetched, so an approver from the
                     // old project cannot stay selected. The fetch is not awaited.
