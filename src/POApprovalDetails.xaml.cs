@@ -288,6 +288,7 @@ namespace JalveTo {
 						spinner.IsVisible = false;
 						spinner.IsRunning = false;
 						await Navigation.PushAsync (new global::JalveTo.Views.PDFViewer (filename, null, ext.ToLower (), "", null));
+						_userTappedAttachment = false;
 						return;
 					}
 				}
@@ -341,7 +342,7 @@ namespace JalveTo {
 		private async void Action_Reject_Clicked (object sender, global::System.EventArgs e)
 		{
 			// Rejection requires a non-empty comment. Approval does not require one.
-			if (CommentBox.Text == string.Empty || CommentBox.Text == null || CommentBox.Text == "") {
+			if (CommentBox.Text == string.Empty || CommentBox.Text == null || CommentBox.Text == "" || CommentBox.Text == CommentBox.Placeholder) {
 				await DisplayAlert ("Error", "Please leave a comment before you reject", "OK");
 			}
 			else {
