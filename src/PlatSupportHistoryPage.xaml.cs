@@ -145,9 +145,11 @@ namespace JalveTo
                 {
                     if (ViewModel.Historydata.SNTicketDetaiels != null && ViewModel.Historydata.SNTicketDetaiels.isVIP)
                     {
-                        // An empty open list shows NoData but keeps the switch and the More link
-                        // available, so closed tickets can still be viewed.
-                        if (ViewModel.OpenTicketsFinal != null && ViewModel.OpenTicketsFinal.Count == 0)
+                        // An empty open list shows NoData (unless a non-empty closed list is showing)
+                        // but keeps the switch and the More link available, so closed tickets can
+                        // still be viewed.
+                        if (ViewModel.OpenTicketsFinal != null && ViewModel.OpenTicketsFinal.Count == 0
+                            && (!flagClosed || ViewModel.ClosedTicketsFinal == null || ViewModel.ClosedTicketsFinal.Count == 0))
                         {
                             NoData.IsVisible = true;
                             SwitchGrid.IsVisible = true;
