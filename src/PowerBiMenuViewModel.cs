@@ -669,10 +669,9 @@ namespace JalveTo
                     return;
                 }
 
-                // The grouping relies on a single PowerBiGroupingModel being reused while items of
-                // the same Parent arrive; when an item's Parent already has a group, the last
-                // created group receives it, so items of one Parent are only kept together if they
-                // arrive consecutively in the API order.
+                // The grouping reuses the PowerBiGroupingModel found for an item's Parent; when an
+                // item's Parent already has a group, that group receives it, so items of one
+                // Parent are kept together whatever their order in the API response.
                 PowerBiGroupingModel datadata = new PowerBiGroupingModel();
                 List<PowerBiGroupingModel> listData = new List<PowerBiGroupingModel>();
                 int count = 0;
@@ -681,6 +680,7 @@ namespace JalveTo
                     var nextitem = listData.Find(x => x.Header.Equals(item.Parent));
                     if (nextitem != null)
                     {
+                        datadata = nextitem;
                         datadata.Title = item.Title;
                         datadata.PowerBiData.Add(item);
                         count++;
