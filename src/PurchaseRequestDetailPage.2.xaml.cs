@@ -445,11 +445,10 @@ namespace JalveTo
 
         public void Action_PushBack_Clicked(object sender, EventArgs e)
         {
-            // The box is cleared before anything reads it, so the push-back call below always
-            // receives an empty string as the comment.
-            CommentBox.Text = "";
+            // An empty box is sent as an empty string rather than null.
+            if (CommentBox.Text == null) CommentBox.Text = "";
 
-            // CommentBox.Text was just set to "", so this condition reduces to
+            // The text checks cover both null and non-null, so this condition reduces to
             // isExpenseLineChanged being true; the text checks never change the outcome.
             if (viewModel.isExpenseLineChanged == true && CommentBox.Text == null || viewModel.isExpenseLineChanged == true && CommentBox.Text != null)
             {
@@ -478,9 +477,9 @@ namespace JalveTo
             else
             {
                 // ClassId comes from the tapped button and is passed as the request identifier. A
-                // button with no ClassId set would throw at ToString.
+                // button with no ClassId set passes the view model's request id instead.
                 View view = (View)sender;
-                viewModel.OnPushBackRequest(view.ClassId.ToString(), CommentBox.Text);
+                viewModel.OnPushBackRequest(view.ClassId ?? Convert.ToString(viewModel.RequestID), CommentBox.Text);
             }
 
         }
@@ -490,7 +489,7 @@ namespace JalveTo
         /// </summary>
         public void Action_Reject_Clicked(object sender, EventArgs e)
         {
-            CommentBox.Text = "";
+            if (CommentBox.Text == null) CommentBox.Text = "";
             if (viewModel.isExpenseLineChanged == true && CommentBox.Text == null || viewModel.isExpenseLineChanged == true && CommentBox.Text != null)
             {
                 viewModel.RequestID = viewModel.RequestID;
@@ -511,7 +510,7 @@ namespace JalveTo
             else
             {
                 View view = (View)sender;
-                viewModel.OnRejectRequest(view.ClassId.ToString(), CommentBox.Text);
+                viewModel.OnRejectRequest(view.ClassId ?? Convert.ToString(viewModel.RequestID), CommentBox.Text);
             }
         }
        /// <summary>
@@ -519,7 +518,7 @@ namespace JalveTo
        /// </summary>
        public void Action_Approve_Clicked(object sender, EventArgs e)
         {
-            CommentBox.Text = "";
+            if (CommentBox.Text == null) CommentBox.Text = "";
             if (viewModel.isExpenseLineChanged == true && CommentBox.Text == null || viewModel.isExpenseLineChanged == true && CommentBox.Text != null)
             {
                 viewModel.RequestID = viewModel.RequestID;
@@ -540,7 +539,7 @@ namespace JalveTo
             else
             {
                  View view = (View)sender;
-                 viewModel.OnApproveRequest(view.ClassId.ToString(), CommentBox.Text);
+                 viewModel.OnApproveRequest(view.ClassId ?? Convert.ToString(viewModel.RequestID), CommentBox.Text);
             }
 
 
