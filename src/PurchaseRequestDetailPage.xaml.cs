@@ -325,12 +325,12 @@ namespace JalveTo
         }
        
         /// <summary>
-        /// Only an exactly empty comment is rejected here. Whitespace, or placeholder text put in
-        /// by the focus handlers, passes this check. Reject sends the code "DNY".
+        /// A missing, empty or placeholder comment is rejected here. Whitespace passes this check.
+        /// Reject sends the code "DNY".
         /// </summary>
         async void Action_Reject_Clicked(object sender, EventArgs e)
         {
-            if (CommentBox.Text == string.Empty)
+            if (string.IsNullOrEmpty(CommentBox.Text) || CommentBox.Text == CommentBox.Placeholder)
             {
                 await DisplayAlert("Error", "Please leave a comment before you reject", "OK");
             }
@@ -370,7 +370,7 @@ namespace JalveTo
         async void Action_PushBack_Clicked(object sender, EventArgs e)
         {
             (sender as View).IsEnabled = false;
-            if (CommentBox.Text == string.Empty)
+            if (string.IsNullOrEmpty(CommentBox.Text) || CommentBox.Text == CommentBox.Placeholder)
             {
                 await DisplayAlert("Error", "Please leave a comment before you push back", "OK");
             }
