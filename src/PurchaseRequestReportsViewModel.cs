@@ -119,6 +119,7 @@ public class PurchaseRequestReportsViewModel : BaseViewModel
             }
             else
             {
+                NoInternet = false;
                 IsCountNull = false;
             }
         }
