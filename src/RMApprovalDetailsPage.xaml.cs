@@ -150,7 +150,7 @@ namespace JalveTo
         }
         async void Action_Reject_Clicked(object sender, EventArgs e)
         {
-            if (CommentBox.Text == string.Empty)
+            if (string.IsNullOrEmpty(CommentBox.Text) || CommentBox.Text == CommentBox.Placeholder)
             {
                 await DisplayAlert("Error", "Please leave a comment before you reject", "OK");
                 return;
@@ -167,7 +167,7 @@ namespace JalveTo
 
         async void Action_Approve_Clicked(object sender, EventArgs e)
         {
-            if (CommentBox.Text == string.Empty)
+            if (string.IsNullOrEmpty(CommentBox.Text) || CommentBox.Text == CommentBox.Placeholder)
             {
                 await DisplayAlert("Error", "Please leave a comment before you approve", "OK");
             }
