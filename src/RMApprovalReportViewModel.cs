@@ -136,7 +136,7 @@ namespace JalveTo
                     // Both flags are set explicitly, so a refresh after reconnecting clears an
                     // earlier offline notice.
                     this.NoInternet = false;
-                    this.IsCountNull = true;
+                    this.IsCountNull = string.IsNullOrEmpty(ErrorMessage);
                 }
             }
             else
@@ -185,6 +185,7 @@ namespace JalveTo
         public async Task<ObservableCollection<GetProcessTransactionDetails>> GetRMReports()
         {
             OperationInProgress = true;
+            ErrorMessage = null;
             try
             {
                 string baseurl = Config.RMAppUrls;
@@ -209,16 +210,17 @@ namespace JalveTo
                 }
 
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                ErrorMessage = ex.Message;
             }
             finally
             {
                 // The busy flag is cleared on every path, including the return inside the try and
-                // a swallowed exception.
+                // a caught exception.
                 OperationInProgress = false;
             }
-            // This is reached only after an exception is swallowed above, so callers always get a
+            // This is reached only after an exception is caught above, so callers always get a
             // collection and never null.
             return new ObservableCollection<GetProcessTransactionDetails>();
         }
