@@ -247,6 +247,7 @@ namespace JalveTo
             // Noreportees is cleared first, so a non-empty list never keeps a stale "no reportees"
             // state. Of the two flags, at most one is set to true.
             this.Noreportees = false;
+            this.NoInternet = false;
             this.NoreporteesImage = CommonSettings.Noreportees;
             if (this.ReporteeList.Count == 0)
             {
