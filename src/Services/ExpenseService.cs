@@ -255,8 +255,8 @@ namespace JalveTo.Services
 
                     StringBuilder stringBuilder1 = new StringBuilder();
                     ServiceResponse submitres = await _httpService.PostAsync(submitExpenseUrl, submitExpenseRequest.GetRequestString(), this._timeOut, _cTokenSource.Token, stringBuilder1);
-                    // Here the check is for lowercase "error", while the save step checks "Error".
-                    if (submitres != null && submitres.IsSuccess && !submitres.Response.Contains("error"))
+                    // Here the check for "error" ignores case, while the save step checks "Error".
+                    if (submitres != null && submitres.IsSuccess && submitres.Response.IndexOf("error", StringComparison.OrdinalIgnoreCase) < 0)
                     {
                         result = true;
                         var  expId = new Expenseids();
