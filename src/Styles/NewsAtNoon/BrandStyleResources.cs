@@ -67,10 +67,11 @@ namespace JalveTo.Styles.NewsAtNoon
         /// </summary>
         public static int DefaultListViewRowHeight { get; set; } = (int)DefaultImageHeight + 80 + 12 + 12 + 12 + 12 + 8;
         /// <summary>
-        /// This is computed once when the class is first used, from whatever page width exists
-        /// then; it has no extra 8 units, unlike the default row height.
+        /// Unless a value has been set, this is computed from the page width each time it is
+        /// read; it has no extra 8 units, unlike the default row height.
         /// </summary>
-        public static int LargeImageListViewRowHeight { get; set; } = (int)LargeImageHeight + 80 + 12 + 12 + 12 + 12;
+        public static int LargeImageListViewRowHeight { get => _largeImageListViewRowHeight ?? (int)LargeImageHeight + 80 + 12 + 12 + 12 + 12; set => _largeImageListViewRowHeight = value; }
+        private static int? _largeImageListViewRowHeight;
 
         /// <summary>
         /// On iOS the side margins are 0, while other platforms use 24 on the left and 12 on the
