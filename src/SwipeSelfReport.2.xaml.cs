@@ -149,7 +149,7 @@ namespace JalveTo
                 // the panels stay visible and a warning snackbar is shown instead of a query.
                 if (startDatePicker.Date <= endDatePicker.Date)
                 {
-                    var info = default(Selfreport);
+                    var info = new Selfreport();
                     // Eight-digit year-month-day strings sort as text in the same order as the
                     // dates they stand for. That lets the query below compare them to the first
                     // eight characters of DateTimeAdministered, which must begin in that same
@@ -172,6 +172,7 @@ namespace JalveTo
                         string text1 = $"Select Distinct AdverseReactionSymptom FROM MedicationAdministered WHERE AdverseReactionSymptom IS NOT NULL and substr(DateTimeAdministered, 1, 8) >= '" + $"{selectedStartDate}" + "' AND substr(DateTimeAdministered,1,8) <= '" + $"{selectedEndDate}" + "' and AdverseReactionOccurred = 'False' ORDER BY DateTimeAdministered ASC";
                         Selfreport.ExecuteSqlStatment(text1);
                         SelfLists elements = new SelfLists();
+                        var names = new List<string>();
                         if (!(Selfreport.count is null) && !(Selfreport.count == 0))
                         {
                             for (int counter = 0; counter < Selfreport.count; counter++)
@@ -179,7 +180,10 @@ namespace JalveTo
                                 info.Symptom = Selfreport.selfReport[counter];
                                 info.Symptom = Selfreport.saveList.Replace(Constants.Unknown, "");
                                 elements.Add(new SelfReportData { Name = info.Symptom.ToString() });
+                                names.Add(info.Symptom.ToString());
                             }
+                            selfReport.ItemsSource = names;
+                            selfReport.IsVisible = true;
                         }
                         else
                         {
@@ -307,6 +311,9 @@ namespace JalveTo
             catch (Exception ex)
             {
                 Config.WriteLogInfo(ex.Message, ex.StackTrace, "", "", "PopulateMedia_SwipeSelfReport, Download", "");
+                new LoadingIndicator(this, false, Spinner);
+                if (e.Error == null)
+                    Config.ShowSnackBar("SomethingWrong".Translate(), SnackBarType.Error);
             }
         }
 
