@@ -408,7 +408,7 @@ namespace JalveTo
                         lbly.Margin = new Thickness(20, 0, 1, 1);
                         lbly.WidthRequest = 20;
                     }
-                    var res = resp.SwipeTotDuration != "" ? Convert.ToDouble(resp.SwipeTotDuration) : 0;
+                    var res = resp.SwipeTotDuration != "" ? Convert.ToDouble(resp.SwipeTotDuration, System.Globalization.CultureInfo.InvariantCulture) : 0;
                     lbly.Text = res.ToString() + " hrs";
                     lbly.HorizontalTextAlignment = TextAlignment.Center;
                     // Colour bands are 8 hours or more as full time, 5 to under 8 as half time,
@@ -491,7 +491,7 @@ namespace JalveTo
                     // bars animate one after another at 500 ms each.
                     item.HeightRequest += 50;
                 });
-                await item.TranslateTo(0, item.HeightRequest, 500);
+                await item.TranslateTo(0, 0, 500);
 
             }
         }

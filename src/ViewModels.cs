@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using Xamarin.Forms;
 namespace JalveTo
 {
@@ -591,7 +592,7 @@ namespace JalveTo
                 if (totalDurationTime != null && totalDurationTime != "")
                 {
                     double dur = 0;
-                    if (Double.TryParse(totalDurationTime, out dur))
+                    if (Double.TryParse(totalDurationTime, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out dur))
                     {
                         return string.Format("{0:0.##} hrs", dur);
                     }
@@ -613,9 +614,9 @@ namespace JalveTo
                 if (totalDurationTime != null && totalDurationTime != "")
                 {
                     double dur = 0;
-                    if (Double.TryParse(totalDurationTime, out dur))
+                    if (Double.TryParse(totalDurationTime, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out dur))
                     {
-                        return string.Format("{0:0.##}", dur);
+                        return string.Format(CultureInfo.InvariantCulture, "{0:0.##}", dur);
                     }
 
                     // A non-numeric duration is passed through unchanged, because the format is
@@ -639,7 +640,7 @@ namespace JalveTo
                     double dur = -1;
                     try
                     {
-                        dur = Convert.ToDouble(totalDurationTime);
+                        dur = Convert.ToDouble(totalDurationTime, CultureInfo.InvariantCulture);
                     } catch(Exception ex)
                     {
 
