@@ -42,7 +42,7 @@ namespace JalveTo.Tasks
         {
             // Only EmployeeProfile and Details are checked, so PersonalInformation, JobInformation
             // and ContactInformation must all be present for the reads below to succeed.
-            if (profile.EmployeeProfile != null && profile.EmployeeProfile.Details != null)
+            if (profile != null && profile.EmployeeProfile != null && profile.EmployeeProfile.Details != null)
             {
                 User.Name = profile.EmployeeProfile.Details.PersonalInformation.firstName + " " + profile.EmployeeProfile.Details.PersonalInformation.lastName;
                 User.Id = profile.EmployeeProfile.Details.PersonalInformation.id;
