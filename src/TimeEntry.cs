@@ -396,7 +396,10 @@ namespace JalveTo
                         if (TotalWorkdurationString.EndsWith(".") || TotalWorkdurationString.EndsWith("0"))
                             return;
                     }
-                    TotalWorkduration = Convert.ToDouble(value);
+                    double parsedHours;
+                    if (!double.TryParse(value, out parsedHours))
+                        return;
+                    TotalWorkduration = parsedHours;
                     OnPropertyChanged("TotalWorkdurationString");
                 }
             }
