@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using Rg.Plugins.Popup.Extensions;
 using JalveTo.Helper.Controls;
@@ -455,7 +456,7 @@ namespace JalveTo
                                 // entry only. MaxHours is shown with two decimals, so "8" becomes
                                 // "8.00", using the current culture's separators.
                                 ViewModel.Comments = ViewModel.ReportTimeList[0].Comments;
-                                ViewModel.MaxApproveHours = double.Parse(ViewModel.ReportTimeList[0].MaxHours).ToString("N2");
+                                ViewModel.MaxApproveHours = double.Parse(ViewModel.ReportTimeList[0].MaxHours, CultureInfo.InvariantCulture).ToString("N2");
                                 ViewModel.Holidayuh = ViewModel.ReportTimeList[0].UhHolidays;
                             }
                             // This counts timesheet entries fetched, not reportees.
