@@ -78,6 +78,10 @@ namespace JalveTo
                     {
                         // An empty result leaves the existing cached list in place.
                         _summaryPageVM.AllocationDetails = _projectDetails;
+                        if (_viewModel != null && isAllocationProjects)
+                        {
+                            _viewModel.Projects = _projectDetails.ToObservableCollection();
+                        }
                     }
                 }
                 // The spinner is also bound to OperationInProgress, so this flag is cleared as
@@ -177,8 +181,12 @@ namespace JalveTo
             _viewModel.IsAllProjectInfo = false;
             allocated_img.Source = "ic_radio_checked";
             all_projected.Source = "ic_radio_unchecked";
+            if (_summaryPageVM == null)
+            {
+                return;
+            }
             // Reuses cached allocations; the server is asked only when none are cached.
-            if (_summaryPageVM.AllocationDetails.Count <= 0)
+            if (_summaryPageVM.AllocationDetails == null || _summaryPageVM.AllocationDetails.Count <= 0)
             {
                 Spinner.IsVisible = true;
                 Spinner.IsRunning = true;
