@@ -95,7 +95,7 @@ namespace JalveTo
        public bool CheckEmail(string value)
         {
             return value != null && Regex.Match(value,
-               @"^([\w\.\-]+)@([\w\-]+)((\.(\w){2,3})+)$").Success;
+               @"^([\w\.\-]+)@([\w\-]+)((\.[\w\-]+)*\.\w{2,})$").Success;
         }
     }
 }
