@@ -507,6 +507,7 @@ namespace JalveTo
                         serviceResults.ItemsSource = SuccessList;
                         serviceResults.SelectedItem = null;
                         serviceResults.IsVisible = true;
+                        FailMsgLbl.IsVisible = false;
                     }
                     ScrollView.IsVisible = true;
                     DoneView.IsVisible = true;
@@ -515,11 +516,14 @@ namespace JalveTo
             }
             catch (Exception ex)
             {
-                // On an exception the scroll view stays hidden, because only the success path
-                // shows it again.
+                // On an exception the scroll and form views are shown again so the error and the
+                // form remain visible.
                 FailMsgLbl.Text = "Some Error Occured in creating request. Please try again later";
                 FailMsgLbl.IsVisible = true;
                 serviceResults.IsVisible = false;
+                ScrollView.IsVisible = true;
+                VmtView.IsVisible = true;
+                DoneView.IsVisible = true;
 
                 Config.WriteLogInfo("sendReqAsync", ex.Message, "", "", "VMTReqCreateDtls","");
             }
