@@ -48,7 +48,7 @@ namespace JalveTo {
                     // With no escorts, both ids are sent as empty strings rather than null.
                     if (item.EscortDetails != null && item.EscortDetails.Count > 0)
                     {
-                        for (int j = 0; j < item.EscortDetails.Count; j++)
+                        for (int j = 0; j < item.EscortDetails.Count && j < 2; j++)
                         {
                             if (j == 0)
                             {
@@ -60,8 +60,8 @@ namespace JalveTo {
                             }
                             else
                             { 
-                                // With three or more escorts, the third pass blanks both ids, so
-                                // neither the first nor the second escort is sent.
+                                // The loop stops after two escorts, so escorts beyond the
+                                // second are not sent.
                                 escrt1 = "";
                                 escrt2 = "";
                             }
