@@ -297,7 +297,7 @@ namespace JalveTo.ViewModels
                         string strDescriptionFormatted = string.Empty;
                         if (strArrDescription.Count() >= 1)
                         {
-                            String[] strDescriptionArr = strArrDescription[1].Split('.');
+                            String[] strDescriptionArr = strArrDescription[strArrDescription.Count() > 1 ? 1 : 0].Split('.');
                             if (strDescriptionArr.Count() > 0)
                             {
                                 strDescriptionFormatted = strDescriptionArr[0];
@@ -508,7 +508,7 @@ namespace JalveTo.ViewModels
                         string strDescriptionFormatted = string.Empty;
                         if (strArrDescription.Count() >= 1)
                         {
-                            String[] strDescriptionArr = strArrDescription[1].Split('.');
+                            String[] strDescriptionArr = strArrDescription[strArrDescription.Count() > 1 ? 1 : 0].Split('.');
                             if (strDescriptionArr.Count() > 0)
                             {
                                 strDescriptionFormatted = strDescriptionArr[0];
