@@ -252,12 +252,16 @@ namespace JalveTo.ViewModels.CompOffVM
                 }
                 else
                 {
+                    OperationInProgress = false;
                     IsNoData = true;
                     ErrorMessage = "No data available";
                 }
             }
             catch (Exception ex)
             {
+                OperationInProgress = false;
+                IsNoData = true;
+                ErrorMessage = "No data available";
                 Config.WriteLogInfo("ProjectSearch", ex.Message, "", "",
                      "Get_AllocatedProjects", "");
 
