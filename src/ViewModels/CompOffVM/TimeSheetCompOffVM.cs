@@ -282,7 +282,7 @@ namespace JalveTo.ViewModels.CompOffVM
         }
         /// <summary>
         /// Posts the request and fills the result popup. A null response or a response with no body
-        /// changes nothing, so the popup spinner stays on.
+        /// shows the HTTP service's message as an error.
         /// </summary>
         public async Task SubmitComppOff(EmpCompOffRequestDetails compOffRequest)
         {
@@ -296,7 +296,7 @@ namespace JalveTo.ViewModels.CompOffVM
                 {
                     PopupIndicator = false;
                     // The status check ignores case; a null status throws into the catch, which
-                    // only logs.
+                    // logs and shows the error popup.
                     if (response.empCompOffResponse.status.ToLower() == "success")
                     {
                         PopupViewHeader = "Success";
@@ -317,12 +317,28 @@ namespace JalveTo.ViewModels.CompOffVM
                     }
 
                 }
+                else
+                {
+                    PopupIndicator = false;
+                    PopupViewHeader = "Error";
+                    PopupImageSource = "rejectedImg.png";
+                    PopupImage = true;
+                    SaveResponseMsg = headerInfo.ToString();
+                    BtnCancel = true;
+                }
             }
             
                 catch (Exception ex)
             {
                 Config.WriteLogInfo("CompoffReqPage", ex.Message, "", "",
                 "CompoffReqPage_Submit", "");
+                PopupIndicator = false;
+                PopupViewHeader = "Error";
+                PopupImageSource = "rejectedImg.png";
+                PopupImage = true;
+                SaveResponseMsg = ex.Message;
+                BtnCancel = true;
+                IsSaveSuccess = false;
             }
         }
     }
