@@ -412,8 +412,8 @@ namespace JalveTo.ViewModels
         }
 
         /// <summary>
-        /// Non-empty text filters the current CountryData, not CountryItems. Each filter therefore
-        /// narrows the previous result, and only an empty text restores the full CountryItems list.
+        /// Non-empty text filters the full CountryItems list, not the current CountryData. An empty
+        /// text restores the full CountryItems list.
         /// If nothing matches, CountryData is left as it was and only IsNoCountry is raised.
         /// </summary>
         private void FetchDataAsync(string filterText)
@@ -426,7 +426,7 @@ namespace JalveTo.ViewModels
                 Task.Run(() =>
                 {
                     OperationInProgress = true;
-                    var filtered = CountryData.Where(w => w.COUNTRY_NAME.ToLower().Contains(filterText));
+                    var filtered = CountryItems.Where(w => w.COUNTRY_NAME.ToLower().Contains(filterText));
                     if (filtered != null)
                     {
                         if (filtered.ToList().Count() > 0)
@@ -1062,18 +1062,26 @@ namespace JalveTo.ViewModels
                 mapping.EMP_DESIGNATION_MAPPING = new List<EMP_DESIGNATION_MAPPING>();
             }
             StringBuilder builder = new StringBuilder();
-            var response = await ServiceProvider.GetHttpService().PostAsync<ResponseData>(HttpMethod.Post, Tasks.Common.Serialise(mapping), Config.InsertComptencySkillUrl, builder, true, true);
+            ResponseData response = null;
+            try
+            {
+                response = await ServiceProvider.GetHttpService().PostAsync<ResponseData>(HttpMethod.Post, Tasks.Common.Serialise(mapping), Config.InsertComptencySkillUrl, builder, true, true);
+            }
+            catch (Exception)
+            {
+            }
             OperationInProgress = false;
             SpinnerMessage = false;
             // Success requires a non-null ResponseData with successflag set. Only then are the
             // pending lists emptied, so a failed save keeps the user's edits for another try.
-            // TempEmpDeletInsertRole is not among the lists reset here.
+            // TempEmpDeletInsertRole is among the lists reset here.
             if (response != null && response.GetType() == typeof(ResponseData) && response.successflag)
             {
                 TempEmpDeletInsertCountryList = new ObservableCollection<EMP_WORK_ELIGIBLE_COUNTRY>();
                 TempSkillInsertDeleteList = new ObservableCollection<Trn_Emp_Skill_Mapping>();
                 CertificationInsertDelete = new ObservableCollection<EMP_CERTIFICATIONS>();
                 SkillAPIMaster = new List<SKILL_API_MASTER>();
+                TempEmpDeletInsertRole = new ObservableCollection<EMP_DESIGNATION_MAPPING>();
                 // Message is set before Done, so a handler watching Done already sees the final
                 // message.
                 Message = "Saved Successfully";
@@ -1486,9 +1494,9 @@ namespace JalveTo.ViewModels
         /// </summary>
         public async Task<string> GetBackgroundImage(string screenid)
         {
+            bool running = false;
             try
             {
-                bool running = false;
                 string storedValue = CrossSecureStorage.Current.HasKey(screenid) ? CrossSecureStorage.Current.GetValue(screenid, null) : "";
                 if (storedValue == string.Empty)
                 {
@@ -1511,6 +1519,10 @@ namespace JalveTo.ViewModels
                 // This also clears the general OperationInProgress flag, which may hide the
                 // spinner of another call still running.
                 OperationInProgress = false;
+                if (running)
+                {
+                    ImageOperationInProgress = false;
+                }
             }
         }
 
@@ -1584,7 +1596,7 @@ namespace JalveTo.ViewModels
         }
 
         /// <summary>
-        /// Like FetchDataAsync, this narrows the current Roles rather than RoleItems. Only an empty
+        /// Like FetchDataAsync, this filters RoleItems rather than the current Roles. An empty
         /// text restores RoleItems. When nothing matches, Roles keeps its last contents and only
         /// IsRole is raised.
         /// </summary>
@@ -1596,7 +1608,7 @@ namespace JalveTo.ViewModels
                 Task.Run(() =>
                 {
                     OperationInProgress = true;
-                    var filtered = Roles.Where(w => w.DESIGNATION.ToLower().Contains(roleText));
+                    var filtered = RoleItems.Where(w => w.DESIGNATION.ToLower().Contains(roleText));
                     if (filtered != null)
                     {
                         if (filtered.ToList().Count() > 0)
