@@ -172,9 +172,9 @@ namespace JalveTo.ViewModels
             }
             catch (Exception ex)
             {
-                // A thrown exception is only logged, so Message keeps its previous value in that
-                // case.
+                // A thrown exception is logged and the retry message is shown.
                 Config.WriteLogInfo("Survey Employye weekly Report", ex.Message, "", "", "SubmitCandidateForm", "");
+                Message = "Sorry!  Please try later";
             }
             // This sits after the catch, so the busy flag is cleared whether the post succeeded,
             // failed or threw.
