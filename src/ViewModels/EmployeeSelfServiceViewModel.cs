@@ -169,9 +169,9 @@ namespace JalveTo.ViewModels
         public async Task<string> GetBackgroundImage(string screenid)
         {
 
+            bool IsImageOps_running = false;
             try
             {
-                bool IsImageOps_running = false;
                 string currentversion = CrossSecureStorage.Current.HasKey(screenid)
                    ? CrossSecureStorage.Current.GetValue(screenid)
                    : "";
@@ -194,9 +194,9 @@ namespace JalveTo.ViewModels
             }
             finally
             {
-                // This clears OperationInProgress, not ImageOperationInProgress. If the download
-                // throws, the image spinner flag stays set.
-                OperationInProgress = false;
+                // This clears ImageOperationInProgress when this call set it, even if the download throws.
+                if (IsImageOps_running)
+                { ImageOperationInProgress = false; }
             }
 
 
