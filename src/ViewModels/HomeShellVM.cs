@@ -256,6 +256,7 @@ namespace JalveTo.ViewModels
         {
             // wait in this proc, until user did input  
             var tcs = new TaskCompletionSource<string>();
+            var closing = false;
 
             var lblTitle = new Label
             {
@@ -275,6 +276,8 @@ namespace JalveTo.ViewModels
             // after the page has closed.
             btnOk.Clicked += async (s, e) =>
             {
+                if (closing) return;
+                closing = true;
                 // close page  
                 var result = txtInput.Text.ToUpper();
                 await navigation.PopModalAsync();
@@ -289,6 +292,8 @@ namespace JalveTo.ViewModels
             };
             btnCancel.Clicked += async (s, e) =>
             {
+                if (closing) return;
+                closing = true;
                 // close page  
                 await navigation.PopModalAsync();
                 // pass empty result  
