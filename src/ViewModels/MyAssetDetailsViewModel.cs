@@ -488,10 +488,12 @@ namespace JalveTo.ViewModels
         void UpDateProducts(EmployeeAssetDetail asset)
         {
             int oldIndex = MyAssetDetails.IndexOf(asset);
+            if (oldIndex < 0)
+                return;
             MyAssetDetails.Remove(asset);
             // Removing and re-inserting at the same index raises a collection change, so the list
             // redraws this item with its new IsVisible value. If the asset is not in the
-            // collection, IndexOf returns -1 and Insert throws.
+            // collection, IndexOf returns -1 and nothing is changed.
             MyAssetDetails.Insert(oldIndex, asset);
         }
 
