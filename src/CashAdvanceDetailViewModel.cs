@@ -306,6 +306,7 @@ namespace JalveTo
 			catch (Exception ex)
 			{
 				Config.WriteLogInfo("SetBackgroundImage", ex.Message, "", "", "CashAdvanceDetailsPageViewModel", "");
+				ImageOperationInProgress = false;
 				return App.BgAppReportDetails();
 			}
 			finally

@@ -374,8 +374,7 @@ namespace JalveTo
                     Operation = true;
                 }
                 var src = await GetImageTask.GetImage(Config.Appid, Config.Version, screenid, OldVersion, Config.Scale);
-                // The spinner is only cleared if it was set here; an exception skips this and
-                // leaves ImageOperationInProgress true.
+                // The spinner is only cleared if it was set here; the catch clears it too.
                 if (Operation)
                 {
                     ImageOperationInProgress = false;
@@ -384,6 +383,7 @@ namespace JalveTo
             }
             catch (System.Exception)
             {
+                ImageOperationInProgress = false;
                 return App.BgAppReport();
 
             }

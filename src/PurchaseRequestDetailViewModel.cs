@@ -204,7 +204,6 @@ public class PurchaseRequestDetailViewModel : BaseViewModel
                 }
                 string result = await GetImageTask.GetImage(Config.Appid, Config.Version, screenid, e_tag, scale);
 
-                // Not reached when GetImage throws, so in that case the flag stays set.
                 if (running)
                 {
                     ImageOperationInProgress = false;
@@ -215,6 +214,7 @@ public class PurchaseRequestDetailViewModel : BaseViewModel
             {
                 Config.WriteLogInfo("GetBackgroundImage", e.Message, "", "",
 "PurchaseRequestDetailViewModel", "");
+                ImageOperationInProgress = false;
                 return App.BgAppReportDetails();
             }
             finally

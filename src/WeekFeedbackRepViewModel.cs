@@ -492,6 +492,7 @@ namespace JalveTo
             }
             catch (Exception)
             {
+                ImageOperationInProgress = false;
                 return App.BgAppReport();
             }
         }

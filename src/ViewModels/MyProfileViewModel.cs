@@ -852,6 +852,7 @@ namespace JalveTo.ViewModels
 
             catch (Exception)
             {
+                ImageOperationInProgress = false;
                 return App.BgAppReport();
             }
 
