@@ -419,6 +419,11 @@ namespace JalveTo.ViewModels.PowerBi
 
                         IsBusy = false;
                     }
+                    catch (Exception ex)
+                    {
+                        Config.WriteLogInfo(nameof(SubmitNewReportCommand), ex.Message, "", "", "FeedBackViewModel", "");
+                        IsBusy = false;
+                    }
                     finally
                     {
                         IsBusy = false;
@@ -442,8 +447,7 @@ namespace JalveTo.ViewModels.PowerBi
                         }
 
                         // The report must still be chosen, and the search box must not have been
-                        // cleared. Clearing it calls ChangeTheView, but that does not reset
-                        // SelectedItem.
+                        // cleared; clearing it also resets SelectedItem.
                         if (SelectedItem == null || string.IsNullOrWhiteSpace(SearchText))
                         {
                             if (Device.RuntimePlatform == Device.Android)
@@ -540,6 +544,7 @@ namespace JalveTo.ViewModels.PowerBi
                     HeightReuest = 210;
 
                 selectedReport = null;
+                SelectedItem = null;
                 return;
             }
 
@@ -639,10 +644,12 @@ namespace JalveTo.ViewModels.PowerBi
                 apiModel.Token = token;
                 apiModel.UID = User.Id;
                 HttpResponseMessage response = await ServiceProvider.GetHttpService().PostAsyncAsString<List<PowerBiModel>>(HttpMethod.Post, Common.Serialise(apiModel), url, message, true);
-                // This return happens while IsBusy is still true, and no caller shown here clears
-                // it.
+                // IsBusy is cleared before this early return.
                 if (response == null)
+                {
+                    IsBusy = false;
                     return data;
+                }
                 text = await response.Content.ReadAsStringAsync();
                 if (response.StatusCode == System.Net.HttpStatusCode.OK)
                 {
