@@ -171,8 +171,8 @@ namespace JalveTo.ViewModels
                 StringBuilder message = new StringBuilder();
                 SalaryResponse result = await ServiceProvider.GetHttpService().PostAsync<SalaryResponse>(HttpMethod.Post, Common.Serialise(GetSalaryInput()), url, message);
                 // Both outcomes show the server's message, so success and failure differ only in
-                // the text the server sends. A null hrmsresponse throws and leaves Message
-                // unchanged.
+                // the text the server sends. A null hrmsresponse throws and the catch shows a
+                // retry message.
                 if (result != null && result.GetType() == typeof(SalaryResponse))
                 {
                     if (result.hrmsresponse.success == "true")
@@ -193,6 +193,7 @@ namespace JalveTo.ViewModels
             }
             catch (Exception)
             {
+                Message = "Please try again later !!";
             }
             OperationInProgress = false;
         }
@@ -247,9 +248,9 @@ namespace JalveTo.ViewModels
         /// </summary>
         public async Task<string> GetBackgroundImage(string screenid)
         {
+            bool running = false;
             try
             {
-                bool running = false;
                 //To prevent the effect of double-tap , incase cache is cleared this part checks if the main loader is already running and doesn't break it immediately
                 string cachedimageid = CrossSecureStorage.Current.HasKey(screenid) ? CrossSecureStorage.Current.GetValue(screenid) : "";
                 if (cachedimageid == string.Empty)
@@ -266,6 +267,10 @@ namespace JalveTo.ViewModels
             }
             catch (Exception)
             {
+                if (running)
+                {
+                    ImageOperationInProgress = false;
+                }
                 return App.BgAppReport();
             }
             finally
