@@ -390,9 +390,9 @@ namespace JalveTo.ViewModels
         /// </summary>
         public async Task<string> GetBackgroundImage(string screenid)
         {
+            bool running = false;
             try
             {
-                bool running = false;
                 string versionid = Plugin.SecureStorage.CrossSecureStorage.Current.HasKey(screenid) ?
                Plugin.SecureStorage.CrossSecureStorage.Current.GetValue(screenid) : "";
                 // With no stored version, nothing is cached yet, so the image spinner is shown for
@@ -414,7 +414,7 @@ namespace JalveTo.ViewModels
                 Config.WriteLogInfo("SetBackgroundImahes", e.Message, "", "", nameof(TicketingViewModel), "");
                 return App.BgAppReport();
             }
-            finally { OperationInProgress = false; }
+            finally { if (running) ImageOperationInProgress = false; }
         }
         #endregion"Bg Image"
 
@@ -436,13 +436,13 @@ namespace JalveTo.ViewModels
             if (App.GetMenuItems != null)
             {
                 // A menu item under a "ticketing" parent tile hides the entry with the same name.
-                // The comparison is case-insensitive because both sides are upper-cased. Items
-                // whose ParentTile or MenuName is null would throw here.
+                // The comparison ignores case. Items whose ParentTile is null would throw here.
                 foreach (var builder in App.GetMenuItems.Where(x => x.ParentTile.ToLower().Contains("ticketing")))
                 {
-                    if (ticketList.Contains(builder.MenuName.ToUpper()))
+                    string match = ticketList.FirstOrDefault(t => string.Equals(t, builder.MenuName, StringComparison.OrdinalIgnoreCase));
+                    if (match != null)
                     {
-                        ticketList.Remove(builder.MenuName.ToUpper());
+                        ticketList.Remove(match);
                     }
                 }
             }
