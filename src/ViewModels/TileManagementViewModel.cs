@@ -45,11 +45,11 @@ namespace JalveTo.ViewModels
                 {
                     // Duplicate ids are only rejected while entering a new tile. When loading a
                     // selected tile, IsTileSaved is false so its own id is accepted.
-                    // TileInformation is null until the async load finishes, which would throw
-                    // here.
+                    // TileInformation is null until the async load finishes, so no duplicate can
+                    // be found before then.
                     if (IsTileSaved)
                     {
-                        var s = TileInformation.Exists(x => x.APPLICATION_ID == value);
+                        var s = TileInformation != null && TileInformation.Exists(x => x.APPLICATION_ID == value);
                         if (s)
                         {
                             // The rejected value is not stored, yet the change event still fires
@@ -220,9 +220,10 @@ namespace JalveTo.ViewModels
             {
                 tileSelectedItem = value;
                 OnPropertyChanged("TileSelectedItem");
-                // Selecting a tile copies its values into the edit fields. A null selection throws
-                // inside AssignValues.
-                AssignValues(tileSelectedItem);
+                // Selecting a tile copies its values into the edit fields. A null selection leaves
+                // the fields as they are.
+                if (tileSelectedItem != null)
+                    AssignValues(tileSelectedItem);
             }
         }
 
