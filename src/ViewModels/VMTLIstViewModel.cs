@@ -226,11 +226,14 @@ namespace JalveTo.ViewModels
             }
         }
         /// <summary>
-        /// Reloads the whole list. Flags already set to true are not reset here, so an earlier
-        /// offline or service-down state can remain after a later success.
+        /// Reloads the whole list. The empty-list flags are cleared first, so only the state of
+        /// this load decides which panel is shown.
         /// </summary>
         public async Task refresh()
         {
+            IsServiceDown = false;
+            IsCountNull = false;
+            NoInternet = false;
             await InitialiseViewModel();
         }
         private async void SetImages()
