@@ -133,8 +133,8 @@ namespace JalveTo.ViewModels
 			}
 			catch (Exception ex)
 			{
-				// When an exception is caught, Message is left unchanged, so the user may see the
-				// previous message or none at all.
+				// When an exception is caught, Message is set to the retry message.
+				Message = "Sorry! Please try again later";
 				JalveTo.Models.Config.WriteLogInfo("Supervisor weekly feedback", ex.Message, "", "", "FormSubmission", "");
 			}
 			// Placed after the catch rather than in a finally block, so it also runs after a
