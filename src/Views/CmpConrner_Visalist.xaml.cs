@@ -44,6 +44,9 @@ namespace JalveTo.Views
         {
             ObservableCollection<VisaDetails> vl = await ViewModel.GetVisalist(Config.UserId);
             ViewModel.VisaList = vl;
+            myvisalist = ViewModel.VisaList;
+            LvVisaList.ItemsSource = myvisalist;
+            ViewModel.IsCountNull = myvisalist == null || myvisalist.Count == 0;
             
         }
 
@@ -117,10 +120,9 @@ namespace JalveTo.Views
             if (await DisplayAlert("Alert", "Do you want to delete this ?", "Yes", "NO"))
             {
                 LvVisaList.IsEnabled = false;
-                // The swipe item carries the entry's Status as its parameter, so the entry is
-                // found by matching Status text; if several entries share a status, the first one
-                // in the list is the one removed.
-                VisaDetails listitem = ViewModel.VisaList.Where(itm => itm.Status.ToString() == item.CommandParameter.ToString()).FirstOrDefault();
+                // The swipe item's binding context is the swiped entry; matching by Status text
+                // is used only when that context is not available.
+                VisaDetails listitem = item.BindingContext as VisaDetails ?? ViewModel.VisaList.Where(itm => itm.Status.ToString() == item.CommandParameter.ToString()).FirstOrDefault();
                 var val = Convert.ToInt32(listitem.ID);
                 // An entry with ID 0 is only removed from the local list and no delete request is
                 // made; any other ID is deleted through the view model first.

@@ -43,6 +43,9 @@ namespace JalveTo.Views
 
             var data = await ViewModel.GetEmployeeDomain(Config.UserId);
             ViewModel.DomainList = data;
+            mydomainist = ViewModel.DomainList;
+            LvDomainList.ItemsSource = mydomainist;
+            ViewModel.IsCountNull = mydomainist.Count == 0;
 
         }
 
