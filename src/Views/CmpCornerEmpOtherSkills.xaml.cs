@@ -43,6 +43,9 @@ namespace JalveTo.Views
         {
             ObservableCollection<EmployeeSkills> empskilllist = await ViewModel.GetEmployeeSkills(Config.UserId);
             ViewModel.EmployeeSkills = empskilllist;
+            myskillist = ViewModel.EmployeeSkills;
+            LvOtherskills.ItemsSource = myskillist;
+            ViewModel.IsCountNull = myskillist.Count == 0;
         }
         bool clicked;
         void plusclicked(object sender, EventArgs e)
