@@ -31,7 +31,7 @@ namespace JalveTo.ViewModels
         public int EmpID { get; set; }
 
         /// <summary>
-        /// Setting the record also lists its preferred locations (comma separated) in Emplocations.
+        /// Setting the record also lists its preferred locations (";#" or comma separated) in Emplocations.
         /// </summary>
         public Employeedetials Empdetails
         {
@@ -41,7 +41,7 @@ namespace JalveTo.ViewModels
                 _empdetails = value;
                 OnPropertyChanged(nameof(Empdetails));
                 Emplocations = new ObservableCollection<Locations>((value?.Preferred_locations ?? "")
-                    .Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries)
+                    .Split(new[] { ";#", "," }, StringSplitOptions.RemoveEmptyEntries)
                     .Select(name => new Locations { LocationName = name }));
             }
         }

@@ -327,13 +327,13 @@ namespace JalveTo.Views
             }
         }
         /// <summary>
-        /// Ticks each known location whose name exactly matches one comma-separated entry in the
-        /// saved preferences. Surrounding spaces stop a match, and nothing is ever unticked here.
+        /// Ticks each known location whose name exactly matches one ";#"- or comma-separated entry
+        /// in the saved preferences. Surrounding spaces stop a match, and nothing is ever unticked here.
         /// </summary>
         protected override void OnAppearing()
         {
             base.OnAppearing();
-            char delimiterChar = ',';
+            string[] delimiterChar = { ";#", "," };
             // Re-arms the add-skills button when the page shows again after the skills page is
             // popped.
             addclick = false;
@@ -341,7 +341,7 @@ namespace JalveTo.Views
             {
                 if (ViewModel.Empdetails.Preferred_locations != null)
                 {
-                    string[] words = ViewModel.Empdetails.Preferred_locations.Split(delimiterChar);
+                    string[] words = ViewModel.Empdetails.Preferred_locations.Split(delimiterChar, StringSplitOptions.None);
                     foreach (string w in words)
                     {
                         if (loc.LocationName == w)
