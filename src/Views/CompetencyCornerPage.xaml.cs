@@ -131,7 +131,7 @@ namespace JalveTo.Views
                     {
                         ViewModel.iserror = false;
                         // Skills, domain and visa lists load only when a primary technology is
-                        // set, and the spinner and scroll lock are cleared only on that path.
+                        // set; the scroll lock is cleared either way.
                         if (ViewModel.Empdetails.Primary_Technology != null)
                         {
                             ViewModel.OperationInProgress = true;
@@ -156,6 +156,10 @@ namespace JalveTo.Views
 
                             ScrollContent.IsEnabled = true;
                             ViewModel.OperationInProgress = false;
+                        }
+                        else
+                        {
+                            ScrollContent.IsEnabled = true;
                         }
                     }
 
