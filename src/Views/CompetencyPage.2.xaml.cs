@@ -59,8 +59,9 @@ namespace JalveTo.Views
                         imgMore.Source = "ic_action_arrow_down.png";
                         // Buttons from a previous tap are removed before new ones are added.
                         flexLayoutOtherSkills.Children.Clear();
-                        // Both lists are present but empty, so the related section is hidden.
-                        if (result.related_skills.Count == 0 && result.related_categories.Count== 0)
+                        int relatedSkillCount = result.related_skills?.Count ?? 0;
+                        // Both lists are missing or empty, so the related section is hidden.
+                        if (relatedSkillCount == 0 && (result.related_categories?.Count ?? 0) == 0)
                         {
                             ViewModel.IsRelatedSkills = false;
                         }
@@ -72,11 +73,11 @@ namespace JalveTo.Views
                             // 3*45 + 30 = 165, and a phone gets 10/7 = 1 row, so 45 + 30 = 75.
                             if (Device.Idiom == TargetIdiom.Tablet)
                             {
-                                ViewModel.RSkillHeight = (result.related_skills.Count / 3 * 45) + 30;
+                                ViewModel.RSkillHeight = (relatedSkillCount / 3 * 45) + 30;
                             }
                             else
                             {
-                                ViewModel.RSkillHeight = (result.related_skills.Count / 7 * 45) + 30;
+                                ViewModel.RSkillHeight = (relatedSkillCount / 7 * 45) + 30;
                             }
                         }
                         else
@@ -86,20 +87,20 @@ namespace JalveTo.Views
                                 // On other platforms the tablet height is 40 per row plus 15 per
                                 // row, with no base. For example, 10 skills give 3*40 + 3*15 =
                                 // 165. Fewer than 3 skills give 0.
-                                ViewModel.RSkillHeight = (result.related_skills.Count / 3 * 40) + (15 * (result.related_skills.Count / 3));
+                                ViewModel.RSkillHeight = (relatedSkillCount / 3 * 40) + (15 * (relatedSkillCount / 3));
                             }
                             else
                             {
                                 // Phone height bands: 8 to 13 skills give 150, and 15 or more give
                                 // rows*48 (21 skills give 3*48 = 144). Everything else gives 70,
                                 // including exactly 14 skills and 7 or fewer.
-                                if (result.related_skills.Count > 7 && result.related_skills.Count < 14)
+                                if (relatedSkillCount > 7 && relatedSkillCount < 14)
                                 {
                                     ViewModel.RSkillHeight = 150;
                                 }
-                                else if (result.related_skills.Count > 14)
+                                else if (relatedSkillCount > 14)
                                 {
-                                    ViewModel.RSkillHeight = (result.related_skills.Count / 7 * 48);
+                                    ViewModel.RSkillHeight = (relatedSkillCount / 7 * 48);
                                 }
                                 else
                                 {
@@ -109,6 +110,7 @@ namespace JalveTo.Views
                         }
                         
                         // Each related skill becomes a button in the flex layout.
+                        if (result.related_skills != null)
                         foreach (var resp in result.related_skills)
                         {
                             string text = resp.skill_name;
