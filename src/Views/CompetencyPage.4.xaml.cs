@@ -177,7 +177,11 @@ namespace JalveTo.Views
             {
                 await DisplayAlert("Alert", "Please enter your total experience", "OK");
             }
-            else if(float.Parse(Experience.Text) > 99)
+            else if (!float.TryParse(Experience.Text, out float expValue))
+            {
+                await DisplayAlert("Alert", "Please enter your total experience", "OK");
+            }
+            else if(expValue > 99)
             {
                 await DisplayAlert("Alert", "Please enter your total experience below 100", "OK");
             }
