@@ -159,7 +159,7 @@ namespace JalveTo.Views.Controls
             // "Inactive" contains "Active", so this matches either status. Such entries need at
             // least three comma-separated parts: "P1,Name,Active" gives Value "P1" and Status
             // "Active".
-            if (selectedItem.Contains("Inactive") || selectedItem.Contains("Active"))
+            if ((selectedItem.Contains("Inactive") || selectedItem.Contains("Active")) && selectedItem.Split(',').Length > 2)
             {
                 Value = selectedItem.Split(',')[0];
                 Status = selectedItem.Split(',')[2];
