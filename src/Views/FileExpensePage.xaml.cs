@@ -338,7 +338,7 @@ namespace JalveTo.Views
                                 DateTime dateTime = Convert.ToDateTime(dt);
                                 if (dateTime >= (Convert.ToDateTime(EmpProfile.MyProfile.hiredDate)) && dateTime <= DateTime.UtcNow)
                                 {
-                                    var spldate = dateTime.ToString("dd/MM/yyyy");
+                                    var spldate = dateTime.ToString("dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture);
                                     expDetail.Date = spldate;
                                 }
                                 else
@@ -350,7 +350,7 @@ namespace JalveTo.Views
                             else if (!string.IsNullOrEmpty(dt) && string.IsNullOrEmpty(hire))
                             {
                                 DateTime dateTime = Convert.ToDateTime(dt);
-                                var spldate = dateTime.ToString("dd/MM/yyyy");
+                                var spldate = dateTime.ToString("dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture);
                                 expDetail.Date = spldate;
                             }
                             else if (string.IsNullOrEmpty(dt))

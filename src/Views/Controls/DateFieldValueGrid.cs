@@ -14,7 +14,7 @@ namespace JalveTo.Views.Controls
         /// This is captured once per process, so a session that runs past midnight keeps offering
         /// the earlier day as the default.
         /// </summary>
-        private static string defaultDate = DateTime.Now.ToString("dd/MM/yyyy");
+        private static string defaultDate = DateTime.Now.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture);
         private JalveTo.Helper.CustomDatePicker _datePicker;
         public event DatePropertyChangedEventHandler DatePropertyChanged;
         
@@ -23,7 +23,7 @@ namespace JalveTo.Views.Controls
         /// This field initializer runs before the constructor, so Initialize can read its result;
         /// it also overwrites the shared static dateTime on every new instance.
         /// </summary>
-        private bool parese = DateTime.TryParse(defaultDate, out dateTime);
+        private bool parese = DateTime.TryParseExact(defaultDate, "dd/MM/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out dateTime);
 
         private DateTime _date = dateTime;
         public DateFieldValueGrid()
@@ -36,8 +36,8 @@ namespace JalveTo.Views.Controls
         }
 
         /// <summary>
-        /// Once a Value exists, setting Date only moves the picker and leaves _date unchanged, so
-        /// the getter can return an older date than the one shown.
+        /// Once a Value exists, setting Date only moves the picker, and _date follows through the
+        /// picker's DateSelected event.
         /// </summary>
         public DateTime Date
         {
@@ -67,7 +67,7 @@ namespace JalveTo.Views.Controls
             _datePicker = new JalveTo.Helper.CustomDatePicker();
             _datePicker.LineColor = lineColor;
             _datePicker.DateSelected += DatePicker_DateSelected;
-            // If the default text fails to parse under the current culture, the picker falls back
+            // If the default text fails to parse, the picker falls back
             // to today instead of to the unparsed date.
             if (parese == false)
             {
@@ -117,6 +117,7 @@ namespace JalveTo.Views.Controls
         {
             // The invariant culture keeps the stored text in dd/MM/yyyy regardless of the device
             // locale.
+            _date = e.NewDate;
             Value = e.NewDate.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture);
             if (DatePropertyChanged != null)
                 DatePropertyChanged();
