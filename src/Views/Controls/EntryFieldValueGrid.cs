@@ -25,6 +25,8 @@ namespace JalveTo.Views.Controls
                         Editing = false;
                         Value = e.OldTextValue;
                         ValueField.Text = Value;
+                        Editing = true;
+                        return;
                     }
                 }
                 if (Editing)
