@@ -208,6 +208,7 @@ namespace JalveTo.Views
                 {
                     ViewModel.OperationInProgress = true;
                 }
+                isProfileEvent = false;
                 SubscribeCacheEvents();
                 // This one-shot 30-second fallback runs only when no profile update has arrived.
                 // It clears the busy indicator and reports the outage. It is skipped after the
