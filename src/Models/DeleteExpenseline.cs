@@ -45,9 +45,9 @@ namespace JalveTo.Models
             ExpenseDetail1.lineNo = expenseDetail.Explinenumber.ToString();
 
 
-            // A culture-dependent parse is tried first. The dd/MM/yyyy form is tried only if that
-            // fails. If both fail, dt is DateTime.MinValue and "01/01/0001" is sent.
-            var datetry = DateTime.TryParse(expenseDetail.Date, out DateTime dt);
+            // The dd/MM/yyyy form is tried first, then a culture-dependent parse. If both fail, dt
+            // is DateTime.MinValue and "01/01/0001" is sent.
+            var datetry = DateTime.TryParseExact(expenseDetail.Date, "dd/MM/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.AllowWhiteSpaces, out DateTime dt) || DateTime.TryParse(expenseDetail.Date, out dt);
             var DateString = dt.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture);
             if (!datetry)
             {

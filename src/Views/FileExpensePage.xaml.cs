@@ -702,9 +702,9 @@ namespace JalveTo.Views
                 {
                     date = date1;
                     DateTime datedt;
-                    // TryParse follows the current culture. The fallback accepts the dd/MM/yyyy
-                    // form written by the scan path.
-                    if (!DateTime.TryParse(date, out datedt))
+                    // The dd/MM/yyyy form written by the scan path is tried first. Other forms
+                    // follow the current culture.
+                    if (!DateTime.TryParseExact(date, "dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.AllowWhiteSpaces, out datedt) && !DateTime.TryParse(date, out datedt))
                     {
 
                         try
