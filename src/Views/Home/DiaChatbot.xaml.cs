@@ -21,7 +21,7 @@ namespace JalveTo.Views.Home
             // fetched first.
             if (!string.IsNullOrEmpty(viewModel.encUserId))
             {
-                cstWebview.Source = "https://chatbot.example/dia/Pages/DiaMobileView.aspx?id=" + viewModel.UserId + "&name=" + viewModel.username + "&eu=" + viewModel.encUserId;
+                cstWebview.Source = "https://chatbot.example/dia/Pages/DiaMobileView.aspx?id=" + Uri.EscapeDataString("" + viewModel.UserId) + "&name=" + Uri.EscapeDataString(viewModel.username ?? "") + "&eu=" + Uri.EscapeDataString(viewModel.encUserId ?? "");
             }
             else
             {
@@ -36,14 +36,14 @@ namespace JalveTo.Views.Home
         private async void AssignWebsource()
         {
             await viewModel.GetUserId();
-            cstWebview.Source = "https://chatbot.example/dia/Pages/DiaMobileView.aspx?id=" + viewModel.UserId + "&name=" + viewModel.username + "&eu=" + viewModel.encUserId;
+            cstWebview.Source = "https://chatbot.example/dia/Pages/DiaMobileView.aspx?id=" + Uri.EscapeDataString("" + viewModel.UserId) + "&name=" + Uri.EscapeDataString(viewModel.username ?? "") + "&eu=" + Uri.EscapeDataString(viewModel.encUserId ?? "");
         }
 
         public static string currentUrl = "";
         private async void Viewer_Navigating(Object sender, WebNavigatingEventArgs e)
         {
             currentUrl = e.Url;
-            var staticUrl = "https://chatbot.example/dia/Pages/DiaMobileView.aspx?id=" + viewModel.UserId + "&name=" + viewModel.username + "&eu=" + viewModel.encUserId;
+            var staticUrl = "https://chatbot.example/dia/Pages/DiaMobileView.aspx?id=" + Uri.EscapeDataString("" + viewModel.UserId) + "&name=" + Uri.EscapeDataString(viewModel.username ?? "") + "&eu=" + Uri.EscapeDataString(viewModel.encUserId ?? "");
 
             // Throws UriFormatException if the event URL is not absolute.
             Uri actionUri = new Uri(currentUrl);        //received event URL
