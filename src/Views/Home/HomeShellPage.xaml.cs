@@ -158,8 +158,8 @@ namespace JalveTo.Views.Home
         public bool NavigateToAppsListPage()
         {
             PageTitle = "JalveTo";
+            Application.Current.MainPage = this;
             OpenHamMen();
-            Application.Current.MainPage = Detail;
             Color bgColor = ThemeManager.GetThemeColor(true);
             DependencyService.Get<Services.NewsAtNoon.DeviceServices.IAppStatusBarService>().SetAppBarColor(bgColor);
 
