@@ -29,9 +29,8 @@ namespace JalveTo.Views.NewsAtNoon
 
             this.BindingContext = new ViewModels.NewsAtNoon.ArticleDetailsPageViewModel();
 
-            // The handler is static, so this page stays subscribed until the back button removes
-            // it; only a successful GoBack unsubscribes.
-            Models.NewsAtNoon.ActionCommands.AddOrRemoveFavoriteCommand.ArticleUpdated += AddOrRemoveFavoriteCommand_ArticleUpdated;
+            // The handler is static, so this page subscribes while it is shown and unsubscribes
+            // when it disappears (see OnAppearing and OnDisappearing).
 
             if (Device.RuntimePlatform == Device.iOS)
             {
@@ -152,12 +151,15 @@ namespace JalveTo.Views.NewsAtNoon
         protected override void OnAppearing()
         {
             this.CancelSpeech();
+            Models.NewsAtNoon.ActionCommands.AddOrRemoveFavoriteCommand.ArticleUpdated -= AddOrRemoveFavoriteCommand_ArticleUpdated;
+            Models.NewsAtNoon.ActionCommands.AddOrRemoveFavoriteCommand.ArticleUpdated += AddOrRemoveFavoriteCommand_ArticleUpdated;
             base.OnAppearing();
         }
 
         protected override void OnDisappearing()
         {
             this.CancelSpeech();
+            Models.NewsAtNoon.ActionCommands.AddOrRemoveFavoriteCommand.ArticleUpdated -= AddOrRemoveFavoriteCommand_ArticleUpdated;
             base.OnDisappearing();
         }
 
