@@ -42,8 +42,8 @@ namespace JalveTo.Views.NewsAtNoon
             ViewModel.InitSync();
             ViewModel.LoadCategories();
             App.UpdateScreenSizeConstants();
-            // Static event subscription with no matching unsubscribe, so this page stays
-            // referenced and keeps reloading categories after it is replaced.
+            // Static event subscription; removed in OnBackButtonPressed when this page is
+            // replaced, so it does not stay referenced.
             AddOrRemoveBookmarkCommand.CategoryUpdated += AddOrRemoveBookmarkCommand_CategoryUpdated;
             DiscoverPage.RootNavigation = Navigation;
 
@@ -173,6 +173,7 @@ namespace JalveTo.Views.NewsAtNoon
                 var color = ThemeManager.GetThemeColor(false);
                 var deviceAppBar = DependencyService.Get<IAppStatusBarService>();
                 deviceAppBar.SetAppBarColor(color);
+                AddOrRemoveBookmarkCommand.CategoryUpdated -= AddOrRemoveBookmarkCommand_CategoryUpdated;
                 Application.Current.MainPage = new HomeShellPage();
                 // Undoes the full-window status bar that the first appearance of this page turned
                 // on.
