@@ -131,6 +131,17 @@ namespace JalveTo.Views.NewsAtNoon
             }
         }
 
+        protected override void OnParentSet()
+        {
+            base.OnParentSet();
+            // The page has left its navigation stack, also by the system back key or a swipe.
+            if (Parent == null)
+            {
+                AddOrRemoveFavoriteCommand.ArticleUpdated -= AddOrRemoveFavoriteCommand_ArticleUpdated;
+                AddOrRemoveBookmarkCommand.CategoryUpdated -= AddOrRemoveBookmarkCommand_CategoryUpdated;
+            }
+        }
+
         void ListView_OnItemSelected(object sender, SelectedItemChangedEventArgs e)
         {
             ListViewExtension.ListView_OnItemSelected(sender, e);

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using JalveTo.Helper.NewsAtNoon;
 using JalveTo.Models.NewsAtNoon;
 using JalveTo.Models.NewsAtNoon.ActionCommands;
@@ -25,7 +26,7 @@ namespace JalveTo.Views.NewsAtNoon
          listView.RowHeight = Styles.NewsAtNoon.BrandStyleResources.LargeImageListViewRowHeight;
          BindingContext = new NewArticlesPageViewModel();
          // ArticleUpdated is static, so this handler keeps the page alive until it is removed in
-         // the back handler.
+         // the back handler or when the page leaves the navigation stack.
          AddOrRemoveFavoriteCommand.ArticleUpdated += AddOrRemoveFavoriteCommand_ArticleUpdated;
       }
 
@@ -44,6 +45,20 @@ namespace JalveTo.Views.NewsAtNoon
       }
 
       public NewArticlesPageViewModel ViewModel => BindingContext as NewArticlesPageViewModel;
+
+      protected override void OnAppearing()
+      {
+         base.OnAppearing();
+         AddOrRemoveFavoriteCommand.ArticleUpdated -= AddOrRemoveFavoriteCommand_ArticleUpdated;
+         AddOrRemoveFavoriteCommand.ArticleUpdated += AddOrRemoveFavoriteCommand_ArticleUpdated;
+      }
+
+      protected override void OnDisappearing()
+      {
+         base.OnDisappearing();
+         if (!Navigation.NavigationStack.Contains(this))
+            AddOrRemoveFavoriteCommand.ArticleUpdated -= AddOrRemoveFavoriteCommand_ArticleUpdated;
+      }
 
       private async void ArticleUserControl_OnViewArticle(Article obj)
       {
@@ -71,9 +86,9 @@ namespace JalveTo.Views.NewsAtNoon
 
       private void ListViewHeaderUserControl_OnBackPressed(Page obj)
       {
-         // With a null page the handler stays attached and favourite updates keep arriving.
-         if (obj == null) return;
+         // The handler is detached even when the header passes a null page.
          AddOrRemoveFavoriteCommand.ArticleUpdated -= AddOrRemoveFavoriteCommand_ArticleUpdated;
+         if (obj == null) return;
       }
 
       private void ListView_OnItemSelected(object sender, SelectedItemChangedEventArgs e)
