@@ -61,6 +61,19 @@ namespace JalveTo.Views.NewsAtNoon
 
         public SearchArticlesListPageViewModel ViewModel => BindingContext as SearchArticlesListPageViewModel;
 
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            ActionCommands.AddOrRemoveFavoriteCommand.ArticleUpdated -= AddOrRemoveFavoriteCommand_ArticleUpdated;
+            ActionCommands.AddOrRemoveFavoriteCommand.ArticleUpdated += AddOrRemoveFavoriteCommand_ArticleUpdated;
+        }
+
+        protected override bool OnBackButtonPressed()
+        {
+            ActionCommands.AddOrRemoveFavoriteCommand.ArticleUpdated -= AddOrRemoveFavoriteCommand_ArticleUpdated;
+            return base.OnBackButtonPressed();
+        }
+
         private async void ArticleUserControl_OnViewArticle(Article obj)
         {
             // Guards against a second tap pushing the same details page twice while the first push
@@ -180,6 +193,10 @@ namespace JalveTo.Views.NewsAtNoon
                 if (page != null && _advancedPage != null)
                 {
                     _advancedPage.Applied -= AdvanceSearch_Applied;
+                }
+                if (page != null)
+                {
+                    ActionCommands.AddOrRemoveFavoriteCommand.ArticleUpdated -= AddOrRemoveFavoriteCommand_ArticleUpdated;
                 }
             }
             finally
