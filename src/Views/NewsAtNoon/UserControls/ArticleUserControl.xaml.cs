@@ -145,6 +145,7 @@ namespace JalveTo.Views.NewsAtNoon.UserControls
         {
             ImageWidth = BrandStyleResources.DefaultImageWidth;
             imageRowDefinition.Height = articleCachedImage.DownsampleHeight = articleCachedImage.HeightRequest = BrandStyleResources.DefaultImageHeight;
+            articleCachedImageGrid.WidthRequest = -1;
             articleCachedImageGrid.HeightRequest = BrandStyleResources.DefaultImageHeight;
             HorizontalOptions = LayoutOptions.Start;
         }
