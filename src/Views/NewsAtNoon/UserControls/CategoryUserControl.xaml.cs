@@ -56,6 +56,7 @@ namespace JalveTo.Views.NewsAtNoon.UserControls
                 this.LoadArticles(this.Model);
                 // The event is static, so this handler keeps the control reachable from it until
                 // the context is set to null.
+                AddOrRemoveFavoriteCommand.ArticleUpdated -= AddOrRemoveFavoriteCommand_ArticleUpdated;
                 AddOrRemoveFavoriteCommand.ArticleUpdated += AddOrRemoveFavoriteCommand_ArticleUpdated;
             }
             else
