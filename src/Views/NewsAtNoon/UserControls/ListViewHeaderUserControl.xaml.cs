@@ -23,6 +23,7 @@ namespace JalveTo.Views.NewsAtNoon.UserControls
 	public partial class ListViewHeaderUserControl : ContentView
 	{
 		private bool _navigating;
+		private Page _hostPage;
 
 		public static readonly BindableProperty ShowAppTitleProperty =
 			  BindableProperty.Create(nameof(ShowAppTitle), typeof(bool), typeof(ListViewHeaderUserControl), default(bool));
@@ -59,6 +60,56 @@ namespace JalveTo.Views.NewsAtNoon.UserControls
 			this.AppTitleLabel.Text = StringResource.AppTitle;
 			this.PageTitleLabel.Text = StringResource.PageTitle_Discover;
 			AdjustLength();
+		}
+
+		protected override void OnParentSet()
+		{
+			base.OnParentSet();
+			FindHostPage();
+		}
+
+		/// <summary>
+		/// The page is found once the control's ancestors are attached to it: a header is parented
+		/// to its list before the list is put in the page.
+		/// </summary>
+		private void Ancestor_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+		{
+			if (e.PropertyName == nameof(Parent))
+				FindHostPage();
+		}
+
+		private void FindHostPage()
+		{
+			if (_hostPage != null)
+			{
+				_hostPage.Appearing -= HostPage_Appearing;
+				_hostPage.Disappearing -= HostPage_Disappearing;
+			}
+			Element element = Parent;
+			while (element != null && !(element is Page))
+			{
+				element.PropertyChanged -= Ancestor_PropertyChanged;
+				element.PropertyChanged += Ancestor_PropertyChanged;
+				element = element.Parent;
+			}
+			_hostPage = element as Page;
+			if (_hostPage != null)
+			{
+				_hostPage.Appearing += HostPage_Appearing;
+				_hostPage.Disappearing += HostPage_Disappearing;
+			}
+		}
+
+		private void HostPage_Appearing(object sender, EventArgs e)
+		{
+			UserTask.UpdateNNTitle -= UserTask_UpdateNNTitle;
+			UserTask.UpdateNNTitle += UserTask_UpdateNNTitle;
+			UserTask_UpdateNNTitle();
+		}
+
+		private void HostPage_Disappearing(object sender, EventArgs e)
+		{
+			UserTask.UpdateNNTitle -= UserTask_UpdateNNTitle;
 		}
 
 		private void AdjustLength()
