@@ -107,7 +107,7 @@ namespace JalveTo
 			string hyperlink = await GetUrl(item);
 			if (!string.IsNullOrEmpty(hyperlink) && !isPageClose)
 			{
-				Device.OpenUri(new Uri("mailto:?subject=Newsbytes&body=Hi,\r\n\r\n" + hyperlink));
+				Device.OpenUri(new Uri("mailto:?subject=Newsbytes&body=" + Uri.EscapeDataString("Hi,\r\n\r\n" + hyperlink)));
 			}
 			Config.NewsNoonLog("Newsbytes", "", "NewsByte_ShareContent", "Category", "Page", "Version", "");
 		}

@@ -60,8 +60,8 @@ namespace JalveTo.Views
             {
                 var subject = "Newsbytes";
                 var body = "Hi,\r\n\r\n" + url;
-                // Subject and body are joined into the mailto URI as they are.
-                Device.OpenUri(new Uri("mailto:?subject=" + subject + "&body=" + body));
+                // Subject and body are escaped before being joined into the mailto URI.
+                Device.OpenUri(new Uri("mailto:?subject=" + Uri.EscapeDataString(subject) + "&body=" + Uri.EscapeDataString(body)));
             }
         }
 
