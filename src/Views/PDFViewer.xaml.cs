@@ -174,9 +174,10 @@ namespace JalveTo.Views
             if (Path.GetExtension(currentUrl) == ".pdf")
             {
                 App.fromWebPage = false;
-                // Skips the handbook viewer URL, so this page loading its own PDF does not fetch
-                // and push another copy of itself.
-                if (currentUrl != "file:///android_asset/pdfjs/web/viewer.html?file=file:///data/user/0/com.example.jalveto/files/Attachment/PM_Handbook.pdf")
+                // Skips the handbook viewer URL and the saved Pdf_file.pdf, so this page loading its
+                // own PDF does not fetch and push another copy of itself.
+                if (currentUrl != "file:///android_asset/pdfjs/web/viewer.html?file=file:///data/user/0/com.example.jalveto/files/Attachment/PM_Handbook.pdf"
+                    && !currentUrl.EndsWith("/Attachment/Pdf_file.pdf"))
                     ViewPDFAsync(currentUrl);
             }
             else
@@ -209,9 +210,9 @@ namespace JalveTo.Views
             App.IsNetOn = true;
             try
             {
-                // Not awaited: the existence check below can run before the old Pdf_file.pdf has
-                // been deleted.
-                deleteCurrentFileAsync();
+                // Awaited, so the old Pdf_file.pdf is gone before the existence check below.
+                if (await DependencyService.Get<IFileHelper>().ExistsAsync("Pdf_file.pdf", "Attachment"))
+                    await DependencyService.Get<IFileHelper>().DeleteFileAsync("Pdf_file.pdf", "Attachment");
                 var getIsExists = await DependencyService.Get<IFileHelper>().ExistsAsync("Pdf_file.pdf", "Attachment");
                 if (!getIsExists)
                 {
