@@ -14,11 +14,12 @@ namespace JalveTo.Views.TimeSheet
         /// </summary>
         private async void Button_CpyYesClicked(object sender, EventArgs e)
         {
+            var weekStart = prvWeekStartDate;
             try
             {
                 (this.copyAlertPopup).IsVisible = false;
-                // Binding source is viewModel.OperationInProgress, read by path "IsVisible".
-                this.gridLoader.SetBinding(VisualElement.IsVisibleProperty, new Binding("IsVisible", BindingMode.TwoWay, null, null, null, viewModel.OperationInProgress));
+                // Binding source is viewModel, read by path "OperationInProgress".
+                this.gridLoader.SetBinding(VisualElement.IsVisibleProperty, new Binding("OperationInProgress", BindingMode.OneWay, null, null, null, viewModel));
                 // Steps back 7 days for the load and forward again afterwards, so prvWeekStartDate
                 // holds the same date after each click.
                 prvWeekStartDate = prvWeekStartDate.AddDays(-7);
@@ -34,8 +35,11 @@ namespace JalveTo.Views.TimeSheet
             }
             catch (Exception)
             {
-                // On any failure the prompt is hidden and the exception is dropped.
+                // On any failure the prompt is hidden, the date and loader state are reset and the user is told.
                 this.copyAlertPopup.IsVisible = false;
+                prvWeekStartDate = weekStart;
+                viewModel.OperationInProgress = false;
+                await DisplayAlert("Error", "Could not copy the previous week's entries.", "OK");
             }
         }
         private void Button_CpyNoClicked(object sender, EventArgs e)
