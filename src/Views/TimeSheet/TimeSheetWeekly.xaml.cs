@@ -97,16 +97,16 @@ namespace JalveTo.Views.TimeSheet
                     switch (i)
                     {
                         case 0:
-                            if (Tuseday != true) viewModel.TimeSheetTusedaySubItems.Add(_timeEntry1);
+                            if (isReplace || Tuseday != true) viewModel.TimeSheetTusedaySubItems.Add(_timeEntry1);
                             break;
                         case 1:
-                            if (Wday != true) viewModel.TimeSheetWendsdaySubItems.Add(_timeEntry1);
+                            if (isReplace || Wday != true) viewModel.TimeSheetWendsdaySubItems.Add(_timeEntry1);
                             break;
                         case 2:
-                            if (THday != true) viewModel.TimeSheetThursdaySubItems.Add(_timeEntry1);
+                            if (isReplace || THday != true) viewModel.TimeSheetThursdaySubItems.Add(_timeEntry1);
                             break;
                         case 3:
-                            if (Fday != true) viewModel.TimeSheetFridaySubItems.Add(_timeEntry1);
+                            if (isReplace || Fday != true) viewModel.TimeSheetFridaySubItems.Add(_timeEntry1);
                             break;
                     }
                 }
@@ -126,7 +126,7 @@ namespace JalveTo.Views.TimeSheet
                     c.Day = DayOfWeek.Monday.ToString();
                 });
 
-                if (Tuseday != true)
+                if (isReplace || Tuseday != true)
                 {
                     viewModel.TimeSheetTusedaySubItems.ToList().ForEach(c =>
                     {
@@ -135,7 +135,7 @@ namespace JalveTo.Views.TimeSheet
                     });
                 }
 
-                if (Wday != true)
+                if (isReplace || Wday != true)
                 {
                     viewModel.TimeSheetWendsdaySubItems.ToList().ForEach(c =>
                     {
@@ -144,7 +144,7 @@ namespace JalveTo.Views.TimeSheet
                     });
                 }
 
-                if (THday != true)
+                if (isReplace || THday != true)
                 {
                     viewModel.TimeSheetThursdaySubItems.ToList().ForEach(c =>
                     {
@@ -153,7 +153,7 @@ namespace JalveTo.Views.TimeSheet
                     });
                 }
 
-                if (Fday != true)
+                if (isReplace || Fday != true)
                 {
                     viewModel.TimeSheetFridaySubItems.ToList().ForEach(c =>
                     {
@@ -704,13 +704,15 @@ namespace JalveTo.Views.TimeSheet
                     TimeSpan duration1 = _end.Subtract(_start);
                     // The span is rounded to 2 decimals before the comparison. For a span of
                     // 7h20m, 7.33 is allowed and 7.34 is rejected.
-                    if (Math.Round(duration1.TotalHours, 2) < Convert.ToDouble(_durationEntry.Text) &&
+                    if (!double.TryParse(_durationEntry.Text, out double enteredHours))
+                        return;
+                    if (Math.Round(duration1.TotalHours, 2) < enteredHours &&
                         !_itemBinded.TotalWorkdurationString.EndsWith("."))
                     {
                         await DisplayAlert("Info", "Duration must be less than or equal to start and end time difference", "OK");
                         _durationEntry.Text = string.Empty;
                     }
-                    else if (Convert.ToDouble(_durationEntry.Text) >= 24)
+                    else if (enteredHours >= 24)
                     {
                         await DisplayAlert("Info", "Duration must be less than 24 hours", "OK");
                         _durationEntry.Text = string.Empty;
