@@ -253,10 +253,8 @@ namespace JalveTo.Views.TimeSheetCompOff
 
                 if (!ViewModel.TapGesture_IsTimeMarking) return;
 
-                // The loader opens before the active-screen check, so an early return here leaves
-                // the loader open.
-                ViewModel.loaderStatus = EnumFile.LoaderStatus.Open;
                 if (!App.IsActiveScreen(this)) return;
+                ViewModel.loaderStatus = EnumFile.LoaderStatus.Open;
 
                 var obj = (CompOffReqHistoryLookupModel)((Xamarin.Forms.TappedEventArgs)e).Parameter;
                 // The flag is cleared before the push, so further taps do nothing until the view
@@ -266,6 +264,7 @@ namespace JalveTo.Views.TimeSheetCompOff
             }
             catch (Exception ex)
             {
+                ViewModel.loaderStatus = EnumFile.LoaderStatus.Close;
                 ex.Track();
             }
         }
@@ -293,8 +292,8 @@ namespace JalveTo.Views.TimeSheetCompOff
                 var IsDeleteCompOffRequest = await DisplayAlert("Delete Comp-off Request", "Are you sure?", "OK", "Cancel");
                 if (!IsDeleteCompOffRequest) return;
 
-                ViewModel.loaderStatus = EnumFile.LoaderStatus.Open;
                 if (!App.IsActiveScreen(this)) return;
+                ViewModel.loaderStatus = EnumFile.LoaderStatus.Open;
 
                 // On a false result both collections stay unchanged and no notification is shown.
                 bool IsDelete = await ViewModel.DeleteCompOff(CompOffHistoryId);
@@ -309,9 +308,12 @@ namespace JalveTo.Views.TimeSheetCompOff
                     await Task.Delay(100);
                     await App.ShowNotification("Comp-off Session", $"Comp-off request from {objToDelete.Date} has been deleted successfully.");
                 }
+                else
+                    ViewModel.loaderStatus = EnumFile.LoaderStatus.Close;
             }
             catch (Exception ex)
             {
+                ViewModel.loaderStatus = EnumFile.LoaderStatus.Close;
                 ex.Track();
             }
         }
