@@ -80,8 +80,8 @@ namespace JalveTo.Views.TimeSheetCompOff
                 objcompoff.empCompOffRequest=new JalveTo.Models.CompOffModels.EmpCompOffRequest();
                 objcompoff.empCompOffRequest.projectId = viewModel.ProjectID;
                 objcompoff.empCompOffRequest.comments = Et_Comments2.Text;
-                // Throws if From_Date is null or not in dd/MM/yyyy; the catch below then only
-                // logs, and the saving popup stays as set by Submit_Clicked.
+                // Throws if From_Date is null or not in dd/MM/yyyy; the catch below then logs
+                // and shows an error in the saving popup set by Submit_Clicked.
                 var date = DateTime.ParseExact(viewModel.From_Date, "dd/MM/yyyy", CultureInfo.InvariantCulture).ToString("yyyy-MM-dd");
                 objcompoff.empCompOffRequest.requestDate = date;
                 objcompoff.empCompOffRequest.invoker = "M";
@@ -92,6 +92,10 @@ namespace JalveTo.Views.TimeSheetCompOff
             catch (Exception ex)
             {
                 JalveTo.Models.Config.WriteLogInfo("SubmitCompOff", ex.Message, "", "", "TimeSheetCompOffPage", "");
+                viewModel.PopupIndicator = false;
+                viewModel.PopupViewHeader = "Error !";
+                viewModel.SaveResponseMsg = "Could not save. Please try again.";
+                viewModel.BtnCancel = true;
             }
         }
 
