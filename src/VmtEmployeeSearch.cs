@@ -48,9 +48,10 @@ namespace JalveTo {
             }
             else {
                 Navigation.PopAsync();
+                return;
             }
-            // Runs on every branch: after a ToMeet or Escort message it closes this page once, but
-            // for any other field name it follows the PopAsync above, so two pages are popped.
+            // Runs after a ToMeet or Escort message and closes this page once; for any other field
+            // name the branch above has already closed it.
             Navigation.PopAsync();
         }
         
