@@ -665,9 +665,8 @@ namespace JalveTo
 
             var data = await ServiceProvider.GetHttpService().PostAsync<EMP_WFH_Response>(System.Net.Http.HttpMethod.Post, Common.Serialise(SetWFH()), url, message, true);
 
-            // data.empWorkFromHomeResponse is dereferenced without a null check, so a body lacking
-            // it throws out of this method.
-            if (data != null && data.GetType() == typeof(EMP_WFH_Response) && data.empWorkFromHomeResponse.status == "Success")
+            // A body lacking data.empWorkFromHomeResponse is treated as a failure.
+            if (data != null && data.GetType() == typeof(EMP_WFH_Response) && data.empWorkFromHomeResponse != null && data.empWorkFromHomeResponse.status == "Success")
             {
                 // Not awaited; the mail runs alongside. Its success path clears Startdate and
                 // Comments, and the mail request reads them when it is built, so the order between
