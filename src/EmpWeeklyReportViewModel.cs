@@ -259,7 +259,7 @@ namespace JalveTo
 
         /// <summary>
         /// Loading starts in the constructor, so the list fills in asynchronously after the page
-        /// binds; IsProgressing is never cleared here.
+        /// binds; IsProgressing is cleared once the load ends.
         /// </summary>
         public EmpWeeklyReportViewModel()
         {
@@ -319,6 +319,10 @@ namespace JalveTo
             {
                 Config.WriteLogInfo("Survey Employee weekly Report", ex.Message, "", "", "GetCandidateWorkReport", "");
                 throw;
+            }
+            finally
+            {
+                IsProgressing = false;
             }
 
         }
@@ -469,8 +473,8 @@ namespace JalveTo
                     completestatus = WorkStatus.Expired.ToString();
                 }
 
-                // week_desc is taken from selected_ans_desc, not from the incoming week_desc, and
-                // modified_date is stamped with the device clock.
+                // week_desc is kept from the incoming record, and modified_date is stamped with the
+                // device clock.
                 model.Add(new EmployeeWeeklyReport
                 {
                     id = item.id,
@@ -478,7 +482,7 @@ namespace JalveTo
                     employee_name = item.employee_name,
                     week_start_dt = item.week_start_dt,
                     week_end_dt = item.week_end_dt,
-                    week_desc = item.selected_ans_desc,
+                    week_desc = item.week_desc,
                     form_status = completestatus,
                     category = item.category,
                     created_date = item.created_date,

@@ -427,6 +427,10 @@ namespace JalveTo
                 // where it is not observed by any caller.
                 throw;
             }
+            finally
+            {
+                IsProgressing = false;
+            }
 
         }
 
@@ -564,7 +568,7 @@ namespace JalveTo
                     employee_name = item.employee_name,
                     week_start_dt = item.week_start_dt,
                     week_end_dt = item.week_end_dt,
-                    week_desc = item.selected_ans_desc,
+                    week_desc = item.week_desc,
                     form_status = newStatus,
                     category = item.category,
                     created_date = item.created_date,
