@@ -173,7 +173,7 @@ namespace JalveTo
 
             // Checks run in a fixed order and only the first missing answer is reported. Question
             // 3 has no text check because it is only the yes/no choice.
-            if (string.IsNullOrEmpty(q1AnsCombined))
+            if ((string.IsNullOrEmpty(q1ratingValue) || q1ratingValue == "0") && string.IsNullOrEmpty(q1Ans))
                 await Application.Current.MainPage.DisplayAlert("Error", "Please fill Progress on assigned tasks", "OK");
             else if (string.IsNullOrEmpty(q2AnsCombined))
                 await Application.Current.MainPage.DisplayAlert("Error", "Please fill Training Recommendations", "OK");
