@@ -68,6 +68,16 @@ namespace JalveTo.Tests.ExpenseArea
         }
 
         [Fact]
+        public void ASubmissionTheServerAnswersWithAnErrorFails()
+        {
+            api.Answer("api/SubmitExpense", "{\"response\":{\"SubmitExpense\":\"Error: the approver is inactive\"}}");
+            var expense = new ExpenseTicket { GeneralInfo = new GeneralExpenseInfo { ApproverID = "2002, Asha Rao" } };
+
+            Assert.False(new Services.ExpenseService().SubmitExpenseAsync(expense).Result);
+            Assert.Equal("0000123", (string)JObject.Parse(api.Posted("api/SubmitExpense"))["SubmitReq"]["KEY1"]);
+        }
+
+        [Fact]
         public void TheLookupsLeaveOutUnsupportedTypesAndInactiveApprovers()
         {
             var lookups = LookupsRepo.GetLookupRepo();
