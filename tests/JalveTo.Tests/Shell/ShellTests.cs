@@ -58,6 +58,17 @@ namespace JalveTo.Tests.Shell
         }
 
         [Fact]
+        public void A_launcher_shortcut_opens_its_page_from_the_home()
+        {
+            Screen.Show(new HomeShellPage());
+            Screen.WaitFor("PEOPLE FINDER");
+
+            MessagingCenter.Send(string.Empty, "DroidAppShortcutInvoked", "oblelin-Helpdesk");
+
+            Until(() => Xamarin.Forms.Shell.Current.CurrentPage is HelpContentPage);
+        }
+
+        [Fact]
         public void The_home_after_sign_in_shows_the_servers_approvals_count_on_a_first_start()
         {
             News.NewsTests.NewUserDatabase();
