@@ -69,6 +69,26 @@ namespace JalveTo.Tests.Shell
         }
 
         [Fact]
+        public void A_failed_sign_in_with_a_stored_profile_offers_the_login_again()
+        {
+            CrossSecureStorage.Current.SetValue("profile", "{}");
+            var user = Authenticator.User;
+            Authenticator.User = "";
+            try
+            {
+                Screen.Show(new LoginPage());
+                Screen.Tap("Login With OBLELIN");
+
+                Screen.WaitFor("[Login With OBLELIN]");
+                Assert.IsType<LoginPage>(Application.Current.MainPage);
+            }
+            finally
+            {
+                Authenticator.User = user;
+            }
+        }
+
+        [Fact]
         public void The_home_after_sign_in_shows_the_servers_approvals_count_on_a_first_start()
         {
             News.NewsTests.NewUserDatabase();
