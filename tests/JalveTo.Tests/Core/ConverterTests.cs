@@ -32,6 +32,20 @@ namespace JalveTo.Tests.Core
             Assert.Equal(expected, read.When.ToString("yyyy-MM-dd HH:mm:ss"));
         }
 
+        class Stamped
+        {
+            [JsonConverter(typeof(Helper.NullDateHandlerConverter))]
+            public DateTime LOAD_TS { get; set; }
+        }
+
+        [Fact]
+        public void NullDateHandlerConverterReadsAnIsoTimestamp()
+        {
+            var read = JsonConvert.DeserializeObject<Stamped>("{\"LOAD_TS\":\"2021-03-05T10:20:30\"}");
+
+            Assert.Equal(new DateTime(2021, 3, 5, 10, 20, 30), read.LOAD_TS);
+        }
+
         [Fact]
         public void ImageConverterReadsPhotosSentAsBase64()
         {
