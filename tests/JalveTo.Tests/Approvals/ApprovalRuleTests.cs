@@ -23,12 +23,17 @@ namespace JalveTo.Tests.Approvals
         [Fact]
         public void Approval_types_that_the_menu_hides_are_not_listed()
         {
-            App.GetMenuItems = new List<ExternalMenus> { new ExternalMenus { ParentTile = "My Approvals", MenuName = "Purchase Request" } };
+            App.GetMenuItems = new List<ExternalMenus>
+            {
+                new ExternalMenus { ParentTile = "My Approvals", MenuName = "Purchase Request" },
+                new ExternalMenus { ParentTile = "My Approvals", MenuName = "eSettlement Approval" },
+            };
             try
             {
                 var types = new ApprovalsViewModel().GetApprovals().Select(a => a.type).ToList();
 
                 Assert.DoesNotContain("PURCHASE REQUEST", types);
+                Assert.DoesNotContain("eSETTLEMENT APPROVAL", types);
                 Assert.Contains("PO APPROVAL", types);
                 Assert.Contains("SO FINANCE APPROVAL", types);
             }
