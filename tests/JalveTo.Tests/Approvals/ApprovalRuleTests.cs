@@ -67,6 +67,11 @@ namespace JalveTo.Tests.Approvals
             vm.ActualEndDate = vm.ActualStartDate;
             vm.SubmitPopCommand.Execute(null);
             Assert.True(vm.IsSubmitVisible);
+
+            // Another project: the approver of the first is no longer picked.
+            vm.ProjectSelectedItem = new AllocationDetail { projectId = "P8" };
+            vm.SubmitPopCommand.Execute(null);
+            Assert.True(vm.IsApprover);
         }
 
         [Fact]
