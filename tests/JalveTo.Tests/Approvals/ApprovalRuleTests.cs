@@ -85,6 +85,7 @@ namespace JalveTo.Tests.Approvals
             Assert.False(page.ValidatePhone(null));
             Assert.True(page.CheckWeekend(new DateTime(2024, 3, 9)));
             Assert.False(page.CheckWeekend(new DateTime(2024, 3, 11)));
+            Assert.True(new VMTCreateRequest().CheckEmail("sam@mail.visitor.info"));
         }
 
         [Fact]
