@@ -23,6 +23,10 @@ namespace JalveTo.Tests.Time
             Screen.WaitFor("Add To Timesheet");
             TimeTest.Retry(() => Screen.Pick("Select type", "Regular"));
             Screen.Pick("Select task", "Development");
+            Screen.Type("Duration", "-");
+            Screen.WaitFor("Duration must be less than start time and end time difference");
+            Screen.Tap("OK");
+            Screen.Type("Duration", "9");
             Screen.Tap("Add To Timesheet");
             Assert.Contains("9 Hrs", Screen.WaitFor("Total: 9"));
             Screen.Tap("SUBMIT");
