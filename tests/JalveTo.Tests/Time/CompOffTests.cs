@@ -27,6 +27,11 @@ namespace JalveTo.Tests.Time
             Assert.DoesNotContain("USTC-GLBL-ITEMS", Screen.WaitFor("PRJ-100"));
             Screen.Tap("PRJ-100");
             Screen.Type("Enter your comments", "worked on the release");
+            System.IO.File.Delete(System.IO.Path.Combine(api.DataFolder, "api", "CompoffTimeSheet.json"));
+            Screen.Tap("Submit");
+            Screen.WaitFor("404 Not Found");
+            Screen.Tap("Close");
+            api.AnswerFrom("Time/Data");
             Screen.Tap("Submit");
             Screen.WaitFor("Comp off request submitted");
             var request = TimeTest.Body(api.Posted("api/CompoffTimeSheet"))["empCompOffRequest"];
