@@ -60,6 +60,9 @@ namespace JalveTo.Tests.Time
             Screen.Tap("Done");
             Screen.Tap("Kiran Shah");
             Assert.Contains("17/05/2024", Screen.WaitFor("3003"));
+            Screen.Back();
+            Screen.Tap("Anil Mehta");
+            Screen.WaitFor("3004");
         }
     }
 }
