@@ -82,6 +82,10 @@ namespace JalveTo.Tests.Time
         [Fact]
         public void Comp_off_approval_list()
         {
+            api.Answer("api/CompOffTimeSheetApproval", "{\"approverCompoffHistoryResp\":{}}");
+            Screen.Show(new NavigationPage(new Views.TimeSheetCompOff.CompOffApprovalPage()));
+            Screen.WaitFor("No data available");
+            api.AnswerFrom("Time/Data");
             Screen.Show(new NavigationPage(new Views.TimeSheetCompOff.CompOffApprovalPage()));
             Screen.WaitFor("Neha Das");
             Screen.Tap("Neha Das");
