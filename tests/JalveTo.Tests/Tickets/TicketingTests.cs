@@ -59,6 +59,7 @@ namespace JalveTo.Tests.Tickets
                 {
                     new { Email = "help@company.example", ChatId = "helpdesk-chat", Voip = "7000", Mobile = "9800000001", PSTN = "0801234567", DigitalVOIP = "7001", Location = "Bangalore" },
                     new { Email = "help@company.example", ChatId = "helpdesk-chat", Voip = "7000", Mobile = "9800000002", PSTN = "", DigitalVOIP = "7002", Location = "Chennai" },
+                    new { Email = "help@company.example", ChatId = "helpdesk-chat", Voip = "7000", Mobile = "9800000003", PSTN = "", DigitalVOIP = "7003", Location = "X" },
                 }
             });
 
@@ -69,6 +70,7 @@ namespace JalveTo.Tests.Tickets
             Assert.Contains("0801234567", screen);
             Assert.Contains("9800000002", screen);
             Assert.Contains("helpdesk-chat", screen);
+            Assert.Contains("9800000003", screen);
         }
 
         [Fact]
