@@ -158,6 +158,12 @@ namespace JalveTo.Tests.Tickets
             Screen.WaitFor("Please enter Description");
             Screen.Tap("OK");
             Assert.Empty(api.Received("api/IncidentCreation"));
+
+            // With one, an answer that names no incident asks the user to try again.
+            Screen.Type("Enter Description", "No mail since Monday");
+            Screen.Tap("SUBMIT");
+            Screen.Tap("OK");
+            Screen.WaitFor("Please try again later");
         }
 
         /// <summary>Opens a tile of the home page, as the user does after sign-in: the server's module
