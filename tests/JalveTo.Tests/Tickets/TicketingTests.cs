@@ -37,12 +37,14 @@ namespace JalveTo.Tests.Tickets
         [Fact]
         public void Ticketing_home_leaves_out_entries_that_the_server_menu_places_under_its_tile()
         {
-            App.GetMenuItems = new List<ExternalMenus> { new ExternalMenus { ParentTile = "TICKETING", MenuName = "Helpdesk" } };
+            App.GetMenuItems = new List<ExternalMenus> { new ExternalMenus { ParentTile = "TICKETING", MenuName = "Helpdesk" }, new ExternalMenus { ParentTile = "TICKETING", MenuName = "iSolve Ticket Status" } };
             try
             {
                 Screen.Show(new NavigationPage(new TicketingListPage()));
 
-                Assert.DoesNotContain("HELPDESK", Screen.WaitFor("HR REQUEST"));
+                var screen = Screen.WaitFor("HR REQUEST");
+                Assert.DoesNotContain("HELPDESK", screen);
+                Assert.DoesNotContain("iSOLVE TICKET STATUS", screen);
             }
             finally
             {
