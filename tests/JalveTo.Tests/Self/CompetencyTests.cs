@@ -85,6 +85,7 @@ namespace JalveTo.Tests.Self
         [Theory]
         [InlineData("", "Please enter your total experience")]
         [InlineData("150", "Please enter your total experience below 100")]
+        [InlineData("5..5", "Please enter your total experience")]
         public void Competency_profile_needs_a_total_experience_below_100_years(string years, string message)
         {
             Screen.Show(new NavigationPage(new CompetencyPage()));
