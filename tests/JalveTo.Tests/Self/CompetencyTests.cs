@@ -201,6 +201,19 @@ namespace JalveTo.Tests.Self
         }
 
         [Fact]
+        public void Competency_corner_deletes_the_visa_swiped_of_two_with_one_status()
+        {
+            api.Answer("api/EmpVisa", "{\"visaDetail\":[{\"ID\":9,\"Status\":\"H1B\",\"Validtill\":\"2027-03-31\"},{\"ID\":12,\"Status\":\"H1B\",\"Validtill\":\"2029-03-31\"}]}");
+            AddToCornerList("Edit Visas", "H1B");
+            Screen.Back();   // from the add page to the list
+
+            Screen.Tap("Delete#2");
+            Screen.Tap("Yes");
+
+            Assert.Equal(12, (int)Tickets.Sent.Body(api.Posted("api/EmpVisa")));
+        }
+
+        [Fact]
         public void Competency_corner_adds_a_skill_found_by_its_name_that_the_save_posts()
         {
             api.Answer("api/SkillData", "{\"skills\":[{\"SkillName\":\"Kotlin\",\"Team\":\"Mobile\"},{\"SkillName\":\"Go\",\"Team\":\"Cloud\"}]}");
