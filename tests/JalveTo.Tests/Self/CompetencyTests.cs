@@ -105,9 +105,12 @@ namespace JalveTo.Tests.Self
             Screen.Tap("COMPETENCY CORNER");
         }
 
-        [Fact]
-        public void Competency_corner_shows_the_tracker_record_and_saves_its_edits()
+        [Theory]
+        [InlineData(",")]
+        [InlineData(";#")]
+        public void Competency_corner_shows_the_tracker_record_and_saves_its_edits(string locationSeparator)
         {
+            api.Answer("api/EmpTracker", System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "Self/Data/api/EmpTracker.json")).Replace("Pune,", "Pune" + locationSeparator));
             OpenCompetencyCorner();
             var screen = Screen.WaitFor("Retail banking");
             Assert.Contains("asha.rao@company.example", screen);
@@ -121,6 +124,7 @@ namespace JalveTo.Tests.Self
 
             var saved = JObject.Parse(api.Posted("api/EmpTracker"));
             Assert.Equal("E100", (string)saved["UserId"]);
+            Assert.Equal("Pune;#Chennai", (string)Tickets.Sent.Body(api.Posted("api/EmpTracker"))["Preferred_locations"]);
         }
 
         [Fact]
