@@ -109,16 +109,19 @@ namespace JalveTo.Tests.Self
             Assert.Equal("E300", (string)JObject.Parse(api.Posted("api/FdbkFormWeeklyFeedback"))["UserId"]);
         }
 
-        [Fact]
-        public void Weekly_assessment_is_not_sent_without_its_additional_comments()
+        [Theory]
+        [InlineData("editorRemarks4", "Please fill Additional comments")]
+        [InlineData("editorRemarks1", "Please fill Progress on assigned tasks")]
+        public void Weekly_assessment_is_not_sent_without_an_answer(string unanswered, string message)
         {
             OpenWeeklyAssessmentOfWeek3();
-            foreach (var field in new[] { "editorRemarks1", "editorRemarks2", "editorRemarks6" })
-                Screen.Type(field, "Doing well");
+            foreach (var field in new[] { "editorRemarks1", "editorRemarks2", "editorRemarks4", "editorRemarks6" })
+                if (field != unanswered)
+                    Screen.Type(field, "Doing well");
 
             Screen.Tap("Submit");
 
-            Screen.WaitFor("Please fill Additional comments");
+            Screen.WaitFor(message);
             Screen.Tap("OK");
             Assert.Empty(api.Received("api/FdbkFormWeeklyFeedback"));
         }
