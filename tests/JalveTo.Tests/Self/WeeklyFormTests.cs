@@ -94,6 +94,16 @@ namespace JalveTo.Tests.Self
         }
 
         [Fact]
+        public void Weekly_forms_with_out_of_date_statuses_keep_their_week_names()
+        {
+            api.Answer("api/FeedBackForms/GetWeekData", new { jalveto_weekly_data = new[] { Week(1, "Week 1", Joined, "Active"), Week(3, "Week 3", Monday, "Active") } });
+            OpenFromSurveys("NEW JOINEE WEEKLY STATUS");
+            Screen.WaitFor("Week 1");
+
+            OpenWeeklyAssessmentOfWeek3("Week 1");
+        }
+
+        [Fact]
         public void Weekly_assessment_of_an_open_week_is_posted()
         {
             OpenWeeklyAssessmentOfWeek3();
@@ -127,13 +137,13 @@ namespace JalveTo.Tests.Self
         }
 
         /// <summary>The supervisor's new joinee Kiran Das, and the assessment of the joinee's third week.</summary>
-        void OpenWeeklyAssessmentOfWeek3()
+        void OpenWeeklyAssessmentOfWeek3(string listed = "Week 2")
         {
             api.Answer("api/ReporteeList", new { SupervisorReporteesList = new { SupervisorReportee = new[] { new { EMP_ID = "E300", EMP_FIRST_NAME = "Kiran", EMP_LAST_NAME = "Das", EMP_DOJ = Joined } } } });
             OpenFromSurveys("SUPERVISOR WEEKLY FEEDBACK");
             Screen.WaitFor("Kiran Das");
             Screen.Tap("Kiran Das");
-            Screen.WaitFor("Week 2");
+            Screen.WaitFor(listed);
             Screen.Tap("Week 3");
             Screen.WaitFor("Overall fitment");
         }
