@@ -48,5 +48,14 @@ namespace JalveTo.Tests.Self
             Screen.WaitFor("Your Form is successfully submitted");
             Assert.Equal("E300", (string)JObject.Parse(api.Posted("api/OnboardingExp"))["UserId"]);
         }
+
+        [Fact]
+        public void Onboarding_experience_with_an_unreadable_hire_date_names_the_contact_address()
+        {
+            MyProfile.hiredDate = "25/03/2021";
+            WeeklyFormTests.OpenFromSurveys("NEW JOINEE ONBOARDING EXPERIENCE");
+
+            Screen.WaitFor("Hire Date Exception");
+        }
     }
 }
