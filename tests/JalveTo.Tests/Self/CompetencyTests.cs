@@ -75,7 +75,10 @@ namespace JalveTo.Tests.Self
             Screen.Type("Role", "");   // the searches open when their fields are focused
             Screen.Tap("Solution Architect");
             Screen.Type("CountryName", "");
-            Screen.Tap("Germany");
+            Screen.Type("Search Country", "in");   // a first filter, then another of the whole list
+            Eventually.Do(() => { if (Screen.Text().Contains("Germany")) throw new InvalidOperationException(); });
+            Screen.Type("Search Country", "ger");
+            Eventually.Do(() => Screen.Tap("Germany"));
 
             var screen = Screen.WaitFor("Germany");
             Assert.Contains("Solution Architect", screen);
