@@ -64,6 +64,25 @@ namespace JalveTo.Tests.Time
         }
     
         [Fact]
+        public void A_refused_cancel_shows_why_or_that_the_saved_leave_is_gone()
+        {
+            api.Answer("api/AbsenceApproval", "{\"CreateAbsenceStatus\":{\"absenceStatusCd\":\"SUBMITTED\",\"error\":{\"errorDescription\":\"><![CDATA[Dates overlap. Contact HR]]>\"}}}");
+            Screen.Show(new NavigationPage(new AbsenceHistory()));
+            Screen.WaitFor("CANCEL");
+            Screen.Tap("CANCEL");
+            Screen.Tap("YES");
+            Assert.Contains("Dates overlap", Screen.WaitFor("Error!"));
+            // A SAVED leave that the history, fetched again, no longer holds (no list at all) was cancelled.
+            api.Answer("api/LeaveHistory", "{\"EmpAbsenceHistory\":{\"AbsencesApprovedStatus\":[{\"absenceType\":\"Earned Leave\",\"approvalStatusCd\":\"\",\"absenceStatusCd\":\"SAVED\",\"PAbsenceEntryId\":\"300200\"}]}}");
+            Screen.Show(new NavigationPage(new AbsenceHistory()));
+            Screen.WaitFor("SAVED");
+            api.Answer("api/LeaveHistory", "{\"EmpAbsenceHistory\":{}}");
+            Screen.Tap("CANCEL");
+            Screen.Tap("YES");
+            Screen.WaitFor("Leave is Cancelled!");
+        }
+
+        [Fact]
         public void A_saved_absence_request_is_edited_from_the_history()
         {
             api.Answer("api/LeaveHistory", "{\"EmpAbsenceHistory\":{\"AbsencesApprovedStatus\":[{\"absenceType\":\"Earned Leave\",\"startDateTime\":\"2024-04-01T09:00:00\"," +
