@@ -15,10 +15,20 @@ namespace JalveTo.Tests.Time
         [Fact]
         public void Apply_for_leave()
         {
+            api.Answer("api/AbsenceType", "[{\"AbsenceType\":\"Earned Leave\"},{\"AbsenceType\":\"Maternity Leave\"}]");
             Screen.Show(new NavigationPage(new AbsenceModulePage()));
             Screen.Tap("ABSENCE REQUEST");
             Screen.WaitFor("Select absence type");
-            TimeTest.Retry(() => Screen.Pick("abstype", "Earned Leave"));
+            // A maternity leave is taken back first (NO), then another type is chosen.
+            TimeTest.Retry(() => Screen.Pick("abstype", "Maternity Leave"));
+            Screen.Type("actualStartDatePicker", "2024-05-01");
+            Screen.Type("actualEndDatePicker", "2024-08-01");
+            Screen.Tap("SUBMIT");
+            Screen.WaitFor("Your leave request will be submitted");
+            Screen.Tap("NO");
+            Screen.Pick("abstype", "Earned Leave");
+            Screen.WaitFor("If you change the absence type");
+            Screen.Tap("YES");
             Screen.WaitFor("8 Hours");
             Screen.Type("startDatePicker", "2024-03-04");
             Screen.Type("endDatePicker", "2024-03-05");
