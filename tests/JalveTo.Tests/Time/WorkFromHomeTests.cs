@@ -33,6 +33,21 @@ namespace JalveTo.Tests.Time
         }
 
         [Fact]
+        public void A_work_from_home_cancel_the_server_answers_without_its_result_is_reported()
+        {
+            api.Answer("api/WorkFromHome", "{\"empWorkFromHomeResponse\":{\"message\":\"Success\",\"workFromHomeDetails\":[{\"requestDate\":\"2024-03-27T00:00:00\"," +
+                "\"approvalStatus\":\"Submitted\",\"comments\":\"plumber\"}]},\"LocalDate\":\"2024-03-18T00:00:00\",\"success\":true}");
+            Screen.Show(new NavigationPage(new AbsenceModulePage()));
+            Screen.Tap("WORK FROM HOME");
+            Screen.WaitFor("27/03/2024");
+            api.Answer("api/WorkFromHome", "{\"success\":false}");
+            Screen.Tap("delete.png");
+            Screen.WaitFor("will be cancelled");
+            Screen.Tap("YES");
+            Screen.WaitFor("Unable to cancel the request");
+        }
+
+        [Fact]
         public void Work_from_home_of_reportees()
         {
             Screen.Show(new NavigationPage(new WFHHomePage()));
