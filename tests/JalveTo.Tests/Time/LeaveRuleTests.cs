@@ -54,6 +54,21 @@ namespace JalveTo.Tests.Time
         }
 
         [Fact]
+        public void A_miscarriage_leave_in_the_Philippines_sends_the_start_picked()
+        {
+            api.Answer("api/AbsenceCountry", "[\"Philippines\"]");
+            api.Answer("api/AbsenceType", "[{\"AbsenceType\":\"Miscarriage Leave\"}]");
+            OpenRequest("Philippines", "Miscarriage Leave");
+            Screen.Type("actualStartDatePicker", "2024-05-06");
+            Screen.Type("actualEndDatePicker", "2024-05-20");
+            Screen.Tap("SUBMIT");
+            Screen.Tap("YES");
+            var body = TimeTest.Body(api.Posted("api/AbsApproval"))["CreateAbsence"];
+            Assert.Equal("2024-05-06", (string)body["actualStartDate"]);
+            Assert.Equal("2024-05-20", (string)body["actualReturnDate"]);
+        }
+
+        [Fact]
         public void The_absence_history_offers_what_a_request_allows()
         {
             api.Answer("api/LeaveHistory", "{\"EmpAbsenceHistory\":{\"AbsencesApprovedStatus\":[" +
