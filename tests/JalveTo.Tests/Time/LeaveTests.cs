@@ -109,6 +109,23 @@ namespace JalveTo.Tests.Time
             Assert.Equal("300200", (string)body["PAbsenceEntryId"]);
             Assert.Equal("2024-04-01", (string)body["startDate"]);
             Assert.Equal("2024-04-03", (string)body["endDate"]);
+
+            // A saved Malaysian maternity leave keeps its planned and actual dates apart.
+            Models.EmpProfile.MyProfile.locationCountry = "Malaysia";
+            api.Answer("api/AbsenceCountry", "[\"Malaysia\"]");
+            api.Answer("api/LeaveHistory", "{\"EmpAbsenceHistory\":{\"AbsencesApprovedStatus\":[{\"absenceType\":\"Maternity Leave\",\"approvalStatusCd\":\"\",\"absenceStatusCd\":\"SAVED\"," +
+                "\"expectedChildBirthDate\":\"2024-06-10\",\"plannedStartDate\":\"2024-06-01\",\"plannedReturnDate\":\"2024-09-01\",\"actualStartDate\":\"2024-06-05\",\"actualReturnDate\":\"2024-09-05\"}]}}");
+            Screen.Show(new NavigationPage(new AbsenceHistory()));
+            Screen.WaitFor("EDIT");
+            Screen.Tap("EDIT");
+            Screen.WaitFor("SAVE");
+            Screen.Tap("SAVE");
+            body = TimeTest.Body(api.Posted("api/AbsApproval"))["CreateAbsence"];
+            Assert.Equal("2024-06-10", (string)body["expectedChildBirthDate"]);
+            Assert.Equal("2024-06-01", (string)body["plannedStartDate"]);
+            Assert.Equal("2024-09-01", (string)body["plannedReturnDate"]);
+            Assert.Equal("2024-06-05", (string)body["actualStartDate"]);
+            Assert.Equal("2024-09-05", (string)body["actualReturnDate"]);
         }
     }
 }
