@@ -10,6 +10,26 @@ namespace JalveTo.Tests.Time
         {
         }
 
+        // The service sends "9.25" hours; a phone whose culture writes 9,25 reads and shows it as that.
+        [Fact]
+        public void A_swipe_duration_is_read_alike_in_every_culture()
+        {
+            var culture = System.Globalization.CultureInfo.DefaultThreadCurrentCulture;
+            System.Globalization.CultureInfo.DefaultThreadCurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                Screen.Show(new NavigationPage(new SwipeReport()));
+                Screen.WaitFor("| 2024-03-04 |");
+                var screen = Screen.WaitFor("März 04");
+                Assert.Contains("- Mon | 2024-03-04 | 9,25 hrs |", screen);
+                Assert.Contains("\n9,25 hrs\n", screen.Replace("\r", ""));
+            }
+            finally
+            {
+                System.Globalization.CultureInfo.DefaultThreadCurrentCulture = culture;
+            }
+        }
+
         [Fact]
         public void Swipe_report()
         {
