@@ -53,6 +53,11 @@ namespace JalveTo.Tests.Time
             var screen = Screen.WaitFor("Earned Leave");
             Assert.Contains("12 Day(s)", screen);
             Assert.Contains("31/12/2024", screen);
+            // A balance whose end the service gives as short text shows that text.
+            api.Answer("api/LeaveBalance", "{\"GetEmployeeLeaveBalanceResponse\":{\"AbsencebalanceView\":[{\"LeaveName\":\"Sick Leave\",\"LeaveBalance\":\"3\",\"to_leavedate\":\"N/A\"}]}}");
+            Screen.Back();
+            Screen.Tap("ABSENCE BALANCE");
+            Assert.Contains("N/A", Screen.WaitFor("Sick Leave"));
         }
 
         [Fact]
