@@ -23,7 +23,7 @@ namespace JalveTo
     /// <summary>
     /// Raised with the new theme so the home page can restyle.
     /// </summary>
-    public delegate void HomePageThemeUpdate(BribeRia theme);
+    public delegate void HomePageThemeUpdate(AppTheme theme);
 
     /// <summary>
     /// Wraps interactive sign-in against the given authority and the clearing of its cookies.
@@ -65,7 +65,7 @@ namespace JalveTo
         SubmitRequest
     }
 
-    public enum BribeRia
+    public enum AppTheme
     {
         Light,
         Dark

@@ -22,9 +22,9 @@ namespace JalveTo
         /// One icon per tile name, e.g. "APPROVALS" has "ic_approvals.png" in the light theme and
         /// "ic_approvals_dark.png" in the dark one.
         /// </summary>
-        public static List<ThemeIcon> GetThemeIconsList(BribeRia theme)
+        public static List<ThemeIcon> GetThemeIconsList(AppTheme theme)
         {
-            var suffix = theme == BribeRia.Dark ? "_dark" : "";
+            var suffix = theme == AppTheme.Dark ? "_dark" : "";
             return Tiles.Select(t => new ThemeIcon
             {
                 description = t,

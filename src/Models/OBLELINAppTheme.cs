@@ -8,7 +8,7 @@ namespace JalveTo.Models
         private bool _isSelected;
 
 
-        public BribeRia ThemeId { get; set; }
+        public AppTheme ThemeId { get; set; }
 
         public string Title { get; set; }
         public string ImageUrl { get; set; }

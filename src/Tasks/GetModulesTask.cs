@@ -149,7 +149,7 @@ namespace JalveTo.Tasks
         {
             // Matches case-insensitively on description; SingleOrDefault throws if two icons share
             // a description, and gives null when none match.
-            return DataService.GetThemeIconsList(BribeRia.Light).Where(x => x.description.ToLower() == tileName.ToLower()).Select(x => x.image).SingleOrDefault(); ;
+            return DataService.GetThemeIconsList(AppTheme.Light).Where(x => x.description.ToLower() == tileName.ToLower()).Select(x => x.image).SingleOrDefault(); ;
         }
         public static async Task<ModuleApplication> GetAvaillableModules()
         {

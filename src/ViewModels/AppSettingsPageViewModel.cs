@@ -26,8 +26,8 @@ namespace JalveTo.ViewModels
 
         public ObservableCollection<OBLELINAppTheme> Themes { get; } = new ObservableCollection<OBLELINAppTheme>
         {
-            new OBLELINAppTheme { ThemeId = BribeRia.Light, Title = "Light", ImageUrl = "theme_light.png" },
-            new OBLELINAppTheme { ThemeId = BribeRia.Dark, Title = "Dark", ImageUrl = "theme_dark.png" }
+            new OBLELINAppTheme { ThemeId = AppTheme.Light, Title = "Light", ImageUrl = "theme_light.png" },
+            new OBLELINAppTheme { ThemeId = AppTheme.Dark, Title = "Dark", ImageUrl = "theme_dark.png" }
         };
 
         public OBLELINAppTheme SelectedTheme

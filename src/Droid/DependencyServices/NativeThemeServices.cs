@@ -12,18 +12,18 @@ namespace JalveTo.Droid.DependencyServices
         /// SetTheme affects only views inflated after the call. It does nothing without a current
         /// activity, and unknown values fall back to Light.
         /// </summary>
-        public void OnThemeChanged(BribeRia theme)
+        public void OnThemeChanged(AppTheme theme)
         {
             if (MainActivity.CurrentActivity == null)
                 return;
 
             switch (theme)
             {
-                case BribeRia.Light:
+                case AppTheme.Light:
                     MainActivity.CurrentActivity.SetTheme(Resource.Style.MainTheme_Light);
                     break;
 
-                case BribeRia.Dark:
+                case AppTheme.Dark:
                     MainActivity.CurrentActivity.SetTheme(Resource.Style.MainTheme_Dark);
                     break;
 

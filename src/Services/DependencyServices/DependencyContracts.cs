@@ -33,6 +33,6 @@ namespace JalveTo.Services.DependencyServices
 
     public interface INativeThemeServices
     {
-        void OnThemeChanged(BribeRia theme);
+        void OnThemeChanged(AppTheme theme);
     }
 }

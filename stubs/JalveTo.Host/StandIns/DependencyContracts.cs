@@ -75,6 +75,6 @@ namespace JalveTo.Host
     /// <summary>There are no native views to restyle here.</summary>
     public class NativeThemeServices : INativeThemeServices
     {
-        public void OnThemeChanged(BribeRia theme) { }
+        public void OnThemeChanged(AppTheme theme) { }
     }
 }

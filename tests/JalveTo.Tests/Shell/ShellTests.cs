@@ -236,12 +236,12 @@ namespace JalveTo.Tests.Shell
             Screen.Tap("Dark");
             Screen.WaitFor("Would you like to apply the theme?");
             Screen.Tap("CANCEL");
-            Assert.Equal(BribeRia.Light, ThemeManager.SelectedTheme);
+            Assert.Equal(AppTheme.Light, ThemeManager.SelectedTheme);
 
             Screen.Tap("Dark");
             Screen.Tap("YES");
-            Assert.Equal(BribeRia.Dark, ThemeManager.SelectedTheme);
-            ThemeManager.ChangeTheme(BribeRia.Light);
+            Assert.Equal(AppTheme.Dark, ThemeManager.SelectedTheme);
+            ThemeManager.ChangeTheme(AppTheme.Light);
         }
 
         [Fact]

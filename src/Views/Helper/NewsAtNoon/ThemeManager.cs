@@ -14,12 +14,12 @@ namespace JalveTo.Views.Helper.NewsAtNoon.Theme
     {
         public const string ThemeKey = "apptheme";
 
-        public static BribeRia SelectedTheme
+        public static AppTheme SelectedTheme
         {
             get
             {
                 var stored = CrossSecureStorage.Current.GetValue(ThemeKey, null);
-                return stored == BribeRia.Dark.ToString() ? BribeRia.Dark : BribeRia.Light;
+                return stored == AppTheme.Dark.ToString() ? AppTheme.Dark : AppTheme.Light;
             }
         }
 
@@ -34,18 +34,18 @@ namespace JalveTo.Views.Helper.NewsAtNoon.Theme
         /// <summary>
         /// Stores and applies the theme the user picked.
         /// </summary>
-        public static void ChangeTheme(BribeRia theme)
+        public static void ChangeTheme(AppTheme theme)
         {
             CrossSecureStorage.Current.SetValue(ThemeKey, theme.ToString());
             ApplyTheme(theme);
         }
 
-        static void ApplyTheme(BribeRia theme)
+        static void ApplyTheme(AppTheme theme)
         {
             var merged = Application.Current.Resources.MergedDictionaries;
             foreach (var old in merged.Where(d => d is LightTheme || d is DarkTheme).ToList())
                 merged.Remove(old);
-            merged.Add(theme == BribeRia.Dark ? (ResourceDictionary)new DarkTheme() : new LightTheme());
+            merged.Add(theme == AppTheme.Dark ? (ResourceDictionary)new DarkTheme() : new LightTheme());
         }
 
         /// <summary>
@@ -54,7 +54,7 @@ namespace JalveTo.Views.Helper.NewsAtNoon.Theme
         /// </summary>
         public static Color GetThemeColor(bool isNavigationBar)
         {
-            if (SelectedTheme == BribeRia.Light)
+            if (SelectedTheme == AppTheme.Light)
                 return OBLELINStyles.AppLightThemeColor;
             return isNavigationBar ? OBLELINStyles.AppDarkThemeColorNav : OBLELINStyles.AppDarkThemeColor;
         }
