@@ -347,17 +347,17 @@ namespace JalveTo
 					Result = CashAdvance.NAME_DISPLAY + "'s Claim for " + CashAdvance.TOTAL_AMT + " is approved";
 					// Each successful action lowers the pending count for cash advances by one; a
 					// failure leaves it unchanged.
-					DependencyService.Get<ITicketCountService>().UpdatePendingTickets(RalnoVex.CashAdvance,1);
+					DependencyService.Get<ITicketCountService>().UpdatePendingTickets(ApprovalCategory.CashAdvance,1);
 				}
 				else if (Action == "DNY")
 				{
 					Result = CashAdvance.NAME_DISPLAY + "'s Claim for " + CashAdvance.TOTAL_AMT + " is rejected";
-					DependencyService.Get<ITicketCountService>().UpdatePendingTickets(RalnoVex.CashAdvance,1);
+					DependencyService.Get<ITicketCountService>().UpdatePendingTickets(ApprovalCategory.CashAdvance,1);
 				}
 				else
 				{
 					Result = CashAdvance.NAME_DISPLAY + "'s Claim for " + CashAdvance.TOTAL_AMT + " is send back to requestor";
-					DependencyService.Get<ITicketCountService>().UpdatePendingTickets(RalnoVex.CashAdvance,1);
+					DependencyService.Get<ITicketCountService>().UpdatePendingTickets(ApprovalCategory.CashAdvance,1);
 				}
 			}
 			else

@@ -323,17 +323,17 @@ namespace JalveTo
                 {
                     Result = Expense.NAME_DISPLAY + "'s Claim for " + Expense.TOTAL_AMT.ToString() + " is approved";                    
                     // Each successful action lowers the pending expense count by one.
-                    DependencyService.Get<ITicketCountService>().UpdatePendingTickets(RalnoVex.Expense, 1);
+                    DependencyService.Get<ITicketCountService>().UpdatePendingTickets(ApprovalCategory.Expense, 1);
                 }
                 else if (Action == "DNY")
                 {
                     Result = Expense.NAME_DISPLAY + "'s Claim for " + Expense.TOTAL_AMT.ToString() + " is rejected";                    
-                    DependencyService.Get<ITicketCountService>().UpdatePendingTickets(RalnoVex.Expense, 1);
+                    DependencyService.Get<ITicketCountService>().UpdatePendingTickets(ApprovalCategory.Expense, 1);
                 }
                 else if (Action == "SBR")
                 {
                     Result = Expense.NAME_DISPLAY + "'s Claim for " + Expense.TOTAL_AMT.ToString() + " is send back to requestor";                    
-                    DependencyService.Get<ITicketCountService>().UpdatePendingTickets(RalnoVex.Expense, 1);
+                    DependencyService.Get<ITicketCountService>().UpdatePendingTickets(ApprovalCategory.Expense, 1);
                 }
             }
             else

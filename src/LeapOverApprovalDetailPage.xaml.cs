@@ -71,7 +71,7 @@ namespace JalveTo
             var result = await ServiceProvider.GetHttpService().PostAsync<LeapOverPostResult>(HttpMethod.Post, Common.Serialise(body), Config.PostLeapOverUrl, message, true, true);
             Spinner.IsVisible = false;
             if (result?.Status == "Success")
-                DependencyService.Get<ITicketCountService>().UpdatePendingTickets(RalnoVex.LeapOver, 1);
+                DependencyService.Get<ITicketCountService>().UpdatePendingTickets(ApprovalCategory.LeapOver, 1);
             await DisplayAlert(result?.Title ?? "Error", result?.Message ?? message.ToString(), "OK");
             if (result != null)
                 await Navigation.PopAsync();

@@ -263,7 +263,7 @@ namespace JalveTo
                     Result = "Leave request has been rejected";
                 }
                 // Only on success, the pending count for leave approvals is updated by one.
-                DependencyService.Get<ITicketCountService>().UpdatePendingTickets(RalnoVex.LeaveApproval, 1);
+                DependencyService.Get<ITicketCountService>().UpdatePendingTickets(ApprovalCategory.LeaveApproval, 1);
             }
             else
             {

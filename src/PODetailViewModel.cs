@@ -124,7 +124,7 @@ namespace JalveTo
                     if (c.Success)
                     {
                         Result = "PO #" + header.PO_ID + " is " + (Action == "A" ? "approved" : "rejected");
-                        DependencyService.Get<ITicketCountService>().UpdatePendingTickets(RalnoVex.PurchaseOrder, 1);
+                        DependencyService.Get<ITicketCountService>().UpdatePendingTickets(ApprovalCategory.PurchaseOrder, 1);
                     }
                     else
                     {

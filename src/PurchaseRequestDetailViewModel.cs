@@ -288,7 +288,7 @@ public class PurchaseRequestDetailViewModel : BaseViewModel
                 {
                     Result = PRRequests.NAME_DISPLAY + "'s Claim for " + PRRequests.REQ_TOTAL.ToString() + " is rejected";
                 }
-                DependencyService.Get<ITicketCountService>().UpdatePendingTickets(RalnoVex.PurchaseRequest, 1);
+                DependencyService.Get<ITicketCountService>().UpdatePendingTickets(ApprovalCategory.PurchaseRequest, 1);
 
             }
             else

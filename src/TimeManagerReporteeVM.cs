@@ -587,12 +587,12 @@ namespace JalveTo
                 // is passed through as is.
                 if (timesheetdetails.manageTimeSheetResponse.message.Contains("Submitted Successfully") && Action == "APR")
                 {
-                    DependencyService.Get<ITicketCountService>().UpdatePendingTickets(RalnoVex.Timesheet, SelctedCount);
+                    DependencyService.Get<ITicketCountService>().UpdatePendingTickets(ApprovalCategory.Timesheet, SelctedCount);
                     return MainResult = "Time Sheet Approved Successfully";
                 }
                 else if (timesheetdetails.manageTimeSheetResponse.message.Contains("Submitted Successfully") && Action == "REJ")
                 {
-                    DependencyService.Get<ITicketCountService>().UpdatePendingTickets(RalnoVex.Timesheet, SelctedCount);
+                    DependencyService.Get<ITicketCountService>().UpdatePendingTickets(ApprovalCategory.Timesheet, SelctedCount);
                     return  MainResult = "Time Sheet Rejected Successfully";
                 }
                 return MainResult = timesheetdetails.manageTimeSheetResponse.message;
@@ -637,14 +637,14 @@ namespace JalveTo
                 if (timesheetdetails.manageTimeSheetResponse.message.Contains("Submitted Successfully") && Action == "APR")
                 {
                     // Exactly one timesheet is handled here, so the pending count drops by 1.
-                    DependencyService.Get<ITicketCountService>().UpdatePendingTickets(RalnoVex.Timesheet, 1);
+                    DependencyService.Get<ITicketCountService>().UpdatePendingTickets(ApprovalCategory.Timesheet, 1);
                     App.TimeSubmit = true;
                     return Result = "Time Sheet Approved Successfully";
                 }
                 else if (timesheetdetails.manageTimeSheetResponse.message.Contains("Submitted Successfully") && Action == "REJ")
                 {
                     App.TimeSubmit = true;
-                    DependencyService.Get<ITicketCountService>().UpdatePendingTickets(RalnoVex.Timesheet, 1);
+                    DependencyService.Get<ITicketCountService>().UpdatePendingTickets(ApprovalCategory.Timesheet, 1);
                     return Result = "Time Sheet Rejected Successfully";
                 }
                 // Set even when the message is not the known success text, because the server

@@ -123,7 +123,7 @@ namespace JalveTo.Services
         Task<bool> SaveTicketCount(PendingTickets appSetting, CancellationToken cancellationToken, bool isCacheEvent = true);
         string GetModules();
         Task<bool> SaveModules(string modules, CancellationToken cancellationToken, bool isCacheEvent = true);
-        Task<bool> UpdatePendingTickets(RalnoVex page, int count);
+        Task<bool> UpdatePendingTickets(ApprovalCategory page, int count);
     }
 
     interface IToastService
@@ -175,7 +175,7 @@ namespace JalveTo.Services
     /// <summary>
     /// Approval categories whose pending counts UpdatePendingTickets sets.
     /// </summary>
-    public enum RalnoVex
+    public enum ApprovalCategory
     {
         LeapOver,
         Expense,

@@ -46,7 +46,7 @@ namespace JalveTo.Services
         /// stored as strings, so "5" minus 2 is saved as "3". Returns true even when no row exists
         /// and nothing is saved.
         /// </summary>
-        public async Task<bool> UpdatePendingTickets(RalnoVex page, int count)
+        public async Task<bool> UpdatePendingTickets(ApprovalCategory page, int count)
         {
             var data = GetTicketCount();
 
@@ -54,42 +54,42 @@ namespace JalveTo.Services
             {
                 switch (page)
                 {
-                    case RalnoVex.LeapOver:
+                    case ApprovalCategory.LeapOver:
                         // Convert.ToInt32 reads a null string as 0 but throws on text that is not
                         // a number, so a null counter minus 1 becomes "-1".
                         data.leapOverApprovalListCount = (Convert.ToInt32(data.leapOverApprovalListCount) - count).ToString();
                         break;
-                    case RalnoVex.Expense:
+                    case ApprovalCategory.Expense:
                         data.Expense = (Convert.ToInt32(data.Expense) - count).ToString();
                         break;
-                    case RalnoVex.Timesheet:
+                    case ApprovalCategory.Timesheet:
                         data.timeSheetApprovalCount = (Convert.ToInt32(data.timeSheetApprovalCount) - count).ToString();
                         break;
-                    case RalnoVex.PurchaseOrder:
+                    case ApprovalCategory.PurchaseOrder:
                         data.PurchaseOrder = (Convert.ToInt32(data.PurchaseOrder) - count).ToString();
                         break;
-                    case RalnoVex.PurchaseRequest:
+                    case ApprovalCategory.PurchaseRequest:
                         data.PurchaseRequest = (Convert.ToInt32(data.PurchaseRequest) - count).ToString();
                         break;
-                    case RalnoVex.CashAdvance:
+                    case ApprovalCategory.CashAdvance:
                         data.CashAdvance = (Convert.ToInt32(data.CashAdvance) - count).ToString();
                         break;
-                    case RalnoVex.Esettlement:
+                    case ApprovalCategory.Esettlement:
                         data.EMInvoice = (Convert.ToInt32(data.EMInvoice) - count).ToString();
                         break;
-                    case RalnoVex.Comoff:
+                    case ApprovalCategory.Comoff:
                         data.CompOff = (Convert.ToInt32(data.CompOff) - count).ToString();
                         break;
-                    case RalnoVex.iSlove:
+                    case ApprovalCategory.iSlove:
                         data.Isolve = (Convert.ToInt32(data.Isolve) - count).ToString();
                         break;
-                    case RalnoVex.SoFinance:
+                    case ApprovalCategory.SoFinance:
                         data.ServiceOrderFin = (Convert.ToInt32(data.ServiceOrderFin) - count).ToString();
                         break;
-                    case RalnoVex.SoRMG:
+                    case ApprovalCategory.SoRMG:
                         data.ServiceOrderRMG = (Convert.ToInt32(data.ServiceOrderRMG) - count).ToString();
                         break;
-                    case RalnoVex.VisitorRequest:
+                    case ApprovalCategory.VisitorRequest:
                         data.VMTRequest = (Convert.ToInt32(data.VMTRequest) - count).ToString();
                         break;
                 }

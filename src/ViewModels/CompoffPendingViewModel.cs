@@ -344,12 +344,12 @@ namespace JalveTo.ViewModels
                 if (ActionApprove == "APR")
                 {
                     Result = CMPREPORT.namedisplay + "'s Compoff for " + CMPREPORT.actiondt.ToString("yyyy-MM-dd") + " is approved";
-                    DependencyService.Get<ITicketCountService>().UpdatePendingTickets(RalnoVex.Comoff, 1);
+                    DependencyService.Get<ITicketCountService>().UpdatePendingTickets(ApprovalCategory.Comoff, 1);
                 }
                 else
                 {
                     Result = CMPREPORT.namedisplay + "'s Compoff for " + CMPREPORT.actiondt.ToString("yyyy-MM-dd") + " is rejected";
-                    DependencyService.Get<ITicketCountService>().UpdatePendingTickets(RalnoVex.Comoff, 1);
+                    DependencyService.Get<ITicketCountService>().UpdatePendingTickets(ApprovalCategory.Comoff, 1);
                 }
             }
             else

@@ -514,13 +514,13 @@ namespace JalveTo.ViewModels
                     Result = InvoiceDetail.GetPendingInvoiceDetailsResponse.NAME1 + "'s Claim for " + amount + " is approved";
                     // Approve and reject both lower the pending count by one for the Esettlement
                     // page; any other action code leaves the count alone.
-                    DependencyService.Get<ITicketCountService>().UpdatePendingTickets(RalnoVex.Esettlement, 1);
+                    DependencyService.Get<ITicketCountService>().UpdatePendingTickets(ApprovalCategory.Esettlement, 1);
 
                 }
                 else if (Action == "R")
                 {
                     Result = InvoiceDetail.GetPendingInvoiceDetailsResponse.NAME1 + "'s Claim for " + amount + " is rejected";
-                    DependencyService.Get<ITicketCountService>().UpdatePendingTickets(RalnoVex.Esettlement, 1);
+                    DependencyService.Get<ITicketCountService>().UpdatePendingTickets(ApprovalCategory.Esettlement, 1);
 
                 }
                 else

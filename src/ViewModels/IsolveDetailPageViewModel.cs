@@ -254,7 +254,7 @@ namespace JalveTo.ViewModels
                     // After a successful submit the pending count for this page is updated with a
                     // value of 1.
                     DependencyService.Get<ITicketCountService>()
-                                    .UpdatePendingTickets(RalnoVex.iSlove, 1);
+                                    .UpdatePendingTickets(ApprovalCategory.iSlove, 1);
                     // Uses the server's time when available, falling back to the device clock, so
                     // the cached submit time follows the server clock.
                     DateTime curr_time = await GetCurrentLocalTime();

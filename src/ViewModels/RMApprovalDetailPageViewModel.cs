@@ -257,7 +257,7 @@ namespace JalveTo.ViewModels
 					}
 
 					// Passes 1 because this call settles one transaction.
-					DependencyService.Get<ITicketCountService>().UpdatePendingTickets(RalnoVex.RMApproval, 1);
+					DependencyService.Get<ITicketCountService>().UpdatePendingTickets(ApprovalCategory.RMApproval, 1);
 				}
 				else
 				{

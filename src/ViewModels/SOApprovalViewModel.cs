@@ -146,7 +146,7 @@ namespace JalveTo.ViewModels
                 else if (c.Success)
                 {
                     Result = "Service Order " + SOPending.SO_ID + " is " + (Action == "A" ? "approved" : "rejected");
-                    DependencyService.Get<ITicketCountService>().UpdatePendingTickets(RalnoVex.SoRMG, 1);
+                    DependencyService.Get<ITicketCountService>().UpdatePendingTickets(ApprovalCategory.SoRMG, 1);
                 }
                 else
                     Result = "Service Order " + SOPending.SO_ID + " has failed";

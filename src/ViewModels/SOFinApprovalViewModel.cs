@@ -176,7 +176,7 @@ namespace JalveTo.ViewModels
                 else if (c.Success)
                 {
                     Result = "Service Order " + SOFinPending.SO_ID + " is " + (Action == "A" ? "approved" : "rejected");
-                    DependencyService.Get<ITicketCountService>().UpdatePendingTickets(RalnoVex.SoFinance, 1);
+                    DependencyService.Get<ITicketCountService>().UpdatePendingTickets(ApprovalCategory.SoFinance, 1);
                 }
                 else
                     Result = "Service Order " + SOFinPending.SO_ID + " has failed";

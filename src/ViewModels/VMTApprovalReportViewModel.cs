@@ -492,7 +492,7 @@ namespace JalveTo.ViewModels
                 {
                       Result = VMTresult.message;
                   
-                    DependencyService.Get<ITicketCountService>().UpdatePendingTickets(RalnoVex.VisitorRequest, 1);
+                    DependencyService.Get<ITicketCountService>().UpdatePendingTickets(ApprovalCategory.VisitorRequest, 1);
                 }
                 else
                 {

@@ -400,7 +400,7 @@ namespace JalveTo.ViewModels.CompOffVM
                         BtnCancel = true;
                         // After a successful decision the pending comp-off count goes down by one
                         // through the ticket count service.
-                        DependencyService.Get<ITicketCountService>().UpdatePendingTickets(RalnoVex.Comoff, 1);
+                        DependencyService.Get<ITicketCountService>().UpdatePendingTickets(ApprovalCategory.Comoff, 1);
 
                     }
                     else
