@@ -848,7 +848,7 @@ namespace JalveTo
             // These casts throw if a key is missing from the application resources, because
             // TryGetValue leaves result null and null cannot unbox to Color.
             Color ftcolor = (Color)GetThemeColor("FulltimeColor");
-            Color hfackg = (Color)GetThemeColor("HalftimeColor");
+            Color htcolor = (Color)GetThemeColor("HalftimeColor");
             Color ltcolor = (Color)GetThemeColor("LowtimeColor");
             // The value is expected to be the string produced by DurationColor. "grey", an empty
             // string and anything unknown all fall to the fixed default colour. A null value
@@ -856,7 +856,7 @@ namespace JalveTo
             switch (value.ToString().ToLower())
             {
                 case "green": { return ftcolor; }
-                case "yellow": { return hfackg; }
+                case "yellow": { return htcolor; }
                 case "red": { return ltcolor; }
                 default:
                     {
