@@ -5,7 +5,7 @@ namespace JalveTo
 {
     public partial class AppsListPage : global::Xamarin.Forms.ContentPage
     {
-        private sealed partial class qf
+        private sealed partial class AppRowTemplate
         {
             /// <summary>
             /// Builds one list row holding both a phone layout and a tablet layout; only the one
