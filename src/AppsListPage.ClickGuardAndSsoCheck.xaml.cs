@@ -56,7 +56,7 @@ namespace JalveTo
         /// Logs a visit to the home page; any exception from the logging call is swallowed so the
         /// page still loads.
         /// </summary>
-        private async Task CheckCurrentTime()
+        private async Task LogHomeVisit()
         {
             try
             {
