@@ -71,14 +71,14 @@ namespace JalveTo.Models
                         // The date is sent as MM/dd/yyyy using the invariant culture. For example,
                         // "25/12/2023" read as dd/MM/yyyy becomes "12/25/2023".
                         if (DateTime.TryParseExact(item.Date, "dd/MM/yyyy",
-                                                      (IFormatProvider)dfi, DateTimeStyles.AllowWhiteSpaces,
+                                                      dfi, DateTimeStyles.AllowWhiteSpaces,
                                                       out DateTime d1))
                         {
                             var dt = DateTime.ParseExact(item.Date, "dd/MM/yyyy", CultureInfo.InvariantCulture);
                             DateTime.TryParse(dt.ToString("yyyy-MM-dd"), out d1);
                         }
                         else if (DateTime.TryParseExact(item.Date, "MM/dd/yyyy",
-                                                      (IFormatProvider)dfi, DateTimeStyles.AllowWhiteSpaces,
+                                                      dfi, DateTimeStyles.AllowWhiteSpaces,
                                                       out d1))
                         {
                             var dt = DateTime.ParseExact(item.Date, "dd/MM/yyyy", CultureInfo.InvariantCulture);
@@ -147,7 +147,7 @@ namespace JalveTo.Models
                         DateTimeFormatInfo dfi = new DateTimeFormatInfo();
                         dfi.DateSeparator = @"/";
                         if (DateTime.TryParseExact(item1.Date, "dd/MM/yyyy",
-                                                       (IFormatProvider)dfi, DateTimeStyles.AllowWhiteSpaces,
+                                                       dfi, DateTimeStyles.AllowWhiteSpaces,
                                                        out DateTime d1))
                         {
                             var dt = DateTime.ParseExact(item1.Date, "dd/MM/yyyy", CultureInfo.InvariantCulture);
@@ -155,7 +155,7 @@ namespace JalveTo.Models
                         }
 
                         else if (DateTime.TryParseExact(item1.Date, "MM/dd/yyyy",
-                                                       (IFormatProvider)dfi, DateTimeStyles.AllowWhiteSpaces,
+                                                       dfi, DateTimeStyles.AllowWhiteSpaces,
                                                        out d1))
                         {
                             var dt = DateTime.ParseExact(item1.Date, "dd/MM/yyyy", CultureInfo.InvariantCulture);

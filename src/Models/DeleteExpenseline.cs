@@ -58,7 +58,7 @@ namespace JalveTo.Models
 
 
                     if (DateTime.TryParseExact(expenseDetail.Date, "dd/MM/yyyy",
-                                                      (IFormatProvider)dfi, DateTimeStyles.AllowWhiteSpaces,
+                                                      dfi, DateTimeStyles.AllowWhiteSpaces,
                                                       out dt))
                     {
                         var parseddate = DateTime.ParseExact(expenseDetail.Date, "dd/MM/yyyy", CultureInfo.InvariantCulture);
