@@ -197,7 +197,6 @@ namespace JalveTo.Views
                         // Each foreign line's ExchangeRate is set before the Sum below reads
                         // ExchangeAmount. Rates are fetched one at a time, one await per foreign
                         // line.
-                        var exc_amount = item.ExchangeAmount;
                     }
                     total2 = foreignlist.Sum(item => item.ExchangeAmount);
                 }
