@@ -24,7 +24,7 @@ namespace JalveTo {
         /// <summary>
         /// The order-line template: the card that LoadDataTemplate builds.
         /// </summary>
-        private sealed class aak {
+        private sealed class LineTemplate {
             internal object[] parentValues;
             internal POApprovalDetails root;
             internal object LoadDataTemplate() => root.LoadDataTemplate();
@@ -323,7 +323,7 @@ namespace JalveTo {
             lineItemsLayout.Spacing = 10;
             lineItemsLayout.HorizontalOptions = LayoutOptions.FillAndExpand;
             lineItemsLayout.Margin = new Thickness(10, 0, 10, 0);
-            var templateLoader = new POApprovalDetails.aak();
+            var templateLoader = new POApprovalDetails.LineTemplate();
             templateLoader.parentValues = new object[] {
                 lineItemTemplate,
                 lineItemsLayout,

@@ -4,7 +4,7 @@ namespace JalveTo
 {
 	public partial class PurchaseRequestDetailPage : ContentPage
 	{
-		private sealed partial class abe
+		private sealed partial class LineTemplate
 		{
 			/// <summary>
 			/// Builds a new cell on each call. Every label except the currency binds to the row's

@@ -21,7 +21,7 @@ namespace JalveTo
     { 
         public PurchaseRequestDetailViewModel ViewModel => BindingContext as PurchaseRequestDetailViewModel;
 
-        private sealed partial class abe
+        private sealed partial class LineTemplate
         {
             internal object[] parentValues;
         }
@@ -34,7 +34,7 @@ namespace JalveTo
             {
 
                 InitializeComponent();
-                ExpenseLineList.ItemTemplate = new DataTemplate(new abe { parentValues = new object[] { this } }.LoadDataTemplate);
+                ExpenseLineList.ItemTemplate = new DataTemplate(new LineTemplate { parentValues = new object[] { this } }.LoadDataTemplate);
                 NavigationPage.SetBackButtonTitle(this, "");
                 this.BindingContext = new PurchaseRequestDetailViewModel()
                 {

@@ -1,7 +1,7 @@
 namespace JalveTo {
     [global::Xamarin.Forms.Xaml.XamlFilePathAttribute("Views\\ITOnboardingPages\\ReporteePage.xaml")]
     public partial class ReporteePage : global::Xamarin.Forms.ContentPage {
-        private sealed partial class wd {
+        private sealed partial class RowTemplate {
             /// <summary>
             /// Builds one fresh row each time the template is loaded, so the list can create as
             /// many rows as it needs; nothing is shared between rows except the resource keys.

@@ -19,7 +19,7 @@ namespace JalveTo
         private ContentView InfoPopupView;
         private Helper.Controls.PickerControl issueitem;
 
-        private sealed partial class wd
+        private sealed partial class RowTemplate
         {
             internal object[] parentValues;
             internal ReporteePage root;

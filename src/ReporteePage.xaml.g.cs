@@ -101,7 +101,7 @@ namespace JalveTo {
             ReporteeView1.SetDynamicResource(VisualElement.StyleProperty, "ListViewBackgroundColor");
 
             var reporteeTemplate = new DataTemplate();
-            var reporteeTemplateLoader = new wd();
+            var reporteeTemplateLoader = new RowTemplate();
             reporteeTemplateLoader.parentValues = new object[] { reporteeTemplate, ReporteeView1, ReporteeView, mainGrid, contentStack, pageLayout, this };
             reporteeTemplateLoader.root = this;
             ((IDataTemplate)reporteeTemplate).LoadTemplate = reporteeTemplateLoader.LoadDataTemplate;

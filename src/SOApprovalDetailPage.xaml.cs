@@ -19,7 +19,7 @@ namespace JalveTo
             InitializeComponent();
             NavigationPage.SetBackButtonTitle(this, "");
             BindingContext = new SOApprovalViewModel { SOPending = item };
-            competencyview.ItemTemplate = new DataTemplate(new ack { root = this, parentValues = new object[] { this } }.LoadDataTemplate);
+            competencyview.ItemTemplate = new DataTemplate(new CompetencyTemplate { root = this, parentValues = new object[] { this } }.LoadDataTemplate);
         }
 
         /// <summary>
@@ -81,13 +81,13 @@ namespace JalveTo
             Navigation.PopAsync();
         }
 
-         private sealed partial class ack
+         private sealed partial class CompetencyTemplate
          {
              internal object[] parentValues;
              internal SOApprovalDetailPage root;
          }
 
-         private sealed partial class ack
+         private sealed partial class CompetencyTemplate
          {
              internal object LoadDataTemplate ()
              {

@@ -2,7 +2,7 @@ namespace JalveTo.Views.OAR {
     
     
     public partial class OAR : global::Xamarin.Forms.ContentPage {
-        private sealed class bib {
+        private sealed class DeclarationTemplate {
             internal object[] parentValues;
             internal OAR root;
 

@@ -27,7 +27,7 @@ namespace JalveTo.Views.OAR
 
             InitializeComponent();
             OARHistoryView.ItemTemplate = new DataTemplate(LoadHistoryCell);
-            DeclarationView.ItemTemplate = new DataTemplate(new bib { root = this }.LoadDataTemplate);
+            DeclarationView.ItemTemplate = new DataTemplate(new DeclarationTemplate { root = this }.LoadDataTemplate);
             // The page and its view model share one instance; every handler below writes to this
             // vm, so it must be set before the pickers and events.
             BindingContext = vm = new OARVM();
