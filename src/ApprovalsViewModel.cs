@@ -480,8 +480,7 @@ namespace JalveTo
                 // An empty string is sent when no value is stored under this screen id.
                 string secvalue = CrossSecureStorage.Current.HasKey(screenid) ? CrossSecureStorage.Current.GetValue(screenid, null) : "";
 
-                string image= await Tasks.GetImageTask.GetImage(Config.Appid,Config.Version,screenid,secvalue,Config.Scale);
-                return image;
+                return await Tasks.GetImageTask.GetImage(Config.Appid,Config.Version,screenid,secvalue,Config.Scale);
             }
             catch (Exception)
             {

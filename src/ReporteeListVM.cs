@@ -291,8 +291,7 @@ namespace JalveTo
             try
             {
                 string currenthashforbackground = CrossSecureStorage.Current.HasKey(screenid) ? CrossSecureStorage.Current.GetValue(screenid) : "";
-                var getbgimageasync = await GetImageTask.GetImage(Config.Appid, Config.Version, screenid, currenthashforbackground, Config.Scale);
-                return getbgimageasync;
+                return await GetImageTask.GetImage(Config.Appid, Config.Version, screenid, currenthashforbackground, Config.Scale);
             }
             catch (Exception)
             {

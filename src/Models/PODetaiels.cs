@@ -86,8 +86,7 @@ namespace JalveTo.Models
             {
                 // Two-letter initials, e.g. "Gulf Steel" gives "GS"; a one-word name gives its
                 // first letter plus a space.
-                var string_result = this.firstname[0].ToString() + this.lastname[0].ToString();
-                return string_result;
+                return this.firstname[0].ToString() + this.lastname[0].ToString();
             }
             // The empty setter lets serializers and bindings assign the value without error;
             // assigned values are discarded.

@@ -73,8 +73,7 @@ namespace JalveTo.Models
             get
             {
                 // Initials from the first character of each part, e.g. "North Sea" gives "NS".
-                var string_result = this.firstname[0].ToString() + this.lastname[0].ToString();
-                return string_result;
+                return this.firstname[0].ToString() + this.lastname[0].ToString();
             }
             // Any assigned value is ignored; the getter always recomputes from VENDOR_NAME.
             set { }

@@ -642,8 +642,7 @@ namespace JalveTo.ViewModels
                 var result = await ServiceProvider.GetHttpService().GetAsync<VmtApprovalResult>(qryui, vmtUrl, message, true, true, false, false);
                 if (result != null && result.GetType() == typeof(VmtApprovalResult) && result.VisitorRequestDetails != null)
                 {
-                    ObservableCollection<VisitorRequest> observablecoll = new ObservableCollection<VisitorRequest>(result?.VisitorRequestDetails?.VisitorRequest);
-                    return observablecoll;
+                    return new ObservableCollection<VisitorRequest>(result?.VisitorRequestDetails?.VisitorRequest);
                 }
                 ErrorMessage = message.ToString();
                 return new ObservableCollection<VisitorRequest>();
@@ -685,8 +684,7 @@ namespace JalveTo.ViewModels
                 // Get the screen version
                 var screenversion = Plugin.SecureStorage.CrossSecureStorage.Current.HasKey(screenid) ? Plugin.SecureStorage.CrossSecureStorage.Current.GetValue(screenid) : "";
 
-                var bg = await GetImageTask.GetImage(Config.Appid, Config.Version, screenid, screenversion, Config.Scale);
-                return bg;
+                return await GetImageTask.GetImage(Config.Appid, Config.Version, screenid, screenversion, Config.Scale);
             }
             catch (Exception)
             {
