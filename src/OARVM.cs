@@ -937,7 +937,7 @@ namespace JalveTo
             CancelOARRequestItem.EndDate = SelectedOARHistory.CustEndDate;
             // Sends the local time without a zone offset, in the form yyyy-MM-ddTHH:mm:ss.
             CancelOARRequestItem.ActionDate = DateTime.Now.ToLocalTime().ToString("yyyy'-'MM'-'dd'T'HH':'mm':'ss");
-            string url = Config.OARCancelRequestPost.ToString();
+            string url = Config.OARCancelRequestPost;
             StringBuilder desc = new StringBuilder();
             OARErrorMessage responseObject = await ServiceProvider.GetHttpService().PostAsync<OARErrorMessage>(HttpMethod.Post, Common.Serialise(CancelOARRequestItem), url, desc, true, true);
             IsProgressBar = false;
@@ -970,7 +970,7 @@ namespace JalveTo
         {
             try
             {
-                string url = Config.GetOARInstructions.ToString();
+                string url = Config.GetOARInstructions;
                 string filter = "";
                 StringBuilder desc = new StringBuilder();
                 List<string> OARFacilityResponse = await ServiceProvider.GetHttpService().GetAsync<List<string>>(filter, url, desc);
@@ -990,7 +990,7 @@ namespace JalveTo
             IsActivityInd = isProgress;
             try
             {
-                string url = Config.GetOARHistory.ToString();
+                string url = Config.GetOARHistory;
                 string filter = "?UID=" + Config.UserId;
                 StringBuilder desc = new StringBuilder();
                 List<OfficeAccessHistory> OARHistoryResponse = await ServiceProvider.GetHttpService().GetAsync<List<OfficeAccessHistory>>(filter, url, desc);
@@ -1026,7 +1026,7 @@ namespace JalveTo
             OperationInProgress = true;
             try
             {
-                string url = Config.GetOARFacility.ToString();
+                string url = Config.GetOARFacility;
                 string filter = "";
                 StringBuilder desc = new StringBuilder();
                 List<OARFacility> OARFacilityResponse = await ServiceProvider.GetHttpService().GetAsync<List<OARFacility>>(filter, url, desc);
@@ -1056,7 +1056,7 @@ namespace JalveTo
             OperationInProgress = true;
             try
             {
-                string url = Config.GetOARReason.ToString();
+                string url = Config.GetOARReason;
                 string empId = "?empId=" + Config.UserId;
                 StringBuilder desc = new StringBuilder();
                 List<OARReason> OfficeAccessLocationResponse = await ServiceProvider.GetHttpService().GetAsync<List<OARReason>>(empId, url, desc);
@@ -1130,7 +1130,7 @@ namespace JalveTo
             try
             {
                 ApproverLoading = true;
-                string url = Config.GetOARProjectManager.ToString();
+                string url = Config.GetOARProjectManager;
                 string filter = "?UID=" + Config.UserId + "&ProjectId=" + projectId;
                 StringBuilder desc = new StringBuilder();
                 List<OARProjectManager> OARProjectManagerResponse = await ServiceProvider.GetHttpService().GetAsync<List<OARProjectManager>>(filter, url, desc);
