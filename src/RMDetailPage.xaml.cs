@@ -917,7 +917,7 @@ namespace JalveTo
                         {
                             // Keeps the text before the first '-'. With no '-', the whole string
                             // is used. For example, "E12-Ann" gives "E12".
-                            string managID = Convert.ToString(RmChangeEmployeeId.Split('-')[0]);
+                            string managID = RmChangeEmployeeId.Split('-')[0];
                             if (!string.IsNullOrEmpty(managID))
                             {
                                 ChangeReportingPopup(managID);
@@ -931,7 +931,7 @@ namespace JalveTo
                         {
                             // Label text is expected as "id-name". Only the part before the first
                             // '-' is passed to the popup.
-                            string managID = Convert.ToString(currentLabel.Text.Split('-')[0]);
+                            string managID = currentLabel.Text.Split('-')[0];
                             if (!string.IsNullOrEmpty(managID))
                             {
                                 ChangeManagerPopup(managID);
@@ -1068,8 +1068,8 @@ namespace JalveTo
                         var spp = (Image)sender;
                         // StyleId is read as "name-id". With no '-', index 1 throws, the catch
                         // pops the page, and the finally block still releases the semaphore.
-                        string managID1 = Convert.ToString(spp.StyleId.Split('-')[1]);
-                        string managName1 = Convert.ToString(spp.StyleId.Split('-')[0]);
+                        string managID1 = spp.StyleId.Split('-')[1];
+                        string managName1 = spp.StyleId.Split('-')[0];
                         if (!string.IsNullOrEmpty(managID1))
                         {
                             // The name part, not the id, goes into the skype: URI. The id only has
