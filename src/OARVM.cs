@@ -20,7 +20,7 @@ namespace JalveTo
     {
         #region Variable Decleration
         bool isRefreshing, isActivityInd, isVaccinated, isMyHistoryVisible, isMyHistoryViewVisible, isCancelRequest, isPolicy;
-        bool isErrorPopup, isErrorEndDate, isErrorStartDate, isErrorPhoneNumber, isErrorReason, isConfirm, isErrorProject, isApprover, isErrorLocation, isApproverEnable, isProgressBar;
+        bool isErrorPopup, isErrorEndDate, isErrorStartDate, isErrorPhoneNumber, isErrorReason, isConfirm, isErrorProject, isErrorApprover, isErrorLocation, isApproverEnable, isProgressBar;
         bool isSubmitPopup, isSubmitVisible, isWebViewRequest, approverLoading;
 
 
@@ -316,15 +316,15 @@ namespace JalveTo
                 }
             }
         }
-        public bool IsApprover
+        public bool IsErrorApprover
         {
-            get { return isApprover; }
+            get { return isErrorApprover; }
             set
             {
-                if(isApprover != value)
+                if(isErrorApprover != value)
                 {
-                    isApprover = value;
-                    OnPropertyChanged("IsApprover");
+                    isErrorApprover = value;
+                    OnPropertyChanged("IsErrorApprover");
                 }
             }
         }
@@ -677,7 +677,7 @@ namespace JalveTo
                 if (value != null)
                 {
                     selectedApproverItem = value;
-                    IsApprover = false;
+                    IsErrorApprover = false;
                     OnPropertyChanged("SelectedApproverItem");
                 }
             }
@@ -1348,7 +1348,7 @@ namespace JalveTo
                         }
                         if (string.IsNullOrEmpty(OARItems.ManagerId))
                         {
-                            IsApprover = true;
+                            IsErrorApprover = true;
                         }
                         if (string.IsNullOrEmpty(OARItems.ProjectId))
                         {
@@ -1397,7 +1397,7 @@ namespace JalveTo
             SubmitProcessing = "Processing...";
             IsErrorPhoneNumber = false;
             IsErrorLocation = false;
-            IsApprover = false;
+            IsErrorApprover = false;
             IsErrorProject = false;
             IsErrorStartDate = false;
             IsErrorReason = false;

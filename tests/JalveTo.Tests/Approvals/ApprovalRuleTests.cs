@@ -49,7 +49,7 @@ namespace JalveTo.Tests.Approvals
             var vm = new OARVM();
             vm.StartDate = vm.EndDate = null;
             vm.SubmitPopCommand.Execute(null);
-            Assert.True(vm.IsErrorPhoneNumber && vm.IsErrorLocation && vm.IsApprover && vm.IsErrorProject
+            Assert.True(vm.IsErrorPhoneNumber && vm.IsErrorLocation && vm.IsErrorApprover && vm.IsErrorProject
                 && vm.IsErrorReason && vm.IsErrorStartDate && vm.IsErrorEndDate);
             Assert.False(vm.IsSubmitVisible);
 
@@ -71,7 +71,7 @@ namespace JalveTo.Tests.Approvals
             // Another project: the approver of the first is no longer picked.
             vm.ProjectSelectedItem = new AllocationDetail { projectId = "P8" };
             vm.SubmitPopCommand.Execute(null);
-            Assert.True(vm.IsApprover);
+            Assert.True(vm.IsErrorApprover);
         }
 
         [Fact]
