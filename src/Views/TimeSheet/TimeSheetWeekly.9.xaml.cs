@@ -1,8 +1,0 @@
-using Xamarin.Forms;
-
-namespace JalveTo.Views.TimeSheet
-{
-    public partial class TimeSheetWeekly : ContentPage
-    {
-    }
-}
