@@ -2,7 +2,7 @@ using Xamarin.Forms;
 
 namespace JalveTo.Views.TimeSheet {
     public partial class TimeSheetWeekly : ContentPage {
-        private sealed partial class bhb {
+        private sealed partial class SundayEntryTemplate {
             /// <summary>
             /// Builds one timesheet row. The card has a coloured side line and a five-row grid
             /// holding project, task, category, billable, status, comments, start, end and
