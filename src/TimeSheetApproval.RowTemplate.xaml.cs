@@ -3,7 +3,7 @@ namespace JalveTo {
     
     public partial class TimeSheetApproval : global::Xamarin.Forms.ContentPage {
         
-        private sealed partial class aew {
+        private sealed partial class EntryRowTemplate {
             
             /// <summary>
             /// Builds one list row for a timesheet entry: a 4-row by 3-column grid with a
