@@ -332,11 +332,11 @@ namespace JalveTo.ViewModels.CompOffVM
         {
             try
             {
-                var hs = Config.CompOffApprovalDetails;
-                string App = "?compOffReqId=" + compOffReqID + "&invoker=M";
+                var url = Config.CompOffApprovalDetails;
+                string query = "?compOffReqId=" + compOffReqID + "&invoker=M";
                 StringBuilder headerInfo = new StringBuilder();
                 ApproverCompOffDetailsRespInfo approverDetails = await ServiceProvider.GetHttpService().GetAsync<ApproverCompOffDetailsRespInfo>
-                    (App, hs, headerInfo);
+                    (query, url, headerInfo);
                 // Each level of the response can be missing; only a non-empty compOffDetails list
                 // counts as data, and just its first entry is shown.
                 if (approverDetails != null && approverDetails.approverCompOffDetailsResp != null && approverDetails.approverCompOffDetailsResp.compOffDetails != null && approverDetails.approverCompOffDetailsResp.compOffDetails.Any())
@@ -382,10 +382,10 @@ namespace JalveTo.ViewModels.CompOffVM
         {
             try
             {
-                var hs = Config.PostCompOffManagerApproval;
+                var url = Config.PostCompOffManagerApproval;
                 StringBuilder headerInfo = new StringBuilder();
                 CompOffApprovalResInfo resInfo = await ServiceProvider.GetHttpService().PostAsync<CompOffApprovalResInfo>
-                    (System.Net.Http.HttpMethod.Post, Common.Serialise(compOffApproval), hs, headerInfo);
+                    (System.Net.Http.HttpMethod.Post, Common.Serialise(compOffApproval), url, headerInfo);
                 if (resInfo != null && resInfo.compOffApprovalRes != null)
                 {
                     // The status check ignores case, so "Success" and "SUCCESS" both count; a null

@@ -217,10 +217,10 @@ namespace JalveTo.ViewModels.CompOffVM
             try
             {
                 OperationInProgress = true;
-                string hs = Config.GetTSProjectAllocationUrl;
-                string Apps = "?empId=" + Config.UserId + "&fromDate=" + DateTime.Now.Date.ToString("yyyy-MM-dd");
+                string url = Config.GetTSProjectAllocationUrl;
+                string query = "?empId=" + Config.UserId + "&fromDate=" + DateTime.Now.Date.ToString("yyyy-MM-dd");
                 StringBuilder headerinfo = new StringBuilder();
-                TimeSheetAllocation allocatedProjects = await ServiceProvider.GetHttpService().GetAsync<TimeSheetAllocation>(Apps, hs, headerinfo);
+                TimeSheetAllocation allocatedProjects = await ServiceProvider.GetHttpService().GetAsync<TimeSheetAllocation>(query, url, headerinfo);
                 if (allocatedProjects != null && allocatedProjects.GetType() == typeof(TimeSheetAllocation) && allocatedProjects.EmpAllocationsResponse != null && allocatedProjects.EmpAllocationsResponse.message == "Success")
                 {
                     OperationInProgress = false;
@@ -295,12 +295,12 @@ namespace JalveTo.ViewModels.CompOffVM
         {
             OperationInProgress = true;
             IsNoData = false;
-            string hs = Config.GetTSProjectAllocationUrl;
+            string url = Config.GetTSProjectAllocationUrl;
             // The search text is appended to the query unencoded.
-            string Apps = "?empId=" + Config.UserId + "&fromDate=" + DateTime.Now.Date.ToString("yyyy-MM-dd") + "&allProjectsFlag=1&project=" + projectSearchText;
+            string query = "?empId=" + Config.UserId + "&fromDate=" + DateTime.Now.Date.ToString("yyyy-MM-dd") + "&allProjectsFlag=1&project=" + projectSearchText;
             StringBuilder headerinfo = new StringBuilder();
             // No try/catch here, so request failures reach the awaiting caller.
-            TimeSheetAllocation allocatedProjects = await ServiceProvider.GetHttpService().GetAsync<TimeSheetAllocation>(Apps, hs, headerinfo);
+            TimeSheetAllocation allocatedProjects = await ServiceProvider.GetHttpService().GetAsync<TimeSheetAllocation>(query, url, headerinfo);
             if (allocatedProjects != null && allocatedProjects.EmpAllocationsResponse != null && allocatedProjects.EmpAllocationsResponse.AllocationDetails != null && allocatedProjects.EmpAllocationsResponse.AllocationDetails.Count > 0)
             {
                 OperationInProgress = false;

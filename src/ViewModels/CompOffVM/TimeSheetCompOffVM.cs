@@ -288,10 +288,10 @@ namespace JalveTo.ViewModels.CompOffVM
         {
             try
             {
-                var hs = Config.PostCompoffReg;
+                var url = Config.PostCompoffReg;
                 StringBuilder headerInfo = new StringBuilder();
                 EmpCompoffRequestResponse response = await ServiceProvider.GetHttpService().PostAsync<EmpCompoffRequestResponse>
-                       (System.Net.Http.HttpMethod.Post, Common.Serialise(compOffRequest), hs, headerInfo);
+                       (System.Net.Http.HttpMethod.Post, Common.Serialise(compOffRequest), url, headerInfo);
                 if (response != null && response.empCompOffResponse != null)
                 {
                     PopupIndicator = false;
