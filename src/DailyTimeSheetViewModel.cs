@@ -708,7 +708,7 @@ namespace JalveTo
                 _previousViewModel.TimeSheetItems = ExtensionObservableMethods.ToObservableCollection(_previousViewModel.TimeSheetItems.OrderBy(x => x.StartDate));
                 _previousViewModel.TimeSheetFullHistory.AddRange(UICollection.Select(s => new TimeEntry
                 {
-                    totalHours = Convert.ToDouble(s.TotalWorkduration),
+                    totalHours = s.TotalWorkduration,
                     timeEntryWeek = _previousViewModel.StartWeek.Date.ToString("yyyy-MM-dd"),
                     employeeId = Config.UserId,
                     empid = Config.UserId,
