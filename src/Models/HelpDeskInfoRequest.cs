@@ -27,13 +27,13 @@ namespace JalveTo.Models
                     // trailing dots trimmed.
                     if (Location.Length > 3)
                     {
-                        return Location.Substring(0, 3).ToString().ToUpper().Trim('.');
+                        return Location.Substring(0, 3).ToUpper().Trim('.');
                     }
                     else
                     {
                         // Lengths 2 and 3 use the first 2 characters; a single-character location
                         // uses that one character.
-                        return Location.Substring(0, Location.Length > 1 ? 2 : 1).ToString().ToUpper().Trim('.');
+                        return Location.Substring(0, Location.Length > 1 ? 2 : 1).ToUpper().Trim('.');
                     }
                 }
                 else

@@ -120,7 +120,7 @@ namespace JalveTo.Views.NewsAtNoon.UserControls
 				// 360, length 20 and k 26 that is sqrt(9360 / 12) ≈ 27.9, truncated to 27.
 				double averageNoOfWords = 1.2;
 				double proportion = 0.5;
-				int titleLength = (int)this.PageTitleLabel.Text.Length;
+				int titleLength = this.PageTitleLabel.Text.Length;
 
 				// Titles of 15 characters or fewer keep the size from their style.
 				if (titleLength > 15)
