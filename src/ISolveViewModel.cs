@@ -369,8 +369,7 @@ namespace JalveTo
             try
             {
                 var OldVersion = Plugin.SecureStorage.CrossSecureStorage.Current.HasKey(screenid) ? Plugin.SecureStorage.CrossSecureStorage.Current.GetValue(screenid) : "";
-                var src = await GetImageTask.GetImage(Config.Appid, Config.Version, screenid, OldVersion, Config.Scale);
-                return src;
+                return await GetImageTask.GetImage(Config.Appid, Config.Version, screenid, OldVersion, Config.Scale);
             }
             catch (Exception ex)
             {

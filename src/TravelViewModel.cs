@@ -232,9 +232,7 @@ namespace JalveTo
                 // The stored hash for this screen id is sent so the image service can tell whether
                 // the cached image is current; with no stored hash an empty string is sent.
                 string currenthashforbackground = CrossSecureStorage.Current.HasKey(screenid) ? CrossSecureStorage.Current.GetValue(screenid) : "";
-                var getbgimageasync = await GetImageTask.GetImage(Config.Appid, Config.Version, screenid, currenthashforbackground, Config.Scale);
-
-                return getbgimageasync;
+                return await GetImageTask.GetImage(Config.Appid, Config.Version, screenid, currenthashforbackground, Config.Scale);
             }
             catch (Exception)
             {

@@ -35,9 +35,7 @@ namespace JalveTo.Services
             using (var db = new LiteDatabase(_dataBaseAccess.DatabasePath(_appConfig.GetUserDbName())))
             {
                 // Only the row with Id 1 is read; null means no counts have been saved yet.
-                var data = db.GetCollection<PendingTickets>().Find(x => x.Id == 1, 0).SingleOrDefault();
-
-                return data;
+                return db.GetCollection<PendingTickets>().Find(x => x.Id == 1, 0).SingleOrDefault();
             }
         }
 

@@ -345,8 +345,7 @@ namespace JalveTo.ViewModels
                 StringBuilder errors = new StringBuilder();
                 // An empty query means the service URL alone is requested. OperationInProgress is
                 // cleared in finally, which also clears the flag SetIsolveApproval set earlier.
-                var CurrentTime = await ServiceProvider.GetHttpService().GetAsync<DateTime>(queryString, URIcurrrtime, errors);
-                return CurrentTime;
+                return await ServiceProvider.GetHttpService().GetAsync<DateTime>(queryString, URIcurrrtime, errors);
             }
             catch (Exception ex)
             {

@@ -248,8 +248,7 @@ namespace JalveTo.ViewModels
                 string str = "";
                 var url = Config.GetCurrentLocalTime;
 
-                var room = await ServiceProvider.GetHttpService().GetAsync<DateTime>(str, url, message, true, true, false,false);
-                return room;
+                return await ServiceProvider.GetHttpService().GetAsync<DateTime>(str, url, message, true, true, false,false);
             }
             catch (Exception ex)
             {
@@ -365,8 +364,7 @@ namespace JalveTo.ViewModels
                 // The counter for a screen is stored under the screen id key. An empty string is
                 // passed when no counter has been saved.
                 string counter = CrossSecureStorage.Current.HasKey(screenid) ? CrossSecureStorage.Current.GetValue(screenid,null) : "";
-                string result = await GetImageTask.GetImage(Config.Appid, Config.Version, screenid, counter, Config.Scale);
-                return result;
+                return await GetImageTask.GetImage(Config.Appid, Config.Version, screenid, counter, Config.Scale);
             }
             catch (Exception)
             {

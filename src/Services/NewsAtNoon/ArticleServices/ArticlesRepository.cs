@@ -230,9 +230,7 @@ namespace JalveTo.Services.NewsAtNoon.ArticleServices
 
             using (LiteDatabase db = new LiteDatabase(new ConnectionString(_dataBaseAccess.DatabasePath(_appConfig.GetUserDbName())) { Connection = ConnectionType.Shared }))
             {
-                var entity = db.GetCollection<Article>().FindById(articleId);
-
-                return entity;
+                return db.GetCollection<Article>().FindById(articleId);
             }
         }
 
