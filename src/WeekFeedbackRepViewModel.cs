@@ -478,21 +478,21 @@ namespace JalveTo
             try
             {
                 bool running = false;
-                string currenthashforbackground = CrossSecureStorage.Current.HasKey(screenid) ? CrossSecureStorage.Current.GetValue(screenid) : "";
-                // The progress flag is shown only on first download, when no hash is stored for
-                // this screen; a refresh of an existing image stays silent.
-                if (currenthashforbackground == string.Empty)
+                string storedImageUrl = CrossSecureStorage.Current.HasKey(screenid) ? CrossSecureStorage.Current.GetValue(screenid) : "";
+                // The progress flag is shown only on first download, when no image URL is stored
+                // for this screen; a refresh of an existing image stays silent.
+                if (storedImageUrl == string.Empty)
                 {
                     ImageOperationInProgress = true;
                     running = true;
                 }
-                var getbgimageasync = await GetImageTask.GetImage(Config.Appid, Config.Version, screenid, currenthashforbackground, Config.Scale);
+                var imagePath = await GetImageTask.GetImage(Config.Appid, Config.Version, screenid, storedImageUrl, Config.Scale);
                 if (running)
                 {
                     ImageOperationInProgress = false;
                 }
 
-                return getbgimageasync;
+                return imagePath;
             }
             catch (Exception)
             {

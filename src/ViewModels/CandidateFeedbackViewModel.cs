@@ -127,18 +127,19 @@ namespace JalveTo.ViewModels
             {
                 bool running = false;
 
-                // The stored value for the screen id is passed as the date to the image request;
-                // when the key is missing it is an empty string.
-                string dateFromDB = Plugin.SecureStorage.CrossSecureStorage.Current.HasKey(screenid) ? Plugin.SecureStorage.CrossSecureStorage.Current.GetValue(screenid, null) : "";
+                // The stored value for the screen id is passed as the image URL to the image
+                // request; when the key is missing it is an empty string.
+                string storedImageUrl = Plugin.SecureStorage.CrossSecureStorage.Current.HasKey(screenid) ? Plugin.SecureStorage.CrossSecureStorage.Current.GetValue(screenid, null) : "";
 
-                // The busy indicator is raised only when no stored date exists for this screen.
-                if (dateFromDB == string.Empty)
+                // The busy indicator is raised only when no stored image URL exists for this
+                // screen.
+                if (storedImageUrl == string.Empty)
                 {
                     OperationInProgress = true;
                     running = true;
                 }
                 string imgsource = await Tasks.GetImageTask.GetImage(Models.Config.Appid, Models.Config.Version, screenid,
-                    dateFromDB, Models.Config.Scale);
+                    storedImageUrl, Models.Config.Scale);
                 if (running)
                 {
                     OperationInProgress = false;

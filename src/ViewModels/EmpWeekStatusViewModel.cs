@@ -212,15 +212,15 @@ namespace JalveTo.ViewModels
             try
             {
                 bool running = false;
-                // An empty string here means no hash is stored for this screen yet, so the busy
-                // indicator is shown only for that first download.
-                string md5 = CrossSecureStorage.Current.HasKey(screenid) ? CrossSecureStorage.Current.GetValue(screenid) : "";
-                if (md5 == string.Empty)
+                // An empty string here means no image URL is stored for this screen yet, so the
+                // busy indicator is shown only for that first download.
+                string storedImageUrl = CrossSecureStorage.Current.HasKey(screenid) ? CrossSecureStorage.Current.GetValue(screenid) : "";
+                if (storedImageUrl == string.Empty)
                 {
                     OperationInProgress = true;
                     running = true;
                 }
-                string imagepath = await GetImageTask.GetImage(Config.Appid, Config.Version, screenid, md5, Config.Scale);
+                string imagepath = await GetImageTask.GetImage(Config.Appid, Config.Version, screenid, storedImageUrl, Config.Scale);
                 if (running)
                 {
                     OperationInProgress = false;

@@ -470,12 +470,12 @@ namespace JalveTo.ViewModels
         {
             try
             {
-                // The value stored under the screen id is passed to GetImage as lastRefreshedDate.
+                // The value stored under the screen id is passed to GetImage as its image URL.
                 // If nothing is stored, the empty string is passed.
-                var lastRefreshedDate_hdpi = CrossSecureStorage.Current.HasKey(screenid) ? CrossSecureStorage.Current.GetValue(screenid, null) : "";
-                var bg_hdpi = await GetImageTask.GetImage(Config.Appid, Config.Version, screenid, lastRefreshedDate_hdpi, Config.Scale);
+                var storedImageUrl = CrossSecureStorage.Current.HasKey(screenid) ? CrossSecureStorage.Current.GetValue(screenid, null) : "";
+                var imagePath = await GetImageTask.GetImage(Config.Appid, Config.Version, screenid, storedImageUrl, Config.Scale);
                 
-                return bg_hdpi;
+                return imagePath;
             }
             catch (Exception)
             {

@@ -258,12 +258,12 @@ namespace JalveTo.ViewModels
                     ImageOperationInProgress = true;
                     running = true;
                 }
-                var base64img =  await GetImageTask.GetImage(Config.Appid, Config.Version, screenid, cachedimageid, Config.Scale);
+                var imagePath =  await GetImageTask.GetImage(Config.Appid, Config.Version, screenid, cachedimageid, Config.Scale);
                 if (running)
                 {
                     ImageOperationInProgress = false;
                 }
-                return base64img;
+                return imagePath;
             }
             catch (Exception)
             {
