@@ -51,7 +51,7 @@ namespace JalveTo
         void AssetView1_ItemTapped(object sender, ItemTappedEventArgs e)
         {
             AssetView1.SelectedItem = null;
-            ViewModel.ShoworHiddenProducts(e.Item as Models.EmployeeAssetDetail);
+            ViewModel.ShowOrHideAssetDetails(e.Item as Models.EmployeeAssetDetail);
         }
 
         void Issue_Clicked(object sender, System.EventArgs e)

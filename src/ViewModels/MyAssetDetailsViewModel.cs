@@ -269,7 +269,7 @@ namespace JalveTo.ViewModels
             UserId = id;
         }
 
-        public void ShoworHiddenProducts(EmployeeAssetDetail asset)
+        public void ShowOrHideAssetDetails(EmployeeAssetDetail asset)
         {
 
             // Only one asset is expanded at a time. Tapping the open asset again toggles it, and
@@ -277,17 +277,17 @@ namespace JalveTo.ViewModels
             if (_oldMyAssetDetails == asset)
             {
                 asset.IsVisible = !asset.IsVisible;
-                UpDateProducts(asset);
+                RedrawAsset(asset);
             }
             else
             {
                 if (_oldMyAssetDetails != null)
                 {
                     _oldMyAssetDetails.IsVisible = false;
-                    UpDateProducts(_oldMyAssetDetails);
+                    RedrawAsset(_oldMyAssetDetails);
                 }
                 asset.IsVisible = true;
-                UpDateProducts(asset);
+                RedrawAsset(asset);
 
             }
 
@@ -485,7 +485,7 @@ namespace JalveTo.ViewModels
         }
 
 
-        void UpDateProducts(EmployeeAssetDetail asset)
+        void RedrawAsset(EmployeeAssetDetail asset)
         {
             int oldIndex = MyAssetDetails.IndexOf(asset);
             if (oldIndex < 0)
