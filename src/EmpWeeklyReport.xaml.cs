@@ -44,10 +44,10 @@ namespace JalveTo
 			var listview = sender as ListView;
 			if(listview!=null)
 			{
-				var lsc = listview.SelectedItem as EmployeeWeeklyReport;
-				if(lsc.form_status == "Active")
+				var report = listview.SelectedItem as EmployeeWeeklyReport;
+				if(report.form_status == "Active")
 				{
-					Navigation.PushAsync(new EmpWeeklyStatusForm(lsc.id));
+					Navigation.PushAsync(new EmpWeeklyStatusForm(report.id));
 				}
 			}
 			listview.SelectedItem = null;

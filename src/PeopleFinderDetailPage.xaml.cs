@@ -32,18 +32,18 @@ namespace JalveTo
                 {
                     PeopleFinderDetailView = Details
                 };
-                var f = new TapGestureRecognizer();
-                f.Tapped += (s, e) => {
+                var callTap = new TapGestureRecognizer();
+                callTap.Tapped += (s, e) => {
                     // handle the tap
                     OnLabelClicked();
                 };
-                CallRequestor.GestureRecognizers.Add(f);
-                var ftp1 = new TapGestureRecognizer();
-                ftp1.Tapped += (s, e) => {
+                CallRequestor.GestureRecognizers.Add(callTap);
+                var mailTap = new TapGestureRecognizer();
+                mailTap.Tapped += (s, e) => {
                     // handle the tap
                     OnMailClicked();
                 };
-                SendMail.GestureRecognizers.Add(ftp1);
+                SendMail.GestureRecognizers.Add(mailTap);
 
             }
             catch (Exception e)

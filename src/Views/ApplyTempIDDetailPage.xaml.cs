@@ -23,10 +23,10 @@ namespace JalveTo.Views
             // Falls back to the code itself when the list is empty or has no match.
             if (_viewmodel.FacilityCategory.Count > 0)
             {
-                var we = _viewmodel.FacilityCategory.Where(x => x.LOCATION_CODE == locationcode).FirstOrDefault();
-                if (we != null)
+                var location = _viewmodel.FacilityCategory.Where(x => x.LOCATION_CODE == locationcode).FirstOrDefault();
+                if (location != null)
                 {
-                    return we.LOCATION_NAME;
+                    return location.LOCATION_NAME;
                 }
                 else
                 {
