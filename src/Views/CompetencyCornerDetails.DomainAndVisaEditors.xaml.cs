@@ -52,8 +52,7 @@ namespace JalveTo.Views
             base.OnDisappearing();
             // Leaving marks the profile as no longer first-loaded, then the "Refresh" message
             // carries that false value.
-            bool isfirsttime = false;
-            ViewModel.isfirsttime = isfirsttime;
+            ViewModel.isfirsttime = false;
             MessagingCenter.Send(this, "Refresh", ViewModel.isfirsttime);
         }
     }

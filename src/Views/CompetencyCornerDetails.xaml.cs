@@ -203,9 +203,9 @@ namespace JalveTo.Views
         private void LV_PKRprof2_ItemTapped(object sender, ItemTappedEventArgs e)
         {
             ((View)sender).IsEnabled = false;
-            var str = (Pkr_Profitems)LV_PKRprof2.SelectedItem;
-            string str1 = str.Proficiency.ToString();
-            LblPkrProf2.Text = str1;
+            var choice = (Pkr_Profitems)LV_PKRprof2.SelectedItem;
+            string text = choice.Proficiency.ToString();
+            LblPkrProf2.Text = text;
             this.LV_PKRprof2.IsVisible = false;
             this.LblSecondaryExp.IsVisible = true;
             this.LblLastused2.IsVisible = true;
@@ -220,9 +220,9 @@ namespace JalveTo.Views
         private void LV_PKRprof1_ItemTapped(object sender, ItemTappedEventArgs e)
         {
             ((View)sender).IsEnabled = false;
-            var str = (Pkr_Profitems)LV_PKRprof1.SelectedItem;
-            string str1 = str.Proficiency.ToString();
-            LblPkrProf1.Text = str1;
+            var choice = (Pkr_Profitems)LV_PKRprof1.SelectedItem;
+            string text = choice.Proficiency.ToString();
+            LblPkrProf1.Text = text;
             this.LV_PKRprof1.IsVisible = false;
             this.LblPrimaryExp.IsVisible = true;
             this.LblLastUsed.IsVisible = true;
@@ -240,12 +240,12 @@ namespace JalveTo.Views
         private void LV_PKRsecondary_ItemTapped(object sender, ItemTappedEventArgs e)
         {
             ((View)sender).IsEnabled = false;
-            var str = (PkrSecondaryitems)LV_PKRsecondary.SelectedItem;
-            string str1 = str.S_Skill.ToString();
-            LblPkrSecondary.Text = str1;
+            var choice = (PkrSecondaryitems)LV_PKRsecondary.SelectedItem;
+            string text = choice.S_Skill.ToString();
+            LblPkrSecondary.Text = text;
             // Choosing "Other" empties the entry and shows "Other" as a placeholder, so the
             // employee types the area. If left blank, the save check treats the area as missing.
-            if (str1 == "Other") { LblPkrSecondary.Text = "" ; LblPkrSecondary.Placeholder = "Other"; }
+            if (text == "Other") { LblPkrSecondary.Text = "" ; LblPkrSecondary.Placeholder = "Other"; }
             this.LV_PKRsecondary.IsVisible = false;
             this.LblSecondaryExp.IsVisible = true;
             this.LblLastused2.IsVisible = true;
@@ -260,11 +260,11 @@ namespace JalveTo.Views
         private void LV_PKRprimary_ItemTapped(object sender, ItemTappedEventArgs e)
         {
             ((View)sender).IsEnabled = false;
-            var str = (PkrPrimaryitems)LV_PKRprimary.SelectedItem;
-            string str1 = str.P_Skill.ToString();
-            LblPkrArea.Text = str1;
+            var choice = (PkrPrimaryitems)LV_PKRprimary.SelectedItem;
+            string text = choice.P_Skill.ToString();
+            LblPkrArea.Text = text;
             // Same "Other" handling as the secondary area.
-            if (str1 == "Other") { LblPkrArea.Text = ""; LblPkrArea.Placeholder = "Other"; }
+            if (text == "Other") { LblPkrArea.Text = ""; LblPkrArea.Placeholder = "Other"; }
             this.LV_PKRprimary.IsVisible = false;
             this.LblPrimaryExp.IsVisible = true;
             this.LblLastUsed.IsVisible = true;
@@ -377,22 +377,21 @@ namespace JalveTo.Views
             string preferredlocaions_other = Preferred_Locations_Other.Text;
             string preferred_Role = Preferred_role.Text;
             string locs = "";
-            List<Locations> Po = new List<Locations>();
+            List<Locations> tickedLocations = new List<Locations>();
                 foreach (Locations l in ViewModel.Emplocations)
                 {
                     if (l.IsChecked)
                     {
-                        Po.Add(l);
+                        tickedLocations.Add(l);
                     }
                 }
-                var loc = Po;
 
 
                 // Aggregate throws on an empty sequence, hence the count guard. With no location
                 // ticked, locs stays "". Example: "Pune" and "Delhi" give "Pune;#Delhi".
-                if (loc.Count != 0)
+                if (tickedLocations.Count != 0)
                 {
-                    locs = (loc.Select(i => i.LocationName))
+                    locs = (tickedLocations.Select(i => i.LocationName))
                         .Aggregate((i, j) => i + ";#" + j);
                 }
                 if (String.IsNullOrEmpty(IT_Exp) || String.IsNullOrEmpty(OBLELIN_Exp) || String.IsNullOrEmpty(PrimaryArea) || String.IsNullOrEmpty(Primary_Proficiency) 
@@ -440,8 +439,7 @@ namespace JalveTo.Views
                     await ViewModel.UpdateEmptracker(IT_Exp, OBLELIN_Exp, certifications, contact, PrimaryArea, Primary_Proficiency, PrimaryExp, ViewModel.P_lastuseddate, SecondaryArea, Secondary_Proficency, SecondaryExp, ViewModel.S_lastuseddate, locs,preferredlocaions_other, preferred_Role);
 
                     ViewModel.OperationInProgress = false;
-                    bool issave = true;
-                    ViewModel.issaved = issave;
+                    ViewModel.issaved = true;
                     // Remembered so the skills page opened later is told that a save has happened.
                     clicked = true;                     
                     // Listeners get the save notice before this page is popped.
