@@ -142,8 +142,8 @@ namespace JalveTo.Views
             {
                 
                     // Names are compared exactly, so "C#" and "c#" count as different skills.
-                    bool D = skills.Where(P => P.SkillName == d.SkillName).ToList().Count > 0;
-                if (!D)
+                    bool isDuplicate = skills.Where(P => P.SkillName == d.SkillName).ToList().Count > 0;
+                if (!isDuplicate)
                 {
                     skills.Add(d);
                 }

@@ -27,10 +27,10 @@ namespace JalveTo.Views
         {
             StackCategory.Opacity = 0;
             StackCategory.FadeTo(1, 2000);
-            var mi = sender as Image;
+            var arrow = sender as Image;
             // This throws if the tapped sender is not an Image with a FileImageSource, and this
             // handler has no try/catch.
-            string file = (mi.Source as FileImageSource).File;
+            string file = (arrow.Source as FileImageSource).File;
             if (file == "ic_action_arrow_up.png")
             {
                 imgMoreCatagory.Source = "ic_action_arrow_down.png";
