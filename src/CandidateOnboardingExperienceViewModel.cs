@@ -367,10 +367,10 @@ namespace JalveTo
         {
             try
             {
-                var dummy = await GetImageTask.GetImageLocal(ScreenID_for_bg, "Images");
-                if (!string.IsNullOrEmpty(dummy) && Background == null)
+                var localImage = await GetImageTask.GetImageLocal(ScreenID_for_bg, "Images");
+                if (!string.IsNullOrEmpty(localImage) && Background == null)
                 {
-                    Background = ImageSource.FromFile(dummy);
+                    Background = ImageSource.FromFile(localImage);
                 }
 
                 await GetImageTask.CheckInconsistency(ScreenID_for_bg);

@@ -182,11 +182,11 @@ namespace JalveTo.ViewModels
                 { ImageOperationInProgress = true; IsImageOps_running = true; }
 
 
-                var temp = await GetImageTask.GetImage(Config.Appid, Config.Version, screenid, currentversion, Config.Scale);
+                var imagePath = await GetImageTask.GetImage(Config.Appid, Config.Version, screenid, currentversion, Config.Scale);
 
                 if (IsImageOps_running)
                 { ImageOperationInProgress = false; }
-                return temp;
+                return imagePath;
             }
             catch (Exception ex)
             {
