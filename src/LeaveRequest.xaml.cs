@@ -47,7 +47,7 @@ namespace JalveTo
 
         /// <summary>
         /// Each date picker reports to the form's date handlers (StartDateSelected and
-        /// EndDateSelected of LeaveRequest.4), which keep the dates of every leave type.
+        /// EndDateSelected of LeaveRequest.DateSelection), which keep the dates of every leave type.
         /// </summary>
         void WireDatePickers()
         {
