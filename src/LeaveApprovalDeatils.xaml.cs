@@ -108,17 +108,17 @@ namespace JalveTo
                 {
                     // Only fetched when no cached copy exists, so a second tap on the same
                     // attachment opens it from local storage without a network call.
-                    var d = await ViewModel.GetAttachmentStream(oldfile);
+                    var attachment = await ViewModel.GetAttachmentStream(oldfile);
                     // A null result means the download failed; the spinner is hidden before the
                     // alert because the early return skips every other place that hides it.
-                    if (d == null)
+                    if (attachment == null)
                     {
                         spinner.IsVisible = false;
                         spinner.IsRunning = false;
                         await DisplayAlert("Error", "Unable to retrieve the file", "Ok");
                         return;
                     }
-                    Stream stream = Common.ConvertBase64StringToMemoryStream(d.Data);
+                    Stream stream = Common.ConvertBase64StringToMemoryStream(attachment.Data);
                     await DependencyService.Get<IFileViewer>().SaveFile("Attachment", filename, stream);
 
                 }

@@ -194,11 +194,11 @@ namespace JalveTo
             ((sender as View)).IsEnabled = false;
             // Capture the entry before clearing the selection; setting SelectedItem to null lets
             // the same row be tapped again.
-            ApprovalEntry grid = LvTime_History.SelectedItem as ApprovalEntry;
+            ApprovalEntry entry = LvTime_History.SelectedItem as ApprovalEntry;
             LvTime_History.SelectedItem = null;
             // Navigation is skipped while an approve or reject is flagged as in progress.
             if (!ViewModel.OperationInProgress)
-                await Navigation.PushAsync(new TimeSheetApproval(grid));
+                await Navigation.PushAsync(new TimeSheetApproval(entry));
 
             (sender as View).IsEnabled = true;
         }

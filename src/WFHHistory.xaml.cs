@@ -172,10 +172,10 @@ namespace JalveTo
             await ViewEffects.ShowTapEffect(sender as View);
             // The tapped image's binding context is the row's request. The request date is sent as
             // both start and end, with status "C" meaning cancel.
-            var m_student = (sender as Image).BindingContext as WorkFromHomeDetail;
-            ViewModel.Startdate = m_student.requestDate.ToString("yyyy'-'MM'-'dd");
-            ViewModel.Enddate = m_student.requestDate.ToString("yyyy'-'MM'-'dd");
-            ViewModel.Comments = m_student.comments;
+            var wfhRequest = (sender as Image).BindingContext as WorkFromHomeDetail;
+            ViewModel.Startdate = wfhRequest.requestDate.ToString("yyyy'-'MM'-'dd");
+            ViewModel.Enddate = wfhRequest.requestDate.ToString("yyyy'-'MM'-'dd");
+            ViewModel.Comments = wfhRequest.comments;
             ViewModel.RequestStatus = "C";
 
             // This only shows the confirmation popup. Nothing is sent until Yes is tapped.
@@ -252,12 +252,12 @@ namespace JalveTo
         private async void LvWFH_History_ItemTapped(object sender, ItemTappedEventArgs e)
         {
             (sender as View).IsEnabled = false;
-            var m_student = LvWFH_History.SelectedItem as WorkFromHomeDetail;
+            var wfhRequest = LvWFH_History.SelectedItem as WorkFromHomeDetail;
             // Clearing the selection lets the same row be tapped again. The item is read before
             // clearing.
             LvWFH_History.SelectedItem = null;
             // The list is disabled around the push so a double tap cannot open two detail pages.
-            await Navigation.PushAsync(new WFHDetails(m_student, ViewModel.UserName, ViewModel.UserId));
+            await Navigation.PushAsync(new WFHDetails(wfhRequest, ViewModel.UserName, ViewModel.UserId));
             (sender as View).IsEnabled = true;
 
         }
