@@ -88,19 +88,19 @@ namespace JalveTo
             }
         }
 
-        private ObservableCollection<LeavePendingRequest> _expenserequests = new ObservableCollection<LeavePendingRequest>();
-        public ObservableCollection<LeavePendingRequest> ExpenseRequests
+        private ObservableCollection<LeavePendingRequest> _leaveRequests = new ObservableCollection<LeavePendingRequest>();
+        public ObservableCollection<LeavePendingRequest> LeaveRequests
         {
             get
             {
-                return _expenserequests;
+                return _leaveRequests;
             }
             set
             {
-                if (_expenserequests != value)
+                if (_leaveRequests != value)
                 {
-                    _expenserequests = value;
-                    OnPropertyChanged("ExpenseRequests");
+                    _leaveRequests = value;
+                    OnPropertyChanged("LeaveRequests");
                 }
 
             }
@@ -145,10 +145,10 @@ namespace JalveTo
         public async void InitialiseViewModel()
         {
             SetImages();
-            ExpenseRequests = await GetExpenseReports();
+            LeaveRequests = await GetLeaveRequests();
             // An empty list is treated as offline when the network is unreachable, and as having
             // no pending requests otherwise.
-            if (ExpenseRequests.Count < 1)
+            if (LeaveRequests.Count < 1)
             {
                 if (!DependencyService.Get<IDeviceState>().isNetworkReachable(false))
                 {
@@ -212,7 +212,7 @@ namespace JalveTo
         /// Never returns null. Any failure or missing details gives an empty collection, so callers
         /// can check Count straight away.
         /// </summary>
-        public async Task<ObservableCollection<LeavePendingRequest>> GetExpenseReports()
+        public async Task<ObservableCollection<LeavePendingRequest>> GetLeaveRequests()
         {
             OperationInProgress = true;
             try

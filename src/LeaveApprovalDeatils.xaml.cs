@@ -267,7 +267,7 @@ namespace JalveTo
             // the completion view. The order matters because the completion view replaces both.
             Leave_K.IsVisible = false;
             Leave_L.IsVisible = true;
-            await this.ViewModel.SetExpenseApproval();
+            await this.ViewModel.SetLeaveApproval();
             Leave_L.IsVisible = false;
             Leave_N.IsVisible = false;
             Leave_M.IsVisible = true;

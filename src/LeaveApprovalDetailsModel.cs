@@ -103,15 +103,15 @@ namespace JalveTo
             }
         }
 
-        private LeavePendingRequest _expense = new LeavePendingRequest();
+        private LeavePendingRequest _leave = new LeavePendingRequest();
         public LeavePendingRequest Leave
         {
-            get => _expense;
+            get => _leave;
             set
             {
-                if (_expense != value)
+                if (_leave != value)
                 {
-                    _expense = value;
+                    _leave = value;
                     OnPropertyChanged("Leave");
                 }
             }
@@ -161,7 +161,7 @@ namespace JalveTo
         /// Maps the selected leave and the current Comments and Action into the approval payload.
         /// If any mapping throws, null is returned and null is what gets serialised.
         /// </summary>
-        public LeaveApprovalObject GetExpenseApproval()
+        public LeaveApprovalObject GetLeaveApproval()
         {
             try
             {
@@ -205,12 +205,12 @@ namespace JalveTo
                 Module = "EA",
             };
             var content = Common.Serialise(Cfile);
-            var expensesServiceResponse = await ServiceProvider.GetHttpService().PostAsync<File>(HttpMethod.Post, content, endpoint, message, true, true);
+            var attachmentResponse = await ServiceProvider.GetHttpService().PostAsync<File>(HttpMethod.Post, content, endpoint, message, true, true);
 
             // The exact type check rejects null and any object that is not a File.
-            if (expensesServiceResponse != null && expensesServiceResponse.GetType() == typeof(File))
+            if (attachmentResponse != null && attachmentResponse.GetType() == typeof(File))
             {
-                return expensesServiceResponse.Attachment;
+                return attachmentResponse.Attachment;
             }
             else
             {
@@ -223,17 +223,17 @@ namespace JalveTo
         /// Posts the approve or reject decision. OperationInProgress is not reset if the call
         /// throws, because there is no try/finally here.
         /// </summary>
-        public async Task SetExpenseApproval()
+        public async Task SetLeaveApproval()
         {
             OperationInProgress = true;
             var endpoint = Config.getLeaveApprovalListUrl;
             StringBuilder message = new StringBuilder();
-            LeaveResponse settleExpense = await ServiceProvider.GetHttpService().PostAsync<LeaveResponse>(HttpMethod.Post, Common.Serialise(GetExpenseApproval()), endpoint, message, true, true);
-            if (settleExpense != null && settleExpense.GetType() == typeof(LeaveResponse))
+            LeaveResponse approvalResponse = await ServiceProvider.GetHttpService().PostAsync<LeaveResponse>(HttpMethod.Post, Common.Serialise(GetLeaveApproval()), endpoint, message, true, true);
+            if (approvalResponse != null && approvalResponse.GetType() == typeof(LeaveResponse))
             {
                 // The server message is set first and is then overwritten by FormatResult.
-                Result = settleExpense.hrmsresponse.message;
-                FormatResult(settleExpense);
+                Result = approvalResponse.hrmsresponse.message;
+                FormatResult(approvalResponse);
             }
             else
             {

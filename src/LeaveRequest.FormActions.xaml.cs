@@ -849,12 +849,12 @@ namespace JalveTo
                     ViewModel.EndDate = startDatePicker.Date.ToString("yyyy-MM-dd");
                 }
 
-                // These are exact matches. GetLWOPWetlands runs only for the "Leave Without Pay"
+                // These are exact matches. ReloadLWOPDurations runs only for the "Leave Without Pay"
                 // type with Non Exempt staff in the United States, and it runs again after every
                 // date change.
                 if(ViewModel.Country == "United States" && ViewModel.abs_type == "Leave Without Pay" && ViewModel.CustomCategory == "Non Exempt")
                 {
-                    await ViewModel.GetLWOPWetlands();
+                    await ViewModel.ReloadLWOPDurations();
                 }
             }
             catch (Exception ex)
@@ -901,7 +901,7 @@ namespace JalveTo
 
                 if (ViewModel.Country == "United States" && ViewModel.abs_type == "Leave Without Pay" && ViewModel.CustomCategory == "Non Exempt")
                 {
-                    await ViewModel.GetLWOPWetlands();
+                    await ViewModel.ReloadLWOPDurations();
                 }
             }
             catch (Exception ex)

@@ -1237,7 +1237,7 @@ namespace JalveTo
         /// Leave Without Pay of United States Non Exempt staff: the durations are loaded again
         /// after each date change.
         /// </summary>
-        public async Task GetLWOPWetlands()
+        public async Task ReloadLWOPDurations()
         {
             await GetCountryDuration(Country);
         }
