@@ -646,7 +646,7 @@ namespace JalveTo
             }
             else
             {
-                var result = await ApplyWorkFromHome();
+                await ApplyWorkFromHome();
             }
         }
 
