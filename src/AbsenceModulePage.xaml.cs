@@ -20,7 +20,7 @@ namespace JalveTo
             InitializeComponent();
             NavigationPage.SetBackButtonTitle(this, string.Empty);
             BindingContext = ViewModel = new AbsenceModuleViewModel();
-            AbsenceItemsList.ItemsSource = ViewModel.GetEmployeeSelfServiceMenu();
+            AbsenceItemsList.ItemsSource = ViewModel.GetAbsenceMenu();
         }
         protected override async void OnAppearing()
         {
@@ -63,7 +63,7 @@ namespace JalveTo
             if (item.type == "TIME SHEET")
             {
                  
-                if (await IsShow("Timesheet"))
+                if (await IsFeatureEnabled("Timesheet"))
                     await Navigation.PushAsync(new TimeSheetPage());
                 else
                     await Application.Current.MainPage.DisplayAlert("Alert", Config.MessageAlertForNoAccess, "Ok");
@@ -79,7 +79,7 @@ namespace JalveTo
             if (item.type == "COMP OFF REGISTRATION")
             {
                  
-                if (await IsShow("Compoff"))
+                if (await IsFeatureEnabled("Compoff"))
                     await Navigation.PushAsync(new TimeSheetCompOffHistoryPage());
                 else
                     await Application.Current.MainPage.DisplayAlert("Alert", Config.MessageAlertForNoAccess, "Ok");
@@ -96,7 +96,7 @@ namespace JalveTo
         /// profile sync or check is logged and returns false, so the caller shows the no-access
         /// alert.
         /// </summary>
-        async Task<bool> IsShow(string msg)
+        async Task<bool> IsFeatureEnabled(string feature)
         {
             try
             {
@@ -107,7 +107,7 @@ namespace JalveTo
                     ViewModel.IsBusy = true;
                     await UserTask.SyncEmpBasicInfo(true,false);
                 }
-                switch (msg)
+                switch (feature)
                 {
                     case "Timesheet":
                         // Only the first profile entry is consulted. If the list is still empty

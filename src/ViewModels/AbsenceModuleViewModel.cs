@@ -9,7 +9,7 @@ namespace JalveTo.ViewModels
     /// </summary>
     public class AbsenceModuleViewModel : BaseViewModel
     {
-        public ObservableCollection<AbsenceModule> GetEmployeeSelfServiceMenu()
+        public ObservableCollection<AbsenceModule> GetAbsenceMenu()
         {
             var values = new ObservableCollection<AbsenceModule>();
             foreach (var item in new[] { "ABSENCE REQUEST", "ABSENCE HISTORY", "ABSENCE BALANCE", "SWIPE REPORT", "TIME SHEET", "WORK FROM HOME", "TIME SHEET APPROVAL", "COMP OFF REGISTRATION" })
