@@ -206,7 +206,7 @@ namespace JalveTo.ViewModels
         {
             try
             {
-                var imagePath = await GetImageTask.GetImageLocal("9", "Images"); //get local image
+                var imagePath = await GetImageTask.GetImageLocal(ScreenID_for_bg, "Images"); //get local image
                 if (!string.IsNullOrEmpty(imagePath))
                 {
                     if (Background == null)
