@@ -308,23 +308,13 @@ namespace JalveTo.ViewModels.CompOffVM
                     }
                     else
                     {
-                        PopupViewHeader = "Error";
-                        PopupImageSource = "rejectedImg.png";
-                        PopupImage = true;
-                        SaveResponseMsg = response.empCompOffResponse.message;
-                        BtnCancel = true;
-                        IsSaveSuccess = false;
+                        ShowSaveError(response.empCompOffResponse.message);
                     }
 
                 }
                 else
                 {
-                    PopupIndicator = false;
-                    PopupViewHeader = "Error";
-                    PopupImageSource = "rejectedImg.png";
-                    PopupImage = true;
-                    SaveResponseMsg = headerInfo.ToString();
-                    BtnCancel = true;
+                    ShowSaveError(headerInfo.ToString());
                 }
             }
             
@@ -332,14 +322,23 @@ namespace JalveTo.ViewModels.CompOffVM
             {
                 Config.WriteLogInfo("CompoffReqPage", ex.Message, "", "",
                 "CompoffReqPage_Submit", "");
-                PopupIndicator = false;
-                PopupViewHeader = "Error";
-                PopupImageSource = "rejectedImg.png";
-                PopupImage = true;
-                SaveResponseMsg = ex.Message;
-                BtnCancel = true;
-                IsSaveSuccess = false;
+                ShowSaveError(ex.Message);
             }
+        }
+
+        /// <summary>
+        /// Shows a refused or failed request in the result popup, with its message and the Close
+        /// button that keeps the form open.
+        /// </summary>
+        void ShowSaveError(string message)
+        {
+            PopupIndicator = false;
+            PopupViewHeader = "Error";
+            PopupImageSource = "rejectedImg.png";
+            PopupImage = true;
+            SaveResponseMsg = message;
+            BtnCancel = true;
+            IsSaveSuccess = false;
         }
     }
 }
