@@ -198,13 +198,7 @@ namespace JalveTo
                 catch (Exception ex)
                 {
                     Config.WriteLogInfo(ex.Message, ex.StackTrace, "", "", "LoginPage", "");
-                    viewModel.IsLoginVisible = true;
-                    viewModel.IsLoginGoogleVisible = true;
-                    viewModel.OperationInProgress = false;
-                    lblprogressText.IsVisible = false;
-                    Spinner.IsRunning = false;
-                    Spinner.IsVisible = false;
-                    spinerGrid.IsVisible = false;
+                    ShowLoginAgain();
                     return;
                 }
 
@@ -223,13 +217,7 @@ namespace JalveTo
             }
             else
             {
-                viewModel.IsLoginVisible = true;
-                viewModel.IsLoginGoogleVisible = true;
-                viewModel.OperationInProgress = false;
-                lblprogressText.IsVisible = false;
-                Spinner.IsRunning = false;
-                Spinner.IsVisible = false;
-                spinerGrid.IsVisible = false;
+                ShowLoginAgain();
             }
         }
         /// <summary>
@@ -282,14 +270,22 @@ namespace JalveTo
             catch(Exception ex)
             {
                 Config.WriteLogInfo(ex.Message, ex.StackTrace, "", "", "LoginPage", "");
-                viewModel.IsLoginVisible = true;
-                viewModel.IsLoginGoogleVisible = true;
-                viewModel.OperationInProgress = false;
-                lblprogressText.IsVisible = false;
-                Spinner.IsRunning = false;
-                Spinner.IsVisible = false;
-                spinerGrid.IsVisible = false;
+                ShowLoginAgain();
             }
+        }
+        /// <summary>
+        /// A sign-in that did not finish offers both login buttons again, with the progress overlay
+        /// hidden.
+        /// </summary>
+        void ShowLoginAgain()
+        {
+            viewModel.IsLoginVisible = true;
+            viewModel.IsLoginGoogleVisible = true;
+            viewModel.OperationInProgress = false;
+            lblprogressText.IsVisible = false;
+            Spinner.IsRunning = false;
+            Spinner.IsVisible = false;
+            spinerGrid.IsVisible = false;
         }
         async void OnAuthError(object sender, AuthenticatorErrorEventArgs e)
         {
