@@ -97,10 +97,9 @@ namespace JalveTo.Views.VisitingCard
             activityIndicator.IsRunning = true;
             // IsRunning is set before the animation starts, because the loop exits at once if the
             // flag is false. The animation is skipped when App.IsPowerModeOn() is true.
+            _viewModel.IsRunning = true;
             Device.BeginInvokeOnMainThread(() =>
             {
-                _viewModel.IsRunning = true;
-
                 if (!App.IsPowerModeOn())
                 {
                     ExcuteAnimation();

@@ -67,7 +67,7 @@ namespace JalveTo.Tests.Core
 
         class Leave { public string type { get; set; } public double balance { get; set; } }
 
-        class Offline : IDeviceState
+        internal class Offline : IDeviceState
         {
             public bool isNetworkReachable(bool noAlertIfOff = false) => false;
             public bool Is_slow() => false;

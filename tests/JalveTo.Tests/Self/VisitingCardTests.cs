@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using JalveTo.Host;
 using JalveTo.Models;
+using JalveTo.Services;
 using Newtonsoft.Json.Linq;
 using Xamarin.Forms;
 using Xunit;
@@ -30,6 +31,29 @@ namespace JalveTo.Tests.Self
             finally
             {
                 Environment.SetEnvironmentVariable("FILE_PICKER_FILE", null);
+            }
+        }
+
+        [Fact]
+        public void Visiting_card_picked_offline_stops_the_scan_animation()
+        {
+            var card = Path.Combine(Path.GetTempPath(), "visiting-card.jpg");
+            System.IO.File.WriteAllBytes(card, new byte[] { 0xFF, 0xD8, 0xFF, 0xE0, 1, 2, 3 });
+            Environment.SetEnvironmentVariable("FILE_PICKER_FILE", card);
+            try
+            {
+                var page = new Views.VisitingCard.VisitingCardPage();
+                Screen.Show(new NavigationPage(page));
+                DependencyService.Register<IDeviceState, Core.HttpServiceTests.Offline>();
+                Screen.Tap("Pick From File");
+
+                Screen.WaitFor("No Internet Available");
+                Assert.False(((VisitingCardViewModel)page.BindingContext).IsRunning);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("FILE_PICKER_FILE", null);
+                DependencyService.Register<IDeviceState, DeviceState>();
             }
         }
     }
