@@ -175,7 +175,7 @@ namespace JalveTo
             // 3 has no text check because it is only the yes/no choice.
             if ((string.IsNullOrEmpty(q1ratingValue) || q1ratingValue == "0") && string.IsNullOrEmpty(q1Ans))
                 await Application.Current.MainPage.DisplayAlert("Error", "Please fill Progress on assigned tasks", "OK");
-            else if (string.IsNullOrEmpty(q2AnsCombined))
+            else if (string.IsNullOrEmpty(q2Ans))
                 await Application.Current.MainPage.DisplayAlert("Error", "Please fill Training Recommendations", "OK");
             else if (string.IsNullOrEmpty(q4Ans))
                 await Application.Current.MainPage.DisplayAlert("Error", "Please fill Additional comments", "OK");

@@ -122,6 +122,7 @@ namespace JalveTo.Tests.Self
         [Theory]
         [InlineData("editorRemarks4", "Please fill Additional comments")]
         [InlineData("editorRemarks1", "Please fill Progress on assigned tasks")]
+        [InlineData("editorRemarks2", "Please fill Training Recommendations")]
         public void Weekly_assessment_is_not_sent_without_an_answer(string unanswered, string message)
         {
             OpenWeeklyAssessmentOfWeek3();
