@@ -12,8 +12,8 @@ namespace JalveTo.Cache
         public const string Profile = "profile";  
 
         /// <summary>
-        /// Raised before the write, so a handler that reads now gets the previous profile. It also
-        /// fires when the save then fails.
+        /// Raised after the write, so a handler that reads now gets the saved profile. It does not
+        /// fire when the save fails.
         /// </summary>
         public event Action OnProfileCacheUpdated;
 
@@ -38,9 +38,9 @@ namespace JalveTo.Cache
         {
             try
             {
-                OnProfileCacheUpdated?.Invoke();
                 string cached = JsonConvert.SerializeObject(profile);
                 CrossSecureStorage.Current.SetValue(Profile, cached);
+                OnProfileCacheUpdated?.Invoke();
                 return true;
             }
             catch (Exception e)

@@ -14,7 +14,7 @@ namespace JalveTo.Tests.Core
     /// </summary>
     public class CacheTests : IDisposable
     {
-        static readonly string[] Keys = { CrossSecureStorageMenuCache.Menu, CrossSecureStorageMenuCache.IsLoginSSO, CrossSecureStoragePendingTicketsCache.PendingTickets, "tmprojects", "tsapprv" };
+        static readonly string[] Keys = { CrossSecureStorageMenuCache.Menu, CrossSecureStorageMenuCache.IsLoginSSO, CrossSecureStoragePendingTicketsCache.PendingTickets, CrossSecureStorageProfileCache.Profile, "tmprojects", "tsapprv" };
 
         public CacheTests() => Dispose();
 
@@ -50,6 +50,18 @@ namespace JalveTo.Tests.Core
 
             Assert.Equal("2", seen);
             Assert.Equal("3", (await cache.GetTickets()).Leave);
+        }
+
+        [Fact]
+        public async Task ASavedProfileRaisesTheUpdateAfterItIsStored()
+        {
+            var cache = new CrossSecureStorageProfileCache();
+            Models.EmpProfile.Profile seen = null;
+            cache.OnProfileCacheUpdated += () => seen = cache.GetProfile().Result;
+
+            Assert.True(await cache.SaveProfile(new Models.EmpProfile.Profile { EmployeeProfile = new Models.EmpProfile.EmployeeProfile() }));
+
+            Assert.NotNull(seen?.EmployeeProfile);
         }
 
         [Fact]
