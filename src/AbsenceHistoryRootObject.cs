@@ -40,13 +40,13 @@ namespace JalveTo
             get
             {
                 // dd/MM/yyyy format conversion
-                string _date = EndDateTime?.Substring(0, 10);
+                string _date = EndDateTime?.Length > 10 ? EndDateTime.Substring(0, 10) : EndDateTime;
                 DateTime result;
                 if (DateTime.TryParse(_date, out result))
                 {
                     return result.ToString("dd'/'MM'/'yyyy");
                 }
-                // When parsing fails, the raw 10-character slice is returned unchanged.
+                // When parsing fails, the raw text (its first 10 characters) is returned unchanged.
                 return _date;
             }
         }
@@ -77,8 +77,8 @@ namespace JalveTo
                 {
                     return result.ToString("dd'/'MM'/'yyyy");
                 }
-                // A startDateTime shorter than 10 characters that fails to parse throws here.
-                return _date?.Substring(0, 10);
+                // An unparsed startDateTime is returned raw, cut to its first 10 characters.
+                return _date?.Length > 10 ? _date.Substring(0, 10) : _date;
             }
         }
         [JsonIgnore]
@@ -87,7 +87,7 @@ namespace JalveTo
             get
             {
                 // yyyy-MM-dd format conversion
-                string _date = EndDateTime?.Substring(0, 10);
+                string _date = EndDateTime?.Length > 10 ? EndDateTime.Substring(0, 10) : EndDateTime;
                 DateTime result;
                 if (DateTime.TryParse(_date, out result))
                 {
@@ -109,7 +109,7 @@ namespace JalveTo
                     return result.ToString("yyyy-MM-dd");
                 }
                 // This is the same fallback as fromDate but feeds the yyyy-MM-dd display.
-                return _date?.Substring(0, 10);
+                return _date?.Length > 10 ? _date.Substring(0, 10) : _date;
             }
         }
         public string Date

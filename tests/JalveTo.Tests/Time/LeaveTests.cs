@@ -76,6 +76,18 @@ namespace JalveTo.Tests.Time
             var body = TimeTest.Body(api.Posted("api/AbsenceApproval"))["CreateAbsence"];
             Assert.Equal("ORA_WITHDRAWN", (string)body["absenceStatusCd"]);
             Assert.Equal("300100", (string)body["PAbsenceEntryId"]);
+            // Dates the service gives as short text show, and are sent back, as given.
+            api.Answer("api/LeaveHistory", "{\"EmpAbsenceHistory\":{\"AbsencesApprovedStatus\":[{\"absenceType\":\"Sick Leave\",\"startDateTime\":\"N/A\"," +
+                "\"EndDateTime\":\"N/A\",\"approvalStatusCd\":\"AWAITING\",\"absenceStatusCd\":\"SUBMITTED\",\"PAbsenceEntryId\":\"300300\"}]}}");
+            Screen.Show(new NavigationPage(new AbsenceHistory()));
+            Assert.Contains("N/A", Screen.WaitFor("Sick Leave"));
+            Screen.Tap("CANCEL");
+            Screen.Tap("YES");
+            Screen.WaitFor("Leave is Cancelled!");
+            body = TimeTest.Body(api.Posted("api/AbsenceApproval"))["CreateAbsence"];
+            Assert.Equal("300300", (string)body["PAbsenceEntryId"]);
+            Assert.Equal("N/A", (string)body["startDate"]);
+            Assert.Equal("N/A", (string)body["endDate"]);
         }
     
         [Fact]
