@@ -59,9 +59,8 @@ namespace JalveTo.Models.Leave
                 {
                     return date.ToString("dd'/'MM'/'yyyy");
                 }
-                // On a failed parse, date is default(DateTime), so the result is the first ten
-                // characters of its culture-dependent text, not the raw input.
-                return date.ToString()?.Substring(0, 10);
+                // On a failed parse, the received text is returned as it is.
+                return startDate;
             }
         }
         public string endDate { get; set; }
@@ -78,7 +77,7 @@ namespace JalveTo.Models.Leave
                 {
                     return date.ToString("dd'/'MM'/'yyyy");
                 }
-                return date.ToString()?.Substring(0, 10);
+                return endDate;
             }
         }
         public string duration { get; set; }
