@@ -440,9 +440,10 @@ namespace JalveTo
 
             ReportingChangeDate = rmDetail.reportingChangeDate;
             // MinimumDate is set before Date so the date assigned next falls inside the range.
-            // These values replace the bounds set while building the view.
+            // It replaces the first date set while building the view. No fixed last date: a
+            // change date after it would make the first date lie past the last, and the page
+            // could not be built.
             fromDatePicker.MinimumDate = ReportingChangeDate;
-            fromDatePicker.MaximumDate = new DateTime(2025, 8, 18);
             fromDatePicker.Date = ReportingChangeDate;
             SupervisorName = "U10005-Jordan Ellis";
             if (isFreshLaunch)

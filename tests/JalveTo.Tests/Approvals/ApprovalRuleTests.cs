@@ -105,6 +105,19 @@ namespace JalveTo.Tests.Approvals
             Assert.Equal("2024-06-17", vm.effectiveDateConverted);
         }
 
+        [Fact]
+        public void Reporting_change_notification_lets_only_its_supervisor_submit()
+        {
+            var notice = new Supermobility.Models.ImcCurrentPendingDataInput
+            {
+                id = "N1", message = "Reporting change for E300", supervisorName = "E900-Omar Haddad",
+                reportingChangeDate = DateTime.Today,
+            };
+            Supermobility.Helpers.DbHelperMethods.CurrentUser = new Supermobility.Helpers.AuthUser { CinetsEmpId = "E900", UserID = "Omar Haddad", DisplayName = "Omar Haddad" };
+
+            Assert.True(new RMDetailPage(notice, true, null).ButtonVal);
+        }
+
         [Theory]
         [InlineData("AP", "O O", "Approval Pending", "Open")]
         [InlineData("SB", "C", "Submitted", "C")]
