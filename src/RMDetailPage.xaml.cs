@@ -451,8 +451,8 @@ namespace JalveTo
                 var authUser = DbHelperMethods.GetCurrentUser();
                 DbHelperMethods.UpdatemailFlowSTatus(rmDetail.id, "WAITING_FOR_RM_ACTION");
                 // The supervisor key is compared as "<CinetsEmpId>-<UserID>". Submitting is
-                // enabled either for that user or when the message contains the given id.
-                if (rmDetail.supervisorName == (authUser.CinetsEmpId+"-"+authUser.UserID) || rmDetail.message.Contains("U10006"))
+                // enabled only for that user.
+                if (rmDetail.supervisorName == (authUser.CinetsEmpId+"-"+authUser.UserID))
                 {
                     ButtonVal = true;
                     ImageOperationInProgress = false;

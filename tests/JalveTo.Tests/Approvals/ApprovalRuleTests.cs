@@ -116,6 +116,17 @@ namespace JalveTo.Tests.Approvals
             Supermobility.Helpers.DbHelperMethods.CurrentUser = new Supermobility.Helpers.AuthUser { CinetsEmpId = "E900", UserID = "Omar Haddad", DisplayName = "Omar Haddad" };
 
             Assert.True(new RMDetailPage(notice, true, null).ButtonVal);
+
+            // Another user, though the message names U10006, is only told who may accept it.
+            Xamarin.Forms.DependencyService.Register<Supermobility.Helpers.IToast, Toasts>();
+            notice.message = "Reporting change for E300, raised by U10006";
+            Supermobility.Helpers.DbHelperMethods.CurrentUser = new Supermobility.Helpers.AuthUser { CinetsEmpId = "E401", UserID = "Mia Wong", DisplayName = "Mia Wong" };
+            Assert.False(new RMDetailPage(notice, true, null).ButtonVal);
+        }
+
+        class Toasts : Supermobility.Helpers.IToast
+        {
+            public void LongAlert(string message) { }
         }
 
         [Theory]
