@@ -116,8 +116,8 @@ namespace JalveTo
         protected override void OnAppearing()
         {
             // The view model is initialised again each time the page appears, not only when it is
-            // first built.
-            ViewModel.InitialiseViewModel();
+            // first built. A page built with the list view model has no detail view model.
+            ViewModel?.InitialiseViewModel();
         }
         private void InitToolbar()
         {

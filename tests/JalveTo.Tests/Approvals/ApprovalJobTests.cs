@@ -139,6 +139,10 @@ namespace JalveTo.Tests.Approvals
 
             var body = Sent("api/RMApp");
             Assert.Contains("\"status\":\"APV\"", body);
+
+            // Built with the list's view model, the page appears too.
+            Screen.Show(new NavigationPage(new RMApprovalDetailsPage(new RMApprovalReportViewModel())));
+            Screen.WaitFor("RM REQUEST");
         }
 
         [Fact]
