@@ -1066,7 +1066,7 @@ namespace JalveTo
                     ViewActivityIndicatorStatus = "false";
                     if (ButtonVal)
                     {
-                        var spp = (Image)sender;
+                        var spp = (View)sender;
                         // StyleId is read as "name-id". With no '-', index 1 throws, the catch
                         // pops the page, and the finally block still releases the semaphore.
                         string managID1 = spp.StyleId.Split('-')[1];
