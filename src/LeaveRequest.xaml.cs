@@ -195,8 +195,7 @@ namespace JalveTo
                                 }
                                 if (!string.IsNullOrEmpty(savedHistory.plannedReturnDate))
                                 {
-                                    UKPlannedDatePicker.Date = Convert.ToDateTime(savedHistory.plannedReturnDate).Date;
-                                    ViewModel.PlannedEndDate = UKPlannedDatePicker.Date.ToString("yyyy-MM-dd");
+                                    ViewModel.PlannedEndDate = Convert.ToDateTime(savedHistory.plannedReturnDate).Date.ToString("yyyy-MM-dd");
                                 }
                                 if (string.IsNullOrEmpty(savedHistory.plannedReturnDate))
                                 {

@@ -143,6 +143,16 @@ namespace JalveTo.Tests.Time
             Assert.Equal("2024-09-01", (string)body["plannedReturnDate"]);
             Assert.Equal("2024-06-05", (string)body["actualStartDate"]);
             Assert.Equal("2024-09-05", (string)body["actualReturnDate"]);
+
+            // A saved UK maternity leave shows its planned start, not its return, in the planned date.
+            Models.EmpProfile.MyProfile.locationCountry = "United Kingdom";
+            api.Answer("api/AbsenceCountry", "[\"United Kingdom\"]");
+            api.Answer("api/LeaveHistory", "{\"EmpAbsenceHistory\":{\"AbsencesApprovedStatus\":[{\"absenceType\":\"Ordinary Maternity Leave\",\"approvalStatusCd\":\"\"," +
+                "\"absenceStatusCd\":\"SAVED\",\"plannedStartDate\":\"2024-06-01\",\"plannedReturnDate\":\"2024-09-01\"}]}}");
+            Screen.Show(new NavigationPage(new AbsenceHistory()));
+            Screen.WaitFor("EDIT");
+            Screen.Tap("EDIT");
+            Assert.Contains("[UKPlannedDatePicker: 01/06/2024]", Screen.WaitFor("UKPlannedDatePicker"));
         }
     }
 }
