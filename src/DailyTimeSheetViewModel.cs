@@ -124,9 +124,9 @@ namespace JalveTo
             _daywiseItems = daywiseItems;
             try
             {   
-               // GetAwaiter() does not wait, so allocations may still be loading while the rows
-               // below are built; this try only sees exceptions thrown before the first await.
-               GetAllocationProjects().GetAwaiter();
+               // The allocations are waited for, so the rows below are built with them; this try
+               // also sees exceptions from the load.
+               Task.Run(() => GetAllocationProjects()).GetAwaiter().GetResult();
             }
             catch (Exception ex)
             {

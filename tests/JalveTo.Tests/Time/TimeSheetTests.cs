@@ -39,6 +39,18 @@ namespace JalveTo.Tests.Time
             Assert.Equal(9.0, (double)entry["totalHours"]);
             Assert.Equal("11", (string)entry["task"]);
             Assert.Equal("Submitted", (string)entry["submissionStatus"]);
+
+            // A day whose project allocations come only after the week opened offers the project's tasks.
+            var monday = System.DateTime.Today.AddDays(-(((int)System.DateTime.Today.DayOfWeek + 6) % 7)).ToString("yyyy-MM-dd");
+            api.Answer("api/TimeSheetMaster", "{\"timeMasterResponse\":{\"timeEntryTypesResponse\":{\"timeEntryTypes\":[{\"typeDescription\":\"Regular\",\"projectType\":\"G\",\"isValid\":1}]}}}");
+            api.Answer("api/TimeSheet", "{\"timeEntryDetails\":{\"timeEntry\":[{\"timeEntryDate\":\"" + monday + "\",\"projectId\":\"PRJ-100\",\"timeEntryType\":\"Regular\",\"totalHours\":9,\"timeEntryStatus\":\"Saved\"}]}}");
+            Screen.Back();
+            Screen.Tap("TIME SHEET");
+            Screen.WaitFor("Saved");
+            api.AnswerFrom("Time/Data");
+            Screen.Tap("Monday");
+            Screen.WaitFor("Add To Timesheet");
+            Screen.Pick("Select task", "Development");
         }
 
         [Fact]
