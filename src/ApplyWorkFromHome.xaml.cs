@@ -10,7 +10,7 @@ namespace JalveTo
     public partial class ApplyWorkFromHome : ContentPage
     {   
         /// <summary>
-        /// Type comment: code-behind for the single-day work-from-home request. ColorVisible
+        /// Type comment: code-behind for the work-from-home request. ColorVisible
         /// selects range mode (true) or single-day mode (false). From_Date and To_Date hold display
         /// strings in dd/MM/yyyy, and an empty string means no date is chosen.
         /// </summary>
@@ -51,8 +51,8 @@ namespace JalveTo
             overlay.IsVisible = false;
             ViewModel.Popenabled = false;
 
-            // Apply only runs in single-day mode with a start date chosen. In range mode the
-            // overlay just closes and nothing is sent.
+            // Apply runs in single-day mode with a start date chosen, and in range mode with both
+            // dates chosen.
             if (ViewModel.ColorVisible == false && !string.IsNullOrEmpty(ViewModel.From_Date) )
             {
                 // The API dates use yyyy-MM-dd, while the on-screen strings use dd/MM/yyyy. For
@@ -64,6 +64,13 @@ namespace JalveTo
                 ViewModel.Comments = Et_Comments2.Text;
                 ViewModel.Apply();
                 
+            }
+            else if (ViewModel.ColorVisible == true && !string.IsNullOrEmpty(ViewModel.From_Date) && !string.IsNullOrEmpty(ViewModel.To_Date))
+            {
+                ViewModel.Startdate = DP_Start.Date.ToString("yyyy'-'MM'-'dd");
+                ViewModel.Enddate = DP_End.Date.ToString("yyyy'-'MM'-'dd");
+                ViewModel.Comments = Et_Comments2.Text;
+                ViewModel.Apply();
             }
           
         }
