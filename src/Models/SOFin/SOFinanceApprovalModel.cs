@@ -258,8 +258,9 @@ namespace JalveTo.Models.SOFin
         {
             get
             {
-                // Reformats LastUpdDate, which is already dd/MM/yyyy or a 10-character fallback,
-                // so the result only changes if parsing reads day and month differently.
+                // Reformats LastUpdDate, which is already dd/MM/yyyy, a 10-character fallback or
+                // "--" (returned as it is), so the result only changes if parsing reads day and
+                // month differently.
                 string inputDate = LastUpdDate;
                 if (inputDate != "")
                 {
@@ -270,7 +271,7 @@ namespace JalveTo.Models.SOFin
                     }
                     else
                     {
-                        return inputDate?.Substring(0, 10);
+                        return inputDate;
                     }
                 }
                 return "--";
@@ -552,24 +553,8 @@ namespace JalveTo.Models.SOFin
             get
             {
                 string inputDate = SubDttm;
-                DateTime dValue;
-                if (DateTime.TryParse(inputDate, out dValue))
+                if (inputDate != "")
                 {
-                    return dValue.ToString("dd'/'MM'/'yyyy");
-                }
-                else
-                {
-                    return inputDate?.Substring(0, 10);
-                }
-            }
-        }
-            [JsonIgnore]
-            public string SubmittedDate
-            {
-                get
-                {
-                    // Parses SubmittedDt again, which is already formatted as dd/MM/yyyy.
-                    string inputDate = SubmittedDt;
                     DateTime dValue;
                     if (DateTime.TryParse(inputDate, out dValue))
                     {
@@ -578,6 +563,27 @@ namespace JalveTo.Models.SOFin
                     else
                     {
                         return inputDate?.Substring(0, 10);
+                    }
+                }
+                return "--";
+            }
+        }
+            [JsonIgnore]
+            public string SubmittedDate
+            {
+                get
+                {
+                    // Parses SubmittedDt again, which is already formatted as dd/MM/yyyy; its "--"
+                    // or 10-character fallback is returned as it is.
+                    string inputDate = SubmittedDt;
+                    DateTime dValue;
+                    if (DateTime.TryParse(inputDate, out dValue))
+                    {
+                        return dValue.ToString("dd'/'MM'/'yyyy");
+                    }
+                    else
+                    {
+                        return inputDate;
                     }
                 }
             }

@@ -111,7 +111,10 @@ namespace JalveTo.Tests.Approvals
         public void Sales_order_finance_approval_shows_the_order_a_line_and_posts_the_decision()
         {
             Screen.Show(new NavigationPage(new SOFinReportPage()));
-            Until(() => Screen.Tap("Service Order #SO-21"));
+            Until(() => Screen.Tap("Service Order #SO-22"));   // submitted and updated on an empty date
+            Assert.Contains("| Open | -- |", Screen.WaitFor("Submitted on: --"));
+            Screen.Back();
+            Screen.Tap("Service Order #SO-21");
             Screen.WaitFor("Globex");
             Screen.Tap("ViewMore...");
             Screen.WaitFor("B.Tech");
