@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using Newtonsoft.Json;
 
 namespace JalveTo.Models.SOFin
@@ -258,14 +259,14 @@ namespace JalveTo.Models.SOFin
         {
             get
             {
-                // Reformats LastUpdDate, which is already dd/MM/yyyy, a 10-character fallback or
-                // "--" (returned as it is), so the result only changes if parsing reads day and
-                // month differently.
+                // Reads LastUpdDate back in the dd/MM/yyyy form and culture it was written in, so day
+                // and month keep their places; its 10-character fallback or "--" is returned as it
+                // is.
                 string inputDate = LastUpdDate;
                 if (inputDate != "")
                 {
                     DateTime dValue;
-                    if (DateTime.TryParse(inputDate, out dValue))
+                    if (DateTime.TryParseExact(inputDate, "dd'/'MM'/'yyyy", CultureInfo.CurrentCulture, DateTimeStyles.None, out dValue))
                     {
                         return dValue.ToString("dd'/'MM'/'yyyy");
                     }
@@ -573,11 +574,11 @@ namespace JalveTo.Models.SOFin
             {
                 get
                 {
-                    // Parses SubmittedDt again, which is already formatted as dd/MM/yyyy; its "--"
-                    // or 10-character fallback is returned as it is.
+                    // Parses SubmittedDt again in the dd/MM/yyyy form and culture it was written in;
+                    // its "--" or 10-character fallback is returned as it is.
                     string inputDate = SubmittedDt;
                     DateTime dValue;
-                    if (DateTime.TryParse(inputDate, out dValue))
+                    if (DateTime.TryParseExact(inputDate, "dd'/'MM'/'yyyy", CultureInfo.CurrentCulture, DateTimeStyles.None, out dValue))
                     {
                         return dValue.ToString("dd'/'MM'/'yyyy");
                     }

@@ -114,7 +114,17 @@ namespace JalveTo.Tests.Approvals
             Until(() => Screen.Tap("Service Order #SO-22"));   // submitted and updated on an empty date
             Assert.Contains("| Open | -- |", Screen.WaitFor("Submitted on: --"));
             Screen.Back();
-            Screen.Tap("Service Order #SO-21");
+            var culture = System.Globalization.CultureInfo.DefaultThreadCurrentCulture;
+            System.Globalization.CultureInfo.DefaultThreadCurrentCulture = new System.Globalization.CultureInfo("en-US");   // month first
+            try
+            {
+                Screen.Tap("Service Order #SO-21");   // submitted on 5 March, updated on 7 March
+                Assert.Contains("| 07/03/2024 |", Screen.WaitFor("Submitted on: 05/03/2024"));
+            }
+            finally
+            {
+                System.Globalization.CultureInfo.DefaultThreadCurrentCulture = culture;
+            }
             Screen.WaitFor("Globex");
             Screen.Tap("ViewMore...");
             Screen.WaitFor("B.Tech");
