@@ -455,14 +455,14 @@ namespace JalveTo.Models.SOFin
             get
             {
                 string subname = SubName;
-                if (subname != "")
+                if (!string.IsNullOrEmpty(subname))
                 {
                     // SubName is read as "Last,First"; val[1] is the first name. A name without a
-                    // comma throws, and null throws.
+                    // comma is shown as it is, and null gives "--".
                     var val = subname.Split(',');
-                    string sfname = val[1];
+                    string sfname = val.Length > 1 ? val[1] + " " : "";
                     string slname = val[0];
-                    return sfname + " " + slname;
+                    return sfname + slname;
                 }
                 return "--";
             }
@@ -473,10 +473,10 @@ namespace JalveTo.Models.SOFin
             get
             {
                 string subname = SubName;
-                if (subname != "")
+                if (!string.IsNullOrEmpty(subname))
                 {
                     var val = subname.Split(',');
-                    string sfname = val[1];
+                    string sfname = val.Length > 1 ? val[1] : "";
                     string slname = val[0];
                     return sfname;
                 }
@@ -489,10 +489,10 @@ namespace JalveTo.Models.SOFin
             get
             {
                 string subname = SubName;
-                if (subname != "")
+                if (!string.IsNullOrEmpty(subname))
                 {
                     var val = subname.Split(',');
-                    string sfname = val[1];
+                    string sfname = val.Length > 1 ? val[1] : "";
                     string slname = val[0];
                     return slname;
                 }
@@ -509,9 +509,9 @@ namespace JalveTo.Models.SOFin
         {
             get
             {
-                // Throws if either name part is empty, for example "Doe," gives an empty first
-                // name.
-                return (Firstname[0] + Lastname[0].ToString());
+                // A name with no first name (no comma, or "Doe,") gives the last name's initial
+                // alone; an empty last name (",Ann") throws.
+                return ((Firstname.Length > 0 ? Firstname[0].ToString() : "") + Lastname[0].ToString());
             }
             set
             {

@@ -111,8 +111,11 @@ namespace JalveTo.Tests.Approvals
         public void Sales_order_finance_approval_shows_the_order_a_line_and_posts_the_decision()
         {
             Screen.Show(new NavigationPage(new SOFinReportPage()));
-            Until(() => Screen.Tap("Service Order #SO-22"));   // submitted and updated on an empty date
-            Assert.Contains("| Open | -- |", Screen.WaitFor("Submitted on: --"));
+            Assert.Contains("- -- | Service Order #SO-23", Screen.WaitFor("Service Order #SO-23"));   // no submitter name
+            Until(() => Screen.Tap("Service Order #SO-22"));   // submitted and updated on an empty date, by a name with no comma
+            var order = Screen.WaitFor("Submitted on: --");
+            Assert.Contains("| Open | -- |", order);
+            Assert.Contains("\nM\nMadonna\n", order);
             Screen.Back();
             var culture = System.Globalization.CultureInfo.DefaultThreadCurrentCulture;
             System.Globalization.CultureInfo.DefaultThreadCurrentCulture = new System.Globalization.CultureInfo("en-US");   // month first
