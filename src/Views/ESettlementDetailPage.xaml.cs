@@ -514,11 +514,12 @@ namespace JalveTo.Views
 			_userTappedAttachment = true;
 			var StackLayout = sender as StackLayout;
 			StackLayout.IsEnabled = false;
+			ActivityIndicator spinner = null;
 			try
 			{
 				// Relies on the tile order built in setAttachmentView: label, icon grid, then the
 				// "view" label.
-				ActivityIndicator spinner = ((StackLayout.Children[1] as Grid).Children[1] as ActivityIndicator);
+				spinner = ((StackLayout.Children[1] as Grid).Children[1] as ActivityIndicator);
 				spinner.IsVisible = true;
 				spinner.IsRunning = true;
 				string oldfile = filename;
@@ -606,7 +607,13 @@ namespace JalveTo.Views
 						}
 				}
 			}
-			catch (Exception) { }
+			catch (Exception e)
+			{
+				JalveTo.Models.Config.WriteLogInfo(e.Message, e.StackTrace, "", "", "eSettlementDetailsPage_openattachment", "");
+				spinner.IsVisible = false;
+				spinner.IsRunning = false;
+				await DisplayAlert("Error", "Unable to open the file", "Ok");
+			}
 			finally
 			{
 				StackLayout.IsEnabled = true;

@@ -1025,6 +1025,7 @@ namespace JalveTo.Views
         {
             // Shows a busy spinner and disables the tapped card while the file loads. The finally
             // block always re-enables it, including after an early return or a caught exception.
+            ActivityIndicator spinner = null;
             try
             {
                 StackLayout click = sender as StackLayout;
@@ -1032,7 +1033,7 @@ namespace JalveTo.Views
                 // This depends on the card's layout order. The sender's second child must be a
                 // Grid, and that Grid's second child must be the ActivityIndicator. Reordering the
                 // children will break this cast.
-                var spinner = (((click.Children[1] as Grid).Children[1]) as ActivityIndicator);
+                spinner = (((click.Children[1] as Grid).Children[1]) as ActivityIndicator);
                 spinner.IsVisible = true;
                 spinner.IsRunning = true;
                 //if it already exists in cache,then directly open it
@@ -1122,6 +1123,10 @@ namespace JalveTo.Views
             }
             catch (Exception ex)
             {
+                Config.WriteLogInfo(ex.Message, ex.StackTrace, "", "", "ExpenseDetailPage_openattachment", "");
+                spinner.IsVisible = false;
+                spinner.IsRunning = false;
+                await DisplayAlert("Error", "Unable to open the file", "Ok");
                 return;
             }
             finally

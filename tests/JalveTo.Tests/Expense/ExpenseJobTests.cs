@@ -128,6 +128,10 @@ namespace JalveTo.Tests.ExpenseArea
             Assert.Contains("V0077", WaitFor("Acme Supplies"));
             Screen.Tap("Acme Supplies");
             WaitFor("Printer paper");
+            api.Answer("api/attachment", new { Attachment = new { FileType = "pdf" } });   // the file comes without its data
+            Screen.Tap("view");   // bill.pdf
+            Assert.DoesNotContain("(busy)", WaitFor("ALERT Error: Unable to open the file"));
+            Screen.Tap("Ok");
             Screen.Tap("Distribution Details...");
             var line = WaitFor("Distribution Items");
             Assert.Contains("1/2", line);

@@ -43,6 +43,12 @@ namespace JalveTo.Tests.ExpenseArea
                 System.Threading.Thread.Sleep(100);
             Screen.Tap("Client visit");
             WaitFor("Total Amount : INR 1200");
+            api.Answer("api/attachment", new { Attachment = new { FileType = "pdf" } });   // the file comes without its data
+            Screen.Tap("01/03/2024");
+            Screen.Tap("view");   // the sheet's cab.pdf
+            Assert.DoesNotContain("(busy)", WaitFor("ALERT Error: Unable to open the file"));
+            Screen.Tap("Ok");
+            Screen.Back();
             Screen.Tap("Save");
             WaitFor("Expense Saved Successfully");
             Screen.Tap("OK");
