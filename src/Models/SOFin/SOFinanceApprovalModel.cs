@@ -281,13 +281,13 @@ namespace JalveTo.Models.SOFin
 
         /// <summary>
         /// Not marked JsonIgnore, so it is serialized too. Cut to 100 characters plus "..."; a null
-        /// JobDescr throws.
+        /// JobDescr stays null.
         /// </summary>
         public string JobDescription
         {
             get
             {
-                if (JobDescr.Length > 100)
+                if (JobDescr?.Length > 100)
                 {
                     return (JobDescr.Substring(0, 100) + "...");
                 }

@@ -116,6 +116,9 @@ namespace JalveTo.Tests.Approvals
             var order = Screen.WaitFor("Submitted on: --");
             Assert.Contains("| Open | -- |", order);
             Assert.Contains("\nM\nMadonna\n", order);
+            Screen.Tap("ViewMore...");   // a line with no job description
+            Screen.WaitFor("Educational Qualification");
+            Screen.Back();
             Screen.Back();
             var culture = System.Globalization.CultureInfo.DefaultThreadCurrentCulture;
             System.Globalization.CultureInfo.DefaultThreadCurrentCulture = new System.Globalization.CultureInfo("en-US");   // month first
