@@ -53,24 +53,17 @@ namespace JalveTo
 
             // Apply runs in single-day mode with a start date chosen, and in range mode with both
             // dates chosen.
-            if (ViewModel.ColorVisible == false && !string.IsNullOrEmpty(ViewModel.From_Date) )
+            if (!string.IsNullOrEmpty(ViewModel.From_Date) && (ViewModel.ColorVisible == false || !string.IsNullOrEmpty(ViewModel.To_Date)))
             {
                 // The API dates use yyyy-MM-dd, while the on-screen strings use dd/MM/yyyy. For
                 // example, 5 March 2024 is sent as "2024-03-05" and shown as "05/03/2024".
                 ViewModel.Startdate = DP_Start.Date.ToString("yyyy'-'MM'-'dd");
-                // Enddate is also taken from DP_Start, so the request always covers exactly one
-                // day, even if DP_End was set.
-                ViewModel.Enddate = DP_Start.Date.ToString("yyyy'-'MM'-'dd");
+                // In single-day mode Enddate is also taken from DP_Start, so the request covers
+                // exactly one day, even if DP_End was set; in range mode it is taken from DP_End.
+                ViewModel.Enddate = (ViewModel.ColorVisible ? DP_End : DP_Start).Date.ToString("yyyy'-'MM'-'dd");
                 ViewModel.Comments = Et_Comments2.Text;
                 ViewModel.Apply();
                 
-            }
-            else if (ViewModel.ColorVisible == true && !string.IsNullOrEmpty(ViewModel.From_Date) && !string.IsNullOrEmpty(ViewModel.To_Date))
-            {
-                ViewModel.Startdate = DP_Start.Date.ToString("yyyy'-'MM'-'dd");
-                ViewModel.Enddate = DP_End.Date.ToString("yyyy'-'MM'-'dd");
-                ViewModel.Comments = Et_Comments2.Text;
-                ViewModel.Apply();
             }
           
         }
