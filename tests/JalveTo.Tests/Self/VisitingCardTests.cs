@@ -27,26 +27,12 @@ namespace JalveTo.Tests.Self
 
                 Screen.WaitFor("NEW CONTACT: Priya Shah, Architect, +91 98200 00001, priya.shah@globex.example, 12 MG Road, Pune");
                 Assert.Equal(Convert.ToBase64String(System.IO.File.ReadAllBytes(card)), (string)JObject.Parse(api.Posted("api/VisitingCard"))["data"]);
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("FILE_PICKER_FILE", null);
-            }
-        }
 
-        [Fact]
-        public void Visiting_card_picked_offline_stops_the_scan_animation()
-        {
-            var card = Path.Combine(Path.GetTempPath(), "visiting-card.jpg");
-            System.IO.File.WriteAllBytes(card, new byte[] { 0xFF, 0xD8, 0xFF, 0xE0, 1, 2, 3 });
-            Environment.SetEnvironmentVariable("FILE_PICKER_FILE", card);
-            try
-            {
+                // Picked offline, the scan animation stops.
                 var page = new Views.VisitingCard.VisitingCardPage();
                 Screen.Show(new NavigationPage(page));
                 DependencyService.Register<IDeviceState, Core.HttpServiceTests.Offline>();
                 Screen.Tap("Pick From File");
-
                 Screen.WaitFor("No Internet Available");
                 Assert.False(((VisitingCardViewModel)page.BindingContext).IsRunning);
             }
