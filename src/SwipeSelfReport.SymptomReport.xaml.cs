@@ -352,18 +352,19 @@ namespace JalveTo
                     insertTextBuilder.Append($"insert into SymptomLog (TimeAdded,SymptomString,SymptomTranslationKey,WorstServerity,Notes,XrayId,PhotosandVediosSize,Logged,UploadStatusFlag,LastUpdated,volume,speed,pulse) values('{TimeAdded}','{SymptomString}','{symptomTranslationKey}', '{WorstServerity}', '{Notes}','{XrayId}','{photosandvediosSize}', '{Logged}','AM','{eventDateTime}','{symptomResultvolume}','{symptomResultspeed}','{symptomResultpulse}');");
                     insertTextBuilder.Append("\n");
 
-                    // After each insert, any row whose volume holds the text 'null' takes this
-                    // record's value. Speed and pulse below work the same way, so later records
-                    // fill gaps left by earlier ones.
-                    updatvalues = "UPDATE SymptomLog SET volume= '" + symptomResultvolume + "'  WHERE volume = 'null';";
+                    // After each insert, a row of the same record (the TimeAdded of the row just
+                    // inserted) whose volume holds the text 'null' takes this record's value. Speed
+                    // and pulse below work the same way, so a record fetched again fills the gaps
+                    // that its earlier copy left.
+                    updatvalues = "UPDATE SymptomLog SET volume= '" + symptomResultvolume + "'  WHERE volume = 'null' AND TimeAdded = (SELECT TimeAdded FROM SymptomLog WHERE rowid = last_insert_rowid());";
                     insertTextBuilder.Append(updatvalues);
                     insertTextBuilder.Append("\n");
 
-                    updatvalues = "UPDATE SymptomLog SET speed= '" + symptomResultspeed + "'  WHERE speed = 'null';";
+                    updatvalues = "UPDATE SymptomLog SET speed= '" + symptomResultspeed + "'  WHERE speed = 'null' AND TimeAdded = (SELECT TimeAdded FROM SymptomLog WHERE rowid = last_insert_rowid());";
                     insertTextBuilder.Append(updatvalues);
                     insertTextBuilder.Append("\n");
 
-                    updatvalues = "UPDATE SymptomLog SET pulse= '" + symptomResultpulse + "'  WHERE pulse = 'null';";
+                    updatvalues = "UPDATE SymptomLog SET pulse= '" + symptomResultpulse + "'  WHERE pulse = 'null' AND TimeAdded = (SELECT TimeAdded FROM SymptomLog WHERE rowid = last_insert_rowid());";
                     insertTextBuilder.Append(updatvalues);
                     insertTextBuilder.Append("\n");
                 }
