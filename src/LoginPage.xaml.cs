@@ -137,6 +137,12 @@ namespace JalveTo
                     clientId = Config.AndroidClientId;
                     redirectUri = Config.AndroidRedirectUrl;
                     break;
+
+                // Google sign-in has a client id and redirect only for iOS and Android; elsewhere
+                // the buttons come back, as after a failed sign-in.
+                default:
+                    ShowLoginAgain();
+                    return;
             }
             // This captures the stored Google account before the browser opens, so OnAuthCompleted
             // knows whether old data must be deleted before saving the new account.
