@@ -1451,7 +1451,7 @@ namespace JalveTo.ViewModels
                 string query = "?resumepath= " + Emp_Doc_Link;
                 StringBuilder builder = new StringBuilder();
                 var result = await ServiceProvider.GetHttpService().GetAsync<DownloadResumeResult>(query, url, builder, true, true, false, false);
-                _ = result.Successflag;
+                _ = result?.Successflag;
                 return result;
             }
             finally

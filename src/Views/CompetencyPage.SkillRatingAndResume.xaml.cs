@@ -529,6 +529,11 @@ namespace JalveTo.Views
             {
                 var source = ViewModel.EMP_SKILL_MASTER.EMP_DOC_LINK;
                 var response = await ViewModel.GetResume(source);
+                if (response == null)
+                {
+                    await DisplayAlert("Error", "Unable to retrieve the file", "Ok");
+                    return;
+                }
                     var content = response.Content;
                     string filetype = response.ContentType;
                   string DocName = response.FileName.ToLower();

@@ -25,6 +25,9 @@ namespace JalveTo.Tests.Self
             var screen = Screen.WaitFor("Kubernetes");
             Assert.Contains(".NET", screen);
             Assert.Contains("Technical Lead", screen);
+            Screen.Tap("asha_rao.pdf");   // the server has no such resume
+            Screen.WaitFor("Unable to retrieve the file");
+            Screen.Tap("Ok");
 
             Screen.Type("Current Location", "Chennai");
             Screen.Type("Twitter", "twitter.com/asha");
